@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ButtonUserAttribute : ButtonBase
+{
+    public override void OnClick()
+    {
+        // Opens the page purchase popup.
+        MNUI.instance.OnActiveCanvas(eCanavs.PopupPagePurchase);
+    }
+}

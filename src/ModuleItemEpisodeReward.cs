@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI; 
+using Firebase.Auth;
+using Firebase;
+
+
+public class ModuleItemEpisodeReward : ModuleItem
+{
+    /// <summary>
+    /// Behaves like ModuleItem with no changes.
+    /// </summary>
+    public ModuleItemEpisodeReward() {
+    }
+}

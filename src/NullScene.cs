@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NullScene : MonoBehaviour
+{
+  void Start()
+  {
+
+  }
+}
