@@ -126,7 +126,6 @@ namespace GameServer
                 ["first_allclear"] = firstAllClear,
                 ["check_level"] = level,
                 ["episode_info"] = EpisodeJson(a, (int)spec["Episode"], (int)spec["Difficulty"]),
-                ["clear_time"] = c.Int("clear_time"),
             };
         }
 
