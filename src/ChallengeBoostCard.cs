@@ -64,7 +64,7 @@ public class ChallengeBoostCard : MonoBehaviour, ICardAnimator
 		_btn = GetComponent<Button>();
 	}
 
-	public void Init(UserCardData cardData, UnityAction call)
+	public void Init(UserCardData cardData, UnityAction call = null)
 	{
 		_cardData = cardData;
 		SetSelectCallback(call);

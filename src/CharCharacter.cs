@@ -535,7 +535,7 @@ public class CharCharacter : CharEntity
     }
 
     //데미지 처리
-    public virtual bool HitDamage(int damage, bool critical, Color txtColor = default(Color), bool photonEvent = false)
+    public virtual bool HitDamage(int damage, bool critical = false, Color txtColor = default(Color), bool photonEvent = false)
     {
         // Any custom text colour turns off the critical style of the popup.
         if (!default(Color).Equals(txtColor))

@@ -127,6 +127,54 @@ public class CvsTopBar : CanvasR
     touchBlocker.SetActive(false);
   }
 
+    public void CreateBoxEffect(Vector3 startPos, int zerobasedSlot, int boxImgIndex, bool bExceptDQ = false)
+    {
+        // Quest progress counts when the effect starts, not when the box lands.
+        GameUtils.IncreaseQuestProgress(eDQType.PutBoxSlot);
+
+
+        var effect_obj = Instantiate<GameObject>(boxTailEffectPrefab);
+        effect_obj.transform.SetParent(effectRoot);
+        effect_obj.transform.localScale = new Vector3(40f, 40f, 40f);
+        effect_obj.transform.position = startPos;
+        effect_obj.transform.Find("img_icon_box").GetComponent<Image>().sprite = ResourceLoader.LoadBoxSpriteByIndex(boxImgIndex);
+        effect_obj.transform.Find("img_icon_box").GetComponent<Image>().SetNativeSize();
+
+        // Stores the slot the box is flying to and resets to -1 when it lands. The field is
+        // static, so every top bar instance shares it.
+        effectShowingIndex = zerobasedSlot;
+
+        var seq = DOTween.Sequence();
+        seq.Append(effect_obj.transform.DOScale(80f, 0.5f));
+        seq.Append(effect_obj.transform.DOScale(40f, 0.5f));
+
+        seq.Play();
+
+
+
+        // The box flies for one second, while the scale pulse of 40 to 80 to 40 runs over the same
+        // second.
+        effect_obj.transform.DOMove(CvsBoxSlot.instance.uIBoxes[zerobasedSlot].transform.position, 1.0f).OnComplete(() =>
+        {
+
+            Destroy(effect_obj);
+            effectShowingIndex = -1;
+            MGSound.instance.playEff("tws_sfx_lobby_box_get");
+
+            // The stage init flow goes on only after the box lands, unless the caller asked to
+            // skip it.
+            if (!bExceptDQ)
+                CvsStage.instance.ContinueInitFlow();
+
+        });
+
+    }
+
+    public void CreateBoxEffect(int zerobasedLevel, int zerobasedSlot, int boxImgIndex)
+    {
+        CreateBoxEffect(CvsStage.instance.levelBalls[zerobasedLevel].transform.position, zerobasedSlot, boxImgIndex);
+    }
+
   void CreateCoinGoalEffect()
   {
     MGSound.instance.playEff("tws_sfx_lobby_get_jewel_gold");

@@ -1588,7 +1588,7 @@ public class MNNetwork : MonoBehaviour
     }
     #endregion // Proc Stage End //
 
-    public void MoveToStageScene()
+    public void MoveToStageScene(string sceneName = null)
     {
         MNUI.instance.StackFullScreen(eCanavs.CvsBattle);
         MNScene.instance.LoadScene("Stage");
@@ -2319,6 +2319,26 @@ public class MNNetwork : MonoBehaviour
         MNUserData.instance.userDailyInfo.state = _packetDataDailyBonusCheckInfo.result.state;
     }
     #endregion
+
+	// #reward/episode 에피소드 보상
+	public void Protocol_reward_episode_Req(EpisodeRewardType type, Action onCallEnd = null)
+	{
+        JSONObject param = new JSONObject();
+        param.AddField("ca_uid", MNUserData.instance.cauid);
+        param.AddField("episode", CvsStage.currentViewEpisode);
+        param.AddField("mode", CvsStage.currentViewMode);
+		string typeStr = GameUtils.ChangeEpisodeRewardTypeToString(type);
+        param.AddField("type", typeStr);
+        ReserveProtocol(NetWork_Type.reward_episode, param, false, onCallEnd);
+	}
+	void Protocol_reward_episode_Res(string trimmedStr)
+	{
+		PacketDataRewardEpisode data = JsonUtility.FromJson<PacketDataRewardEpisode>(trimmedStr);
+		SetUserRewardBox(data.result.user_slot_box);
+		SetUserEpisodeItem(data.result.user_episode[0]);
+
+        MNUserData.instance.addSlotForEpisodeReward = data.result.add_slot;
+	}
 
     #region 젬 박스 오픈
     /// <summary>
@@ -3206,6 +3226,9 @@ public class MNNetwork : MonoBehaviour
 				break;
 			case NetWork_Type.spec_reward_box:
                 Protocol_spec_reward_box_Res(trimmedStr);
+                break;
+            case NetWork_Type.reward_episode:
+                Protocol_reward_episode_Res(trimmedStr);
                 break;
             case NetWork_Type.spec_episode:
                 Protocol_spec_episode_Res(trimmedStr);

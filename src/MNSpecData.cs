@@ -245,6 +245,15 @@ public class MNSpecData : MonoBehaviour
         return null;
     }
 
+    public SpecEpisode GetCurrentSpecEpisode()
+    {
+        SpecEpisode sdt = null;
+
+        sdt = _specEpisodeList.Find(item => item.Episode == CvsStage.currentViewEpisode && item.Mode == CvsStage.currentViewMode);
+
+        return sdt;
+    }
+
     public SpecCardLevel GetSpecCardLevel(int level)
     {
         if( _specCardLevelList.ContainsKey(level))

@@ -115,7 +115,7 @@ public class MNUI : MonoBehaviour
     }
     #endregion Common popup
 
-    public CanvasR OnActiveCanvas(eCanavs canvasType, bool active, LinkParams linkParams = null)
+    public CanvasR OnActiveCanvas(eCanavs canvasType, bool active = true, LinkParams linkParams = null)
     {
         CanvasR canvas = null;
         if (canvasType == eCanavs.PopupCommon)

@@ -695,6 +695,48 @@ public class MNUserData : MonoBehaviour {
 		}
 	}
 
+	public UserEpisode GetCurrentUserEpisode()
+	{
+		UserEpisode result = null;
+		result = _userEpisodeList.Find((UserEpisode item) => item.episode == CvsStage.currentViewEpisode && item.mode == CvsStage.currentViewMode);
+		return result;
+	}
+
+	public int GetLastEpisodeIndexSimple()
+	{
+		return last_stage / 1000 % 100;
+	}
+
+	/// <summary>
+	/// Past stage 5 of episode 10, moves last_stage to episode 1 of the next mode, capped at mode
+	/// 3; mode 2 keeps its value.
+	/// </summary>
+	public int GetLastEpisodeIndex()
+	{
+		if (CheckLastModeLevel())
+		{
+			int lastModeIndex = GetLastModeIndex();
+			if (lastModeIndex == 2)
+			{
+				return last_stage / 1000 % 100;
+			}
+			int num = Mathf.Min(lastModeIndex + 1, 3);
+			instance.last_stage = num * 100000 + 1000;
+		}
+		return last_stage / 1000 % 100;
+	}
+
+	public bool CheckLastModeLevel()
+	{
+		bool result = false;
+		if (GetLastEpisodeIndexSimple() == 10 && last_stage % 10 == 5)
+		{
+			result = true;
+			Debug.Log("!!! result true ++ // ");
+		}
+		return result;
+	}
+
 	/// <summary>
 	/// 현재 진행 맵의 모드 구하기
 	/// </summary>

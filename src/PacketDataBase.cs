@@ -1007,6 +1007,8 @@ public class PacketDataRewardEpisodeResult
 {
     public PacketDataAddCardItem add_card;
     public System.Collections.Generic.List<PacketDataUserEpisodeItem> user_episode;
+    public PacketDataUserSlotBoxItem user_slot_box;
+    public int add_slot;
 }
 
 [Serializable]
