@@ -67,6 +67,22 @@ public class BoxEffectCommon : MonoBehaviour
         RefreshBoxImage();
     }
 
+    /// <summary>
+    /// Resets the reveal so the next ShowEffect plays the box-open step for the first item. Each
+    /// list row becomes a reward entry as PopupBoxRewardCommon fills it: intVal6 the goods type,
+    /// intVal2 the count, intVal the card rank, intVal3 the pieces and intVal4 the level.
+    /// </summary>
+    public void SetDataList(List<ModuleItemSetterData> dataList, PopupBoxRewardCommon popupBoxRewardCommon)
+    {
+        List<RewardBoxCommon> rewards = new List<RewardBoxCommon>();
+        foreach (ModuleItemSetterData data in dataList)
+        {
+            rewards.Add(new RewardBoxCommon { ItemTypeIdx = data.intVal6, Count = data.intVal2, rank = data.intVal, piece = data.intVal3, level = data.intVal4 });
+        }
+        SetDataList(rewards, (PopupRewardCommon)null);
+        showIndex = 0;
+    }
+
     public void RefreshBoxImage()
     {
         print(boxIndex);
@@ -140,6 +156,31 @@ public class BoxEffectCommon : MonoBehaviour
         upgradeAvailableObj.SetActive(false);
         cardCountSlider.gameObject.SetActive(false);
         RefreshBoxImage();
+    }
+
+    /// <summary>
+    /// Returns true only once every item has been shown; item 0 plays the box opening, later items
+    /// the re-open, and each call advances one item.
+    /// </summary>
+    public bool ShowEffect()
+    {
+        Debug.Log("ShowEffect / " + dataList.Count + " // " + showIndex);
+        if (showIndex >= dataList.Count) return true;
+
+        // Saved separately because showIndex is incremented before the delayed sound callbacks
+        // run.
+        showCardIndex = showIndex;
+
+        if (showIndex == 0)
+        {
+            ShowOpenEffect();
+        }
+        else
+        {
+            ShowCardEffect();
+        }
+        showIndex++;
+        return false;
     }
 
     /// <summary>
