@@ -89,12 +89,12 @@ namespace GameServer
         public long StartTime, EndTime;
         public int PriceType;
         public List<ChallengeRound> Rounds = new List<ChallengeRound>();
-        public JCache CacheCard;
+        public CardCacheRec CacheCard;
         public List<ShopOffer> Shop = new List<ShopOffer>();
         public int Win, Lose;
     }
 
-    public class JCache
+    public class CardCacheRec
     {
         public int Round, DecoNum;
         public int[] Cards = new int[5];
@@ -188,7 +188,7 @@ namespace GameServer
         public HashSet<int> QuestDone = new HashSet<int>();
 
         public ChallengeRec Challenge = new ChallengeRec();
-        public int ChallengeBest;
+        public Dictionary<int, int> ChallengeBest = new Dictionary<int, int>();   // mode -> best score
 
         public int UnreadMail
         {

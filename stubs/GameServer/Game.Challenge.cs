@@ -70,7 +70,7 @@ namespace GameServer
 
         private JObject CacheJson(ChallengeRec ch)
         {
-            JCache k = ch.CacheCard;
+            CardCacheRec k = ch.CacheCard;
             if (k == null) return null;
             JObject j = new JObject { ["save"] = 1, ["round"] = k.Round, ["deco_num"] = k.DecoNum, ["card_4_bn"] = k.Card4Bn, ["card_5_bn"] = k.Card5Bn };
             for (int i = 0; i < 5; i++) { j["card_" + (i + 1)] = k.Cards[i]; j["card_" + (i + 1) + "_lv"] = k.CardLv[i]; }
@@ -213,12 +213,12 @@ namespace GameServer
             ChallengeRec ch = a.Challenge;
             if (ch.State == 0) throw new GameError(10001, "no challenge run");
             int cleared = ch.Rounds.Count(r => r.Clear == 1);
-            if (ch.Score > a.ChallengeBest) a.ChallengeBest = ch.Score;
+            if (ch.Score > Best(a, ch.Mode)) a.ChallengeBest[ch.Mode] = ch.Score;
             JObject rank = new JObject
             {
                 ["mode"] = ch.Mode, ["round"] = cleared, ["score"] = ch.Score, ["win"] = ch.Win, ["lose"] = ch.Lose,
                 ["total_clear_time"] = ch.TotalClearTime,
-                ["rank"] = 1 + _accounts.Values.Count(x => x != a && x.ChallengeBest > ch.Score),
+                ["rank"] = 1 + _accounts.Values.Count(x => x != a && Best(x, ch.Mode) > ch.Score),
             };
             int rwd = cleared > 0 ? Specs.OptionInt("ChallengeRewardBox") + Math.Min(2, cleared / 3) : 0;
             int free = ch.FreeDateKey;
@@ -276,7 +276,7 @@ namespace GameServer
         {
             ChallengeRec ch = c.Acc.Challenge;
             CurrentRound(ch);
-            JCache k = new JCache { Round = c.Int("round"), DecoNum = c.Int("deco_num"), Card4Bn = c.Int("card_4_bn"), Card5Bn = c.Int("card_5_bn") };
+            CardCacheRec k = new CardCacheRec { Round = c.Int("round"), DecoNum = c.Int("deco_num"), Card4Bn = c.Int("card_4_bn"), Card5Bn = c.Int("card_5_bn") };
             for (int i = 0; i < 5; i++) { k.Cards[i] = c.Int("card_" + (i + 1)); k.CardLv[i] = c.Int("card_" + (i + 1) + "_lv"); }
             ch.CacheCard = k;
             c.Result = new JObject { ["round"] = k.Round };
@@ -295,13 +295,21 @@ namespace GameServer
             c.Result = new JObject { ["start_time"] = (int)ch.StartTime, ["cl_expire_time"] = ChallengeExpire(c.Now) };
         }
 
+        private static int Best(Account a, int mode)
+        {
+            int best;
+            return a.ChallengeBest.TryGetValue(mode, out best) ? best : 0;
+        }
+
+        /// <summary>Best run scores of the mode: the asker's place and the top 50.</summary>
         private void ChallengeRankHof(Ctx c)
         {
-            List<Account> list = _accounts.Values.Where(x => x.ChallengeBest > 0).OrderByDescending(x => x.ChallengeBest).ThenBy(x => x.CaUid).ToList();
+            int mode = c.Int("Mode");
+            List<Account> list = _accounts.Values.Where(x => Best(x, mode) > 0).OrderByDescending(x => Best(x, mode)).ThenBy(x => x.CaUid).ToList();
             Func<Account, int, JObject> row = (x, rank) => new JObject
             {
                 ["ca_uid"] = x.CaUid, ["nickname"] = x.Nickname, ["profile_img"] = x.ProfileImg, ["rank"] = rank,
-                ["score"] = x.ChallengeBest.ToString(), ["round"] = 0, ["win"] = 0, ["lose"] = 0, ["total_clear_time"] = 0,
+                ["score"] = Best(x, mode).ToString(), ["round"] = 0, ["win"] = 0, ["lose"] = 0, ["total_clear_time"] = 0,
             };
             int mine = list.IndexOf(c.Acc);
             c.Result = new JObject
