@@ -129,8 +129,8 @@ namespace GameServer
 
         public int Level = 1;
         public int Exp;
-        public double Gold;
-        public double Jewel;
+        public long Gold;
+        public long Jewel;
         public int Energy;
         public int MaxEnergy;
         public long EnergyTick;         // unix time from which the next +1 energy is counted
