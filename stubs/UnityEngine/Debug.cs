@@ -1,0 +1,89 @@
+// Stand-in for Unity's UnityEngine.Debug, ILogger (Debug.unityLogger), LogType and
+// StackTraceUtility: messages go to stdout as "[Type] message" and raise
+// Application.logMessageReceived.
+using System;
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4,
+    }
+
+    public interface ILogger
+    {
+        bool logEnabled { get; set; }
+        LogType filterLogType { get; set; }
+        void Log(LogType logType, object message);
+    }
+
+    public class Logger : ILogger
+    {
+        public bool logEnabled { get; set; } = true;
+        public LogType filterLogType { get; set; } = LogType.Log;
+
+        // Unity filters by severity: Exception passes every filter, then Error, Assert, Warning, Log.
+        bool Passes(LogType t)
+        {
+            if (t == LogType.Exception) return true;
+            if (filterLogType == LogType.Exception) return false;
+            return t <= filterLogType;
+        }
+
+        public void Log(LogType logType, object message)
+        {
+            if (!logEnabled || !Passes(logType)) return;
+            Debug.Write(logType, message == null ? "Null" : message.ToString(), logType == LogType.Log ? "" : new StackTrace(2, true).ToString());
+        }
+    }
+
+    public static class Debug
+    {
+        static readonly Logger s_Logger = new Logger();
+
+        public static ILogger unityLogger { get { return s_Logger; } }
+
+        internal static void Write(LogType type, string message, string stackTrace)
+        {
+            Console.WriteLine("[" + type + "] " + message);
+            Application.RaiseLog(message, stackTrace ?? "", type);
+        }
+
+        public static void Log(object message) { s_Logger.Log(LogType.Log, message); }
+        public static void Log(object message, Object context) { s_Logger.Log(LogType.Log, message); }
+        public static void LogFormat(string format, params object[] args) { s_Logger.Log(LogType.Log, string.Format(format, args)); }
+        public static void LogWarning(object message) { s_Logger.Log(LogType.Warning, message); }
+        public static void LogWarning(object message, Object context) { s_Logger.Log(LogType.Warning, message); }
+        public static void LogError(object message) { s_Logger.Log(LogType.Error, message); }
+        public static void LogError(object message, Object context) { s_Logger.Log(LogType.Error, message); }
+
+        public static void LogException(Exception exception) { LogException(exception, null); }
+
+        public static void LogException(Exception exception, Object context)
+        {
+            if (!s_Logger.logEnabled) return;
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+        }
+
+        public static void Assert(bool condition)
+        {
+            if (!condition) s_Logger.Log(LogType.Assert, "Assertion failed");
+        }
+
+        public static void Assert(bool condition, object message)
+        {
+            if (!condition) s_Logger.Log(LogType.Assert, message);
+        }
+
+    }
+
+    public static class StackTraceUtility
+    {
+        public static string ExtractStackTrace() { return new StackTrace(1, true).ToString(); }
+    }
+}

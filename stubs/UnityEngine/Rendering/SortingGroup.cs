@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.Rendering.SortingGroup: holds its sorting values.
+namespace UnityEngine.Rendering
+{
+    public sealed class SortingGroup : Behaviour
+    {
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public int sortingOrder { get; set; }
+    }
+}

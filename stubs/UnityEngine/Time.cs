@@ -1,0 +1,39 @@
+// Stand-in for Unity's UnityEngine.Time: the frame clock, advanced by EngineLoop.Step() (one
+// fixed step a frame, scaled by timeScale).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float s_TimeScale = 1f;
+
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float timeSinceLevelLoad { get { return time - EngineLoop.s_LevelLoadTime; } }
+        public static int frameCount { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get; internal set; }
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float smoothDeltaTime { get { return deltaTime; } }
+
+        public static float timeScale
+        {
+            get { return s_TimeScale; }
+            set
+            {
+                if (value < 0f) { Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100."); return; }
+                s_TimeScale = value;
+            }
+        }
+
+        internal static void ResetClock()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = 0f;
+            frameCount = 0;
+            s_TimeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+}
