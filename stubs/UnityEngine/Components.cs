@@ -26,6 +26,18 @@ namespace UnityEngine
         LowerRight = 8,
     }
 
+    public enum HorizontalWrapMode
+    {
+        Wrap = 0,
+        Overflow = 1,
+    }
+
+    public enum VerticalWrapMode
+    {
+        Truncate = 0,
+        Overflow = 1,
+    }
+
     public sealed class Camera : Behaviour
     {
         static readonly List<Camera> s_Cameras = new List<Camera>();
