@@ -1,0 +1,119 @@
+// Stand-in for Unity's UnityEngine.UI.ScrollRect (no rendering, no dragging or inertia): the
+// content and viewport, the vertical scroll position computed from their rects, and
+// StopMovement clearing the velocity.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [SerializeField] private RectTransform m_Content;
+        [SerializeField] private RectTransform m_Viewport;
+        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+
+        private Vector2 m_Velocity;
+
+        public RectTransform content
+        {
+            get { return m_Content; }
+            set { m_Content = value; }
+        }
+
+        /// <summary>The visible area: the viewport, or this object's own rect without one.</summary>
+        public RectTransform viewport
+        {
+            get { return m_Viewport; }
+            set { m_Viewport = value; }
+        }
+
+        public Vector2 velocity
+        {
+            get { return m_Velocity; }
+            set { m_Velocity = value; }
+        }
+
+        public ScrollRectEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        private RectTransform viewRect
+        {
+            get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; }
+        }
+
+        /// <summary>
+        /// 0 at the bottom of the content, 1 at its top. A content no taller than the view gives 1
+        /// when its bottom is below the view's bottom, else 0.
+        /// </summary>
+        public float verticalNormalizedPosition
+        {
+            get
+            {
+                float viewMin, viewSize, contentMin, contentSize;
+                if (!GetVerticalBounds(out viewMin, out viewSize, out contentMin, out contentSize))
+                {
+                    return 0f;
+                }
+                if (contentSize <= viewSize)
+                {
+                    return viewMin > contentMin ? 1f : 0f;
+                }
+                return (viewMin - contentMin) / (contentSize - viewSize);
+            }
+            set
+            {
+                float viewMin, viewSize, contentMin, contentSize;
+                if (!GetVerticalBounds(out viewMin, out viewSize, out contentMin, out contentSize))
+                {
+                    return;
+                }
+                float hiddenLength = contentSize - viewSize;
+                float targetContentMin = viewMin - value * hiddenLength;
+                Vector2 position = m_Content.anchoredPosition;
+                float newY = position.y + targetContentMin - contentMin;
+                if (Mathf.Abs(position.y - newY) > 0.01f)
+                {
+                    position.y = newY;
+                    m_Content.anchoredPosition = position;
+                    m_Velocity.y = 0f;
+                    m_OnValueChanged.Invoke(new Vector2(0f, verticalNormalizedPosition));
+                }
+            }
+        }
+
+        /// <summary>Stops any scrolling that is under way.</summary>
+        public virtual void StopMovement()
+        {
+            m_Velocity = Vector2.zero;
+        }
+
+        /// <summary>
+        /// The view's and the content's bottom edge and height in the view's space. The content's
+        /// offset is its position relative to the view (scale and rotation are not applied).
+        /// </summary>
+        private bool GetVerticalBounds(out float viewMin, out float viewSize, out float contentMin, out float contentSize)
+        {
+            viewMin = viewSize = contentMin = contentSize = 0f;
+            if (m_Content == null)
+            {
+                return false;
+            }
+            RectTransform view = viewRect;
+            Rect viewBounds = view.rect;
+            Rect contentBounds = m_Content.rect;
+            viewMin = viewBounds.yMin;
+            viewSize = viewBounds.height;
+            contentMin = view.InverseTransformPoint(m_Content.position).y + contentBounds.yMin;
+            contentSize = contentBounds.height;
+            return true;
+        }
+    }
+}
