@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic (no rendering): the colour,
-// material and raycast flag of a UI element, its RectTransform and the Canvas above it.
+// material and raycast flag of a UI element, and its RectTransform.
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -68,12 +68,6 @@ namespace UnityEngine.UI
                 }
                 return m_RectTransform;
             }
-        }
-
-        /// <summary>The nearest Canvas at or above this object.</summary>
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
         }
 
         /// <summary>Sizes the RectTransform to the content's own size; the base has none.</summary>
