@@ -67,43 +67,6 @@ namespace UnityEngine.UI
         private GameObject m_Dropdown;
 
         public List<OptionData> options
-            {
-                get { return m_Options; }
-                set { m_Options = value; }
-            }
-        }
-
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int> { }
-
-        [SerializeField] private RectTransform m_Template;
-        [SerializeField] private Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
-        [SerializeField] private int m_Value;
-        [SerializeField] private OptionDataList m_Options = new OptionDataList();
-        [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        private GameObject m_Dropdown;
-
-        public RectTransform template
-        {
-            get { return m_Template; }
-            set { m_Template = value; }
-        }
-
-        public Text captionText
-        {
-            get { return m_CaptionText; }
-            set { m_CaptionText = value; RefreshShownValue(); }
-        }
-
-        public Image captionImage
-        {
-            get { return m_CaptionImage; }
-            set { m_CaptionImage = value; RefreshShownValue(); }
-        }
-
-        public List<OptionData> options
         {
             get { return m_Options.options; }
             set { m_Options.options = value; RefreshShownValue(); }
