@@ -1,0 +1,215 @@
+// Stand-in for DOTween's settings and sequence-building extensions
+// (DG.Tweening.TweenSettingsExtensions) and its control extensions (DG.Tweening.TweenExtensions).
+// Settings return the tween itself, so calls chain; the generic T keeps the caller's type.
+namespace DG.Tweening
+{
+    public static class TweenSettingsExtensions
+    {
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
+        {
+            if (t != null && t.active) t.autoKill = autoKillOnCompletion;
+            return t;
+        }
+
+        public static T SetId<T>(this T t, object id) where T : Tween
+        {
+            if (t != null && t.active) t.id = id;
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null && t.active) t.target = target;
+            return t;
+        }
+
+        /// <summary>Loops -1 = infinite. Has no effect once the tween has started.</summary>
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
+            t.loopType = loopType;
+            return t;
+        }
+
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            if (t != null && t.active) t.easeType = ease;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            t.delay = delay < 0f ? 0f : delay;
+            return t;
+        }
+
+        /// <summary>Relative: the end value is added to the start value.</summary>
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            t.isRelative = isRelative;
+            return t;
+        }
+
+        /// <summary>true: the tween runs on unscaled time (ignores Time.timeScale).</summary>
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            if (t != null && t.active) t.isIndependentUpdate = isIndependentUpdate;
+            return t;
+        }
+
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t != null && t.active) t.onStart = action;
+            return t;
+        }
+
+        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t != null && t.active) t.onPlay = action;
+            return t;
+        }
+
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t != null && t.active) t.onUpdate = action;
+            return t;
+        }
+
+        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t != null && t.active) t.onStepComplete = action;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t != null && t.active) t.onComplete = action;
+            return t;
+        }
+
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t != null && t.active) t.onKill = action;
+            return t;
+        }
+
+        /// <summary>Plays the tween from endValue to the current value; the target jumps there at once.</summary>
+        public static Tweener From(this Tweener t, bool isRelative = false)
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            t.isFrom = true;
+            t.isRelative = isRelative;
+            t.DoStartup();
+            t.Render(0f, 0, false);
+            return t;
+        }
+
+        #region Sequences
+
+        public static Sequence Append(this Sequence s, Tween t)
+        {
+            if (s != null) s.Append(t);
+            return s;
+        }
+
+        public static Sequence Prepend(this Sequence s, Tween t)
+        {
+            if (s != null) s.Prepend(t);
+            return s;
+        }
+
+        /// <summary>Inserts at the start time of the last tween added.</summary>
+        public static Sequence Join(this Sequence s, Tween t)
+        {
+            if (s != null) s.Join(t);
+            return s;
+        }
+
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
+        {
+            if (s != null) s.Insert(atPosition, t);
+            return s;
+        }
+
+        public static Sequence AppendInterval(this Sequence s, float interval)
+        {
+            if (s != null) s.AppendInterval(interval);
+            return s;
+        }
+
+        public static Sequence PrependInterval(this Sequence s, float interval)
+        {
+            if (s != null) s.PrependInterval(interval);
+            return s;
+        }
+
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
+        {
+            if (s != null) s.InsertCallback(s.Duration, callback);
+            return s;
+        }
+
+        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
+        {
+            if (s != null) s.InsertCallback(atPosition, callback);
+            return s;
+        }
+
+        #endregion
+    }
+
+    public static class TweenExtensions
+    {
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t != null && t.parent == null) t.Play();
+            return t;
+        }
+
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.parent == null) t.Pause();
+            return t;
+        }
+
+        public static void Restart(this Tween t)
+        {
+            if (t != null && t.parent == null) t.Restart();
+        }
+
+        public static void Rewind(this Tween t)
+        {
+            if (t != null && t.parent == null) t.Rewind();
+        }
+
+        public static void Complete(this Tween t)
+        {
+            if (t != null && t.parent == null) t.Complete();
+        }
+
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null && t.parent == null) t.Kill(complete);
+        }
+
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
+        public static bool IsPlaying(this Tween t)
+        {
+            return t != null && t.active && t.isPlaying && !t.isComplete;
+        }
+    }
+}
