@@ -10,7 +10,9 @@ using UnityEngine.UI;
 
 namespace Spine.Unity
 {
-    public class SkeletonDataAsset : ScriptableObject
+    // Spine-Unity's asset is a ScriptableObject; the engine stand-in has no ScriptableObject yet,
+    // so this one is a plain asset object.
+    public class SkeletonDataAsset : UnityEngine.Object
     {
         /// <summary>The Spine JSON export; a blank placeholder asset has none and gives empty data.</summary>
         public TextAsset skeletonJSON;
