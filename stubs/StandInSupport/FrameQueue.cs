@@ -1,0 +1,78 @@
+// Stand-in support, no vendor counterpart: the SDK stand-ins (BestHTTP, Unity IAP, AdMob, Facebook,
+// sign-in) deliver their callbacks through this queue, so they run on the frame loop (main thread)
+// as the real SDKs' callbacks do, never on a worker thread. A hidden DontDestroyOnLoad object
+// runs the queue from its Update.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace StandInSupport
+{
+    internal class FrameQueue : MonoBehaviour
+    {
+        private struct Entry
+        {
+            public float due;
+            public Action action;
+        }
+
+        private static readonly object _gate = new object();
+        private static readonly List<Entry> _entries = new List<Entry>();
+        private static FrameQueue _runner;
+        // Unscaled seconds the runner has counted; delays are measured on it.
+        private static float _clock;
+
+        /// <summary>
+        /// Makes sure the runner exists. Main thread only: call it where the SDK call is made,
+        /// before any worker thread posts.
+        /// </summary>
+        public static void EnsureRunner()
+        {
+            if (_runner != null) return;
+            GameObject go = new GameObject("StandInFrameQueue");
+            go.hideFlags = HideFlags.HideAndDontSave;
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            _runner = go.AddComponent<FrameQueue>();
+        }
+
+        /// <summary>Runs the action on a coming frame, after delaySeconds of unscaled time. Any thread.</summary>
+        public static void Post(Action action, float delaySeconds = 0f)
+        {
+            lock (_gate)
+            {
+                _entries.Add(new Entry { due = _clock + delaySeconds, action = action });
+            }
+        }
+
+        private void Update()
+        {
+            List<Action> ready = new List<Action>();
+            lock (_gate)
+            {
+                _clock += Time.unscaledDeltaTime;
+                for (int i = 0; i < _entries.Count; i++)
+                {
+                    if (_entries[i].due <= _clock)
+                    {
+                        ready.Add(_entries[i].action);
+                        _entries.RemoveAt(i);
+                        i--;
+                    }
+                }
+            }
+            // One failing callback is logged, as Unity logs an exception from a callback, and the
+            // others still run.
+            foreach (Action action in ready)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e.ToString());
+                }
+            }
+        }
+    }
+}
