@@ -49,7 +49,7 @@ namespace Mosframe
         {
             base.Awake();
             _scrollRect = GetComponent<ScrollRect>();
-            _viewportRect = GetComponent<RectTransform>();
+            _viewportRect = _scrollRect.viewport != null ? _scrollRect.viewport : (RectTransform)transform;
             _contentRect = _scrollRect.content;
             if (itemPrototype != null)
                 _itemSize = _direction == Direction.Vertical ? itemPrototype.rect.height : itemPrototype.rect.width;
