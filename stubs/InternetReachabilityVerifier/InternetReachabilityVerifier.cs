@@ -1,8 +1,9 @@
 // Stand-in for Internet Reachability Verifier (the Asset Store component, global
-// MonoBehaviour), as IRVManager.cs and MNNetwork.cs use it. The real one fetches a check URL; here
-// nothing from the code is ever called, and the network the game uses is this machine's, so the
-// check is plain: it passes when the component starts (status NetVerified) and again on
-// forceReverification. statusChangedDelegate is told each change of status.
+// MonoBehaviour), as IRVManager.cs and MNNetwork.cs use it. The real one also fetches a check URL;
+// here no host from the code is ever called, so the check is plain: the network is verified while
+// Application.internetReachability says it is reachable, checked from Start on every frame and
+// on forceReverification (Offline, with lastError, while it is not). statusChangedDelegate is told
+// each change of status.
 using System.Collections;
 using UnityEngine;
 
@@ -29,6 +30,11 @@ public class InternetReachabilityVerifier : MonoBehaviour
         Verify();
     }
 
+    void Update()
+    {
+        Verify();
+    }
+
     /// <summary>Runs the check again.</summary>
     public void forceReverification()
     {
@@ -44,6 +50,12 @@ public class InternetReachabilityVerifier : MonoBehaviour
 
     private void Verify()
     {
+        if (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            lastError = "internet not reachable";
+            SetStatus(Status.Offline);
+            return;
+        }
         SetStatus(Status.NetVerified);
     }
 

@@ -44,6 +44,17 @@ namespace StandInSupport
             }
         }
 
+        // The runner goes only when the world is torn down (it is kept across scene loads); what
+        // was still waiting belonged to that world.
+        private void OnDestroy()
+        {
+            if (_runner != this) return;
+            lock (_gate)
+            {
+                _entries.Clear();
+            }
+        }
+
         private void Update()
         {
             List<Action> ready = new List<Action>();
