@@ -16,6 +16,12 @@ namespace Facebook.Unity
     {
         public static bool IsInitialized { get; private set; }
 
+        // A fresh boot of the stand-in engine (EngineLoop.Reset) starts uninitialised.
+        static FB()
+        {
+            EngineLoop.Resetting += () => IsInitialized = false;
+        }
+
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             Init(null, null, true, true, true, false, true, authResponse, "en_US", onHideUnity, onInitComplete);

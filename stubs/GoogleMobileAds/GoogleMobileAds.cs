@@ -64,6 +64,12 @@ namespace GoogleMobileAds.Api
     {
         private static RewardBasedVideoAd _instance;
 
+        // A fresh boot of the stand-in engine (EngineLoop.Reset) starts with a fresh singleton.
+        static RewardBasedVideoAd()
+        {
+            EngineLoop.Resetting += () => _instance = null;
+        }
+
         public static RewardBasedVideoAd Instance
         {
             get

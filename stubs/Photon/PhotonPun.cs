@@ -34,5 +34,11 @@ namespace Photon.Pun
     {
         /// <summary>The pool PUN would instantiate and destroy networked objects through.</summary>
         public static IPunPrefabPool PrefabPool { get; set; }
+
+        // A fresh boot of the stand-in engine (EngineLoop.Reset) has no pool registered.
+        static PhotonNetwork()
+        {
+            EngineLoop.Resetting += () => PrefabPool = null;
+        }
     }
 }

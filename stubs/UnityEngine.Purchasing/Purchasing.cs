@@ -250,6 +250,19 @@ namespace UnityEngine.Purchasing
         private static string _nextReceipt;
         private static PurchaseFailureReason? _nextFailure;
 
+        // A fresh boot of the stand-in engine (EngineLoop.Reset) forgets a result set before it.
+        static StandInStore()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                lock (_gate)
+                {
+                    _nextReceipt = null;
+                    _nextFailure = null;
+                }
+            };
+        }
+
         /// <summary>Tests only: the next purchase is paid, and ProcessPurchase gets this receipt.</summary>
         public static void SetPurchaseResult(string receipt)
         {
