@@ -1,7 +1,8 @@
 // Stand-in for the publisher's own GDPR consent module (Dorteria.GDPR.PopupDorteriaGDPR), which is
 // not among the project's files; written from its callers (UILogo.GoTitle and
 // IRVManager.CheckCurrentNetStatus start it on the CheckLogo scene, PopupGuestMode.2.cs tears it
-// down with the other persistent managers before reloading CheckLogo). It is the start's consent
+// down with the other persistent managers before reloading CheckLogo, so it is an object of the
+// CheckLogo scene, kept across scenes). It is the start's consent
 // step: InitGDPR asks for consent once, shows a popup with an Agree button, keeps the answer in
 // PlayerPrefs, and then the start goes on to the Intro scene. With consent already kept, InitGDPR
 // goes on to Intro at once. Only the first InitGDPR of a CheckLogo visit counts (both callers call
@@ -17,43 +18,32 @@ namespace Dorteria.GDPR
         public const string ConsentKey = "DorteriaGDPRConsent";
         public const string NextScene = "Intro";
 
-        private static PopupDorteriaGDPR _instance;
-
         private GameObject _popup;
         private bool _started;
 
-        /// <summary>The one consent module, kept across scenes; made on first use if no scene holds it.</summary>
-        public static PopupDorteriaGDPR Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = Object.FindObjectOfType(typeof(PopupDorteriaGDPR)) as PopupDorteriaGDPR;
-                    if (_instance == null)
-                        _instance = new GameObject("PopupDorteriaGDPR").AddComponent<PopupDorteriaGDPR>();
-                }
-                return _instance;
-            }
-        }
+        /// <summary>
+        /// The one consent module, an object of the CheckLogo scene kept across scenes; null until
+        /// that scene has made it, and again once it is destroyed.
+        /// </summary>
+        public static PopupDorteriaGDPR Instance { get; private set; }
 
         void Awake()
         {
-            if (_instance != null && _instance != this)
+            if (Instance != null && Instance != this)
             {
                 DestroyImmediate(gameObject);
                 return;
             }
-            _instance = this;
+            Instance = this;
             DontDestroyOnLoad(gameObject);
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
 
         void OnDestroy()
         {
-            if (_instance != this) return;
+            if (Instance != this) return;
             SceneManager.sceneLoaded -= OnSceneLoaded;
-            _instance = null;
+            Instance = null;
         }
 
         /// <summary>Starts the consent step: the popup, or Intro straight away when consent is kept.</summary>
