@@ -104,7 +104,7 @@ public class ButtonHome : ButtonBase
         // True as soon as any in-progress dispatch has reached its duration.
         for(int i = 0; i < dispatchMission.Count; ++i)
         {
-            if(dispatchMission[i].State == (int)eMissionStatus.InProgress)
+            if(dispatchMission[i].State == (int)eDspchMissionType.Ing)
             {
                 int duration = dispatchMission[i].EndDate - dispatchMission[i].StartDate;
                 if (Util.GetUnixTime() - dispatchMission[i].StartDate >= duration)

@@ -21,7 +21,7 @@ public class CardBasic
 
     public int star = 0;
 
-    public eRace race;
+    public DeckFilterType race;
 
     public int summonCount = 0;
 
@@ -484,7 +484,7 @@ public class CardBasic
         {
             // Allies always take this path. In PvP enemies take it too, so both sides are built
             // the same way.
-            if (teamType == eTeamType.Ally || MNUserData.instance.InGameType == eInGameType.PvP)
+            if (teamType == eTeamType.My || MNUserData.instance.InGameType == eInGameType.PvP)
             {
                 // Strongpoints and enemies pass their own lv. Ally cards of any other type pass -1
                 // instead.
@@ -520,7 +520,7 @@ public class CardBasic
 
                 // Only allies refresh ability levels here. A null user record leaves the previous
                 // levels in place.
-                if (teamType == eTeamType.Ally)
+                if (teamType == eTeamType.My)
                 {
                     var userCardData = MNUserData.instance.GetUserCardData(MNUserData.instance.InGameType, index);
                     if (userCardData != null)
@@ -579,7 +579,7 @@ public class CardBasic
             // method runs again.
             CopyData(MNSpecData.instance.GetCardData(index));
 
-            if (teamType == eTeamType.Ally)
+            if (teamType == eTeamType.My)
             {
                 UserCardData userCardData = MNUserData.instance.GetUserCardData(MNUserData.instance.InGameType, index);
                 if (userCardData != null)

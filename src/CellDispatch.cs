@@ -84,7 +84,7 @@ public class CellDispatch : UIBehaviour, Mosframe.IDynamicScrollViewItem
 
             // Experience rewards are dropped from the popup once the user is at the level cap, so
             // a player at the cap never sees an experience reward.
-            if(type1 == eGoodsType.MEDAL_USER_EXP  &&
+            if(type1 == eGoodsType.Exp  &&
                 MNUserData.instance.level >= maxUserLevel)
                 continue;
 

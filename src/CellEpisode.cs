@@ -48,17 +48,17 @@ public class CellEpisode : MonoBehaviour
             // Races other than Human, Orc and Undead leave the sprite unchanged.
             switch (MNSpecData.instance.GetCardData(_specStageList[0].specStageData.enemyInfoList[0].cardType).race)
             {
-                case eRace.Human:
+                case DeckFilterType.Human:
                     {
                         _imgIcon.sprite = _sprOnIcon[0];
                         break;
                     }
-                case eRace.Orc:
+                case DeckFilterType.Orc:
                     {
                         _imgIcon.sprite = _sprOnIcon[1];
                         break;
                     }
-                case eRace.Undead:
+                case DeckFilterType.Undead:
                     {
                         _imgIcon.sprite = _sprOnIcon[2];
                         break;

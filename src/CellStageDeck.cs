@@ -27,7 +27,7 @@ public class CellStageDeck : MonoBehaviour
     public void OnClickButton()
     {
         MNUI.instance.OnActiveCanvas(eCanavs.PopupCardInfo, true, null);
-        if (_teamType == eTeamType.Player)
+        if (_teamType == eTeamType.My)
         {
             PopupCardInfo.instance.Init(MNUserData.instance.GetUserCardData(_cardBasic.index), eInGameType.Adventure, true, null, null);
         }

@@ -29,7 +29,7 @@ public class CharBase : CharCharacter
         _myStats.moveSpeed = 0.0f;
 
         if ((MNBattle.instance._stageData.specStageData.modeIdx == 1 && _teamTypeTemp == eTeamType.Enemy) ||
-            (MNBattle.instance._stageData.specStageData.modeIdx == 3 && _teamTypeTemp == eTeamType.Ally && MNBattle.instance._myBaseChar != this))
+            (MNBattle.instance._stageData.specStageData.modeIdx == 3 && _teamTypeTemp == eTeamType.My && MNBattle.instance._myBaseChar != this))
         {
             _skaGeneral.gameObject.SetActive(false);
             _skaUnitGeneral.gameObject.SetActive(true);

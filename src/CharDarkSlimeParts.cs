@@ -308,7 +308,7 @@ public class CharDarkSlimeParts : CharCharacter {
 
         List<CharCharacter> enemyList = null;
 
-        if (_teamType == eTeamType.MyTeam) {
+        if (_teamType == eTeamType.My) {
             enemyList = MNBattle.instance._enemyList;
         } else if (_teamType == eTeamType.Enemy) {
             enemyList = MNBattle.instance._myList;

@@ -43,7 +43,7 @@ public class CharDeathHunter : CharCharacter {
             bool check = false;
             List<CharCharacter> enemyList = null;
 
-            if (_teamType == eTeamType.MyTeam) {
+            if (_teamType == eTeamType.My) {
                 enemyList = MNBattle.instance._enemyList;
             } else if (_teamType == eTeamType.Enemy) {
                 enemyList = MNBattle.instance._myList;
@@ -64,7 +64,7 @@ public class CharDeathHunter : CharCharacter {
                             // Flying enemies closer than 2 units ahead are skipped, so the hunter
                             // keeps moving instead of stopping under them.
                             if (enemyList[i]._myStats.summonPos == eSummonPos.Flying &&
-                                ((_teamType == eTeamType.MyTeam && enemyX < _transform.position.x + 2) ||
+                                ((_teamType == eTeamType.My && enemyX < _transform.position.x + 2) ||
                                     (_teamType == eTeamType.Enemy && enemyX > _transform.position.x + 2))) {
                                 continue;
                             }
@@ -102,7 +102,7 @@ public class CharDeathHunter : CharCharacter {
         CharCharacter provTarget = null;
         List<CharCharacter> enemyList = null;
 
-        if (_teamType == eTeamType.MyTeam) {
+        if (_teamType == eTeamType.My) {
             enemyList = MNBattle.instance._enemyList;
         } else if (_teamType == eTeamType.Enemy) {
             enemyList = MNBattle.instance._myList;

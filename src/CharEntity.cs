@@ -11,7 +11,7 @@ using UnityEngine;
 public class CharEntity : MonoBehaviour
 {
 	//Stats
-    public eUnitSize _eUnitSize;
+    public eMapSize _eUnitSize;
     public eCard _eCard;
     public eState _myState;
 	public CardBasic _myStats;
@@ -144,7 +144,7 @@ public class CharEntity : MonoBehaviour
         // Awake records hp before Init copies spec data; Init records it again after the copy.
         _beforeHp = _myStats.hp;
 
-        if (eUnitSize.None != _eUnitSize)
+        if (eMapSize.None != _eUnitSize)
         {
             // The enum value indexes the GlobalNew tables, so they need an entry for every size
             // value.
@@ -326,17 +326,17 @@ public class CharEntity : MonoBehaviour
 
         if (_myStats.type == eUnitType.Unit && null != _myAnimation)
         {
-            if (eUnitSize.Small == _eUnitSize)
+            if (eMapSize.Small == _eUnitSize)
             {
                 // Star ratings start at 1, so star 1 reads index 0; a star of 0 or above the table
                 // length is out of range.
                 _myAnimation.transform.localScale = new Vector2(MNSpecData.instance._smallUnitSize[_myStats.star - 1], MNSpecData.instance._smallUnitSize[_myStats.star - 1]);
             }
-            else if (eUnitSize.Middle == _eUnitSize)
+            else if (eMapSize.Middle == _eUnitSize)
             {
                 _myAnimation.transform.localScale = new Vector2(MNSpecData.instance._middleUnitSize[_myStats.star - 1], MNSpecData.instance._middleUnitSize[_myStats.star - 1]);
             }
-            else if (eUnitSize.Large == _eUnitSize)
+            else if (eMapSize.Large == _eUnitSize)
             {
                 _myAnimation.transform.localScale = new Vector2(MNSpecData.instance._largeUnitSize[_myStats.star - 1], MNSpecData.instance._largeUnitSize[_myStats.star - 1]);
             }
@@ -539,7 +539,7 @@ public class CharEntity : MonoBehaviour
         var setCardCnt = 0;
         int totalCardCount;
 
-        if (eTeamType.Ally == teamType)
+        if (eTeamType.My == teamType)
         {
             var userDeckData = MNUserData.instance.GetUserDeckData();
 

@@ -127,7 +127,7 @@ public class CharGhosts : CharCharacter {
         bool check = false;
         List<CharCharacter> enemyList = null;
 
-        if (_teamType == eTeamType.MyTeam) {
+        if (_teamType == eTeamType.My) {
             enemyList = MNBattle.instance._enemyList;
         } else if (_teamType == eTeamType.Enemy) {
             enemyList = MNBattle.instance._myList;

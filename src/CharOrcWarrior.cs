@@ -93,7 +93,7 @@ public class CharOrcWarrior : CharCharacter
     {
         List<CharCharacter> targets = null;
 
-        if (_teamType == eTeamType.Me)
+        if (_teamType == eTeamType.My)
             targets = MNBattle.instance._enemyList;
         else if (_teamType == eTeamType.Enemy)
             targets = MNBattle.instance._myList;
@@ -163,7 +163,7 @@ public class CharOrcWarrior : CharCharacter
     {
         List<CharCharacter> targets = null;
 
-        if (_teamType == eTeamType.Me)
+        if (_teamType == eTeamType.My)
             targets = MNBattle.instance._enemyList;
         else if (_teamType == eTeamType.Enemy)
             targets = MNBattle.instance._myList;

@@ -175,7 +175,7 @@ public class CharPaladin : CharCharacter
         // multiplied.
         List<CharCharacter> targets = null;
 
-        if (_teamType == eTeamType.Me) targets = MNBattle.instance._myList;
+        if (_teamType == eTeamType.My) targets = MNBattle.instance._myList;
         else if (_teamType == eTeamType.Enemy) targets = MNBattle.instance._enemyList;
 
         for (int i = 0; i < targets.Count; ++i)

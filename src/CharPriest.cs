@@ -29,7 +29,7 @@ public class CharPriest : CharCharacter
 
 		//상대방 찾아서 힐. 아군일 경우
 		List<CharCharacter> TargetList = null;
-		if(_teamType == eTeamType.Player)
+		if(_teamType == eTeamType.My)
 		{TargetList = MNBattle.instance._myList;}
 		else if(_teamType == eTeamType.Enemy)
 		{TargetList = MNBattle.instance._enemyList;}
@@ -154,7 +154,7 @@ public class CharPriest : CharCharacter
 	{
 		//상대방 찾아서 힐. 아군일 경우
 		List<CharCharacter> TargetList = null;
-		if(_teamType == eTeamType.Player)
+		if(_teamType == eTeamType.My)
 		{TargetList = MNBattle.instance._myList;}
 		else if(_teamType == eTeamType.Enemy)
 		{TargetList = MNBattle.instance._enemyList;}
@@ -174,7 +174,7 @@ public class CharPriest : CharCharacter
 
 
 				//거리체크(힐 대상 히트테스트)
-				if(healTarget.HitTest(TargetList[i], _myStats.SkPer4, true, _teamTypeTemp != eTeamType.Player ? eTeamType.Player : eTeamType.Enemy))
+				if(healTarget.HitTest(TargetList[i], _myStats.SkPer4, true, _teamTypeTemp != eTeamType.My ? eTeamType.My : eTeamType.Enemy))
 				{
 					//포지션 타입에 따라 타겟팅 가능 & 불가능 판단하도록 한다.
 					if(TargetList[i]._myStats.type == eUnitType.Unit && TargetList[i]._myStats.summonPos == eSummonPos.Ground || (TargetList[i]._myStats.summonPos == eSummonPos.Flying
@@ -225,7 +225,7 @@ public class CharPriest : CharCharacter
 
 		//Attack로직으로 포핸들 변경
 		List<CharCharacter> TargetList = null;
-		if(_teamType == eTeamType.Player)
+		if(_teamType == eTeamType.My)
 		{TargetList = MNBattle.instance._enemyList;}
 		else if(_teamType == eTeamType.Enemy)
 		{TargetList = MNBattle.instance._myList;}

@@ -49,7 +49,7 @@ public class CharReaper : CharCharacter
 
         System.Collections.Generic.List<CharCharacter> targets = null;
 
-        if (_teamType == eTeamType.Me)
+        if (_teamType == eTeamType.My)
             targets = MNBattle.instance._enemyList;
         else if (_teamType == eTeamType.Enemy)
             targets = MNBattle.instance._myList;

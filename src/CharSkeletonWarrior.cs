@@ -121,7 +121,7 @@ public class CharSkeletonWarrior : CharCharacter
         {
             MNBattle.instance._enemyList.Remove(this);
         }
-        else if (_teamType == eTeamType.Mine)
+        else if (_teamType == eTeamType.My)
         {
             MNBattle.instance._myList.Remove(this);
         }
@@ -159,7 +159,7 @@ public class CharSkeletonWarrior : CharCharacter
                 {
                     MNBattle.instance._enemyList.Add(this);
                 }
-                else if (_teamType == eTeamType.Mine)
+                else if (_teamType == eTeamType.My)
                 {
                     MNBattle.instance._myList.Add(this);
                 }

@@ -117,9 +117,9 @@ public class CharSkillCC : MonoBehaviour
             ParticleScaleEdit particleScaleEdit = _goFxProtected.GetComponent<ParticleScaleEdit>();
             if (particleScaleEdit != null)
             {
-                if (_charCharacter._eUnitSize == eUnitSize.Large) particleScaleEdit.Init(1.2f);
-                if (_charCharacter._eUnitSize == eUnitSize.Middle) particleScaleEdit.Init(1.0f);
-                if (_charCharacter._eUnitSize == eUnitSize.Small) particleScaleEdit.Init(0.7f);
+                if (_charCharacter._eUnitSize == eMapSize.Large) particleScaleEdit.Init(1.2f);
+                if (_charCharacter._eUnitSize == eMapSize.Middle) particleScaleEdit.Init(1.0f);
+                if (_charCharacter._eUnitSize == eMapSize.Small) particleScaleEdit.Init(0.7f);
             }
 
             FXHealShield fxHealShield = _goFxProtected.GetComponent<FXHealShield>();
@@ -210,7 +210,7 @@ public class CharSkillCC : MonoBehaviour
             // past its own team's spawn x.
             _endPos = new Vector3(_charCharacter.transform.position.x - (ccData._value * _charCharacter._direction), _charCharacter.transform.position.y, _charCharacter.transform.position.z);
 
-            if (_charCharacter._teamType == eTeamType.Mine)
+            if (_charCharacter._teamType == eTeamType.My)
                 _endPos.x = Mathf.Max(_endPos.x, MNBattle.instance._mySpawnPos.position.x);
 
             if (_charCharacter._teamType == eTeamType.Enemy)
@@ -252,9 +252,9 @@ public class CharSkillCC : MonoBehaviour
                         _fxStun.transform.SetParent(_charCharacter._myAnimation.transform);
                         _fxStun.transform.localPosition = new Vector3(0f, 0f, 0f);
 
-                        if (_charCharacter._eUnitSize == eUnitSize.Small) _fxStun.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-                        else if (_charCharacter._eUnitSize == eUnitSize.Middle) _fxStun.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-                        else if (_charCharacter._eUnitSize == eUnitSize.Large) _fxStun.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
+                        if (_charCharacter._eUnitSize == eMapSize.Small) _fxStun.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+                        else if (_charCharacter._eUnitSize == eMapSize.Middle) _fxStun.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                        else if (_charCharacter._eUnitSize == eMapSize.Large) _fxStun.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
                     }
                 }
                 else if (_stunData._stunType == eStunType.Lightning)
@@ -324,9 +324,9 @@ public class CharSkillCC : MonoBehaviour
                     GameObject goFX = MNObjectPool.Instance.PopFromPool("FX_Freezing_Damege");
                     goFX.transform.SetParent(_charCharacter.transform);
                     goFX.transform.localPosition = new Vector3(0f, 0f, 0f);
-                    if (_charCharacter._eUnitSize == eUnitSize.Small) goFX.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-                    else if (_charCharacter._eUnitSize == eUnitSize.Middle) goFX.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-                    else if (_charCharacter._eUnitSize == eUnitSize.Large) goFX.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
+                    if (_charCharacter._eUnitSize == eMapSize.Small) goFX.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+                    else if (_charCharacter._eUnitSize == eMapSize.Middle) goFX.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                    else if (_charCharacter._eUnitSize == eMapSize.Large) goFX.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
 
                     _charCharacter.SetSpineColor(Color.white);
                 }
@@ -766,7 +766,7 @@ public class CharSkillCC : MonoBehaviour
         }
 
         //원래 팀이 먼 적팀이면 아군을 유혹
-        ChangeTeam(_originalTeam == eTeamType.Mine ? eTeamType.Enemy : eTeamType.Mine);
+        ChangeTeam(_originalTeam == eTeamType.My ? eTeamType.Enemy : eTeamType.My);
         _charCharacter.SetAnimation(eState.Move);
 
         float pastTime = 0;
@@ -1328,7 +1328,7 @@ public class CharSkillCC : MonoBehaviour
             _charCharacter._teamType = toBeTeamType;
         }
 
-        if (toBeTeamType == eTeamType.Mine)
+        if (toBeTeamType == eTeamType.My)
         {
             MNBattle.instance._enemyList.Remove(_charCharacter);
             if (_charCharacter._myState != eState.Death) MNBattle.instance._myList.Add(_charCharacter);

@@ -97,7 +97,7 @@ public class CharTaurenSlayer : CharCharacter
 			return;
 		}
 		List<CharCharacter> charCharacter = null;
-		if (_teamType == eTeamType.Ally)
+		if (_teamType == eTeamType.My)
 		{
 			charCharacter = MNBattle.instance._enemyList;
 		}
@@ -141,7 +141,7 @@ public class CharTaurenSlayer : CharCharacter
 			// Hits already taken by ProvokAttack count toward attackMaxCount.
 			int num = ProvokAttack();
 			List<CharCharacter> charCharacter = null;
-			if (_teamType == eTeamType.Ally)
+			if (_teamType == eTeamType.My)
 			{
 				charCharacter = MNBattle.instance._enemyList;
 			}

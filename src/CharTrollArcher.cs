@@ -70,7 +70,7 @@ public class CharTrollArcher : CharCharacter
 		{
 			bool result = false;
 			List<CharCharacter> charCharacter = null;
-			if (_teamType == eTeamType.Ally)
+			if (_teamType == eTeamType.My)
 			{
 				charCharacter = MNBattle.instance._enemyList;
 			}
@@ -85,7 +85,7 @@ public class CharTrollArcher : CharCharacter
 					float num = ((!(charCharacter[i]._centerPos != null)) ? charCharacter[i]._transform.position.x : charCharacter[i]._centerPos.position.x);
 					// For flyers, an Ally skips any whose x is below its own x + 2. An Enemy skips
 					// any whose x is above its own x + 2.
-					if (charCharacter[i]._myStats.summonPos != eSummonPos.Flying || ((_teamType != eTeamType.Ally || !(num < _transform.position.x + 2f)) && (_teamType != eTeamType.Enemy || !(num > _transform.position.x + 2f))))
+					if (charCharacter[i]._myStats.summonPos != eSummonPos.Flying || ((_teamType != eTeamType.My || !(num < _transform.position.x + 2f)) && (_teamType != eTeamType.Enemy || !(num > _transform.position.x + 2f))))
 					{
 						result = true;
 						break;
@@ -100,7 +100,7 @@ public class CharTrollArcher : CharCharacter
 	private void ShootBombArrow()
 	{
 		List<CharCharacter> charCharacter = null;
-		if (_teamType == eTeamType.Ally)
+		if (_teamType == eTeamType.My)
 		{
 			charCharacter = MNBattle.instance._enemyList;
 		}

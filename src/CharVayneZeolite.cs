@@ -114,7 +114,7 @@ public class CharVayneZeolite : CharCharacter
         {
             _tsEffectRoot.localScale = new Vector3(-1, 1, 1);
         }
-        else if (_teamType == eTeamType.Allay)
+        else if (_teamType == eTeamType.My)
         {
             _tsEffectRoot.localScale = new Vector3(1, 1, 1);
         }
@@ -145,7 +145,7 @@ public class CharVayneZeolite : CharCharacter
 
         _protected = true;
 
-        if (_teamType == eTeamType.Allay)
+        if (_teamType == eTeamType.My)
             MNBattle.instance._addVayneUnitSummonRange = _vayneData.IptZone;
 
         else if (_teamType == eTeamType.Enemy)
@@ -237,7 +237,7 @@ public class CharVayneZeolite : CharCharacter
 
         // The extra deployment range is set to 0 right away, while base.Death runs a second later
         // after the death effect.
-        if (_teamType == eTeamType.Allay)
+        if (_teamType == eTeamType.My)
             MNBattle.instance._addVayneUnitSummonRange = 0;
 
         else if (_teamType == eTeamType.Enemy)

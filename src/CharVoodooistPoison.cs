@@ -136,7 +136,7 @@ public class CharVoodooistPoison : CharCharacter
 	private void CheckSlow()
 	{
 		List<CharCharacter> charCharacter = null;
-		if (_teamType == eTeamType.Ally)
+		if (_teamType == eTeamType.My)
 		{
 			charCharacter = MNBattle.instance._enemyList;
 		}
@@ -215,7 +215,7 @@ public class CharVoodooistPoison : CharCharacter
 	public override int Attack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null, float addAttackRange = 0f)
 	{
 		List<CharCharacter> charCharacter = null;
-		if (_teamType == eTeamType.Ally)
+		if (_teamType == eTeamType.My)
 		{
 			charCharacter = MNBattle.instance._enemyList;
 		}

@@ -148,7 +148,7 @@ public class CharWarlockPoison : CharCharacter
     private void CheckSlow()
     {
         List<CharCharacter> list = null;
-        if (_teamType == eTeamType.Player)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }
@@ -237,7 +237,7 @@ public class CharWarlockPoison : CharCharacter
         ccData._type    = eCCType.Intoxication;
 
         List<CharCharacter> list = null;
-        if (_teamType == eTeamType.Player)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }
@@ -289,7 +289,7 @@ public class CharWarlockPoison : CharCharacter
     {
         int attackedTargetCount = 0;    // 얘가 최대 타겟 수 이하여야함
         List<CharCharacter> list = null;
-        if (_teamType == eTeamType.Player)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }

@@ -136,7 +136,7 @@ public class CvsBattleMapTool : MonoBehaviour {
         _mapIdx = 0;
         // Only the "my" side takes the singleton and finds its enemy counterpart; on the enemy
         // instance _enemyTool stays as assigned in the inspector.
-        if (teamType == eTeamType.my)
+        if (teamType == eTeamType.My)
         {
             instance = this;
             _enemyTool = _cvsEnemyMapTool.GetComponent<CvsBattleMapTool>();
@@ -328,7 +328,7 @@ public class CvsBattleMapTool : MonoBehaviour {
         if(!havePlayerUnit)
             return false;
 
-        if(teamType == eTeamType.my){
+        if(teamType == eTeamType.My){
             MNUserData.instance._userDeckList.Clear();
             MNUserData.instance._userCardDataDic.Clear();
             MNUserData.instance._userCardDataList.Clear();
@@ -355,7 +355,7 @@ public class CvsBattleMapTool : MonoBehaviour {
             // entries as slotted cards.
             _lvCellList[i].lvCellData.cardType = cell.cardData.eCard;
 
-            if(teamType == eTeamType.my){
+            if(teamType == eTeamType.My){
                 UserCardData cardData = new UserCardData();
                 cardData.card_idx = cell.cardData.index;
                 cardData.race = (int)cell.cardData.race;
@@ -376,7 +376,7 @@ public class CvsBattleMapTool : MonoBehaviour {
             }
 		}
 
-        if(teamType == eTeamType.my)
+        if(teamType == eTeamType.My)
             MNUserData.instance._userDeckList.Add(_myDeck);
             
         LocalSaveDeckData();

@@ -405,7 +405,7 @@ public class CvsDeck : FullScreen
     public void RefreshScroll()
     {
         List<UIDeckCardParam> list =
-            _deckCardDic.Values.Where(x => false == IsFilteredByRaceToggle((eUnitType)x._userCardData.type, (eRace)x._userCardData.race)).ToList();
+            _deckCardDic.Values.Where(x => false == IsFilteredByRaceToggle((eUnitType)x._userCardData.type, (DeckFilterType)x._userCardData.race)).ToList();
         _scrollView.SetDataSource(list);
     }
     
@@ -791,28 +791,28 @@ public class CvsDeck : FullScreen
     /// Returns true when a card should be hidden. With the Common filter, only Magic cards of the
     /// Common race are shown. Common units stay hidden.
     /// </summary>
-    bool IsFilteredByRaceToggle(eUnitType unitType, eRace racType)
+    bool IsFilteredByRaceToggle(eUnitType unitType, DeckFilterType racType)
     {
         if (DeckFilterType.None == _filterType)
             return false;
 
-        if (eRace.Human == racType && DeckFilterType.Human == _filterType)
+        if (DeckFilterType.Human == racType && DeckFilterType.Human == _filterType)
         {
             return false;
         }
-        else if (eRace.Orc == racType && DeckFilterType.Orc == _filterType)
+        else if (DeckFilterType.Orc == racType && DeckFilterType.Orc == _filterType)
         {
             return false;
         }
-        else if (eRace.Undead == racType && DeckFilterType.Undead == _filterType)
+        else if (DeckFilterType.Undead == racType && DeckFilterType.Undead == _filterType)
         {
             return false;
         }
-        else if (eRace.Elf == racType && DeckFilterType.Elf == _filterType)
+        else if (DeckFilterType.Elf == racType && DeckFilterType.Elf == _filterType)
         {
             return false;
         }
-        else if (eRace.Common == racType && DeckFilterType.Common == _filterType && eUnitType.Magic == unitType)
+        else if (DeckFilterType.Common == racType && DeckFilterType.Common == _filterType && eUnitType.Magic == unitType)
         {
             return false;
         }
@@ -1069,7 +1069,7 @@ public class CvsDeck : FullScreen
     public List<UIDeckCardParam> GetDeckCardList()
     {
         // Same race filter as RefreshScroll, so callers see the list exactly as it is shown.
-        return _deckCardDic.Values.Where(x => false == IsFilteredByRaceToggle((eUnitType)x._userCardData.type, (eRace)x._userCardData.race)).ToList();
+        return _deckCardDic.Values.Where(x => false == IsFilteredByRaceToggle((eUnitType)x._userCardData.type, (DeckFilterType)x._userCardData.race)).ToList();
     }
 
     public UIDeckCardParam GetDeckCardParam(int cardIndex)

@@ -4,10 +4,12 @@ using UnityEngine.UI;
 
 
 /// <summary>
-/// Values start at 1, so 0 matches no goods type, and 9 is unused between WS and Exp.
+/// NONE is 0, the empty slot of a reward list (a dispatch reward type of 0); the goods codes start
+/// at 1, and 9 is unused between WS and Exp.
 /// </summary>
 public enum eGoodsType
 {
+    NONE = 0,
     Gold = 1,       //골드
     Jewel = 2,      //보석
     Energy = 3,     //에너지
@@ -22,6 +24,7 @@ public enum eGoodsType
     HeroCard = 13,      //Hero 카드 추출
     LegendCard = 14,    //Legend 카드 추출
     ArenaTicket = 15,   //아레나 티켓 추출
+    Charm = 16,
     /// <summary>
     /// None and the two empty slots sit at 1000 to 1002, far above the real goods codes.
     /// </summary>

@@ -60,13 +60,13 @@ public class DispatchCondition : MonoBehaviour
         {
             case 1:
                 _cardRankBg.gameObject.SetActive(true);
-                // conditionValue is a 1-based rank: 1 maps to RANK_NORMAL and text id 209.
-                _cardRankBg.color = MNColor.instance.GetColor((ColorType)(ColorType.RANK_NORMAL + (conditionValue - 1)));
+                // conditionValue is a 1-based rank: 1 maps to Normal and text id 209.
+                _cardRankBg.color = MNColor.instance.GetColor((ColorType)(ColorType.Normal + (conditionValue - 1)));
                 _cardRank.text = MNSpecData.instance.GetText(209 + conditionValue - 1);
                 break;
             case 2:
                 _cardRaceObject.SetActive(true);
-                _cardRace.text = MNSpecData.instance.GetText(((eRace)conditionValue).ToString());
+                _cardRace.text = MNSpecData.instance.GetText(((DeckFilterType)conditionValue).ToString());
                 break;
             case 3:
                 _cardLvObject.SetActive(true);

@@ -10,7 +10,7 @@ public class DispatchNotiIcon : NotiIconBase
     public override void Refresh()
     {
         UserAirShipData upgradeData = MNUserData.instance.userDispatchData.result.user_airship;
-        if (upgradeData != null && upgradeData.state == (int)AIRSHIP_UPGRADE_STATE.UPGRADE)
+        if (upgradeData != null && upgradeData.state == (int)eAirShipState.Upgrading)
         {
             // 업그레이드 타입일때
             int needTime = upgradeData.upgrade_end - upgradeData.upgrade_start;

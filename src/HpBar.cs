@@ -83,7 +83,7 @@ public class HpBar : MonoBehaviour {
 			_sprGrade.sprite = MNRes.instance.GetStarSprite(charChar._myStats.star - 1);
 		}
 
-		if (_charEntity._teamType == eTeamType.MySide)
+		if (_charEntity._teamType == eTeamType.My)
 		{
 			_sprHpBar.sprite = _sprMyHpBar;
 			_sprHpBar2.color = Util.ReplaceColor(246f, 142f, 20f, 255f);

@@ -510,7 +510,7 @@ public class MNMapTool : MonoBehaviour
 
         for (int i = 0; i < CvsBattleMapTool.instance._enemyTool._lvCellDataList.Count; i++)
         {
-            if (CvsBattleMapTool.instance._enemyTool._lvCellDataList[i].cardType != eCardType.NONE)
+            if (CvsBattleMapTool.instance._enemyTool._lvCellDataList[i].cardType != eCard.None)
                 tmpList.Add(CvsBattleMapTool.instance._enemyTool._lvCellDataList[i]);
         }
 

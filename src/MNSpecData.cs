@@ -431,7 +431,7 @@ public class MNSpecData : MonoBehaviour
         }
         else                                                    //    그 이후는 고유의 Pack 등급에서 카드 추출 
         {
-            if (cPackIdx < eChallCardShufflePack.rank1 || cPackIdx > eChallCardShufflePack.rank5)
+            if (cPackIdx < eChallCardShufflePack.Round2 || cPackIdx > eChallCardShufflePack.Round6)
             {
                 return null;
             }

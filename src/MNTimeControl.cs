@@ -2,18 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public enum TimeType
-{
-    Now,
-    Energy,
-    Common,     // Used for countdown reset, such as an event, rolling batch, daily event
-    ShopSpecial,
-    ShopHotDeal,
-    ShopDailyDeal,
-    ChallengeReset,
-    Connect
-}
-
 public class MNTimeControl : MonoBehaviour
 {
     public static MNTimeControl instance;

@@ -23,7 +23,7 @@ public class MNUnitBehaviour : MonoBehaviour
         // A shooter of any team other than Player or Enemy leaves the list null, and the loop then
         // throws.
         List<CharCharacter> list = null;
-        if (charCharacter._teamType == eTeamType.Player)
+        if (charCharacter._teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }
@@ -106,7 +106,7 @@ public class MNUnitBehaviour : MonoBehaviour
         // A zero or negative arrow count still fires one arrow.
         int arrowCntTemp = arrowCnt <= 0 ? 1 : arrowCnt;
         List<CharCharacter> targetList = null;
-        if (charCharacter._teamType == eTeamType.Player)
+        if (charCharacter._teamType == eTeamType.My)
             targetList = MNBattle.instance._enemyList;
         else if (charCharacter._teamType == eTeamType.Enemy)
             targetList = MNBattle.instance._myList;
@@ -131,7 +131,7 @@ public class MNUnitBehaviour : MonoBehaviour
                             // Only targets ahead of the shooter are taken: at equal or greater x
                             // for the player side, at equal or smaller x for the enemy side.
                             // Distance is measured on x alone.
-                            if (charCharacter._teamType == eTeamType.Player && TargetPos < charCharacter._transform.position.x)
+                            if (charCharacter._teamType == eTeamType.My && TargetPos < charCharacter._transform.position.x)
                                 continue;
                             if (charCharacter._teamType == eTeamType.Enemy && TargetPos > charCharacter._transform.position.x)
                                 continue;
@@ -256,7 +256,7 @@ public class MNUnitBehaviour : MonoBehaviour
         else
         {
             List<CharCharacter> targetList = null;
-            if (charCharacter._teamType == eTeamType.Player)
+            if (charCharacter._teamType == eTeamType.My)
                 targetList = MNBattle.instance._enemyList;
             else if (charCharacter._teamType == eTeamType.Enemy)
                 targetList = MNBattle.instance._myList;

@@ -43,7 +43,7 @@ public class PaladinHammer : CharCharacter  // 정상적인 캐릭터로는 동�
         }
 
         System.Collections.Generic.List<CharCharacter> list = null;
-        if (_teamType == eTeamType.Player)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }

@@ -286,10 +286,10 @@ public class PopupCardInfo : Popup
         // star is 1-based, so rank tab 0 means star 1.
         _curStatInfo.star = index + 1;
         // The gauge view shows DEFENCE stats, and every other view shows OFFENCE stats.
-        _curStatInfo.RefreshMergeStatsUI(_bGaugeActive?eTeamType.DEFENCE:eTeamType.OFFENCE);
+        _curStatInfo.RefreshMergeStatsUI(_bGaugeActive?eTeamType.My:eTeamType.Enemy);
         if (_curStatInfo.type == eUnitType.General)
         {
-            _curStatTowerInfo.RefreshMergeStatsUI(_bGaugeActive ? eTeamType.DEFENCE : eTeamType.OFFENCE);
+            _curStatTowerInfo.RefreshMergeStatsUI(_bGaugeActive ? eTeamType.My : eTeamType.Enemy);
         }
 
         for (int i = 0; i < rankToggles.Length; i++)
@@ -355,7 +355,7 @@ public class PopupCardInfo : Popup
         string _raceName = string.Empty;
 
         // Common-race cards show their trait name in place of a race.
-        _raceName = _curStatInfo.race == eRace.Common ? MNSpecData.instance.GetText(TRAIT + _cardData.trait.ToString()) : MNSpecData.instance.GetText(_cardData.race.ToString());
+        _raceName = _curStatInfo.race == DeckFilterType.Common ? MNSpecData.instance.GetText(TRAIT + _cardData.trait.ToString()) : MNSpecData.instance.GetText(_cardData.race.ToString());
         _txtCharRace.text = _raceName;
         _txtCharName.text = MNSpecData.instance.GetText(_cardData.eCard.ToString());
         _txtCharDescription.text = Util.GetCardDesc(_curStatInfo);
@@ -389,7 +389,7 @@ public class PopupCardInfo : Popup
 
         // In Deck mode only the dispatch deck is checked. Otherwise every saved deck is checked,
         // both its slots and its general.
-        if (CvsDeck.instance != null && CvsDeck.instance._mode == eCvsDeckMode.Deck)
+        if (CvsDeck.instance != null && CvsDeck.instance._mode == DeckMode.BattleDeck)
         {
             //출전 유닛 리스트
             _isInDeck &= !MNUserData.instance._userDispatchDeck.Contains(_userCardData.card_idx);
@@ -635,7 +635,7 @@ public class PopupCardInfo : Popup
             }
             else
             {
-                if(CvsDeck.instance._mode != eCvsDeckMode.Deck)
+                if(CvsDeck.instance._mode != DeckMode.BattleDeck)
                 {
                     _btnNext.gameObject.SetActive(false);
                     _btnPrev.gameObject.SetActive(false);
@@ -772,7 +772,7 @@ public class PopupCardInfo : Popup
     {
         _upgradedStatInfo.CopyDataCompletely(GetProperStatInfo());
         _upgradedStatInfo.lv++;
-        _upgradedStatInfo.RefreshMergeStatsUI(_bGaugeActive ? eTeamType.DEFENCE : eTeamType.OFFENCE);
+        _upgradedStatInfo.RefreshMergeStatsUI(_bGaugeActive ? eTeamType.My : eTeamType.Enemy);
 
         _statInfoContainer.ShowAdditStatText();
     }
@@ -786,7 +786,7 @@ public class PopupCardInfo : Popup
         _upgradedStatInfo.CopyDataCompletely(GetProperStatInfo());
         _upgradedStatInfo.UserAbilLv1 = _curStatInfo.UserAbilLv1 + abil1Point;
         _upgradedStatInfo.UserAbilLv2 = _curStatInfo.UserAbilLv2 + abil2Point;
-        _upgradedStatInfo.RefreshMergeStatsUI(_bGaugeActive ? eTeamType.DEFENCE : eTeamType.OFFENCE);
+        _upgradedStatInfo.RefreshMergeStatsUI(_bGaugeActive ? eTeamType.My : eTeamType.Enemy);
     }
 
     public void OnAbilResetClick()

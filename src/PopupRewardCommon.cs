@@ -243,8 +243,8 @@ public class PopupRewardCommon : Popup
                 if (  rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.Gold
                    || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.Jewel
                    || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.ArenaTicket
-                   || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.Wstone
-                   || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.StarWstone
+                   || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.WS
+                   || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.StarWS
                    || rewardBoxCommonList[idx].ItemTypeIdx == (int)eGoodsType.Charm)
                 {
                     if (dicDispRewardBox.ContainsKey((eGoodsType)rewardBoxCommonList[idx].ItemTypeIdx) == false)
@@ -369,7 +369,7 @@ public class PopupRewardCommon : Popup
                 //튜토리얼에서는 microVC 로 체크하지 않고 FTUE 이벤트로 체크하므로 이렇게 처리함.
                 if((int)eTutorialStep.GetReward == MNAppEvent.instance.GetFirstTimeStep())
                 {
-                    MNAppEvent.instance.FirstTimeUserExperiece_SendEvent(MNAppEvent.ftueEvent_06_2Tutorial4_2, eTutorialStep.ClosePopupReward);
+                    MNAppEvent.instance.FirstTimeUserExperiece_SendEvent(MNAppEvent.ftueEvent_06_2Tutorial4_2, (int)eTutorialStep.ClosePopupReward);
                 }
             }
         }

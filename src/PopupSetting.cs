@@ -316,7 +316,7 @@ public class PopupSetting : Popup
         }
 
         // 설정 버튼들 색 변경
-        for (int i = 0; i < (int)PopupSettingItemType.End; i++)
+        for (int i = 0; i < (int)PopupSettingItemType.MAX; i++)
         {
             if (_settingKey.ContainsKey((PopupSettingItemType)i))
             {

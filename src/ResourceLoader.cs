@@ -279,7 +279,7 @@ public class ResourceLoader : MonoBehaviour
         }
 
         if (result != -1)
-            return LoadSprite((SpriteName)(result + (int)SpriteName.reward_gold0));
+            return LoadSprite((SpriteName)(result + (int)SpriteName.reward_coin00));
         else
             return null;
     }

@@ -269,9 +269,9 @@ public class RewardItem : MonoBehaviour
                     _rank = CData.rank;
 
                     // The sprite enum is offset by rank. With cardRank_1 at rank r1, a card of
-                    // rank r1 + 2 gets UI_popup_reward_back_card_normal + 2. This relies on the
+                    // rank r1 + 2 gets UI_popup_reward_back_normalcard + 2. This relies on the
                     // rank sprites being listed in order after the normal one.
-                    _middleBackground.sprite = ResourceLoader.LoadSprite(SpriteName.UI_popup_reward_back_card_normal - (int)eCardRank.cardRank_1 + CData.rank);
+                    _middleBackground.sprite = ResourceLoader.LoadSprite(SpriteName.UI_popup_reward_back_normalcard - (int)eCardRank.cardRank_1 + CData.rank);
                     _middleBackground.rectTransform.sizeDelta = new Vector2(110f, 107f);
                     _goodsIcon.sprite = MNRes.instance.GetThumSprite(CData.eCard.ToString() + "_s");
                     _goodsIcon.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
@@ -410,7 +410,7 @@ public class RewardItem : MonoBehaviour
                 {
                     _rank = CData.rank;
 
-                    _middleBackground.sprite = ResourceLoader.LoadSprite(SpriteName.UI_popup_reward_back_card_normal - (int)eCardRank.cardRank_1 + CData.rank);
+                    _middleBackground.sprite = ResourceLoader.LoadSprite(SpriteName.UI_popup_reward_back_normalcard - (int)eCardRank.cardRank_1 + CData.rank);
                     _middleBackground.rectTransform.sizeDelta = new Vector2(110f, 107f);
                     _goodsIcon.sprite = MNRes.instance.GetThumSprite(CData.eCard.ToString() + "_s");
                     _goodsIcon.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);

@@ -36,7 +36,7 @@ public class TutorialData
     /// Only index and sequence are required. Each Vector2 left out defaults to (0, 0), and
     /// timeScale defaults to 1, which leaves game speed unchanged.
     /// </summary>
-    public TutorialData(int index, int sequence, Vector2 maskPos = default(Vector2), MaskType maskType = MaskType.Rect, Vector2 maskSize = default(Vector2), Vector2 maskAdjustVec = default, float timeScale = 1.0f, GameObject targetObj = null, TutorialTargetType tutorialTargetType = TutorialTargetType.UI, bool isForceGoNext = false, string desc = "", TutorialDescPlace descPlace = TutorialDescPlace.Bottom, ArrowDirection arrowDirection = ArrowDirection.None, Vector2 arrowPos = default(Vector2), GameObject arrowTargetObj = null, Vector2 arrowAdjustVec = default, Vector2 arrowRelativeMoveVec = default, float waitTick = 0, bool descContinue = false, bool touchAllArea = false, System.Action onTutorialEndCB = null)
+    public TutorialData(int index, int sequence, Vector2 maskPos = default(Vector2), MaskType maskType = MaskType.Rect, Vector2 maskSize = default(Vector2), Vector2 maskAdjustVec = default, float timeScale = 1.0f, GameObject targetObj = null, TutorialTargetType tutorialTargetType = TutorialTargetType.UI, bool isForceGoNext = false, string desc = "", TutorialDescPlace descPlace = TutorialDescPlace.BOTTOM, ArrowDirection arrowDirection = ArrowDirection.None, Vector2 arrowPos = default(Vector2), GameObject arrowTargetObj = null, Vector2 arrowAdjustVec = default, Vector2 arrowRelativeMoveVec = default, float waitTick = 0, bool descContinue = false, bool touchAllArea = false, System.Action onTutorialEndCB = null)
     {
         this.index = index;
         this.sequence = sequence;

@@ -49,7 +49,15 @@ using UnityEngine;
         FailGoal,
         ShopArenaTicket,
         /// <summary>
-        /// The other colours run 0 to 25; Blank is set apart at 99, leaving room for 73 more.
+        /// Dispatch mission rarity 1 to 4, read as DISPATCH_RANK1 + rarity - 1, so the four must
+        /// stay consecutive.
+        /// </summary>
+        DISPATCH_RANK1,
+        DISPATCH_RANK2,
+        DISPATCH_RANK3,
+        DISPATCH_RANK4,
+        /// <summary>
+        /// The other colours run 0 to 29; Blank is set apart at 99, leaving room for 69 more.
         /// </summary>
         Blank = 99
     }
@@ -358,6 +366,12 @@ using UnityEngine;
         img_popup_reward_board,
         UI_icon_deck,
         img_icon_dispatch,
+        img_icon_reward_coin,
+        img_icon_reward_jewel,
+        img_icon_reward_energy,
+        img_icon_reward_doubler,
+        img_icon_reward_stone,
+        img_icon_reward_wstone,
     }
 
     public enum ConvertCase
@@ -502,6 +516,7 @@ using UnityEngine;
         ShopDailyDeal,      //데일리숍
         ChallengeReset,     //일일도전퀘스트 리셋 시간
         Connect,            //네트워크 연결
+        TwoDay,             //도전 이틀 제한 (ChallengeRoundSetting)
     }
 
     public enum DeckMode
@@ -735,11 +750,12 @@ using UnityEngine;
         #region ETC TYPE
 
         /// <summary>
-        /// Starts at 1: WaitingForYou2 is 2, DispatchMissionComplete 3 and AirshipUpgradeCompelte
-        /// 4; 0 matches no notification.
+        /// NONE is 0 and matches no notification; WaitingForYou1 is 1, WaitingForYou2 2,
+        /// DispatchMissionComplete 3 and AirshipUpgradeCompelte 4.
         /// </summary>
         public enum LNtype
         {
+            NONE = 0,
             WaitingForYou1 = 1,
             WaitingForYou2,
             DispatchMissionComplete,
@@ -1054,3 +1070,422 @@ using UnityEngine;
             Wait,       // 대기중
             Ing,        // 임무 진행중
         }
+
+    #region 전투 유닛
+    /// <summary>
+    /// My is 0 and Enemy 1: UISkillInfoContainer casts (isEnemy ? 1 : 0). None is a unit with no
+    /// team yet (or hidden), skipped by the target scans.
+    /// </summary>
+    public enum eTeamType
+    {
+        My,
+        Enemy,
+        None,
+    }
+
+    /// <summary>
+    /// CharCharacter.SetAnimation plays _myState.ToString() as the Spine animation name, so each
+    /// name must match the animation in the skeleton data exactly (`start` is lower-case).
+    /// </summary>
+    public enum eState
+    {
+        None,
+        Idle,
+        Move,
+        Move2,
+        MoveStart,
+        MoveEnd,
+        MoveAttack,
+        MoveAttack2,
+        Run,
+        Attack,
+        Attack2,
+        AttackAdd,
+        Attack_start,
+        Attack_loop,
+        Attack_end,
+        Attack2_start,
+        Attack2_loop,
+        Attack2_end,
+        Delay,
+        DelayAfter,
+        Heal,
+        Skill,
+        Skill01,
+        Skill02,
+        Stun,
+        Death,
+        Death_01_loop,
+        Death_02,
+        Death_02_Boom,
+        Revival_Loop,
+        Stone_Loop,
+        start,
+    }
+
+    public enum eSummonPos
+    {
+        Ground,
+        Flying,
+        All,
+        Object,
+    }
+
+    /// <summary>
+    /// Cast from the server's card type, which the code also compares with CardType
+    /// (UIMyDeck: type == (int)CardType.General), so the shared names keep CardType's numbers.
+    /// Projectile is no server type; it sits past CardType.CommonSkill (6).
+    /// </summary>
+    public enum eUnitType
+    {
+        None = 0,
+        Unit = 1,
+        Magic = 2,
+        Object = 3,
+        General = 4,
+        Strongpoint = 5,
+        Projectile = 7,
+    }
+
+    /// <summary>
+    /// Cast from the server's Trait; 0 means "any trait" in the challenge card rows and the trait
+    /// icons are read at trait - 1, so values start at 1.
+    /// </summary>
+    public enum eUnitTrait
+    {
+        Melee = 1,
+        Ranged = 2,
+        Tanker = 3,
+        Magic = 4,
+        Booster = 5,
+        Castle = 6,
+    }
+
+    public enum eStunType
+    {
+        Lightning,
+        Star,
+        Freezing,
+    }
+
+    public enum eTestMode
+    {
+        None,
+        EditMode,
+        RecodingPlay,
+        PlayMode,
+        Stop,
+    }
+
+    /// <summary>
+    /// Order of the switch in UIStatInfoCell; the inspector arrays of UIStatInfoContainer store
+    /// these as integers.
+    /// </summary>
+    public enum eStatType
+    {
+        HP,
+        AttackToTower,
+        AttackDamage,
+        AttackHeal,
+        AttackSpeed,
+        MoveSpeed,
+        Target,
+        AttackRange,
+        SummonTime,
+        SummonRange,
+        TargetCount,
+        UnitCount,
+        CriticalDamage,
+        CriticalRate,
+        CastingSpeed,
+        CastingDuration,
+        EffectiveArea,
+    }
+
+    /// <summary>
+    /// Returned as an int index of the ability icon (CardBasic.GetLvAbilMgIcon).
+    /// </summary>
+    public enum eSpriteAbilityIcon
+    {
+        att,
+        cri,
+        hp,
+    }
+
+    /// <summary>
+    /// Card rank 1 to 4 (Normal, Rare, Hero, Legend).
+    /// </summary>
+    public enum eCardRank
+    {
+        cardRank_1 = 1,
+        cardRank_2 = 2,
+        cardRank_3 = 3,
+        cardRank_4 = 4,
+    }
+    #endregion
+
+    #region 상점 / 재화
+    /// <summary>
+    /// CvsShop keys its sections (eShopType)(index + 1), and MNNetwork reads section_1 to
+    /// section_9 in this order, then section_disable.
+    /// </summary>
+    public enum eShopType
+    {
+        SEC_SPECIAL = 1,
+        SEC_HOT = 2,
+        SEC_DAILY = 3,
+        SEC_STNDOUBLE = 4,
+        SEC_BOX = 5,
+        SEC_JEWEL = 6,
+        SEC_GOLD = 7,
+        SEC_ENERGY = 8,
+        SEC_ARENATICKET = 9,
+        SEC_DISABLE = 10,
+    }
+
+    /// <summary>
+    /// Index into CvsWstone's two start positions and stone cells.
+    /// </summary>
+    public enum eWstoneType
+    {
+        Wstone = 0,
+        StarWstone = 1,
+    }
+
+    public enum eTicketType
+    {
+        Heart,
+        Energy,
+    }
+
+    /// <summary>
+    /// Box item idx as the server sends it in a message (the shop's box indices 101 to 105).
+    /// </summary>
+    public enum eIdx
+    {
+        Box_Value_Iron = 101,
+        Box_Value_Steel = 102,
+        Box_Value_Gold = 103,
+        Box_Value_Dia = 104,
+        Box_Value_Event = 105,
+    }
+
+    /// <summary>
+    /// The state argument of ResourceLoader.LoadBoxPartSprite: 0 bottom, 1 top, 2 top opened.
+    /// </summary>
+    public enum eBoxPartType
+    {
+        Bottom = 0,
+        Top = 1,
+        TopOpened = 2,
+    }
+
+    /// <summary>
+    /// Sent to AppsFlyer as its name.
+    /// </summary>
+    public enum eSceneType
+    {
+        ON_SHOP,
+    }
+    #endregion
+
+    #region 서버
+    public enum eServerPick
+    {
+        Live,
+        Dev,
+        STAGING,
+    }
+
+    public enum eServerAlertType
+    {
+        NONE,
+        ERROR,
+        NOTICE,
+        UPDATE,
+        RESTART,
+        MAINTENANCE,
+        WORKING,
+        INVALIDPACKAGE,
+    }
+
+    /// <summary>
+    /// The server's daily quest Idx, cast directly to this enum. The all-clear quest is 99 (its
+    /// QType is 99 too).
+    /// </summary>
+    public enum eDQType
+    {
+        None = 0,
+        StageClear = 1,
+        BossStageClear = 2,
+        QuickClear = 3,
+        KillMonster = 4,
+        MagicMaster = 5,
+        SummonTier1 = 6,
+        SummonTier2 = 7,
+        SummonTier3 = 8,
+        UseHeroSkill = 9,
+        UseGold = 10,
+        WSCreate = 11,
+        WSMerge = 12,
+        WSMergeTier3 = 13,
+        BuyShopItem = 14,
+        PutBoxSlot = 15,
+        OpenBox = 16,
+        GetCardInBox = 17,
+        ClearDeckDefense = 18,
+        ClearDeckFly = 19,
+        ClearDeckHero = 20,
+        ClearDeckLegend = 21,
+        ClearDeckMelee = 22,
+        ClearDeckRange = 23,
+        ClearTier1 = 24,
+        ClearTier2 = 25,
+        ClearTier3 = 26,
+        AllClear = 99,
+    }
+
+    /// <summary>
+    /// The access reward state the server sends: 1 while rewards are still being earned, 2 once
+    /// every reward is received.
+    /// </summary>
+    public enum eAccessRewardState
+    {
+        Completed = 1,
+        Receive = 2,
+    }
+
+    /// <summary>
+    /// Arena tier; Dragon is the top tier, 13.
+    /// </summary>
+    public enum eArenaTier
+    {
+        Dragon = 13,
+    }
+
+    /// <summary>
+    /// Dispatch mission State as the server sends it: 0 open, 1 in progress, 2 finished.
+    /// </summary>
+    public enum DISPATCH_STATE
+    {
+        START = 1,
+        FINISH = 2,
+    }
+
+    /// <summary>
+    /// Index into UIDispatchDeck._stateColor.
+    /// </summary>
+    public enum eStartButtonState
+    {
+        Able,
+        Disabled,
+        Stop,
+    }
+
+    /// <summary>
+    /// Read as text-table ids, GetText((int)eText.X). The code shows no id for them, so they keep
+    /// declaration order and the text table must hold these texts under the same numbers.
+    /// </summary>
+    public enum eText
+    {
+        Txt_DispatchCell_1,
+        Txt_DispatchCell_3,
+        Txt_DispatchCell_4,
+        DispatchCell_2,
+        DispatchCell_3,
+        DeckEditInfo,
+    }
+
+    public enum eTxtType
+    {
+    }
+    #endregion
+
+    #region 튜토리얼
+    public enum eTutorialPass
+    {
+        ON,
+    }
+
+    /// <summary>
+    /// First-time-experience steps as MNAppEvent stores them: 13 is sent when the w-stone tutorial
+    /// 4-1 starts, 14 when its reward popup closes.
+    /// </summary>
+    public enum eTutorialStep
+    {
+        GetReward = 13,
+        ClosePopupReward = 14,
+    }
+
+    public enum TutorialTargetType
+    {
+        UI,
+    }
+
+    public enum TutorialDescPlace
+    {
+        NONE,
+        TOP,
+        CENTER,
+        BOTTOM,
+    }
+
+    public enum ArrowDirection
+    {
+        None,
+        Down,
+    }
+
+    public enum ArrowOrientation
+    {
+        ToTop,
+    }
+
+    public enum MaskType
+    {
+        Auto,
+        Rect,
+        Circle,
+        RoundRect,
+    }
+    #endregion
+
+    #region 에피소드
+    /// <summary>
+    /// Values are the box sprite indices of ResourceLoader.LoadBoxPartSprite: 1, 3 and 9 the star
+    /// chests, 2 and 4 the bonus box, 5 to 8 the normal, hard, extreme and master boxes.
+    /// UIEpisodeRewardBox reads 5 to 8 as the all-clear rewards.
+    /// </summary>
+    public enum EpisodeRewardType
+    {
+        Star1 = 1,
+        Bonus = 2,
+        Star2 = 3,
+        BossClear = 4,
+        AllClear1 = 5,
+        AllClear2 = 6,
+        AllClear3 = 7,
+        AllClear4 = 8,
+        Star3 = 9,
+    }
+
+    public enum RewardState
+    {
+        Disable,
+        Enable,
+        Rewarded,
+    }
+
+    public enum LevelBallType
+    {
+        Normal,
+        Bonus,
+    }
+
+    public enum LevelBallState
+    {
+        Lock,
+        Opened,
+        Cleared,
+    }
+    #endregion

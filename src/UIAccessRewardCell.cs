@@ -122,7 +122,7 @@ public class UIAccessRewardCell : ButtonBase
         _imgIconMiddleBG.gameObject.SetActive(true);
         // Rank is 1-based while the background lookup is 0-based, so rank 1 uses entry 0.
         _imgIconMiddleBG.sprite = MNRes.instance.GetRateBgSmall(card.rank - 1);
-        _imgBG.sprite = ResourceLoader.LoadSprite(SpriteName.UI_popup_reward_back_9 + (card.rank - 1));
+        _imgBG.sprite = ResourceLoader.LoadSprite(SpriteName.UI_popup_reward_back_normalcard + (card.rank - 1));
 
         UserCardData userCardInfo = new UserCardData();
         userCardInfo.card_idx = card.index;

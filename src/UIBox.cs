@@ -295,9 +295,3 @@ public class UIBox : MonoBehaviour
 
     }
 }
-
-public enum UIBoxType
-{
-    Normal = 0,
-    Refresh = 1,
-}

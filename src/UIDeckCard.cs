@@ -291,7 +291,7 @@ public class UIDeckCard : MonoBehaviour, ICardAnimator
                     _haveMask.Init(true, specCard.oepnLv, true, true);
                 }
                 // A busy state blocks selection; None or a missing param counts as free.
-                if (_cardStateParam != null && _cardStateParam._cardState != CardStateType.None)
+                if (_cardStateParam != null && _cardStateParam._cardState != CardState.None)
                 {
                     _btn.enabled = false;
 

@@ -49,7 +49,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
     private void Update()
     {
         // _missionData stays null until RefreSlotList succeeds, and this line throws until then.
-        if (_missionData.State == (int)eMissionState.Wait)
+        if (_missionData.State == (int)eDspchMissionType.Ing)
         {
             // Remaining seconds equal the total duration minus the time already elapsed since
             // start. For a start of 1000, an end of 4600 and a current time of 2000, the result is
@@ -237,7 +237,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         _dispatchThumb.sprite = _dispatchSprites[_missionData.ImgIdx - 1];
         // A running mission gets its countdown from Update, so only missions that are not waiting
         // show the full duration here.
-        if (_missionData.State != (int)eMissionState.Wait)
+        if (_missionData.State != (int)eDspchMissionType.Ing)
             _dispatchRemainTime.text = Util.GetReplaceTimeFullDay2(_missionData.DisTime);
         // Slots are grown or shrunk here to match DisCCnt before any card is placed, because the
         // loop below indexes both lists by position.
@@ -319,7 +319,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
 
             // Abandoning only applies to a running mission; OnClickStart opens the give-up popup
             // in that state.
-            if (isGiveUp && _missionData.State == (int)eMissionState.Wait)
+            if (isGiveUp && _missionData.State == (int)eDspchMissionType.Ing)
             {
                 OnClickStart();
             }
@@ -351,7 +351,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         if (PopupCardInfo.instance == null || PopupCardInfo.instance.isActiveAndEnabled == false || PopupCardInfo.instance.GetCanvasActive() == false)
             MNUI.instance.OnActiveCanvas(eCanavs.PopupCardInfo);
 
-        if (_missionData.State == (int)eMissionState.NoStarted)
+        if (_missionData.State == (int)eDspchMissionType.Wait)
         {
             PopupCardInfo.instance.Init(MNUserData.instance.GetUserCardData(cardData.card_idx), eInGameType.Adventure, true, null, OnClickSlotCardRemove);
         }
@@ -512,7 +512,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
             return;
         }
 
-        if (_missionData.State == (int)eMissionState.NoStarted)
+        if (_missionData.State == (int)eDspchMissionType.Wait)
         {
             _startBtnText.text = MNSpecData.instance.GetText("START");
 
@@ -529,7 +529,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
                 _startBtnBg.color = _stateColor[(int)eStartButtonState.Disabled];
             }
         }
-        else if(_missionData.State == (int)eMissionState.Wait)
+        else if(_missionData.State == (int)eDspchMissionType.Ing)
         {
             _startBtn.interactable = true;
             _startBtnText.text = MNSpecData.instance.GetText("STOP");
@@ -548,7 +548,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         if (_missionData == null)
             return;
 
-        if (_missionData.State == (int)eMissionState.NoStarted)
+        if (_missionData.State == (int)eDspchMissionType.Wait)
         {
             // The server request goes out only with a full deck; the slot array sent includes
             // every slot, empty ones included.
@@ -559,7 +559,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
             // The request is queued first and then the queue is flushed, so it is sent right away.
             MNNetwork.instance.SendFirstPacketInProtocolQueue();
         }
-        else if (_missionData.State == (int)eMissionState.Wait)
+        else if (_missionData.State == (int)eDspchMissionType.Ing)
         {
             var popup = MNUI.instance.OnActiveCanvas(eCanavs.PopupDispatchGiveup) as PopupDispatchGiveup;
             if (null != popup)
@@ -601,7 +601,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         if (_missionData == null)
             return true;
 
-        return _missionData.State != (int)eMissionState.NoStarted;
+        return _missionData.State != (int)eDspchMissionType.Wait;
     }
 
     public bool IsAbleToEquip(UserCardData userCardData)
@@ -613,15 +613,15 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         // while race must match exactly.
         switch (_missionData.DisType)
         {
-            case (int)eConditionType.Rarity:
+            case (int)eDeckSlotCondition.Rank:
                 if (userCardData.rank >= _missionData.DisIdx)
                     return true;
                 break;
-            case (int)eConditionType.Race:
+            case (int)eDeckSlotCondition.Race:
                 if (userCardData.race == _missionData.DisIdx)
                     return true;
                 break;
-            case (int)eConditionType.Level:
+            case (int)eDeckSlotCondition.Level:
                 if (userCardData.level >= _missionData.DisIdx)
                     return true;
                 break;

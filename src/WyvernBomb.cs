@@ -112,7 +112,7 @@ public class WyvernBomb : CharCharacter
     {
         int attackedTargetCount = 0;
         System.Collections.Generic.List<CharCharacter> list = null;
-        if (_teamType == eTeamType.Player)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }
