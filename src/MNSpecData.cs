@@ -66,7 +66,7 @@ public class MNSpecData : MonoBehaviour
 
     public List<string> _inappPdtNameList = new List<string>();
 
-    public RefreshProductInfo _refreshProductInfo = new RefreshProductInfo();
+    public RefreshGoodsCardInfo _refreshProductInfo = new RefreshGoodsCardInfo();
     // Item Info Start
     public Dictionary<int, SpecRewardBoxInfo> _specRewardBoxInfoDic = new Dictionary<int, SpecRewardBoxInfo>();
     public List<SpecRewardBoxInfo> _specRewardBoxInfoList = new List<SpecRewardBoxInfo>();

@@ -436,24 +436,6 @@ public class MNUserData : MonoBehaviour {
 	#endregion
 
 	#region ==> 특태 도전
-	public class UserChallengeInfo
-	{
-		public int _indexCurrent = 0;
-		public int _roundPlaying = 0;
-		public int _stageliveCoin = 0;
-		public int _stageliveEnegry = 0;
-		public int _stagepassPoint = 0;
-		public byte _challangeState_Badge;	// 특태 배지 (HTP 매뉴 최상위 우측 굴뚝 새기)
-
-		public void clear()
-		{
-			_indexCurrent = 0;
-			_roundPlaying = 0;
-			_stageliveCoin = 0;
-			_stageliveEnegry = 0;
-			_stagepassPoint = 0;
-		}
-	}
 	public UserChallengeInfo _challengeInfo = new UserChallengeInfo();
 	public List<SpecChallengeRound> _challengeRoundList = new List<SpecChallengeRound>();
 	public List<ChallengeShuffleCard> _challengeShuffleCardList = new List<ChallengeShuffleCard>();	// 셔핑된 카드

@@ -36,6 +36,32 @@ public class PacketCommonGoods
     public int use_arena_ticket;
 }
 
+/// <summary>
+/// Fields every reply carries beside its result; MNNetwork.CallBack_Result reads them from each
+/// reply before the command's own handler runs.
+/// </summary>
+[Serializable]
+public class PacketDataBase
+{
+    public bool success;
+    /// <summary>
+    /// Positive on a failed request.
+    /// </summary>
+    public int error_code;
+    /// <summary>
+    /// Server unix time; 0 means the reply carried none.
+    /// </summary>
+    public int utc_time;
+    public int expire_time;
+    public int msg_count;
+    public byte cl_badge;
+    /// <summary>
+    /// 1 raises the maintenance alert after the reply is handled.
+    /// </summary>
+    public int state;
+    public PacketCommonGoods common_goods;
+}
+
 [Serializable]
 public class PacketDataGameVersion
 {

@@ -235,10 +235,29 @@ public class RefreshGoodsCardInfo
 {
     public PacketCommonGoods goodsDt = null;
     public PacketDataAddCardItem add_card = null;
+    /// <summary>
+    /// Purchase limit the last game_buy_payment reply gave for the bought product.
+    /// </summary>
+    public int MaxCnt;
     public void SetData(PacketCommonGoods packetGoods, PacketDataAddCardItem packetCard)
     {
         goodsDt = packetGoods;
         add_card = packetCard;
+    }
+
+    public void SetData(PacketDataMessageReceive packet)
+    {
+        SetData(packet.common_goods, packet.result.add_card);
+    }
+
+    public void SetData(PacketDataBuyProduct packet)
+    {
+        SetData(packet.common_goods, packet.result.add_card);
+    }
+
+    public void SetData(PacketDataChallengeBuyPayment packet)
+    {
+        SetData(packet.common_goods, packet.result.add_card);
     }
 }
 
