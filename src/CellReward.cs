@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Stage;
 
 
 public class CellReward : MonoBehaviour

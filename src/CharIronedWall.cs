@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Functions;
 using Spine;
 using Spine.Unity;
 

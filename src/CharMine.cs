@@ -3,7 +3,6 @@ using System.Collections;
 using DG.Tweening;
 using MovementEffects;
 using UnityEngine;
-using Functions;
 using Spine;
 using Spine.Unity;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using DG.Tweening;
 using Spine;
-using Stage;
 
 /// <summary>
 /// Monk that starts hidden with its team set to None, so enemy scans that skip None units ignore

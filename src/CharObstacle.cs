@@ -1,5 +1,4 @@
 using UnityEngine;
-using Functions;
 using DG.Tweening;
 
 public class CharObstacle : CharCharacter

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MC;
 using UnityEngine;
 using DG.Tweening;
 using Spine.Unity;

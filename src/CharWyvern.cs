@@ -4,7 +4,6 @@ using MovementEffects;
 using UnityEngine;
 using UnityEngine.UI;
 using Spine;
-using Functions;
 
 public class CharWyvern : CharCharacter
 {

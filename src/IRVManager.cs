@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Dorteria.GDPR;
 using UnityEngine.UI;
-using AsNum;
 
 public class IRVManager : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine.UI;
 using UnityEngine;
-using InfinityScroll;
 using Mosframe;
 
 /// <summary>

@@ -1,13 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DorteRia;
 using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Facebook.Unity;
 using Firebase.Auth;
-using DorteRia.PopupSystem;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DorteRia;
-using DorteRia.PopupSystem;
 
 /// <summary>
 /// Adds nothing to the base popup behaviour.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using DorteRia.PopupSystem;
 
 /// <summary>
 /// Item detail and purchase popup. Init must run before Buy, because OnClickBuy reads _shopInfo.

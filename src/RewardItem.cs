@@ -1,5 +1,4 @@
 using DG.Tweening;
-using MNCommonData;
 using UnityEngine;
 using UnityEngine.UI;
 

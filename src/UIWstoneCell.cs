@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using System;
-using Quest;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UIWstoneCell : MonoBehaviour
 {

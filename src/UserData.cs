@@ -1,5 +1,4 @@
 using System;
-using Stores;
 using UnityEngine;
 
 /// <summary>
