@@ -30,7 +30,7 @@ public class CharArcherArrow : CharCharacter
         // Copies the inspector CC data into a private instance so a flight never changes the
         // shared template.
         _ccData.CopyData(_ccCopyData);
-        _myState = CharCharacter.eState.Move;
+        _myState = eState.Move;
         // Enemy arrows mirror on X so the sprite points toward the player side.
         if (_teamType == eTeamType.Enemy)
             _transform.localScale = new Vector2(Mathf.Abs(_transform.localScale.x) * -1, _transform.localScale.y);
