@@ -235,7 +235,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         _dispatchTitleBg.color = MNColor.instance.GetColor((ColorType)(4 + (_missionData.DisRarity - 1)));
         // ImgIdx counts from 1; an index of 0 or one past the sprite array length would throw.
         _dispatchThumb.sprite = _dispatchSprites[_missionData.ImgIdx - 1];
-        // A running mission gets its countdown from Update, so only missions that are not waiting
+        // A running mission gets its countdown from Update, so only missions that are not in progress
         // show the full duration here.
         if (_missionData.State != (int)eDspchMissionType.Ing)
             _dispatchRemainTime.text = Util.GetReplaceTimeFullDay2(_missionData.DisTime);
