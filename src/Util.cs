@@ -367,8 +367,6 @@ public static class Util
     /// </summary>
     public static float GetSummonRange(eTeamType teamType, CardData cardData)
     {
-        if (cardData == null)
-            return 0f;
         CardBasic spec = MNSpecData.instance.GetCardData(cardData._eCard);
         if (spec == null || spec.summonRange == 0f)
             return 0f;
@@ -391,14 +389,16 @@ public static class Util
     }
 
     /// <summary>
-    /// Orthographic size that fits a width given in map units (hundredths of a world unit) across
-    /// the screen: half the world width divided by the screen aspect.
+    /// Orthographic size that shows halfWidth map units (hundredths of a world unit) on each side
+    /// of the camera centre. Maps run from -mapSize to +mapSize around the centre, so callers pass
+    /// a map size plus the margin they want; the size is that half width in world units over the
+    /// screen aspect.
     /// </summary>
-    public static float GetCameraSize(float width)
+    public static float GetCameraSize(float halfWidth)
     {
         float aspect = (Screen.height > 0) ? (float)Screen.width / (float)Screen.height : 1f;
         if (aspect <= 0f) aspect = 1f;
-        return width * 0.01f * 0.5f / aspect;
+        return halfWidth * 0.01f / aspect;
     }
 
     /// <summary>
