@@ -402,12 +402,12 @@ public static class Util
     }
 
     /// <summary>
-    /// Scroll content width for a map: the map plus the area kept behind the bases, the same
-    /// width the battle camera fits.
+    /// Full scrollable width of a map in map units: it runs from -mapSize to +mapSize, with the
+    /// area kept behind each base added on both sides.
     /// </summary>
     public static float GetScrollMapSize(float mapSize)
     {
-        return mapSize + GlobalNew.BASE_BACK_AREA;
+        return (mapSize + GlobalNew.BASE_BACK_AREA) * 2f;
     }
 
     /// <summary>
