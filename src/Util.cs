@@ -110,11 +110,12 @@ public static class Util
     }
 
     /// <summary>
-    /// Today's local date as yyyyMMdd, e.g. 20261213, for once-a-day checks.
+    /// Today's date as yyyyMMdd, e.g. 20261213, for once-a-day checks: server time (GetUnixTime)
+    /// in the device's time zone, so later days always give larger ids.
     /// </summary>
     public static int GetDayIdValue()
     {
-        DateTime now = DateTime.Now;
+        DateTime now = UnixTimeToDateTime(GetUnixTime()).ToLocalTime();
         return now.Year * 10000 + now.Month * 100 + now.Day;
     }
 
