@@ -95,6 +95,108 @@ public partial class ArenaStart : MonoBehaviour
 {
 	private int _tempCauid;
 
+	/// <summary>
+	/// The AI opponent's deck for the player's arena tier, as ArenaUserData.SetDeckData reads it:
+	/// entry 0 is the general (the player's own general at the tier's general level, spec_deck_ap
+	/// GLv), then one entry for each card of the player's deck with that card's rank. Each card's
+	/// level is the one whose power (spec_card_ap) comes nearest to an equal share of the tier's
+	/// deck power (DPw) left after the general.
+	/// </summary>
+	public List<ArenaDeckSearchData> GetAICardList()
+	{
+		List<ArenaDeckSearchData> searchDataList = new List<ArenaDeckSearchData>();
+		UserDeckData userDeckData = MNUserData.instance.GetUserDeckData();
+		int tier = MNUserData.instance._arenaMyInfo.result.pve_info.tier;
+		PacketDataSpecPveDeckApResult deckAp = MNUserData.instance._spec_deck_ap.result.Find(x => x.Tier == tier);
+
+		ArenaDeckSearchData general = new ArenaDeckSearchData();
+		general.idx = userDeckData.general_idx;
+		general.rank = MNSpecData.instance.GetCardData(userDeckData.general_idx).rank;
+		if (deckAp != null)
+		{
+			general.lv = deckAp.GLv;
+		}
+		else
+		{
+			UserCardData userGeneral = MNUserData.instance.GetUserCardData(userDeckData.general_idx);
+			general.lv = userGeneral != null ? userGeneral.level : 1;
+		}
+		searchDataList.Add(general);
+
+		int slotCount = userDeckData.slotList.Count;
+		int sharePower = 0;
+		if (deckAp != null && slotCount > 0)
+		{
+			sharePower = (deckAp.DPw - GetCardPower(general.rank, general.lv)) / slotCount;
+		}
+
+		for (int i = 0; i < slotCount; i++)
+		{
+			CardBasic card = MNSpecData.instance.GetCardData(userDeckData.slotList[i]);
+			if (card == null)
+				continue;
+
+			ArenaDeckSearchData data = new ArenaDeckSearchData();
+			data.rank = card.rank;
+			if (deckAp != null)
+			{
+				data.lv = GetLevelForPower(card.rank, sharePower);
+			}
+			else
+			{
+				UserCardData userCard = MNUserData.instance.GetUserCardData(userDeckData.slotList[i]);
+				data.lv = userCard != null ? userCard.level : 1;
+			}
+			searchDataList.Add(data);
+		}
+
+		return searchDataList;
+	}
+
+	/// <summary>
+	/// A card's power at a level from spec_card_ap, by rank 1 to 4 (Normal, Rare, Epic, Legend).
+	/// </summary>
+	private int GetCardPower(int rank, int lv)
+	{
+		PacketDataSpecPveCardApResult row = MNUserData.instance._spec_card_ap.result.Find(x => x.Level == lv);
+		if (row == null)
+			return 0;
+
+		return GetCardPower(rank, row);
+	}
+
+	private int GetCardPower(int rank, PacketDataSpecPveCardApResult row)
+	{
+		switch (rank)
+		{
+			case 1: return row.Normal;
+			case 2: return row.Rare;
+			case 3: return row.Epic;
+			case 4: return row.Legend;
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// The spec_card_ap level whose power for the rank is nearest to the given power.
+	/// </summary>
+	private int GetLevelForPower(int rank, int power)
+	{
+		int bestLv = 1;
+		int bestGap = int.MaxValue;
+		List<PacketDataSpecPveCardApResult> rows = MNUserData.instance._spec_card_ap.result;
+		for (int i = 0; i < rows.Count; i++)
+		{
+			int gap = Mathf.Abs(GetCardPower(rank, rows[i]) - power);
+			if (gap < bestGap)
+			{
+				bestGap = gap;
+				bestLv = rows[i].Level;
+			}
+		}
+		return bestLv;
+	}
+
 	private void Awake()
 	{
 	}

@@ -6,6 +6,14 @@ using UnityEngine.UI;
 
 public partial class BtnTouching : MonoBehaviour, IPointerDownHandler, IPointerExitHandler, IPointerClickHandler
 {
+    // Held down, the button repeats its click after _waitTime seconds, once every _updateTime.
+    public float _waitTime = 0.5f;
+    public float _updateTime = 0.1f;
+
+    Button _btn;
+    float _time = 0;
+    int _cnt = 0;
+
     void Awake()
     {
         _btn = GetComponent<Button>();

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class CMDontDestroyOnLoad : MonoBehaviour
 {
+    public static CMDontDestroyOnLoad instance;
+
     void Awake()
     {
         // Keeps only the first copy. Any later copy is destroyed at once while instance is set.
@@ -11,6 +13,7 @@ public partial class CMDontDestroyOnLoad : MonoBehaviour
             return;
         }
 
+        instance = this;
         DontDestroyOnLoad(gameObject); //이녀석은 파괴하지 마세요
     }
 }

@@ -77,6 +77,13 @@ public class CardBasic
     public int Abty1 = 0;
     public int Abty2 = 0;
 
+    /// <summary>
+    /// Deck cards of the same race (for Deina: Ranged cards) needed to switch on a hero's deck set
+    /// effect (CharEntity.IsActiveDeckSetEffect). The card spec has no column for it, so every card
+    /// keeps this value.
+    /// </summary>
+    public int synergy = 3;
+
     public eSummonPos IptTgt;  // 타겟 위치.
 
     public float IptZone = 0;  // 타겟 거리.

@@ -5,6 +5,14 @@ using UnityEngine.UI;
 
 public partial class ChallengeRoundInfo : MonoBehaviour
 {
+    [SerializeField] private UIDeckCard _deckCardPrefab;
+    [SerializeField] private GameObject _enemyDeckRoot;
+    // The line between the round icons, widened up to the current round.
+    [SerializeField] private Image _fillWay;
+    [SerializeField] private ChallengeRoundIcon[] _icons;
+    // Icon index the FillWay context menu previews.
+    [SerializeField] private int wayCount;
+
     /// <summary>
     /// Rebuilds the round track and the enemy deck preview; it is called each time the
     /// ready-to-battle view opens.

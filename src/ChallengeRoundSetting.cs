@@ -4,6 +4,29 @@ using DG.Tweening;
 
 public partial class ChallengeRoundSetting : MonoBehaviour
 {
+    public enum State
+    {
+        CardDeckSetting,
+        HeroDeckSetting,
+        ReadyToBattle,
+    }
+
+    // The round list holds one entry per round; the last round's entry is at index 9.
+    public const int MAX_ROUND = 10;
+
+    [SerializeField] private ChallengeUserDeck _userDeckView;
+    [SerializeField] private ChallengeDeckSelection _deckSelectionView;
+    [SerializeField] private ChallengeRoundInfo _roundInfoView;
+    [SerializeField] private Button _enterBattleButton;
+    [SerializeField] private Text _enterBattleButtonText;
+    [SerializeField] private Button _giveupButton;
+    [SerializeField] private GameObject _commonButtons;
+    [SerializeField] private Text _remainTime;
+    [SerializeField] private Text _stageTitle;
+
+    private State _currenteState;
+    private bool _timeout = false;
+
     /// <summary>
     /// Subscribed in Awake and removed in OnDestroy, so the handlers stay hooked while this object
     /// is disabled.

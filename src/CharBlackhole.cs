@@ -324,6 +324,36 @@ public partial class CharBlackhole : CharSkill
         MNObjectPool.Instance.PushToPool(_name, _gameObject);
     }
 
+    /// <summary>
+    /// Releases every held unit.
+    /// </summary>
+    public void PopBlackHole()
+    {
+        for (int i = 0; i < _hitList.Count; i++)
+        {
+            PopBlackHole(_hitList[i]);
+        }
+        _hitList.Clear();
+    }
+
+    /// <summary>
+    /// Releases held units that have come over to this spell's own team (a seduction changes a
+    /// unit's team), since the hole pulls only the opposing side.
+    /// </summary>
+    public void CheckAlience()
+    {
+        for (int i = 0; i < _hitList.Count; i++)
+        {
+            if (_hitList[i]._teamType == _teamType)
+            {
+                PopBlackHole(_hitList[i]);
+
+                _hitList.RemoveAt(i);
+                i--;
+            }
+        }
+    }
+
     public void PopBlackHole(CharCharacter unit)
     {
         //속도를 다시 돌려놓는다.

@@ -12,6 +12,36 @@ public partial class CvsChallenge : FullScreen {
 
     private int DEFAULT_HEART_COUNT = 2;
 
+    public static CvsChallenge instance;
+
+    [SerializeField] private GameObject _challengeMain;
+    [SerializeField] private ChallengeRoundSetting _challengeStage;
+    [SerializeField] private GameObject _commonButtonGroup;
+    [SerializeField] private ModeSelectionButtons _modelSelectBtns;
+
+    [SerializeField] private Button _joinFreeButton;
+    [SerializeField] private Button _joinByGoldButton;
+    [SerializeField] private Button _joinByJewelButton;
+    [SerializeField] private Text _priceGold;
+    [SerializeField] private Text _priceJewel;
+
+    [SerializeField] private Button _rankingButton;
+    [SerializeField] private Button _rewardListButton;
+    [SerializeField] private Button _startChallengeButton;
+    [SerializeField] private Button _giveupButton;
+
+    // Dev-server buttons that start a battle on one of the dummy stages.
+    [SerializeField] private GameObject _dummyBattleButtonObj;
+    [SerializeField] private Button _startDummy1Button;
+    [SerializeField] private Button _startDummy2Button;
+    [SerializeField] private Button _startDummy3Button;
+
+    private eChallengeMenuType _currentMenuType = eChallengeMenuType.MAIN;
+    private eDifficultyMode _currentModeType;
+    private bool _isRestarted = false;
+    private bool _reveivedSpecData = false;
+    private Action goblinShopCallback = null;
+
     public bool IsReStarted {
         set { _isRestarted = value; }
         get { return _isRestarted; }

@@ -382,7 +382,7 @@ public class CvsDeck : FullScreen
     /// Order matters. Slots are refreshed before RefreshDeckData, so the equipped cards can be
     /// removed from the list. SortDeck rebuilds _deckCardDic before RefreshScroll reads it.
     /// </summary>
-    void RefreshAll()
+    public void RefreshAll()
     {
         _leftDeck.RefreSlotList();
 

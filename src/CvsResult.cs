@@ -78,6 +78,9 @@ public class CvsResult : FullScreen
     public Sprite _sprVictory;
     public Sprite _sprClear;
 
+    // Colour of a star condition's text that was not met (met ones are white).
+    public Color _clearColor = Color.gray;
+
     /// <summary>
     /// Stone the double check.
     /// </summary>

@@ -5,6 +5,23 @@ using DG.Tweening;
 
 public partial class MGSound : MonoBehaviour
 {
+    public static MGSound instance;
+
+    // Two bgm sources: playBgm alternates between them (_bgmIdx 0/1) and crossBgm fades one into
+    // the other.
+    public GameObject[] _bgmObj;
+    public GameObject[] _effObj;
+    public GameObject _singleEffObj;
+
+    List<AudioSource> _bgmSource;
+    List<EffectSource> _effSource;
+    EffectSource _singleEff;
+    Dictionary<string, AudioClip> _audioClipDic;
+
+    int _bgmIdx = 0;
+    int _effIdx = 0;
+    int _effMaxNum = 0;
+
     void Awake()
     {
         if (instance)

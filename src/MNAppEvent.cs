@@ -14,6 +14,8 @@ public class MNAppEvent
     /// </summary>
     private static MNAppEvent _instance;
     const int ENERGY_MAX = 123456789;
+    // Tutorial funnel step sent when the reward popup of tutorial 4 closes.
+    public const string ftueEvent_06_2Tutorial4_2 = "06-2. Tutorial: 4-2 Reward Closed";
     /// <summary>
     /// This is a shared parameter buffer that every event fills in turn. Each send path clears it
     /// afterwards, so a path that skips the clear would leak keys into the next event.

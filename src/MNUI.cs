@@ -49,6 +49,11 @@ public class MNUI : MonoBehaviour
 {
     private const int COMMON_POPUP_COUNT = 9;
 
+    /// <summary>
+    /// Width of a normal simple alert (MNRes.ShowSimpleAlert's second argument).
+    /// </summary>
+    public const float AlertMessageColorTypeNormal = 1180f;
+
     public static MNUI instance;
 
     public Action<FullScreen> EventFullScreenLoaded;

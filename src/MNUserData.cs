@@ -121,6 +121,24 @@ public class MNUserData : MonoBehaviour {
 
 	#region ==> 일일퀘스트
 	public System.Collections.Generic.List<GameDailyQuest> _gameDailyQuestList = new System.Collections.Generic.List<GameDailyQuest>();
+	/// <summary>
+	/// The daily quests keyed by quest type: the all-clear quest under eDQType.AllClear, the others
+	/// under their Idx. Built from _gameDailyQuestList, which the network updates in place.
+	/// </summary>
+	public Dictionary<eDQType, GameDailyQuest> _gameDailyQuestDic
+	{
+		get
+		{
+			Dictionary<eDQType, GameDailyQuest> dic = new Dictionary<eDQType, GameDailyQuest>();
+			for (int i = 0; i < _gameDailyQuestList.Count; i++)
+			{
+				GameDailyQuest quest = _gameDailyQuestList[i];
+				eDQType key = quest.QType == (int)eDQType.AllClear ? eDQType.AllClear : (eDQType)quest.Idx;
+				dic[key] = quest;
+			}
+			return dic;
+		}
+	}
 	public Spine.Unity.SkeletonGraphic[] _spineDeckList;
 	public int _dailyQuestExpireTime = 0;	// 만료 시간 유닉스 타임
 	public int changedDailyQuestIdx;	// 변신퀘스트 완료로 인한 퀘스트 변경 예약

@@ -6,6 +6,35 @@ using Firebase;
 
 public partial class ModuleItem : MonoBehaviour
 {
+    // Children found by name in Awake; any of them may be missing.
+    public Image backImage;
+    public Image middleBackImage;
+    public Image frontImage;
+    public Image middleFrontImage;
+    public Image boxImage;
+    public Text titleText;
+    public Text descText;
+    public Text valueText;
+    public Button button;
+    public Transform instanceRoot;
+
+    // The item's own image; its sprite switches to entry 0 ("gold") or 1 ("xp") of the list.
+    protected Image _imgIcon;
+    public Sprite[] _sprIconList;
+
+    // Set by ModuleItemSetter: the data last shown, the item's place in the list and the delay
+    // step between the items' entrances.
+    public ModuleItemSetterData data;
+    public int index;
+    public float scaleGapTick;
+
+    /// <summary>
+    /// The entrance is finished once no tween runs on the item's transform.
+    /// </summary>
+    public bool FinishedAppearAnimation()
+    {
+        return !DG.Tweening.DOTween.IsTweening(transform);
+    }
 
     /// <summary>
     /// Every child lookup is optional; a missing child leaves its field null and Refresh skips that

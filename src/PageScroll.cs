@@ -6,6 +6,18 @@ using UnityEngine.EventSystems;
 
 public partial class PageScroll : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHandler
 {
+    public ScrollRect _scrollRect;
+    // Content X position of each page.
+    public float[] _contentPosXList;
+    // One dot a page; only the selected page's dot is shown.
+    public Image[] _deckDotList;
+    public GameObject leftArrow;
+    public GameObject rightArrow;
+    public evPageChange onPageChange = new evPageChange();
+
+    int _selectIdx;
+    Vector2 _beginPos;
+
     void Start () {
 
 	}

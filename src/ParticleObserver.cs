@@ -9,6 +9,8 @@ public partial class ParticleObserver : MonoBehaviour
 {
     #region New
     private ParticleSystem _particle = null;
+    // Set while the particle system is alive, so its end is seen once.
+    private bool _doingParticle = false;
 
     /// <summary>
     /// 파티클이 끝났을 때 오브젝트를 비활성화 시킴

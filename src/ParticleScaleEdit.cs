@@ -5,6 +5,9 @@ using UnityEngine.Events;
 
 public partial class ParticleScaleEdit : MonoBehaviour
 {
+    // The particle transforms scaled together.
+    public Transform[] _tsParticleList;
+
     public void Init(float scale)
     {
         for (int i = 0; i < _tsParticleList.Length; i++)

@@ -19,6 +19,7 @@ public partial class PopupCommonButtonData
     public string buttonDescs;
     public UnityEngine.Events.UnityAction actions;
     public bool isClose;
+    public Color color = Color.white;
 
     public PopupCommonButtonData() { }
 

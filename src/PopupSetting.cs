@@ -38,6 +38,9 @@ public class PopupSetting : Popup
 
     public GameObject _goThumList;
 
+    // Text colour of the tab not shown (the shown tab's text is white).
+    public Color _disableTabColor = Color.gray;
+
     public GameObject _cell;
     public Transform _thumRoot;
     public Transform _selectCheck;

@@ -21,6 +21,8 @@ public partial class SpeechBubble : MonoBehaviour
     public Text TxtTitle;
     public Image Icon;
     private VerticalLayoutGroup vlg;
+    // Colour of the first coloured image, restored after a custom bubble colour.
+    private Color originalColor;
 
     /// <summary>
     /// The colour of the first coloured image is kept as the one to restore; with no images, white

@@ -9,6 +9,9 @@ public partial class TXTGoods : MonoBehaviour
     public GameObject _gameObject;
 
     private Vector3 _vecScale = new Vector3(1, 1, 1);
+    // Gains show in green, losses in red.
+    public Color _plusColor = new Color(0, 1, 0, 1f);
+    public Color _minusColor = new Color(1, 0, 0, 1f);
 
     void Awake()
     {

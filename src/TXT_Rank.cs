@@ -6,6 +6,9 @@ public partial class TXT_Rank : MonoBehaviour
 {
     public Text _txtRank;
     public Transform _tsRankText;
+    // Text colours for RANK UP II and RANK UP III.
+    public Color _colorStar2 = new Color32(21, 205, 255, 255);
+    public Color _colorStar3 = new Color32(244, 195, 4, 255);
 
     /// <summary>
     /// 랭크업 텍스트 변경하기!

@@ -34,6 +34,9 @@ public partial class UICardGrowContainer : MonoBehaviour, ITabChangeObserver
     [SerializeField]
     Animator _textGlowAnimator;
 
+    // The point text's colour from the prefab, restored when points are left.
+    Color _originalPointTxtColor;
+
     public CardBasic _statData;
     public UserCardData _userCardInfo;
     /// <summary>

@@ -10,6 +10,8 @@ public partial class UICharSkillInfoCell : MonoBehaviour
     [SerializeField] protected Image _imgSkillThumb;
     [SerializeField] protected Button _infoButton;
     [SerializeField] protected Sprite[] _captSkillSprites;
+    // Tint of a skill thumbnail whose merge level is not reached yet.
+    [SerializeField] protected Color _deactivatedColor = Color.gray;
     
     protected CardBasic _statData;      //스킬정보 툴팁에서 설명을 변경하기 위해서 필요한 카드 데이터
     protected UserCardData _userCardData; //스킬정보 툴팁에서 설명을 변경하기 위해서 필요한 카드 데이터

@@ -28,6 +28,8 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
     [SerializeField] RectTransform _pnRewardCell;
     [SerializeField] RectTransform _rtStartButton;
     [SerializeField] GameObject[] _slotBgObjects;
+    // Start button colours, indexed by eStartButtonState (Able, Disabled, Stop).
+    [SerializeField] Color[] _stateColor = new Color[] { new Color32(66, 217, 11, 255), Color.gray, new Color32(255, 75, 50, 255) };
 
     private int _temp_deck_index = 0;
     private int _selectedCardIndex = 0;

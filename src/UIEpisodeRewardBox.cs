@@ -3,6 +3,23 @@ using UnityEngine.UI;
 
 public partial class UIEpisodeRewardBox : MonoBehaviour
 {
+    private static readonly Vector2 SIZE_DEFAULT_BOX;
+
+    [SerializeField] private EpisodeRewardType _rewardType;
+    [SerializeField] private Image _rewardImg;
+    [SerializeField] private Button _btnOpen;
+    [SerializeField] private GameObject _checkImgObj;
+    [SerializeField] private GameObject _glowImgObj;
+
+    private RewardState _rewardState = RewardState.None;
+
+    // Filled by SetBoxData from the user and spec episode.
+    public int boxIndex;
+    public int curStar;
+    public int needStar;
+    public int starRewardIndex;
+    public int starRewardType;
+
     static UIEpisodeRewardBox()
     {
         // Default box size, reapplied before each image refresh; currency icons then override it

@@ -15,6 +15,8 @@ public partial class UIMyDeck : MonoBehaviour, ISlotDeck
   [SerializeField] private Toggle[] _deckToggles;
 
   [SerializeField] private Text[] _txtToggleIdx;
+  // Colour of the toggle numbers of the decks not selected.
+  [SerializeField] private Color _disableColor = Color.gray;
   
   [SerializeField]
   private UIDeckCard _goCellClone;
