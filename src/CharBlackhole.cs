@@ -324,17 +324,24 @@ public partial class CharBlackhole : CharSkill
         MNObjectPool.Instance.PushToPool(_name, _gameObject);
     }
 
-    /// <summary>
-    /// Releases every held unit.
-    /// </summary>
-    public void PopBlackHole()
-    {
-        for (int i = 0; i < _hitList.Count; i++)
-        {
-            PopBlackHole(_hitList[i]);
-        }
-        _hitList.Clear();
-    }
+	/// --------------------------------------------------
+	public void PopBlackHole() {
+		for(int i=0; i < _hitList.Count; i++) {
+			// The closure keeps its own copy, idx, because i equals Count by the time the 0.25 s
+			// tween completes.
+			int idx = i;
+			// Each unit drops back to its starting height before the release CC is sent.
+			_hitList[i]._transform.DOMoveY(_hitList[i]._initPos.y, 0.25f).OnComplete(delegate(){
+				if(_hitList[idx]._ccSkill != null) {
+					CCData ccData = new CCData();
+					ccData._type = eCCType.BlackHole;
+					ccData._value = -1;
+					_hitList[idx]._ccSkill.AddCC(ccData);
+				}
+			});
+			
+		}
+	}
 
     /// <summary>
     /// Releases held units that have come over to this spell's own team (a seduction changes a
