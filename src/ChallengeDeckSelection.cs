@@ -287,7 +287,7 @@ public class ChallengeDeckSelection : MonoBehaviour
 			uIDeckCard.Init(userCardData, delegate
 			{
 				OnClickDeckCell(uIDeckCard);
-			}, showmorph: true, isArcanumCard: false, isArena: false, useEffect: false, isEnemy: flag, isCamp: false);
+			});
 			gameObject = uIDeckCard.gameObject;
 		}
 		Transform transform = _cardRoot.transform;
@@ -333,7 +333,7 @@ public class ChallengeDeckSelection : MonoBehaviour
 	{
 		_selectedDeckCard = deckCard;
 		MNUI.instance.OnActiveCanvas(eCanavs.PopupCardInfo);
-		PopupCardInfo.instance.Init(deckCard._cardData, eInGameType.Challenge, isFormation: false, OnUseDeckCard);
+		PopupCardInfo.instance.Init(deckCard._cardData, eInGameType.Challenge, false, OnUseDeckCard);
 	}
 
 	private void OnUseDeckCard()

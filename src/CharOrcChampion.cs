@@ -186,7 +186,7 @@ public class CharOrcChampion : CharCharacter
             {
                 break;
             }
-            if (HitTest(targetTeam[i], attackRange:GetAttackRange() + 2))
+            if (HitTest(targetTeam[i], GetAttackRange() + 2))
             {
                 if (targetTeam[i]._myStats.summonPos == eSummonPos.Ground || (targetTeam[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying)))
                 {

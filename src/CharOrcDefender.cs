@@ -320,7 +320,7 @@ public class CharOrcDefender : CharCharacter
         for (int i = 0; i < targetTeam.Count; ++i)
         {
             // 공중유닛 무시, 스파이크 무시
-            if (targetTeam[i]._myStats.summonPos != eSummonPos.Flying && targetTeam[i]._eCard != eCard.SpikeTrap && HitTest(targetTeam[i], attackRange:0, moving:IsMoving()))
+            if (targetTeam[i]._myStats.summonPos != eSummonPos.Flying && targetTeam[i]._eCard != eCard.SpikeTrap && HitTest(targetTeam[i], 0, false, eTeamType.None, false, IsMoving()))
             {
                 if (targetTeam[i]._teamType != eTeamType.None)
                 {

@@ -30,7 +30,7 @@ public class CharTaurenSlayer : CharCharacter
 		{
 			_myStats.hp += GetAdditiveMaxHP();
 			_beforeHp = _myStats.hp;
-			_hpBar.RefreshHp(_bMonsterBattle: true);
+			_hpBar.RefreshHp(true);
 		}
 		_moveStartDelay = 0f;
 		_moveSpeedValue = GetCardData().SkPer1;
@@ -54,7 +54,7 @@ public class CharTaurenSlayer : CharCharacter
 		if (ccData._type == eCCType.KnockBack || ccData._type == eCCType.Stun)
 		{
 			ResetSpeed();
-			SetDashEffect(bUse: false);
+			SetDashEffect(false);
 		}
 	}
 
@@ -77,7 +77,7 @@ public class CharTaurenSlayer : CharCharacter
 			{
 				_myAnimation.timeScale = 2f;
 				SetAnimation(eState.Run);
-				SetDashEffect(bUse: true);
+				SetDashEffect(true);
 			}
 			else
 			{
@@ -109,19 +109,19 @@ public class CharTaurenSlayer : CharCharacter
 		{
 			// Touch test with _bForceAll. It skips targets out of reach, flyers this unit cannot
 			// target, non-ground units, and team None.
-			if (!HitTest(charCharacter[i], 0f, bSkill: false, eTeamType.None, bFlawlessTest: false, _bForceAll: true) || (charCharacter[i]._myStats.summonPos != eSummonPos.Ground && (charCharacter[i]._myStats.summonPos != eSummonPos.Flying || (_myStats.targetPos != eSummonPos.All && _myStats.targetPos != eSummonPos.Flying)))|| charCharacter[i]._teamType == eTeamType.None)
+			if (!HitTest(charCharacter[i], 0f, false, eTeamType.None, false, true) || (charCharacter[i]._myStats.summonPos != eSummonPos.Ground && (charCharacter[i]._myStats.summonPos != eSummonPos.Flying || (_myStats.targetPos != eSummonPos.All && _myStats.targetPos != eSummonPos.Flying)))|| charCharacter[i]._teamType == eTeamType.None)
 			{
 				continue;
 			}
 			// The first valid contact ends the charge. The knockback effect is parented to this
 			// unit and mirrored by _direction.
-			SetAnimation(eState.MoveEnd, _loop: false);
+			SetAnimation(eState.MoveEnd, false);
 			Transform transform = MNObjectPool.Instance.PopFromPool("FX_TaurenSlayer_KnockBack").transform;
 			transform.SetParent(_transform);
 			transform.localScale = Vector3.one;
 			transform.localScale = new Vector3(transform.localScale.x * (float)_direction, transform.localScale.y, transform.localScale.z);
 			transform.localPosition = Vector3.zero;
-			SetDashEffect(bUse: false);
+			SetDashEffect(false);
 			break;
 		}
 	}
@@ -155,7 +155,7 @@ public class CharTaurenSlayer : CharCharacter
 				{
 					break;
 				}
-				if (HitTest(charCharacter[i], 0f, bSkill: false, eTeamType.None, bFlawlessTest: false, _bForceAll: false) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && charCharacter[i]._teamType != eTeamType.None)
+				if (HitTest(charCharacter[i], 0f, false, eTeamType.None, false, false) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && charCharacter[i]._teamType != eTeamType.None)
 				{
 					// When BeHit returns true the index steps back, so the entry now in this slot
 					// is still checked.

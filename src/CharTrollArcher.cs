@@ -61,7 +61,7 @@ public class CharTrollArcher : CharCharacter
 		// checking other enemies.
 		if (_provTarget != null)
 		{
-			if (HitTest(_provTarget, 0f, bSkill: false, eTeamType.None, bFlawlessTest: false, _bForceAll: true) && (_provTarget._myStats.summonPos == eSummonPos.Ground || (_provTarget._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && _provTarget._teamType != eTeamType.None)
+			if (HitTest(_provTarget, 0f, false, eTeamType.None, false, _bForceAll: true) && (_provTarget._myStats.summonPos == eSummonPos.Ground || (_provTarget._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && _provTarget._teamType != eTeamType.None)
 			{
 				return true;
 			}
@@ -80,7 +80,7 @@ public class CharTrollArcher : CharCharacter
 			}
 			for (int i = 0; i < charCharacter.Count; i++)
 			{
-				if (HitTest(charCharacter[i], 0f, bSkill: false, eTeamType.None, bFlawlessTest: false, IsMoving()) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && charCharacter[i]._teamType != eTeamType.None)
+				if (HitTest(charCharacter[i], 0f, false, eTeamType.None, false, IsMoving()) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && charCharacter[i]._teamType != eTeamType.None)
 				{
 					float num = ((!(charCharacter[i]._centerPos != null)) ? charCharacter[i]._transform.position.x : charCharacter[i]._centerPos.position.x);
 					// For flyers, an Ally skips any whose x is below its own x + 2. An Enemy skips

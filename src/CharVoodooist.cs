@@ -84,7 +84,7 @@ public class CharVoodooist : CharCharacter
 		// The cloud deactivates when it returns to the pool, which ends the loop animation.
 		if (_goPoison != null && !_goPoison.activeSelf && _myState == eState.Attack2_loop)
 		{
-			SetAnimation(eState.Attack2_end, _loop: false);
+			SetAnimation(eState.Attack2_end, false);
 		}
 	}
 

@@ -155,7 +155,7 @@ public class CharVoodooistPoison : CharCharacter
 			{
 				break;
 			}
-			if (HitTest(charCharacter[i], _voodooistData.IptZone, bSkill: true) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))))
+			if (HitTest(charCharacter[i], _voodooistData.IptZone, true) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))))
 			{
 				_slowCharList.Add(charCharacter[i]);
 				if (charCharacter[i]._ccSkill != null)
@@ -165,20 +165,20 @@ public class CharVoodooistPoison : CharCharacter
 					cCData._value = 1f;
 					// Each +1 MoveLock added here is balanced by a -1 when the target leaves the
 					// zone or the skill ends.
-					charCharacter[i]._ccSkill.AddCC(cCData, bClear: false);
+					charCharacter[i]._ccSkill.AddCC(cCData, false);
 				}
 			}
 		}
 		for (int j = 0; j < _slowCharList.Count; j++)
 		{
-			if (!HitTest(_slowCharList[j], _voodooistData.IptZone, bSkill: true))
+			if (!HitTest(_slowCharList[j], _voodooistData.IptZone, true))
 			{
 				if (_slowCharList[j]._ccSkill != null)
 				{
 					CCData cCData2 = new CCData();
 					cCData2._type = eCCType.MoveLock;
 					cCData2._value = -1f;
-					_slowCharList[j]._ccSkill.AddCC(cCData2, bClear: false);
+					_slowCharList[j]._ccSkill.AddCC(cCData2, false);
 				}
 				// A target that left the zone is dropped, and j steps back so the next entry is
 				// not skipped.
@@ -205,7 +205,7 @@ public class CharVoodooistPoison : CharCharacter
 				CCData cCData = new CCData();
 				cCData._type = eCCType.MoveLock;
 				cCData._value = -1f;
-				_slowCharList[i]._ccSkill.AddCC(cCData, bClear: false);
+				_slowCharList[i]._ccSkill.AddCC(cCData, false);
 			}
 			_slowCharList.RemoveAt(i);
 		}
@@ -232,7 +232,7 @@ public class CharVoodooistPoison : CharCharacter
 			{
 				break;
 			}
-			if (HitTest(charCharacter[i], _voodooistData.IptZone, bSkill: true) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))))
+			if (HitTest(charCharacter[i], _voodooistData.IptZone, true) && (charCharacter[i]._myStats.summonPos == eSummonPos.Ground || (charCharacter[i]._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))))
 			{
 				if (charCharacter[i].BeHit(this))
 				{

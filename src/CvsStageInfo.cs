@@ -137,7 +137,7 @@ public class CvsStageInfo : FullScreen
 	private void OnEnable()
 	{
 		_goTouchLock.SetActive(value: false);
-		MNUI.instance.OnActiveCanvas(eCanavs.CvsBottomChest, value: true);
+		MNUI.instance.OnActiveCanvas(eCanavs.CvsBottomChest, true);
 		RefreshMyDeckList();
 		OnClickStageInfoClose();
 		ResetUI();
@@ -599,8 +599,8 @@ public class CvsStageInfo : FullScreen
 			return false;
 		}
 		MNUserData.instance.level_up = "N";
-		PlayerPrefEx.setBool(MNUserData.instance.cauid + "_levelup", value: true);
-		Popup popup = MNUI.instance.OnActiveCanvas(eCanavs.PopupLevelUp, value: true) as Popup;
+		PlayerPrefEx.setBool(MNUserData.instance.cauid + "_levelup", true);
+		Popup popup = MNUI.instance.OnActiveCanvas(eCanavs.PopupLevelUp, true) as Popup;
 		if (null != popup)
 		{
 			popup.CloseCallback = new Action<eCanavs>(OnClosePopupLvUp);
@@ -677,7 +677,7 @@ public class CvsStageInfo : FullScreen
 		// When energy is too low, the charge popup opens and the battle does not start.
 		if (_selectStage.UseEnergy > MNUserData.instance.energy)
 		{
-			(MNUI.instance.OnActiveCanvas(eCanavs.PopupGoldJewelCharge, value: true) as PopupGoldJewelCharge).Init(10503);
+			(MNUI.instance.OnActiveCanvas(eCanavs.PopupGoldJewelCharge, true) as PopupGoldJewelCharge).Init(10503);
 			return;
 		}
 		// The stage and game type are set before the request, because the stage scene reads them

@@ -136,7 +136,7 @@ public partial class MGSound : MonoBehaviour
         _bgmSource[_bgmIdx].Stop();
     }
 
-    public EffectSource playEff(string effName, float volume, bool loopCheck = false)
+    public EffectSource playEff(string effName, float _volume = 1f, bool loopCheck = false, float playTime = -1f)
     {
         if (PlayerPrefEx.getInt(eLocalData.OptionSound.ToString(), 0) == 0)
         {
@@ -156,18 +156,23 @@ public partial class MGSound : MonoBehaviour
             {
                 _effIdx = 0;
             }
-            playEff(effName, volume, loopCheck);
+            playEff(effName, _volume, loopCheck, playTime);
             return null;
         }
 
         _effSource[_effIdx].myName = effName;
         _effSource[_effIdx].mySource.clip = _audioClipDic[effName];
         _effSource[_effIdx].mySource.loop = loopCheck;
-        _effSource[_effIdx].mySource.volume = volume;
+        _effSource[_effIdx].mySource.volume = _volume;
         _effSource[_effIdx].mySource.Play();
         _effSource[_effIdx].bPlayed = true;
 
         newSource = _effSource[_effIdx];
+        // A positive play time stops this effect (a loop, mostly) once that many seconds pass.
+        if (playTime > 0f)
+        {
+            StartCoroutine(StopEffAfter(newSource, effName, playTime));
+        }
 
         _effIdx++;
         if (_effIdx >= _effMaxNum)
@@ -178,7 +183,17 @@ public partial class MGSound : MonoBehaviour
         return newSource;
     }
 
-    public void PlaySingleEff(string effName, float volume, bool _loop = false)
+    IEnumerator StopEffAfter(EffectSource source, string effName, float playTime)
+    {
+        yield return new WaitForSeconds(playTime);
+        // The source may have been handed to another effect meanwhile.
+        if (source.myName == effName)
+        {
+            source.mySource.Stop();
+        }
+    }
+
+    public void PlaySingleEff(string effName, float volume = 1f, bool _loop = false)
     {
         if (PlayerPrefEx.getInt(eLocalData.OptionSound.ToString(), 0) == 0)
         {

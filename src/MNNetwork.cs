@@ -11,7 +11,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using static MNAppEvent;
-using BestHTTP.SecureProtocol.Org.BouncyCastle;
 using Spine;
 using BestHTTP;
 

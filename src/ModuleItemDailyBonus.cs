@@ -2,7 +2,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Firebase.Auth;
 using Firebase; 
 
 public class ModuleItemDailyBonus : ModuleItem

@@ -168,7 +168,7 @@ public class PopupBattleContinue : Popup
         MNBattle.instance.BaseSetting();
         HeroCameraZoom.instance.ZoomEnd(null);
 
-        MNBattle.instance.StarGame(_bAuto: true);
+        MNBattle.instance.StarGame(true);
         // StarGame runs first, then the player is held stopped again; only mode 4 below releases
         // it.
         MNBattle.instance._myBaseChar._stop = true;

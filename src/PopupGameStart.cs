@@ -188,8 +188,8 @@ public class PopupGameStart : Popup
 		}
 
 		for(int i = 0; i < MNUserData.instance.GetUserDeckData().slotList.Count; i++) {
-			UserCardData userCardData = MNUserData.instance.GetUserCardData(MNUserData.instance.GetUserDeckData().slotList[i]);
-			CreateSlotCell(userCardData, _playerCardRoot, false, true);
+			UserCardData slotCardData = MNUserData.instance.GetUserCardData(MNUserData.instance.GetUserDeckData().slotList[i]);
+			CreateSlotCell(slotCardData, _playerCardRoot, false, true);
 		}
 
 		UserCardData userCardData = new UserCardData();
@@ -226,7 +226,7 @@ public class PopupGameStart : Popup
 		tr.localPosition = new Vector3(0, 0, 0);
 		item.SetActive(true);
 
-		deckCs.Init(userCardData, ()=>{OnClickSlotCell(deckCs);}, isEnableFrame:true, isGaugeActive: _isGaugeActive, _bDifferentGauge : isDifferentGauge);
+		deckCs.Init(userCardData, ()=>{OnClickSlotCell(deckCs);}, true, _isGaugeActive, isDifferentGauge);
 		_CardList.Add(item);
 	}
 
@@ -239,7 +239,7 @@ public class PopupGameStart : Popup
 		if(deckCs._bDifferentGauge) {
 			isGaugeActive = !isGaugeActive;
 		}
-		PopupCardInfo.instance.Init(deckCs._cardData, eInGameType.Adventure, _isGaugeActive : isGaugeActive);
+		PopupCardInfo.instance.Init(deckCs._cardData, eInGameType.Adventure, isGaugeActive);
 	}
 
 	public void OnClickBattle()

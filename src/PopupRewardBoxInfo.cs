@@ -67,7 +67,7 @@ public class PopupRewardBoxInfo : Popup
         buttonList.Add(button1Data);
         MNUI.instance.OnActiveCommonPopup(PopupIconType.Scroll,
             MNSpecData.instance.GetText(512),
-            MNSpecData.instance.GetText(513), false, buttonList);
+            MNSpecData.instance.GetText(513), false, buttonList.ToArray());
     }
 
     void DoAfterRemoveProtocol()

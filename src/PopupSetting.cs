@@ -5,7 +5,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Facebook.Unity;
-using Firebase.Auth;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>

@@ -44,7 +44,7 @@ public class RewardItem : MonoBehaviour
     /// visuals as they were. Card data that is not found leaves the card visuals untouched, but
     /// _rank is still reset to 0.
     /// </summary>
-    public void SetData(RewardCommonData rewardItem, int index)
+    public void SetData(RewardCommonData rewardItem, int index = 0)
     {
         _data = rewardItem;
         _index = index;
