@@ -61,7 +61,7 @@ public class CharTrollArcher : CharCharacter
 		// checking other enemies.
 		if (_provTarget != null)
 		{
-			if (HitTest(_provTarget, 0f, false, eTeamType.None, false, _bForceAll: true) && (_provTarget._myStats.summonPos == eSummonPos.Ground || (_provTarget._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && _provTarget._teamType != eTeamType.None)
+			if (HitTest(_provTarget, 0f, false, eTeamType.None, false, true) && (_provTarget._myStats.summonPos == eSummonPos.Ground || (_provTarget._myStats.summonPos == eSummonPos.Flying && (_myStats.targetPos == eSummonPos.All || _myStats.targetPos == eSummonPos.Flying))) && _provTarget._teamType != eTeamType.None)
 			{
 				return true;
 			}
