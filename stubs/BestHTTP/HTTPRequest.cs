@@ -28,6 +28,14 @@ namespace BestHTTP
     public class HTTPRequest
     {
         private static readonly HttpClient _client = new HttpClient();
+        // Requests sent whose callback has not run yet.
+        private static int _inFlight;
+
+        // A request out is work to come (UnityEngine.EngineLoop.IsIdle).
+        static HTTPRequest()
+        {
+            UnityEngine.EngineLoop.AddBusyCheck(() => System.Threading.Volatile.Read(ref _inFlight) > 0);
+        }
 
         private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
 
@@ -56,6 +64,7 @@ namespace BestHTTP
         {
             FrameQueue.EnsureRunner();
             State = HTTPRequestStates.Processing;
+            System.Threading.Interlocked.Increment(ref _inFlight);
             HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, Uri);
             message.Content = new FormUrlEncodedContent(_fields);
             Task.Run(async () =>
@@ -85,6 +94,7 @@ namespace BestHTTP
 
         private void Finish(HTTPResponse response, Exception error)
         {
+            System.Threading.Interlocked.Decrement(ref _inFlight);
             Response = response;
             Exception = error;
             State = error == null ? HTTPRequestStates.Finished : HTTPRequestStates.Error;

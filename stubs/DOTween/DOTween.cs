@@ -19,6 +19,17 @@ namespace DG.Tweening
         static readonly List<Tween> activeTweens = new List<Tween>();
         static DOTweenComponent instance;
 
+        // A tween still playing is work to come (EngineLoop.IsIdle).
+        static DOTween()
+        {
+            EngineLoop.AddBusyCheck(() =>
+            {
+                foreach (Tween t in activeTweens)
+                    if (t.active && t.isPlaying && !t.isComplete) return true;
+                return false;
+            });
+        }
+
         internal static void AddActive(Tween t)
         {
             EnsureRuntime();

@@ -22,6 +22,12 @@ namespace MovementEffects
         }
 
         static Timing instance;
+
+        // A coroutine still running is work to come (EngineLoop.IsIdle).
+        static Timing()
+        {
+            EngineLoop.AddBusyCheck(() => instance != null && instance.routines.Exists(r => !r.killed));
+        }
         readonly List<Routine> routines = new List<Routine>();
         float localTime;
         float deltaTime;

@@ -22,6 +22,12 @@ namespace StandInSupport
         // Unscaled seconds the runner has counted; delays are measured on it.
         private static float _clock;
 
+        // A callback still to run is work to come (EngineLoop.IsIdle).
+        static FrameQueue()
+        {
+            EngineLoop.AddBusyCheck(() => { lock (_gate) { return _entries.Count > 0; } });
+        }
+
         /// <summary>
         /// Makes sure the runner exists. Main thread only: call it where the SDK call is made,
         /// before any worker thread posts.

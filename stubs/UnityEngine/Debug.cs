@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Debug, ILogger (Debug.unityLogger), LogType and
-// StackTraceUtility: messages go to stdout as "[Type] message" and raise
+// StackTraceUtility: messages go to stdout as "[Type] message" (an exception followed by its stack
+// trace) and raise
 // Application.logMessageReceived.
 using System;
 using System.Diagnostics;
@@ -51,6 +52,8 @@ namespace UnityEngine
         internal static void Write(LogType type, string message, string stackTrace)
         {
             Console.WriteLine("[" + type + "] " + message);
+            // An exception is shown with its stack trace, as in the player log.
+            if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) Console.WriteLine(stackTrace);
             Application.RaiseLog(message, stackTrace ?? "", type);
         }
 

@@ -2,7 +2,8 @@
 // EngineLoop.Step() plays one frame, Reset() empties the world for a fresh boot, RegisterScene()
 // fills the scene table SceneManager loads from, ResourcesPath / PersistentDataPath are the
 // settings (env UNITY_RESOURCES_PATH / UNITY_PERSISTENT_DATA_PATH), FillBlankFields() gives a
-// component blank children for its unset serialized GameObject/Component fields.
+// component blank children for its unset serialized GameObject/Component fields; IsIdle tells
+// when the game waits on nothing.
 //
 // Also the engine's internals: the object registry, the lifecycle (Awake/OnEnable/Start/Update/
 // LateUpdate/OnDisable/OnDestroy called in Unity's order), coroutine and Invoke scheduling and
@@ -65,6 +66,32 @@ namespace UnityEngine
         public static void Post(Action action)
         {
             if (action != null) s_Posted.Enqueue(action);
+        }
+
+        // True when the game waits on nothing: no coroutine or Invoke pending, no scene load or
+        // other operation under way, nothing posted or to be destroyed, and no other stand-in busy
+        // (a tween playing, a request out, a delayed callback). Scripts that only poll in Update
+        // do not count. The host stops playing frames then.
+        public static bool IsIdle
+        {
+            get
+            {
+                if (s_Operations.Count > 0 || !s_Posted.IsEmpty || s_PendingDestroy.Count > 0 || s_Invokes.Count > 0) return false;
+                foreach (Coroutine c in s_Coroutines)
+                    if (!c.IsDone) return false;
+                foreach (Func<bool> busy in s_BusyChecks)
+                    if (busy()) return false;
+                return true;
+            }
+        }
+
+        static readonly List<Func<bool>> s_BusyChecks = new List<Func<bool>>();
+
+        // For the other stand-ins: busy() tells whether that stand-in still has work coming
+        // (read by IsIdle). Registered once, from the stand-in's static constructor.
+        internal static void AddBusyCheck(Func<bool> busy)
+        {
+            s_BusyChecks.Add(busy);
         }
 
         // ---- state ------------------------------------------------------------------------------
@@ -334,6 +361,7 @@ namespace UnityEngine
             try { ctor.Invoke(c, null); }
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             c.m_GameObject = go;
+            if (c is MonoBehaviour) SerializedFields.FillEmpty(c);
             go.m_Components.Add(c);
             if (c is MonoBehaviour mb && !go.m_IsAsset) s_Behaviours.Add(mb);
             if (activate && c is MonoBehaviour mb2) RefreshBehaviour(mb2);
