@@ -20,6 +20,24 @@ public class CvsWstone:FullScreen
     private Vector3[] _startPos = new Vector3[2];
 
     /// <summary>
+    /// Runs with the stone type after each stone refresh (the lobby's stone doubler banner
+    /// listens).
+    /// </summary>
+    public Action<eWstoneType> UpdateStoneCallback;
+
+    /// <summary>
+    /// Where the chest root rests; screens move it with OnCanvasMoveY.
+    /// </summary>
+    [HideInInspector]
+    public Vector3 _originalChestRootLocalPos;
+
+    /// <summary>
+    /// The wonder-stone (Wstone) cell of _stoneList.
+    /// </summary>
+    [HideInInspector]
+    public UIWstoneCell _wonderStoneChest;
+
+    /// <summary>
     /// 초코 조각, 초코 별 이펙트 보여질 월드좌표
     /// </summary>
     public Vector3 GetStoneWorldStartPos(eWstoneType stoneType)
@@ -60,12 +78,35 @@ public class CvsWstone:FullScreen
         }
         StartCoroutine( RefreshWstoneByCoroutine( idx, endCallback));
     }
+
+    /// <summary>
+    /// Refreshes one stone's cell; with ani the gained stones fly into it.
+    /// </summary>
+    public void RefreshWstone(eWstoneType stoneType, bool ani = true, System.Action endCallback = null)
+    {
+        if( !_gameObject.activeSelf)
+        {
+            return;
+        }
+        StartCoroutine( RefreshWstoneByCoroutine( (int)stoneType, endCallback, ani));
+    }
+
+    /// <summary>
+    /// Moves the chest root to the local height y, for screens that slide it with their panels.
+    /// </summary>
+    public Tween OnCanvasMoveY(float y, float time)
+    {
+        return _root.DOLocalMoveY(y, time);
+    }
     public override void Awake()
     {
         base.Awake();
 
         instance = this;
         _btnDoubleBuy.onClick.AddListener(OnClickBuyDouble);
+
+        _originalChestRootLocalPos = _root.localPosition;
+        _wonderStoneChest = _stoneList[(int)eWstoneType.Wstone];
     }
 
     public void OnClickBuyDouble()
@@ -82,10 +123,10 @@ public class CvsWstone:FullScreen
         }
     }
 
-    IEnumerator RefreshWstoneByCoroutine(int index, Action endCallback)
+    IEnumerator RefreshWstoneByCoroutine(int index, Action endCallback, bool animation = true)
     {
         yield return new WaitForEndOfFrame();
-        _stoneList[index].RefreshStone(true, endCallback);
+        _stoneList[index].RefreshStone(animation, endCallback);
         // The count only animates when the stored value differs from the user data. Otherwise the
         // text is set directly.
         if (_doubleStoneCnt - MNUserData.instance.w_stone_double != 0)
@@ -104,5 +145,10 @@ public class CvsWstone:FullScreen
         // This must run after the tween starts, because the tween counts up from the old value and
         // the next refresh starts from this one.
         _doubleStoneCnt = MNUserData.instance.w_stone_double;
+
+        if (UpdateStoneCallback != null)
+        {
+            UpdateStoneCallback((eWstoneType)index);
+        }
     }
 }
