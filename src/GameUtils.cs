@@ -127,7 +127,7 @@ public static class GameUtils
     /// Index of the card-back pattern sprite: one per race (Human, Orc, Undead, Common, Elf), the
     /// hero patterns after the five normal ones.
     /// </summary>
-    public static int GetPatternType(eRace race, bool isHero)
+    public static int GetPatternType(DeckFilterType race, bool isHero)
     {
         int index = Mathf.Max(0, (int)race - 1);
         return isHero ? index + 5 : index;

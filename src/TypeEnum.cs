@@ -1471,6 +1471,7 @@ using UnityEngine;
 
     public enum RewardState
     {
+        None,
         Disable,
         Enable,
         Rewarded,

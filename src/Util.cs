@@ -240,11 +240,11 @@ public static class Util
     }
 
     /// <summary>
-    /// The spec's race number is the eRace value.
+    /// The spec's race number is the DeckFilterType value.
     /// </summary>
-    public static eRace ReplaceRaceType(int race)
+    public static DeckFilterType ReplaceRaceType(int race)
     {
-        return (eRace)race;
+        return (DeckFilterType)race;
     }
 
     /// <summary>
@@ -420,7 +420,7 @@ public static class Util
     {
         float back = 2.04f;
         float front = 2.33f;
-        if (unit != null && unit._eUnitSize == eUnitSize.Large)
+        if (unit != null && unit._eUnitSize == eMapSize.Large)
             front = back + (front - back) * 0.5f;
         return UnityEngine.Random.Range(back, front);
     }
