@@ -8,6 +8,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Dropdown : Selectable
     {
         [Serializable]

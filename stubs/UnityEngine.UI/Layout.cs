@@ -21,6 +21,7 @@ namespace UnityEngine.UI
         int layoutPriority { get; }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement
     {
         private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();

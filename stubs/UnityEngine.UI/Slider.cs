@@ -6,6 +6,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable
     {
         public enum Direction

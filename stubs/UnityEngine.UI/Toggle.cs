@@ -11,6 +11,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
