@@ -66,7 +66,7 @@ public class MNSpecData : MonoBehaviour
 
     public List<string> _inappPdtNameList = new List<string>();
 
-    public RefreshProductInfo _refreshProductInfo = new RefreshProductInfo();
+    public RefreshGoodsCardInfo _refreshProductInfo = new RefreshGoodsCardInfo();
     // Item Info Start
     public Dictionary<int, SpecRewardBoxInfo> _specRewardBoxInfoDic = new Dictionary<int, SpecRewardBoxInfo>();
     public List<SpecRewardBoxInfo> _specRewardBoxInfoList = new List<SpecRewardBoxInfo>();
@@ -440,7 +440,7 @@ public class MNSpecData : MonoBehaviour
         }
         else                                                    //    그 이후는 고유의 Pack 등급에서 카드 추출 
         {
-            if (cPackIdx < eChallCardShufflePack.rank1 || cPackIdx > eChallCardShufflePack.rank5)
+            if (cPackIdx < eChallCardShufflePack.Round2 || cPackIdx > eChallCardShufflePack.Round6)
             {
                 return null;
             }
