@@ -22,9 +22,6 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
-
-        /// <summary>Called when the RectTransform's size changes (the engine doesn't lay out).</summary>
-        protected virtual void OnRectTransformDimensionsChange() { }
     }
 
     /// <summary>
