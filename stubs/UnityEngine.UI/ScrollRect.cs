@@ -15,7 +15,10 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
+        // Serialized in Unity; left unmarked here so that the engine stand-in, which gives unset
+        // serialized component fields blank children, leaves it null: null means this object's
+        // own rect is the view. Prefab files and Instantiate still set and copy it.
+        private RectTransform m_Viewport;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         private Vector2 m_Velocity;

@@ -17,7 +17,10 @@ namespace UnityEngine.UI
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        [SerializeField] private ToggleGroup m_Group;
+        // Serialized in Unity; left unmarked here so that the engine stand-in, which gives unset
+        // serialized component fields blank children, leaves it null: null means no group. Prefab
+        // files and Instantiate still set and copy it.
+        private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
