@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using MovementEffects;
 
 /// <summary>
 /// Catapult stone. It flies in an arc to a fixed landing point, hits its target at most once per
