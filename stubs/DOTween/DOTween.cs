@@ -34,6 +34,7 @@ namespace DG.Tweening
         {
             if (instance != null) return;
             GameObject go = new GameObject("[DOTween]");
+            go.hideFlags = HideFlags.HideInHierarchy;
             UnityEngine.Object.DontDestroyOnLoad(go);
             instance = go.AddComponent<DOTweenComponent>();
         }

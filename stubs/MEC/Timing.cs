@@ -33,6 +33,7 @@ namespace MovementEffects
                 if (instance == null)
                 {
                     GameObject go = new GameObject("Movement Effects");
+                    go.hideFlags = HideFlags.HideInHierarchy;
                     DontDestroyOnLoad(go);
                     instance = go.AddComponent<Timing>();
                 }
