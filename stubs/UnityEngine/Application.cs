@@ -50,8 +50,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isPlaying { get { return true; } }
 
         // The device's language (English unless a test sets EngineLoop.SystemLanguage).
         public static SystemLanguage systemLanguage { get { return EngineLoop.SystemLanguage; } }
@@ -75,9 +73,6 @@ namespace UnityEngine
         // Empty: no store build is being run.
         public static string identifier { get { return ""; } }
         public static string installerName { get { return ""; } }
-
-        public static string productName { get { return ""; } }
-        public static string companyName { get { return ""; } }
 
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
@@ -116,8 +111,6 @@ namespace UnityEngine
                 return r != null ? Path.GetDirectoryName(Path.GetFullPath(r).TrimEnd(Path.DirectorySeparatorChar)) : AppContext.BaseDirectory;
             }
         }
-
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
         public static void OpenURL(string url)
         {

@@ -10,10 +10,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
-
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-
         internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
 
         // The file's text (UTF-8, a byte order mark dropped).
@@ -33,48 +29,19 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
         internal Texture2D() { }
     }
 
     public class Sprite : Object
     {
-        internal Texture2D m_Texture;
-        internal Rect m_Rect;
-        internal Vector2 m_Pivot;
+        internal Sprite() { }
 
-        internal Sprite() { m_Texture = new Texture2D(); }
-
-        public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
-        public Vector2 pivot { get { return m_Pivot; } }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(m_Rect.width / 100f, m_Rect.height / 100f, 0f)); } }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            Sprite s = new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
-            if (texture != null) s.name = texture.name;
-            return s;
-        }
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center;
-        public Vector3 extents;
-
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
+        // A placeholder has an empty rect.
+        public Rect rect { get; internal set; }
     }
 
     public class Shader : Object
@@ -87,7 +54,6 @@ namespace UnityEngine
     public class Material : Object
     {
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-        public Material(Material source) { if (source != null) { shader = source.shader; color = source.color; name = source.name; } }
         internal Material() { }
 
         public Shader shader { get; set; }
@@ -114,44 +80,25 @@ namespace UnityEngine
     // a full width for CJK), so text measuring code gets plausible numbers.
     public class Font : Object
     {
-        public Font() { }
-        public Font(string name) { this.name = name; }
+        internal Font() { }
 
-        public int fontSize { get; set; } = 14;
-
-        public bool dynamic { get { return true; } }
-
+        // Every character's info is always available: nothing to request.
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
-
-        public void RequestCharactersInTexture(string characters, int size) { }
 
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
         {
-            int s = size > 0 ? size : fontSize;
+            int s = size > 0 ? size : 14;
             bool wide = ch >= 0x1100 && (ch <= 0x115F || (ch >= 0x2E80 && ch <= 0xA4CF) || (ch >= 0xAC00 && ch <= 0xD7A3) || (ch >= 0xF900 && ch <= 0xFAFF) || (ch >= 0xFF00 && ch <= 0xFF60));
             info = new CharacterInfo { index = ch, size = s, style = style, advance = (int)Math.Round(s * (wide ? 1f : 0.6f)) };
             return true;
         }
-
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) { return GetCharacterInfo(ch, out info, size, FontStyle.Normal); }
     }
 
     public class AudioClip : Object
     {
-        internal float m_Length;
-        internal int m_Frequency = 44100;
-        internal int m_Channels = 2;
-
         internal AudioClip() { }
 
-        public float length { get { return m_Length; } }
-        public int samples { get { return (int)(m_Length * m_Frequency); } }
-        public int frequency { get { return m_Frequency; } }
-        public int channels { get { return m_Channels; } }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { name = name, m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f, m_Frequency = frequency, m_Channels = channels };
-        }
+        // A placeholder clip has no samples.
+        public float length { get; internal set; }
     }
 }

@@ -6,13 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2,
-    }
-
     public enum TextAnchor
     {
         UpperLeft = 0,
@@ -56,18 +49,7 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public Color backgroundColor { get; set; }
-        public int cullingMask { get; set; } = -1;
-
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
 
         // Orthographic projection: the camera's position is the screen centre, orthographicSize
         // is half the screen height in world units.
@@ -84,47 +66,14 @@ namespace UnityEngine
             Vector3 local = new Vector3((position.x - Screen.width / 2f) * unitsPerPixel, (position.y - Screen.height / 2f) * unitsPerPixel, position.z);
             return transform.TransformPoint(local);
         }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / Math.Max(1, Screen.width), position.y / Math.Max(1, Screen.height), position.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position) { return ScreenToViewportPoint(WorldToScreenPoint(position)); }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
-        public bool pixelPerfect { get; set; }
-
-        public bool isRootCanvas
-        {
-            get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (c != null) root = c;
-                }
-                return root;
-            }
-        }
-
-        public static void ForceUpdateCanvases() { }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -134,7 +83,6 @@ namespace UnityEngine
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public class Renderer : Component
@@ -142,78 +90,34 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         Material m_Material;
-        Material[] m_SharedMaterials = new Material[0];
 
+        // The renderer's own material (a default one until set).
         public Material material
         {
             get
             {
-                if (m_Material == null) m_Material = sharedMaterial != null ? new Material(sharedMaterial) : new Material(new Shader { name = "Default" });
+                if (m_Material == null) m_Material = new Material(new Shader { name = "Default" });
                 return m_Material;
             }
             set { m_Material = value; }
         }
-
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterials.Length > 0 ? m_SharedMaterials[0] : m_Material; }
-            set { m_SharedMaterials = new[] { value }; }
-        }
-
-        public Material[] sharedMaterials { get { return m_SharedMaterials; } set { m_SharedMaterials = value ?? new Material[0]; } }
-        public Material[] materials { get { return m_SharedMaterials; } set { m_SharedMaterials = value ?? new Material[0]; } }
-    }
-
-    public enum SpriteDrawMode
-    {
-        Simple = 0,
-        Sliced = 1,
-        Tiled = 2,
-    }
-
-    public enum SpriteMaskInteraction
-    {
-        None = 0,
-        VisibleInsideMask = 1,
-        VisibleOutsideMask = 2,
     }
 
     public sealed class SpriteRenderer : Renderer
     {
-        Sprite m_Sprite;
-        Vector2 m_Size = Vector2.one;
-
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set
-            {
-                m_Sprite = value;
-                if (value != null && drawMode == SpriteDrawMode.Simple) m_Size = new Vector2(value.rect.width / 100f, value.rect.height / 100f);
-            }
-        }
-
+        public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        public SpriteDrawMode drawMode { get; set; }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
     }
 
     public sealed class MeshRenderer : Renderer { }
 
     public sealed class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
-        public int positionCount { get; private set; }
-
-        public void Clear() { positionCount = 0; }
+        // No trail points are recorded here, so there is nothing to clear.
+        public void Clear() { }
     }
 
     public sealed class SpriteMask : Renderer
@@ -221,7 +125,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public int frontSortingOrder { get; set; }
         public int backSortingOrder { get; set; }
-        public bool isCustomRangeActive { get; set; }
     }
 
     public struct AnimatorClipInfo
@@ -236,7 +139,6 @@ namespace UnityEngine
         readonly HashSet<string> m_Triggers = new HashSet<string>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public string currentStateName { get; private set; } = "";
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
@@ -254,7 +156,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_Parameters[name] = value; }
         public float GetFloat(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
 
-        public void Rebind() { m_Parameters.Clear(); m_Triggers.Clear(); currentStateName = ""; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -265,8 +166,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float pitch { get; set; } = 1f;
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPaused { get; private set; }
         public float time { get; set; }
@@ -291,15 +190,10 @@ namespace UnityEngine
             m_StartTime = Time.unscaledTime;
         }
 
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-
         public void Pause()
         {
             if (m_Playing) isPaused = true;
         }
-
-        public void UnPause() { isPaused = false; }
 
         public void Stop()
         {

@@ -18,26 +18,15 @@ namespace UnityEngine
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
         void Log(LogType logType, object message);
     }
 
     public class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
-
-        // Unity filters by severity: Exception passes every filter, then Error, Assert, Warning, Log.
-        bool Passes(LogType t)
-        {
-            if (t == LogType.Exception) return true;
-            if (filterLogType == LogType.Exception) return false;
-            return t <= filterLogType;
-        }
-
         public void Log(LogType logType, object message)
         {
-            if (!logEnabled || !Passes(logType)) return;
+            if (!logEnabled) return;
             Debug.Write(logType, message == null ? "Null" : message.ToString(), logType == LogType.Log ? "" : new StackTrace(2, true).ToString());
         }
     }

@@ -79,7 +79,6 @@ namespace UnityEngine
         static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static int s_Defer;
         static float s_FixedAccumulator;
-        internal static float s_LevelLoadTime;
         internal static bool s_InFrame;
 
         class InvokeEntry
@@ -110,7 +109,7 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = dt;
                 Time.unscaledTime += dt;
                 Time.realtimeSinceStartup += dt;
-                Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
+                Time.deltaTime = dt * Time.timeScale;
                 Time.time += Time.deltaTime;
                 Time.frameCount++;
 
@@ -122,7 +121,6 @@ namespace UnityEngine
                 while (Time.fixedDeltaTime > 0f && s_FixedAccumulator >= Time.fixedDeltaTime && fixedSteps < 10)
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
-                    Time.fixedTime += Time.fixedDeltaTime;
                     fixedSteps++;
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                         if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "FixedUpdate");
@@ -602,7 +600,6 @@ namespace UnityEngine
             Action ignored;
             while (s_Posted.TryDequeue(out ignored)) { }
             s_FixedAccumulator = 0f;
-            s_LevelLoadTime = 0f;
             Time.ResetClock();
             SceneTable.Reset();
             ResourcesStore.ClearCache();

@@ -15,8 +15,6 @@ namespace UnityEngine
         internal bool m_OnEnableCalled;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         // ---- coroutines -------------------------------------------------------------------------
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -87,11 +85,7 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
 
         public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 

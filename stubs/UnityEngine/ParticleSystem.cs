@@ -12,12 +12,6 @@ namespace UnityEngine
         TwoConstants = 3,
     }
 
-    public enum ParticleSystemStopBehavior
-    {
-        StopEmittingAndClear = 0,
-        StopEmitting = 1,
-    }
-
     public sealed class ParticleSystem : Component
     {
         [Serializable]
@@ -35,14 +29,6 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
-        [Serializable]
-        public struct MinMaxGradient
-        {
-            public Color color;
-            public MinMaxGradient(Color color) { this.color = color; }
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-        }
-
         public struct MainModule
         {
             readonly ParticleSystem m_PS;
@@ -51,13 +37,6 @@ namespace UnityEngine
             public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
             public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
             public MinMaxCurve startRotation { get { return m_PS.m_StartRotation; } set { m_PS.m_StartRotation = value; } }
-            public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetime; } set { m_PS.m_StartLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeed; } set { m_PS.m_StartSpeed = value; } }
-            public MinMaxCurve startSize { get { return m_PS.m_StartSize; } set { m_PS.m_StartSize = value; } }
-            public MinMaxCurve startDelay { get { return m_PS.m_StartDelay; } set { m_PS.m_StartDelay = value; } }
-            public MinMaxGradient startColor { get { return m_PS.m_StartColor; } set { m_PS.m_StartColor = value; } }
-            public float simulationSpeed { get { return m_PS.m_SimulationSpeed; } set { m_PS.m_SimulationSpeed = value; } }
-            public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
         }
 
         public struct EmissionModule
@@ -65,7 +44,6 @@ namespace UnityEngine
             readonly ParticleSystem m_PS;
             internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
 
-            public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; } }
         }
 
@@ -73,13 +51,7 @@ namespace UnityEngine
         [SerializeField] internal bool m_Loop = true;
         [SerializeField] internal MinMaxCurve m_StartRotation = 0f;
         [SerializeField] internal MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] internal MinMaxCurve m_StartSpeed = 5f;
-        [SerializeField] internal MinMaxCurve m_StartSize = 1f;
         [SerializeField] internal MinMaxCurve m_StartDelay = 0f;
-        [SerializeField] internal MinMaxGradient m_StartColor = Color.white;
-        [SerializeField] internal float m_SimulationSpeed = 1f;
-        [SerializeField] internal bool m_PlayOnAwake = true;
-        [SerializeField] internal bool m_EmissionEnabled = true;
         [SerializeField] internal MinMaxCurve m_RateOverTime = 10f;
 
         bool m_Playing;
@@ -98,16 +70,12 @@ namespace UnityEngine
                 if (!m_Playing) return false;
                 if (m_Loop || m_Paused) return true;
                 float span = m_StartDelay.constantMax + m_Duration + m_StartLifetime.constantMax;
-                if (Time.time - m_PlayStart >= span / Math.Max(0.0001f, m_SimulationSpeed)) m_Playing = false;
+                if (Time.time - m_PlayStart >= span) m_Playing = false;
                 return m_Playing;
             }
         }
 
         public bool isPlaying { get { return Alive && !m_Paused; } }
-        public bool isPaused { get { return m_Playing && m_Paused; } }
-        public bool isStopped { get { return !Alive; } }
-        public bool isEmitting { get { return isPlaying; } }
-        public float time { get { return m_Playing ? (Time.time - m_PlayStart) % Math.Max(0.0001f, m_Duration) : 0f; } }
 
         public void Play() { Play(true); }
 
@@ -119,15 +87,13 @@ namespace UnityEngine
             if (withChildren) foreach (ParticleSystem ps in ChildSystems()) ps.Play(false);
         }
 
-        public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
+        public void Stop() { Stop(true); }
 
-        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
-
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        public void Stop(bool withChildren)
         {
             m_Playing = false;
             m_Paused = false;
-            if (withChildren) foreach (ParticleSystem ps in ChildSystems()) ps.Stop(false, stopBehavior);
+            if (withChildren) foreach (ParticleSystem ps in ChildSystems()) ps.Stop(false);
         }
 
         public void Pause() { Pause(true); }

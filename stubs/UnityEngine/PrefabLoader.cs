@@ -171,7 +171,7 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 string s = (string)tok;
-                if (s.StartsWith("res:")) return Resources.Load(s.Substring(4), t);
+                if (s.StartsWith("res:")) return ResourcesStore.Load(s.Substring(4), t);
                 Transform found = s == "" || s == "." ? root.m_Transform : root.m_Transform.Find(s);
                 if (found == null)
                 {
@@ -184,7 +184,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t))
             {
                 string s = (string)tok;
-                return Resources.Load(s.StartsWith("res:") ? s.Substring(4) : s, t);
+                return ResourcesStore.Load(s.StartsWith("res:") ? s.Substring(4) : s, t);
             }
             if (t.IsArray)
             {

@@ -20,13 +20,7 @@ namespace UnityEngine
     {
         public static Object Load(string path) { return ResourcesStore.Load(path, typeof(Object)); }
 
-        public static Object Load(string path, Type systemTypeInstance) { return ResourcesStore.Load(path, systemTypeInstance); }
-
         public static T Load<T>(string path) where T : Object { return (T)ResourcesStore.Load(path, typeof(T)); }
-
-        public static Object[] LoadAll(string path) { return ResourcesStore.LoadAll(path, typeof(Object)).ToArray(); }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance) { return ResourcesStore.LoadAll(path, systemTypeInstance).ToArray(); }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
@@ -34,8 +28,6 @@ namespace UnityEngine
             foreach (Object o in ResourcesStore.LoadAll(path, typeof(T))) list.Add((T)o);
             return list.ToArray();
         }
-
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
@@ -47,8 +39,6 @@ namespace UnityEngine
             EngineLoop.AddOperation(r);
             return r;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         // Nothing is held that could be unloaded; the operation completes on the next frame.
         public static AsyncOperation UnloadUnusedAssets()
@@ -185,7 +175,7 @@ namespace UnityEngine
         internal static Object Placeholder(Type type, string rel)
         {
             Object o;
-            if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(0, 0) { name = LastPart(rel) }, new Rect(0f, 0f, 0f, 0f), new Vector2(0.5f, 0.5f));
+            if (type == typeof(Sprite)) o = new Sprite();
             else if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D();
             else if (type == typeof(AudioClip)) o = new AudioClip();
             else if (type == typeof(Material)) o = new Material(new Shader { name = "Default" });

@@ -19,19 +19,8 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(int handle) { m_Handle = handle; }
 
-        public int handle { get { return m_Handle; } }
         public string name { get { return SceneTable.NameOf(m_Handle); } }
         public int buildIndex { get { return SceneTable.BuildIndexOf(m_Handle); } }
-        public bool isLoaded { get { return SceneTable.IsLoaded(m_Handle); } }
-        public bool IsValid() { return m_Handle != 0; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.s_Roots)
-                if (go.m_SceneHandle == m_Handle && !go.m_Destroyed) list.Add(go);
-            return list.ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
@@ -42,11 +31,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCount { get { return SceneTable.LoadedCount; } }
-        public static int sceneCountInBuildSettings { get { return SceneTable.RegisteredCount; } }
 
         public static Scene GetActiveScene() { return new Scene(SceneTable.ActiveHandle); }
 
@@ -90,23 +74,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static void RaiseUnloaded(Scene s)
-        {
-            Action<Scene> h = sceneUnloaded;
-            if (h != null) h(s);
-        }
-
-        internal static void RaiseActiveChanged(Scene from, Scene to)
-        {
-            Action<Scene, Scene> h = activeSceneChanged;
-            if (h != null) h(from, to);
-        }
-
         internal static void ClearHandlers()
         {
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }
@@ -135,8 +105,6 @@ namespace UnityEngine
             s_Registered.Add(new Entry { Name = name, Build = build });
         }
 
-        internal static int RegisteredCount { get { return s_Registered.Count; } }
-        internal static int LoadedCount { get { return s_Loaded.Count; } }
 
         internal static int IndexOf(string name)
         {
@@ -156,13 +124,6 @@ namespace UnityEngine
         {
             foreach (Loaded l in s_Loaded) if (l.Handle == handle) return l.Index;
             return -1;
-        }
-
-        internal static bool IsLoaded(int handle)
-        {
-            if (handle == DontDestroyOnLoadHandle) return true;
-            foreach (Loaded l in s_Loaded) if (l.Handle == handle) return true;
-            return false;
         }
 
         internal static AsyncOperation Request(int index, string name, LoadSceneMode mode, bool async)
@@ -191,7 +152,6 @@ namespace UnityEngine
         static void Load(int index, LoadSceneMode mode)
         {
             Entry e = s_Registered[index];
-            Scene previous = new Scene(ActiveHandle);
             if (mode == LoadSceneMode.Single)
             {
                 foreach (GameObject go in EngineLoop.s_Roots.ToArray())
@@ -203,7 +163,6 @@ namespace UnityEngine
                     }
                     EngineLoop.DestroyNow(go);
                 }
-                foreach (Loaded l in s_Loaded.ToArray()) SceneManager.RaiseUnloaded(new Scene(l.Handle));
                 s_Loaded.Clear();
             }
             Loaded loaded = new Loaded { Handle = s_NextHandle++, Index = index, Name = e.Name };
@@ -225,9 +184,7 @@ namespace UnityEngine
                 EngineLoop.EndDefer();
                 ActiveHandle = saveActive;
             }
-            EngineLoop.s_LevelLoadTime = Time.time;
             Scene scene = new Scene(loaded.Handle);
-            if (mode == LoadSceneMode.Single) SceneManager.RaiseActiveChanged(previous, scene);
             SceneManager.RaiseLoaded(scene, mode);
         }
 

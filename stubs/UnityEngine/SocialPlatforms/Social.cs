@@ -5,16 +5,11 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public interface ILocalUser
     {
         string userName { get; }
         string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
-    {
         bool authenticated { get; }
-        void Authenticate(Action<bool> callback);
         void Authenticate(Action<bool, string> callback);
     }
 
@@ -23,11 +18,6 @@ namespace UnityEngine.SocialPlatforms
         public string userName { get { return ""; } }
         public string id { get { return ""; } }
         public bool authenticated { get { return false; } }
-
-        public void Authenticate(Action<bool> callback)
-        {
-            if (callback != null) callback(false);
-        }
 
         public void Authenticate(Action<bool, string> callback)
         {
