@@ -121,6 +121,24 @@ public class MNUserData : MonoBehaviour {
 
 	#region ==> 일일퀘스트
 	public System.Collections.Generic.List<GameDailyQuest> _gameDailyQuestList = new System.Collections.Generic.List<GameDailyQuest>();
+	/// <summary>
+	/// The daily quests keyed by quest type: the all-clear quest under eDQType.AllClear, the others
+	/// under their Idx. Built from _gameDailyQuestList, which the network updates in place.
+	/// </summary>
+	public Dictionary<eDQType, GameDailyQuest> _gameDailyQuestDic
+	{
+		get
+		{
+			Dictionary<eDQType, GameDailyQuest> dic = new Dictionary<eDQType, GameDailyQuest>();
+			for (int i = 0; i < _gameDailyQuestList.Count; i++)
+			{
+				GameDailyQuest quest = _gameDailyQuestList[i];
+				eDQType key = quest.QType == (int)eDQType.AllClear ? eDQType.AllClear : (eDQType)quest.Idx;
+				dic[key] = quest;
+			}
+			return dic;
+		}
+	}
 	public Spine.Unity.SkeletonGraphic[] _spineDeckList;
 	public int _dailyQuestExpireTime = 0;	// 만료 시간 유닉스 타임
 	public int changedDailyQuestIdx;	// 변신퀘스트 완료로 인한 퀘스트 변경 예약
@@ -436,24 +454,6 @@ public class MNUserData : MonoBehaviour {
 	#endregion
 
 	#region ==> 특태 도전
-	public class UserChallengeInfo
-	{
-		public int _indexCurrent = 0;
-		public int _roundPlaying = 0;
-		public int _stageliveCoin = 0;
-		public int _stageliveEnegry = 0;
-		public int _stagepassPoint = 0;
-		public byte _challangeState_Badge;	// 특태 배지 (HTP 매뉴 최상위 우측 굴뚝 새기)
-
-		public void clear()
-		{
-			_indexCurrent = 0;
-			_roundPlaying = 0;
-			_stageliveCoin = 0;
-			_stageliveEnegry = 0;
-			_stagepassPoint = 0;
-		}
-	}
 	public UserChallengeInfo _challengeInfo = new UserChallengeInfo();
 	public List<SpecChallengeRound> _challengeRoundList = new List<SpecChallengeRound>();
 	public List<ChallengeShuffleCard> _challengeShuffleCardList = new List<ChallengeShuffleCard>();	// 셔핑된 카드

@@ -1,13 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DorteRia;
 using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Facebook.Unity;
 using Firebase.Auth;
-using DorteRia.PopupSystem;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>
@@ -37,6 +35,9 @@ public class PopupSetting : Popup
     public GameObject _goOption;
 
     public GameObject _goThumList;
+
+    // Text colour of the tab not shown (the shown tab's text is white).
+    public Color _disableTabColor = Color.gray;
 
     public GameObject _cell;
     public Transform _thumRoot;
@@ -316,7 +317,7 @@ public class PopupSetting : Popup
         }
 
         // 설정 버튼들 색 변경
-        for (int i = 0; i < (int)PopupSettingItemType.End; i++)
+        for (int i = 0; i < (int)PopupSettingItemType.MAX; i++)
         {
             if (_settingKey.ContainsKey((PopupSettingItemType)i))
             {
