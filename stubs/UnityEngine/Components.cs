@@ -83,6 +83,7 @@ namespace UnityEngine
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
     }
 
     public class Renderer : Component

@@ -188,6 +188,12 @@ namespace UnityEngine
             set { m_LocalScale = value; }
         }
 
+        public Vector3 localEulerAngles
+        {
+            get { return m_LocalRotation.eulerAngles; }
+            set { m_LocalRotation = Quaternion.Euler(value); }
+        }
+
         // ---- world values -----------------------------------------------------------------------
 
         public Vector3 position
