@@ -146,6 +146,12 @@ namespace UnityEngine
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { currentStateName = stateName; }
 
+        // No clips are held: one full-weight entry while a state has been played, none before.
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            return currentStateName.Length == 0 ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { weight = 1f } };
+        }
+
         public void SetTrigger(string name) { m_Triggers.Add(name); }
         public void ResetTrigger(string name) { m_Triggers.Remove(name); }
         public bool IsTriggerSet(string name) { return m_Triggers.Contains(name); }

@@ -385,6 +385,7 @@ namespace UnityEngine
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
@@ -417,6 +418,18 @@ namespace UnityEngine
 
         // A float in [0, 1], both ends included.
         public static float value { get { return (float)(s_rng.Next(0, 0x1000001) / (double)0x1000000); } }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector2 v = new Vector2(value * 2f - 1f, value * 2f - 1f);
+                    if (v.sqrMagnitude <= 1f) return v;
+                }
+            }
+        }
 
         public static Vector3 insideUnitSphere
         {
