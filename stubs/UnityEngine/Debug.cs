@@ -56,7 +56,9 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context)
         {
             if (!s_Logger.logEnabled) return;
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+            string stack = exception.StackTrace ?? "";
+            Console.WriteLine("[Exception] " + exception.GetType().Name + ": " + exception.Message + (stack.Length > 0 ? "\n" + stack : ""));
+            Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, stack, LogType.Exception);
         }
 
         public static void Assert(bool condition)
