@@ -76,6 +76,8 @@ namespace UnityEngine
             MissingMemberHandling = MissingMemberHandling.Ignore,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             MaxDepth = 64,
+            // Strings stay strings (no date parsing), floats stay as written.
+            DateParseHandling = DateParseHandling.None,
             FloatFormatHandling = FloatFormatHandling.DefaultValue,
         };
 

@@ -35,7 +35,9 @@ namespace UnityEngine
             s_Values = new Dictionary<string, object>();
             string path = FilePath;
             if (!File.Exists(path)) return;
-            JObject o = JObject.Parse(File.ReadAllText(path));
+            JObject o;
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(File.ReadAllText(path))) { DateParseHandling = DateParseHandling.None })
+                o = JObject.Load(reader);
             foreach (JProperty p in o.Properties())
             {
                 JObject v = p.Value as JObject;

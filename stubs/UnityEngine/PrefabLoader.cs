@@ -34,6 +34,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -44,7 +45,9 @@ namespace UnityEngine
 
         internal static GameObject LoadTemplate(string file)
         {
-            JObject root = JObject.Parse(File.ReadAllText(file));
+            JObject root;
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(File.ReadAllText(file))) { DateParseHandling = DateParseHandling.None })
+                root = JObject.Load(reader);
             string defName = Path.GetFileName(file);
             defName = defName.Substring(0, defName.Length - ResourcesStore.PrefabExtension.Length);
             List<KeyValuePair<Component, JObject>> pending = new List<KeyValuePair<Component, JObject>>();
