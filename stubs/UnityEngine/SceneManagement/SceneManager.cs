@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.SceneManagement (SceneManager, Scene, LoadSceneMode): a scene
 // is built by the Action the host registered for its name (EngineLoop.RegisterScene); loading
 // one destroys the roots not kept by DontDestroyOnLoad, builds the new roots (their Awake and
-// OnEnable run once all exist), raises sceneLoaded, then their Start runs on the next frame.
+// OnEnable run once all exist), raises sceneLoaded; their Start runs before the frame's Updates.
 using System;
 using System.Collections.Generic;
 
@@ -156,7 +156,8 @@ namespace UnityEngine
             {
                 foreach (GameObject go in EngineLoop.s_Roots.ToArray())
                 {
-                    if (go.m_DontDestroyOnLoad)
+                    // Kept: DontDestroyOnLoad roots, and objects flagged DontSave (HideAndDontSave).
+                    if (go.m_DontDestroyOnLoad || (go.hideFlags & HideFlags.DontSave) == HideFlags.DontSave)
                     {
                         go.m_SceneHandle = DontDestroyOnLoadHandle;
                         continue;
