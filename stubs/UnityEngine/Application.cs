@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Application (an Android player, not the editor): platform,
 // version, paths, OpenURL and Quit (logged; Quit does not end the process, it sets
 // EngineLoop.QuitRequested), logMessageReceived. identifier and installerName are empty: no store
-// build is being run.
+// build is being run. (EngineLoop.ApplicationQuit() sends OnApplicationQuit when a host ends the run.)
 using System;
 using System.IO;
 using System.Reflection;

@@ -175,6 +175,9 @@ namespace UnityEngine
         internal static void CallStart(MonoBehaviour mb)
         {
             mb.m_Started = true;
+            // Unity calls OnApplicationPause(false) as each object starts.
+            Messages.Send(mb, "OnApplicationPause", false, true);
+            if (mb.m_Destroyed || !mb.isActiveAndEnabled) return;
             MethodInfo m = Messages.FindMethod(mb.GetType(), "Start", 0);
             if (m == null) return;
             if (typeof(System.Collections.IEnumerator).IsAssignableFrom(m.ReturnType))
@@ -213,6 +216,26 @@ namespace UnityEngine
                         break;
                 }
             }
+        }
+
+        // ---- application messages ---------------------------------------------------------------
+
+        // The app goes to the background (true) or comes back (false): OnApplicationPause(paused)
+        // to the scripts of active objects.
+        public static void SetApplicationPaused(bool paused) { SendToActive("OnApplicationPause", paused); }
+
+        // The app loses (false) or gains (true) focus: OnApplicationFocus(focused).
+        public static void SetApplicationFocus(bool focused) { SendToActive("OnApplicationFocus", focused); }
+
+        // The app is about to end (Application.Quit only sets QuitRequested; a host that ends the
+        // run calls this): OnApplicationQuit to the scripts of active objects.
+        public static void ApplicationQuit() { SendToActive("OnApplicationQuit", null); }
+
+        static void SendToActive(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (mb.m_Awoken && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+                    Messages.Send(mb, message, arg, arg != null);
         }
 
         // ---- Invoke -----------------------------------------------------------------------------
