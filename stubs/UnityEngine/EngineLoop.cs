@@ -593,9 +593,11 @@ namespace UnityEngine
             finally { EndDefer(); }
         }
 
-        // Gives each unset serialized GameObject / Component field of the component (public or
-        // [SerializeField]) a blank child object named after the field, holding that component,
-        // so the code finds something there (the children's own such fields are filled too).
+        // Gives each unset serialized field (public or [SerializeField], not [HideInInspector]) of
+        // type GameObject or of an engine / stand-in component type a blank child object named
+        // after the field, holding that component, so the code finds something there (the blank
+        // components' own such fields are filled too, two levels deep). Fields of the game's own
+        // script types are left null.
         public static void FillBlankFields(Component component)
         {
             BlankFields.Fill(component, 0);
