@@ -34,6 +34,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -44,7 +45,9 @@ namespace UnityEngine
 
         internal static GameObject LoadTemplate(string file)
         {
-            JObject root = JObject.Parse(File.ReadAllText(file));
+            JObject root;
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(File.ReadAllText(file))) { DateParseHandling = DateParseHandling.None })
+                root = JObject.Load(reader);
             string defName = Path.GetFileName(file);
             defName = defName.Substring(0, defName.Length - ResourcesStore.PrefabExtension.Length);
             List<KeyValuePair<Component, JObject>> pending = new List<KeyValuePair<Component, JObject>>();
@@ -171,7 +174,7 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 string s = (string)tok;
-                if (s.StartsWith("res:")) return Resources.Load(s.Substring(4), t);
+                if (s.StartsWith("res:")) return ResourcesStore.Load(s.Substring(4), t);
                 Transform found = s == "" || s == "." ? root.m_Transform : root.m_Transform.Find(s);
                 if (found == null)
                 {
@@ -184,7 +187,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t))
             {
                 string s = (string)tok;
-                return Resources.Load(s.StartsWith("res:") ? s.Substring(4) : s, t);
+                return ResourcesStore.Load(s.StartsWith("res:") ? s.Substring(4) : s, t);
             }
             if (t.IsArray)
             {
