@@ -18,26 +18,15 @@ namespace UnityEngine
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
         void Log(LogType logType, object message);
     }
 
     public class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
-
-        // Unity filters by severity: Exception passes every filter, then Error, Assert, Warning, Log.
-        bool Passes(LogType t)
-        {
-            if (t == LogType.Exception) return true;
-            if (filterLogType == LogType.Exception) return false;
-            return t <= filterLogType;
-        }
-
         public void Log(LogType logType, object message)
         {
-            if (!logEnabled || !Passes(logType)) return;
+            if (!logEnabled) return;
             Debug.Write(logType, message == null ? "Null" : message.ToString(), logType == LogType.Log ? "" : new StackTrace(2, true).ToString());
         }
     }
@@ -67,7 +56,9 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context)
         {
             if (!s_Logger.logEnabled) return;
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+            string stack = exception.StackTrace ?? "";
+            Console.WriteLine("[Exception] " + exception.GetType().Name + ": " + exception.Message + (stack.Length > 0 ? "\n" + stack : ""));
+            Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, stack, LogType.Exception);
         }
 
         public static void Assert(bool condition)

@@ -79,7 +79,6 @@ namespace UnityEngine
         static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static int s_Defer;
         static float s_FixedAccumulator;
-        internal static float s_LevelLoadTime;
         internal static bool s_InFrame;
 
         class InvokeEntry
@@ -110,7 +109,7 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = dt;
                 Time.unscaledTime += dt;
                 Time.realtimeSinceStartup += dt;
-                Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
+                Time.deltaTime = dt * Time.timeScale;
                 Time.time += Time.deltaTime;
                 Time.frameCount++;
 
@@ -122,7 +121,6 @@ namespace UnityEngine
                 while (Time.fixedDeltaTime > 0f && s_FixedAccumulator >= Time.fixedDeltaTime && fixedSteps < 10)
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
-                    Time.fixedTime += Time.fixedDeltaTime;
                     fixedSteps++;
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                         if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "FixedUpdate");
@@ -177,6 +175,9 @@ namespace UnityEngine
         internal static void CallStart(MonoBehaviour mb)
         {
             mb.m_Started = true;
+            // Unity calls OnApplicationPause(false) as each object starts.
+            Messages.Send(mb, "OnApplicationPause", false, true);
+            if (mb.m_Destroyed || !mb.isActiveAndEnabled) return;
             MethodInfo m = Messages.FindMethod(mb.GetType(), "Start", 0);
             if (m == null) return;
             if (typeof(System.Collections.IEnumerator).IsAssignableFrom(m.ReturnType))
@@ -215,6 +216,26 @@ namespace UnityEngine
                         break;
                 }
             }
+        }
+
+        // ---- application messages ---------------------------------------------------------------
+
+        // The app goes to the background (true) or comes back (false): OnApplicationPause(paused)
+        // to the scripts of active objects.
+        public static void SetApplicationPaused(bool paused) { SendToActive("OnApplicationPause", paused); }
+
+        // The app loses (false) or gains (true) focus: OnApplicationFocus(focused).
+        public static void SetApplicationFocus(bool focused) { SendToActive("OnApplicationFocus", focused); }
+
+        // The app is about to end (Application.Quit only sets QuitRequested; a host that ends the
+        // run calls this): OnApplicationQuit to the scripts of active objects.
+        public static void ApplicationQuit() { SendToActive("OnApplicationQuit", null); }
+
+        static void SendToActive(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (mb.m_Awoken && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+                    Messages.Send(mb, message, arg, arg != null);
         }
 
         // ---- Invoke -----------------------------------------------------------------------------
@@ -572,9 +593,11 @@ namespace UnityEngine
             finally { EndDefer(); }
         }
 
-        // Gives each unset serialized GameObject / Component field of the component (public or
-        // [SerializeField]) a blank child object named after the field, holding that component,
-        // so the code finds something there (the children's own such fields are filled too).
+        // Gives each unset serialized field (public or [SerializeField], not [HideInInspector]) of
+        // type GameObject or of an engine / stand-in component type a blank child object named
+        // after the field, holding that component, so the code finds something there (the blank
+        // components' own such fields are filled too, two levels deep). Fields of the game's own
+        // script types are left null.
         public static void FillBlankFields(Component component)
         {
             BlankFields.Fill(component, 0);
@@ -602,7 +625,6 @@ namespace UnityEngine
             Action ignored;
             while (s_Posted.TryDequeue(out ignored)) { }
             s_FixedAccumulator = 0f;
-            s_LevelLoadTime = 0f;
             Time.ResetClock();
             SceneTable.Reset();
             ResourcesStore.ClearCache();
