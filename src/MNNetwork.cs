@@ -6,16 +6,11 @@ using System.Diagnostics;
 using System;
 using System.Text;
 using Spine.Unity;
-using DarkTonic.MasterAudio;
-using Stores;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
-using Toast;
 using static MNAppEvent;
-using OutGameSpace;
-using BestHTTP.SecureProtocol.Org.BouncyCastle;
 using Spine;
 using BestHTTP;
 

@@ -1,13 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DorteRia;
 using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Facebook.Unity;
-using Firebase.Auth;
-using DorteRia.PopupSystem;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>
@@ -319,7 +316,7 @@ public class PopupSetting : Popup
         }
 
         // 설정 버튼들 색 변경
-        for (int i = 0; i < (int)PopupSettingItemType.End; i++)
+        for (int i = 0; i < (int)PopupSettingItemType.MAX; i++)
         {
             if (_settingKey.ContainsKey((PopupSettingItemType)i))
             {

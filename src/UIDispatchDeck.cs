@@ -51,7 +51,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
     private void Update()
     {
         // _missionData stays null until RefreSlotList succeeds, and this line throws until then.
-        if (_missionData.State == (int)eMissionState.Wait)
+        if (_missionData.State == (int)eDspchMissionType.Ing)
         {
             // Remaining seconds equal the total duration minus the time already elapsed since
             // start. For a start of 1000, an end of 4600 and a current time of 2000, the result is
@@ -237,9 +237,9 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         _dispatchTitleBg.color = MNColor.instance.GetColor((ColorType)(4 + (_missionData.DisRarity - 1)));
         // ImgIdx counts from 1; an index of 0 or one past the sprite array length would throw.
         _dispatchThumb.sprite = _dispatchSprites[_missionData.ImgIdx - 1];
-        // A running mission gets its countdown from Update, so only missions that are not waiting
+        // A running mission gets its countdown from Update, so only missions that are not in progress
         // show the full duration here.
-        if (_missionData.State != (int)eMissionState.Wait)
+        if (_missionData.State != (int)eDspchMissionType.Ing)
             _dispatchRemainTime.text = Util.GetReplaceTimeFullDay2(_missionData.DisTime);
         // Slots are grown or shrunk here to match DisCCnt before any card is placed, because the
         // loop below indexes both lists by position.
@@ -321,7 +321,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
 
             // Abandoning only applies to a running mission; OnClickStart opens the give-up popup
             // in that state.
-            if (isGiveUp && _missionData.State == (int)eMissionState.Wait)
+            if (isGiveUp && _missionData.State == (int)eDspchMissionType.Ing)
             {
                 OnClickStart();
             }
@@ -353,7 +353,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         if (PopupCardInfo.instance == null || PopupCardInfo.instance.isActiveAndEnabled == false || PopupCardInfo.instance.GetCanvasActive() == false)
             MNUI.instance.OnActiveCanvas(eCanavs.PopupCardInfo);
 
-        if (_missionData.State == (int)eMissionState.NoStarted)
+        if (_missionData.State == (int)eDspchMissionType.Wait)
         {
             PopupCardInfo.instance.Init(MNUserData.instance.GetUserCardData(cardData.card_idx), eInGameType.Adventure, true, null, OnClickSlotCardRemove);
         }
@@ -514,7 +514,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
             return;
         }
 
-        if (_missionData.State == (int)eMissionState.NoStarted)
+        if (_missionData.State == (int)eDspchMissionType.Wait)
         {
             _startBtnText.text = MNSpecData.instance.GetText("START");
 
@@ -531,7 +531,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
                 _startBtnBg.color = _stateColor[(int)eStartButtonState.Disabled];
             }
         }
-        else if(_missionData.State == (int)eMissionState.Wait)
+        else if(_missionData.State == (int)eDspchMissionType.Ing)
         {
             _startBtn.interactable = true;
             _startBtnText.text = MNSpecData.instance.GetText("STOP");
@@ -550,7 +550,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         if (_missionData == null)
             return;
 
-        if (_missionData.State == (int)eMissionState.NoStarted)
+        if (_missionData.State == (int)eDspchMissionType.Wait)
         {
             // The server request goes out only with a full deck; the slot array sent includes
             // every slot, empty ones included.
@@ -561,7 +561,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
             // The request is queued first and then the queue is flushed, so it is sent right away.
             MNNetwork.instance.SendFirstPacketInProtocolQueue();
         }
-        else if (_missionData.State == (int)eMissionState.Wait)
+        else if (_missionData.State == (int)eDspchMissionType.Ing)
         {
             var popup = MNUI.instance.OnActiveCanvas(eCanavs.PopupDispatchGiveup) as PopupDispatchGiveup;
             if (null != popup)
@@ -603,7 +603,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         if (_missionData == null)
             return true;
 
-        return _missionData.State != (int)eMissionState.NoStarted;
+        return _missionData.State != (int)eDspchMissionType.Wait;
     }
 
     public bool IsAbleToEquip(UserCardData userCardData)
@@ -615,15 +615,15 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         // while race must match exactly.
         switch (_missionData.DisType)
         {
-            case (int)eConditionType.Rarity:
+            case (int)eDeckSlotCondition.Rank:
                 if (userCardData.rank >= _missionData.DisIdx)
                     return true;
                 break;
-            case (int)eConditionType.Race:
+            case (int)eDeckSlotCondition.Race:
                 if (userCardData.race == _missionData.DisIdx)
                     return true;
                 break;
-            case (int)eConditionType.Level:
+            case (int)eDeckSlotCondition.Level:
                 if (userCardData.level >= _missionData.DisIdx)
                     return true;
                 break;
