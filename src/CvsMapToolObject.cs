@@ -49,19 +49,16 @@ public class CvsMapToolObject : MonoBehaviour
     void Start()
     {
         _objectCards.Clear();
-        List<string> names = new List<string>();
+        _dropObject.options.Clear();
         for (int i = 0; i < MNSpecData.instance._cardDataList.Count; i++)
         {
             CardBasic card = MNSpecData.instance._cardDataList[i];
             if (card.type == eUnitType.Object)
             {
                 _objectCards.Add(card);
-                names.Add(card.eCard.ToString());
+                _dropObject.options.Add(new Dropdown.OptionData(card.eCard.ToString()));
             }
         }
-
-        _dropObject.ClearOptions();
-        _dropObject.AddOptions(names);
     }
 
     /// <summary>

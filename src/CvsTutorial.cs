@@ -175,7 +175,9 @@ public class CvsTutorial : CvsTutorialTest
             // The arrow bobs by its relative move, or stays still without one.
             if (data.arrowRelativeMoveVec != Vector2.zero)
             {
-                _rtArrow.DOAnchorPos(_rtArrow.anchoredPosition + data.arrowRelativeMoveVec, 0.5f)
+                Vector2 from = _rtArrow.anchoredPosition;
+                Vector2 to = from + data.arrowRelativeMoveVec;
+                DOTween.To(() => 0f, t => _rtArrow.anchoredPosition = Vector2.Lerp(from, to, t), 1f, 0.5f)
                     .SetLoops(-1, LoopType.Yoyo).SetUpdate(true).SetId(this);
             }
         }
