@@ -11,7 +11,8 @@ public class MNObjectPool : Singleton<MNObjectPool>
 {
     // Objects waiting in the pool, by key.
     private Dictionary<string, List<GameObject>> _poolDic = new Dictionary<string, List<GameObject>>();
-    // Every object the pool has made, by key, so AllPushObject can take back those still out.
+    // Every object the pool has made or been given, by key, so AllPushObject can take back those
+    // still out.
     private Dictionary<string, List<GameObject>> _createdDic = new Dictionary<string, List<GameObject>>();
     private Dictionary<string, GameObject> _prefabDic = new Dictionary<string, GameObject>();
 
@@ -51,13 +52,13 @@ public class MNObjectPool : Singleton<MNObjectPool>
     }
 
     /// <summary>
-    /// Takes an object back: it is switched off and, with a parent, moved under it. Returns false
-    /// (and keeps nothing) when the object is gone or the key is not one of the pool's, so the
-    /// caller can destroy it instead.
+    /// Takes an object back: it is switched off and, with a parent, moved under it. An object the
+    /// pool did not make is kept under its key as well. Returns false (and keeps nothing) when the
+    /// object is gone or has no key, so the caller can destroy it instead.
     /// </summary>
     public bool PushToPool(string key, GameObject go, Transform parent = null)
     {
-        if (go == null)
+        if (go == null || string.IsNullOrEmpty(key))
         {
             return false;
         }
@@ -65,7 +66,13 @@ public class MNObjectPool : Singleton<MNObjectPool>
         List<GameObject> pool;
         if (!_poolDic.TryGetValue(key, out pool))
         {
-            return false;
+            pool = new List<GameObject>();
+            _poolDic.Add(key, pool);
+            _createdDic.Add(key, new List<GameObject>());
+        }
+        if (!_createdDic[key].Contains(go))
+        {
+            _createdDic[key].Add(go);
         }
 
         go.SetActive(false);
