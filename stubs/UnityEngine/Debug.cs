@@ -37,6 +37,8 @@ namespace UnityEngine
 
         public static ILogger unityLogger { get { return s_Logger; } }
 
+        internal static void ResetState() { s_Logger.logEnabled = true; }
+
         internal static void Write(LogType type, string message, string stackTrace)
         {
             Console.WriteLine("[" + type + "] " + message);

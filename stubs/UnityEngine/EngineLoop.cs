@@ -607,8 +607,8 @@ namespace UnityEngine
 
         // Destroys every object (OnDisable/OnDestroy run), drops coroutines, invokes and pending
         // operations, clears the scene table and loaded scenes, the Resources cache, the clock and
-        // the sceneLoaded / logMessageReceived subscribers: a fresh boot. PlayerPrefs are reloaded
-        // from their file.
+        // the sceneLoaded / logMessageReceived subscribers, and turns logging back on: a fresh boot.
+        // PlayerPrefs are reloaded from their file; the settings (StepSeconds, paths) are kept.
         public static void Reset()
         {
             s_Defer = 0;
@@ -629,6 +629,7 @@ namespace UnityEngine
             SceneTable.Reset();
             ResourcesStore.ClearCache();
             Application.ResetState();
+            Debug.ResetState();
             PlayerPrefs.Reload();
             Raise(Resetting);
         }
