@@ -64,6 +64,19 @@ namespace UnityEngine
             }
         }
 
+        // Active by its own and its parents' activeSelf: what the component searches go by, so a
+        // prefab template (which is in no scene) can be searched as its instances would be.
+        internal bool ActiveChain
+        {
+            get
+            {
+                if (m_Destroyed) return false;
+                for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                    if (!t.m_GameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
+
         public string tag
         {
             get { return m_Tag; }

@@ -128,7 +128,7 @@ namespace UnityEngine
 
         internal Component FindInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !m_GameObject.activeInHierarchy) return null;
+            if (!includeInactive && !m_GameObject.ActiveChain) return null;
             Component c = m_GameObject.GetComponent(type);
             if (c != null) return c;
             foreach (Transform ch in m_Children)
@@ -141,7 +141,7 @@ namespace UnityEngine
 
         internal void CollectInChildren<T>(List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !m_GameObject.activeInHierarchy) return;
+            if (!includeInactive && !m_GameObject.ActiveChain) return;
             foreach (Component c in m_GameObject.m_Components)
                 if (c is T t && !c.m_Destroyed) list.Add(t);
             foreach (Transform ch in m_Children) ch.CollectInChildren(list, includeInactive);
@@ -151,7 +151,7 @@ namespace UnityEngine
         {
             for (Transform t = this; t != null; t = t.m_Parent)
             {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+                if (!includeInactive && !t.m_GameObject.ActiveChain) continue;
                 Component c = t.m_GameObject.GetComponent(type);
                 if (c != null) return c;
             }
@@ -162,7 +162,7 @@ namespace UnityEngine
         {
             for (Transform t = this; t != null; t = t.m_Parent)
             {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+                if (!includeInactive && !t.m_GameObject.ActiveChain) continue;
                 foreach (Component c in t.m_GameObject.m_Components)
                     if (c is T x && !c.m_Destroyed) list.Add(x);
             }
