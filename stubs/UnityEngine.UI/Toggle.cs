@@ -11,12 +11,16 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        [SerializeField] private ToggleGroup m_Group;
+        // Serialized in Unity; left unmarked here so that the engine stand-in, which gives unset
+        // serialized component fields blank children, leaves it null: null means no group. Prefab
+        // files and Instantiate still set and copy it.
+        private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
