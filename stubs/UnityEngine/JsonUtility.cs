@@ -23,7 +23,7 @@ namespace UnityEngine
                     if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) break;
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+                        if (f.IsStatic || f.IsInitOnly || f.IsLiteral || SerializedFields.IsNonSerialized(f)) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                         if (!IsSerializable(f.FieldType)) continue;
                         if (names.Add(f.Name)) members.Add(f);
