@@ -613,8 +613,17 @@ namespace UnityEngine
         {
             s_Defer = 0;
             s_PendingActivation.Clear();
-            foreach (GameObject go in s_Roots.ToArray()) DestroyNow(go);
-            foreach (GameObject go in s_GameObjects.ToArray()) DestroyNow(go);
+            // OnDestroy code can make new objects (a singleton's getter): those go too.
+            for (int pass = 0; pass < 5 && s_GameObjects.Count > 0; pass++)
+            {
+                foreach (GameObject go in s_Roots.ToArray()) DestroyNow(go);
+                foreach (GameObject go in s_GameObjects.ToArray()) DestroyNow(go);
+            }
+            foreach (GameObject go in s_GameObjects.ToArray())
+            {
+                foreach (Component c in go.m_Components) c.m_Destroyed = true;
+                go.m_Destroyed = true;
+            }
             s_GameObjects.Clear();
             s_Roots.Clear();
             s_Behaviours.Clear();
