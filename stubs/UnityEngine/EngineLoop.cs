@@ -8,7 +8,6 @@
 // LateUpdate/OnDisable/OnDestroy called in Unity's order), coroutine and Invoke scheduling and
 // the end-of-frame Destroy.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -50,22 +49,10 @@ namespace UnityEngine
         // The URLs Application.OpenURL was given, in order.
         public static readonly List<string> OpenedUrls = new List<string>();
 
-        // ---- hooks for the other stand-ins (tweens, animation, network callbacks) ---------------
+        // ---- hook for the other stand-ins ------------------------------------------------------
 
-        // Raised every frame after the scripts' Update (before coroutines resume).
-        public static event Action AfterUpdate;
-        // Raised every frame after the scripts' LateUpdate.
-        public static event Action AfterLateUpdate;
         // Raised by Reset() after the objects are destroyed, for the stand-ins to clear their state.
         public static event Action Resetting;
-
-        static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
-
-        // Runs the action on the frame loop at the next Step (before Update); thread-safe.
-        public static void Post(Action action)
-        {
-            if (action != null) s_Posted.Enqueue(action);
-        }
 
         // ---- state ------------------------------------------------------------------------------
 
@@ -128,19 +115,14 @@ namespace UnityEngine
                 }
                 if (fixedSteps == 10) s_FixedAccumulator = 0f;
 
-                Action posted;
-                while (s_Posted.TryDequeue(out posted)) Call(posted);
-
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                     if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "Update");
-                Raise(AfterUpdate);
 
                 ResumeCoroutines(Coroutine.Wait.NextFrame);
                 RunInvokes();
 
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                     if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "LateUpdate");
-                Raise(AfterLateUpdate);
 
                 ResumeCoroutines(Coroutine.Wait.EndOfFrame);
                 RunDestroys();
@@ -631,8 +613,6 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_PendingDestroy.Clear();
             s_Operations.Clear();
-            Action ignored;
-            while (s_Posted.TryDequeue(out ignored)) { }
             s_FixedAccumulator = 0f;
             Time.ResetClock();
             SceneTable.Reset();
