@@ -140,7 +140,8 @@ namespace UnityEngine
         readonly HashSet<string> m_Triggers = new HashSet<string>();
 
         public float speed { get; set; } = 1f;
-        public string currentStateName { get; private set; } = "";
+        // The state last played (no clips run here).
+        internal string currentStateName { get; private set; } = "";
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -154,7 +155,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { m_Triggers.Add(name); }
         public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-        public bool IsTriggerSet(string name) { return m_Triggers.Contains(name); }
 
         public void SetBool(string name, bool value) { m_Parameters[name] = value; }
         public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
@@ -175,7 +175,6 @@ namespace UnityEngine
         public bool mute { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPaused { get; private set; }
-        public float time { get; set; }
 
         bool m_Playing;
 

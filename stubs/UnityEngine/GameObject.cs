@@ -126,24 +126,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)m_Transform.FindInChildren(typeof(T), includeInactive);
         }
-
-        public Component GetComponentInChildren(Type type) { return m_Transform.FindInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return m_Transform.FindInChildren(type, includeInactive); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
