@@ -58,12 +58,15 @@ namespace UnityEngine
             return go;
         }
 
-        // A component type by class name or full name, from any loaded assembly.
+        // A component type by full name, or by class name when only one loaded type has it (write
+        // the full name, e.g. "UnityEngine.UI.Text", where two do).
         internal static Type FindComponentType(string name)
         {
             Type t;
-            if (s_Types.TryGetValue(name, out t) && t != null) return t;
-            t = null;
+            if (s_Types.TryGetValue(name, out t)) return t;
+            // Not found yet is not cached: the assembly may load later.
+            Type exact = null;
+            List<Type> byName = new List<Type>();
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;
@@ -72,12 +75,14 @@ namespace UnityEngine
                 foreach (Type x in types)
                 {
                     if (x == null || !typeof(Component).IsAssignableFrom(x)) continue;
-                    if (x.FullName == name) { t = x; break; }
-                    if (x.Name == name && t == null) t = x;
+                    if (x.FullName == name) exact = x;
+                    else if (x.Name == name) byName.Add(x);
                 }
-                if (t != null && t.FullName == name) break;
             }
-            s_Types[name] = t;
+            t = exact ?? (byName.Count == 1 ? byName[0] : null);
+            if (t == null && byName.Count > 1)
+                Debug.LogWarning("Prefab component type '" + name + "' is ambiguous: " + string.Join(", ", byName.ConvertAll(x => x.FullName)));
+            if (t != null) s_Types[name] = t;
             return t;
         }
 
