@@ -1,6 +1,6 @@
 // Stand-in for Unity's device-facing statics (no screen, no input device): Screen (settable size,
-// dpi, safe area), Input (no mouse or touch: nothing pressed), SystemInfo (the device id kept in
-// PlayerPrefs), QualitySettings, RectTransformUtility, KeyCode, SleepTimeout.
+// dpi, safe area), Input (no mouse or touch: nothing pressed), SystemInfo (a device id kept under
+// Application.persistentDataPath), QualitySettings, RectTransformUtility, KeyCode, SleepTimeout.
 using System;
 using System.Collections.Generic;
 
@@ -64,19 +64,21 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        const string DeviceIdKey = "__unity_stand_in_device_id";
-
-        // A random id made once and kept in PlayerPrefs, like a device's id.
+        // A random id made once and kept in a file beside the PlayerPrefs under
+        // Application.persistentDataPath, so it lasts like a device's id (PlayerPrefs.DeleteAll
+        // does not change it).
         public static string deviceUniqueIdentifier
         {
             get
             {
-                string id = PlayerPrefs.GetString(DeviceIdKey, "");
-                if (id.Length == 0)
+                string path = System.IO.Path.Combine(Application.persistentDataPath, "device_id.txt");
+                if (System.IO.File.Exists(path))
                 {
-                    id = Guid.NewGuid().ToString("N");
-                    PlayerPrefs.SetString(DeviceIdKey, id);
+                    string kept = System.IO.File.ReadAllText(path).Trim();
+                    if (kept.Length > 0) return kept;
                 }
+                string id = Guid.NewGuid().ToString("N");
+                System.IO.File.WriteAllText(path, id);
                 return id;
             }
         }
