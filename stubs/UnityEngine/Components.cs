@@ -78,7 +78,7 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        float m_Alpha = 1f;
+        [SerializeField] float m_Alpha = 1f;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
@@ -92,7 +92,7 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
 
-        Material m_Material;
+        [SerializeField] Material m_Material;
 
         // The renderer's own material (a default one until set).
         public Material material
@@ -167,7 +167,7 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        float m_Volume = 1f;
+        [SerializeField] float m_Volume = 1f;
         float m_StartTime;
 
         public AudioClip clip { get; set; }
