@@ -78,7 +78,7 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        float m_Alpha = 1f;
+        [SerializeField] float m_Alpha = 1f;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
@@ -92,7 +92,7 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
 
-        Material m_Material;
+        [SerializeField] Material m_Material;
 
         // The renderer's own material (a default one until set).
         public Material material
@@ -140,7 +140,8 @@ namespace UnityEngine
         readonly HashSet<string> m_Triggers = new HashSet<string>();
 
         public float speed { get; set; } = 1f;
-        public string currentStateName { get; private set; } = "";
+        // The state last played (no clips run here).
+        internal string currentStateName { get; private set; } = "";
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
@@ -154,7 +155,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { m_Triggers.Add(name); }
         public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-        public bool IsTriggerSet(string name) { return m_Triggers.Contains(name); }
 
         public void SetBool(string name, bool value) { m_Parameters[name] = value; }
         public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
@@ -167,7 +167,7 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        float m_Volume = 1f;
+        [SerializeField] float m_Volume = 1f;
         float m_StartTime;
 
         public AudioClip clip { get; set; }
@@ -175,7 +175,6 @@ namespace UnityEngine
         public bool mute { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPaused { get; private set; }
-        public float time { get; set; }
 
         bool m_Playing;
 
