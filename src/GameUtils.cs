@@ -292,6 +292,17 @@ public static class GameUtils
     }
     #endregion
 
+    #region 에피소드 보상
+    /// <summary>
+    /// The episode reward type as sent in reward_episode's "type" field: the member name, e.g.
+    /// "Star1", "Bonus", "AllClear2".
+    /// </summary>
+    public static string ChangeEpisodeRewardTypeToString(EpisodeRewardType type)
+    {
+        return type.ToString();
+    }
+    #endregion
+
     #region 스테이지 맵
     /// <summary>
     /// Shows a mode (1 normal to 4 master) on the stage map, at the furthest episode the player
