@@ -44,12 +44,17 @@ public static class Util
     }
 
     /// <summary>
-    /// Rounds up at the given decimal position; a negative position rounds up to tens, hundreds
-    /// and so on: Ceiling(123.4f, -1) gives 130, Ceiling(1.21f, 1) gives 2 after the int cast of
-    /// 1.3.
+    /// Rounds up at the given decimal position and returns the whole part: a negative position
+    /// rounds up to tens, hundreds and so on (Ceiling(123.4f, -1) gives 130), 0 to the next whole
+    /// number (Ceiling(12.1f, 0) gives 13).
     /// </summary>
     public static int Ceiling(float value, int digits)
     {
+        if (digits < 0)
+        {
+            double step = Math.Pow(10, -digits);
+            return (int)(Math.Ceiling(value / step) * step);
+        }
         double factor = Math.Pow(10, digits);
         return (int)(Math.Ceiling(value * factor) / factor);
     }
