@@ -127,7 +127,7 @@ public static class GameUtils
     /// Index of the card-back pattern sprite: one per race (Human, Orc, Undead, Common, Elf), the
     /// hero patterns after the five normal ones.
     /// </summary>
-    public static int GetPatternType(eRace race, bool isHero)
+    public static int GetPatternType(DeckFilterType race, bool isHero)
     {
         int index = Mathf.Max(0, (int)race - 1);
         return isHero ? index + 5 : index;
@@ -289,6 +289,17 @@ public static class GameUtils
 
         if (CvsDailyQuest.instance != null && CvsDailyQuest.instance.gameObject.activeSelf)
             CvsDailyQuest.instance.RefreshAllClearBox();
+    }
+    #endregion
+
+    #region 에피소드 보상
+    /// <summary>
+    /// The episode reward type as sent in reward_episode's "type" field: the member name, e.g.
+    /// "Star1", "Bonus", "AllClear2".
+    /// </summary>
+    public static string ChangeEpisodeRewardTypeToString(EpisodeRewardType type)
+    {
+        return type.ToString();
     }
     #endregion
 

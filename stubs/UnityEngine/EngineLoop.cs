@@ -9,7 +9,6 @@
 // LateUpdate/OnDisable/OnDestroy called in Unity's order), coroutine and Invoke scheduling and
 // the end-of-frame Destroy.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -51,22 +50,10 @@ namespace UnityEngine
         // The URLs Application.OpenURL was given, in order.
         public static readonly List<string> OpenedUrls = new List<string>();
 
-        // ---- hooks for the other stand-ins (tweens, animation, network callbacks) ---------------
+        // ---- hook for the other stand-ins ------------------------------------------------------
 
-        // Raised every frame after the scripts' Update (before coroutines resume).
-        public static event Action AfterUpdate;
-        // Raised every frame after the scripts' LateUpdate.
-        public static event Action AfterLateUpdate;
         // Raised by Reset() after the objects are destroyed, for the stand-ins to clear their state.
         public static event Action Resetting;
-
-        static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
-
-        // Runs the action on the frame loop at the next Step (before Update); thread-safe.
-        public static void Post(Action action)
-        {
-            if (action != null) s_Posted.Enqueue(action);
-        }
 
         // True when the game waits on nothing: no coroutine or Invoke pending, no scene load or
         // other operation under way, nothing posted or to be destroyed, and no other stand-in busy
@@ -76,7 +63,7 @@ namespace UnityEngine
         {
             get
             {
-                if (s_Operations.Count > 0 || !s_Posted.IsEmpty || s_PendingDestroy.Count > 0 || s_Invokes.Count > 0) return false;
+                if (s_Operations.Count > 0 || s_PendingDestroy.Count > 0 || s_Invokes.Count > 0) return false;
                 foreach (Coroutine c in s_Coroutines)
                     if (!c.IsDone) return false;
                 foreach (Func<bool> busy in s_BusyChecks)
@@ -106,7 +93,6 @@ namespace UnityEngine
         static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
         static int s_Defer;
         static float s_FixedAccumulator;
-        internal static float s_LevelLoadTime;
         internal static bool s_InFrame;
 
         class InvokeEntry
@@ -137,7 +123,7 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = dt;
                 Time.unscaledTime += dt;
                 Time.realtimeSinceStartup += dt;
-                Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
+                Time.deltaTime = dt * Time.timeScale;
                 Time.time += Time.deltaTime;
                 Time.frameCount++;
 
@@ -149,7 +135,6 @@ namespace UnityEngine
                 while (Time.fixedDeltaTime > 0f && s_FixedAccumulator >= Time.fixedDeltaTime && fixedSteps < 10)
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
-                    Time.fixedTime += Time.fixedDeltaTime;
                     fixedSteps++;
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                         if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "FixedUpdate");
@@ -157,19 +142,14 @@ namespace UnityEngine
                 }
                 if (fixedSteps == 10) s_FixedAccumulator = 0f;
 
-                Action posted;
-                while (s_Posted.TryDequeue(out posted)) Call(posted);
-
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                     if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "Update");
-                Raise(AfterUpdate);
 
                 ResumeCoroutines(Coroutine.Wait.NextFrame);
                 RunInvokes();
 
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                     if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "LateUpdate");
-                Raise(AfterLateUpdate);
 
                 ResumeCoroutines(Coroutine.Wait.EndOfFrame);
                 RunDestroys();
@@ -204,6 +184,9 @@ namespace UnityEngine
         internal static void CallStart(MonoBehaviour mb)
         {
             mb.m_Started = true;
+            // Unity calls OnApplicationPause(false) as each object starts.
+            Messages.Send(mb, "OnApplicationPause", false, true);
+            if (mb.m_Destroyed || !mb.isActiveAndEnabled) return;
             MethodInfo m = Messages.FindMethod(mb.GetType(), "Start", 0);
             if (m == null) return;
             if (typeof(System.Collections.IEnumerator).IsAssignableFrom(m.ReturnType))
@@ -242,6 +225,26 @@ namespace UnityEngine
                         break;
                 }
             }
+        }
+
+        // ---- application messages ---------------------------------------------------------------
+
+        // The app goes to the background (true) or comes back (false): OnApplicationPause(paused)
+        // to the scripts of active objects.
+        public static void SetApplicationPaused(bool paused) { SendToActive("OnApplicationPause", paused); }
+
+        // The app loses (false) or gains (true) focus: OnApplicationFocus(focused).
+        public static void SetApplicationFocus(bool focused) { SendToActive("OnApplicationFocus", focused); }
+
+        // The app is about to end (Application.Quit only sets QuitRequested; a host that ends the
+        // run calls this): OnApplicationQuit to the scripts of active objects.
+        public static void ApplicationQuit() { SendToActive("OnApplicationQuit", null); }
+
+        static void SendToActive(string message, object arg)
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (mb.m_Awoken && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+                    Messages.Send(mb, message, arg, arg != null);
         }
 
         // ---- Invoke -----------------------------------------------------------------------------
@@ -600,9 +603,11 @@ namespace UnityEngine
             finally { EndDefer(); }
         }
 
-        // Gives each unset serialized GameObject / Component field of the component (public or
-        // [SerializeField]) a blank child object named after the field, holding that component,
-        // so the code finds something there (the children's own such fields are filled too).
+        // Gives each unset serialized field (public or [SerializeField], not [HideInInspector]) of
+        // type GameObject or of an engine / stand-in component type a blank child object named
+        // after the field, holding that component, so the code finds something there (the blank
+        // components' own such fields are filled too, two levels deep). Fields of the game's own
+        // script types are left null.
         public static void FillBlankFields(Component component)
         {
             BlankFields.Fill(component, 0);
@@ -612,14 +617,23 @@ namespace UnityEngine
 
         // Destroys every object (OnDisable/OnDestroy run), drops coroutines, invokes and pending
         // operations, clears the scene table and loaded scenes, the Resources cache, the clock and
-        // the sceneLoaded / logMessageReceived subscribers: a fresh boot. PlayerPrefs are reloaded
-        // from their file.
+        // the sceneLoaded / logMessageReceived subscribers, and turns logging back on: a fresh boot.
+        // PlayerPrefs are reloaded from their file; the settings (StepSeconds, paths) are kept.
         public static void Reset()
         {
             s_Defer = 0;
             s_PendingActivation.Clear();
-            foreach (GameObject go in s_Roots.ToArray()) DestroyNow(go);
-            foreach (GameObject go in s_GameObjects.ToArray()) DestroyNow(go);
+            // OnDestroy code can make new objects (a singleton's getter): those go too.
+            for (int pass = 0; pass < 5 && s_GameObjects.Count > 0; pass++)
+            {
+                foreach (GameObject go in s_Roots.ToArray()) DestroyNow(go);
+                foreach (GameObject go in s_GameObjects.ToArray()) DestroyNow(go);
+            }
+            foreach (GameObject go in s_GameObjects.ToArray())
+            {
+                foreach (Component c in go.m_Components) c.m_Destroyed = true;
+                go.m_Destroyed = true;
+            }
             s_GameObjects.Clear();
             s_Roots.Clear();
             s_Behaviours.Clear();
@@ -627,14 +641,12 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_PendingDestroy.Clear();
             s_Operations.Clear();
-            Action ignored;
-            while (s_Posted.TryDequeue(out ignored)) { }
             s_FixedAccumulator = 0f;
-            s_LevelLoadTime = 0f;
             Time.ResetClock();
             SceneTable.Reset();
             ResourcesStore.ClearCache();
             Application.ResetState();
+            Debug.ResetState();
             PlayerPrefs.Reload();
             Raise(Resetting);
         }

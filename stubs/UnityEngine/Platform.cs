@@ -1,6 +1,6 @@
 // Stand-in for Unity's device-facing statics (no screen, no input device): Screen (settable size,
-// dpi, safe area), Input (no mouse or touch: nothing pressed), SystemInfo (the device id kept in
-// PlayerPrefs), QualitySettings, RectTransformUtility, KeyCode, SleepTimeout.
+// dpi, safe area), Input (no mouse or touch: nothing pressed), SystemInfo (a device id kept under
+// Application.persistentDataPath), QualitySettings, RectTransformUtility, KeyCode, SleepTimeout.
 using System;
 using System.Collections.Generic;
 
@@ -10,23 +10,12 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
         public const int SystemSetting = -2;
-    }
-
-    public enum ScreenOrientation
-    {
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
     }
 
     public static class Screen
@@ -36,22 +25,14 @@ namespace UnityEngine
         public static int height { get; set; } = 1280;
         public static float dpi { get; set; } = 320f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+            get { return new Resolution { width = width, height = height }; }
         }
 
         public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
     }
 
     public enum KeyCode
@@ -76,47 +57,39 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return 0; } }
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
 
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
     }
 
     public static class SystemInfo
     {
-        const string DeviceIdKey = "__unity_stand_in_device_id";
-
-        // A random id made once and kept in PlayerPrefs, like a device's id.
+        // A random id made once and kept in a file beside the PlayerPrefs under
+        // Application.persistentDataPath, so it lasts like a device's id (PlayerPrefs.DeleteAll
+        // does not change it).
         public static string deviceUniqueIdentifier
         {
             get
             {
-                string id = PlayerPrefs.GetString(DeviceIdKey, "");
-                if (id.Length == 0)
+                string path = System.IO.Path.Combine(Application.persistentDataPath, "device_id.txt");
+                if (System.IO.File.Exists(path))
                 {
-                    id = Guid.NewGuid().ToString("N");
-                    PlayerPrefs.SetString(DeviceIdKey, id);
+                    string kept = System.IO.File.ReadAllText(path).Trim();
+                    if (kept.Length > 0) return kept;
                 }
+                string id = Guid.NewGuid().ToString("N");
+                System.IO.File.WriteAllText(path, id);
                 return id;
             }
         }
 
         public static string deviceModel { get { return "StandIn Device"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
         public static string operatingSystem { get { return "Android OS (stand-in on " + Environment.OSVersion + ")"; } }
-        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
     }
 
     public static class RectTransformUtility
@@ -137,16 +110,5 @@ namespace UnityEngine
             return local.x >= r.xMin && local.x <= r.xMax && local.y >= r.yMin && local.y <= r.yMax;
         }
 
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            Vector3 world = cam != null ? cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f)) : new Vector3(screenPoint.x, screenPoint.y, 0f);
-            localPoint = rect.InverseTransformPoint(world);
-            return true;
-        }
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            return cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : new Vector2(worldPoint.x, worldPoint.y);
-        }
     }
 }
