@@ -28,14 +28,6 @@ namespace BestHTTP
     public class HTTPRequest
     {
         private static readonly HttpClient _client = new HttpClient();
-        // Requests sent whose callback has not run yet.
-        private static int _inFlight;
-
-        // A request out is work to come (UnityEngine.EngineLoop.IsIdle).
-        static HTTPRequest()
-        {
-            UnityEngine.EngineLoop.AddBusyCheck(() => System.Threading.Volatile.Read(ref _inFlight) > 0);
-        }
 
         private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
 
@@ -64,9 +56,12 @@ namespace BestHTTP
         {
             FrameQueue.EnsureRunner();
             State = HTTPRequestStates.Processing;
-            System.Threading.Interlocked.Increment(ref _inFlight);
+            FrameQueue.BeginOutside();
             HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, Uri);
             message.Content = new FormUrlEncodedContent(_fields);
+            // One connection a request: a kept-alive connection to the server stand-in's
+            // HttpListener could leave a later reply unfinished.
+            message.Headers.ConnectionClose = true;
             Task.Run(async () =>
             {
                 HTTPResponse response = null;
@@ -94,7 +89,7 @@ namespace BestHTTP
 
         private void Finish(HTTPResponse response, Exception error)
         {
-            System.Threading.Interlocked.Decrement(ref _inFlight);
+            FrameQueue.EndOutside();
             Response = response;
             Exception = error;
             State = error == null ? HTTPRequestStates.Finished : HTTPRequestStates.Error;

@@ -26,6 +26,10 @@ namespace GameServer
         /// <summary>The game state, for tests that look at an account.</summary>
         public Game Game { get { return _game; } }
 
+        private int _requestCount;
+        /// <summary>How many requests have reached the server, for tests that look for none.</summary>
+        public int RequestCount { get { return Volatile.Read(ref _requestCount); } }
+
         /// <param name="dataDir">Folder of the spec data files; default: "data" beside the program.</param>
         public Server(string dataDir = null)
         {
@@ -84,6 +88,7 @@ namespace GameServer
         {
             string body;
             int status = 200;
+            Interlocked.Increment(ref _requestCount);
             try
             {
                 if (ctx.Request.HttpMethod != "POST")

@@ -31,6 +31,12 @@ namespace GameServer
 
         public JArray Rows(string name) { return (JArray)_tables[name]; }
 
+        /// <summary>
+        /// The server's version reply (data/versions.json), which a test may change, e.g. to a
+        /// newer "version" than the client's.
+        /// </summary>
+        public JObject Versions { get { return (JObject)_tables["versions"]; } }
+
         public JObject Row(string name, string key, int value)
         {
             return Rows(name).OfType<JObject>().FirstOrDefault(r => (int)r[key] == value);

@@ -22,10 +22,27 @@ namespace StandInSupport
         // Unscaled seconds the runner has counted; delays are measured on it.
         private static float _clock;
 
-        // A callback still to run is work to come (EngineLoop.IsIdle).
+        // Work out on another thread (a request sent) that will post its callback here.
+        private static int _outstanding;
+        private static readonly System.Threading.AutoResetEvent _posted = new System.Threading.AutoResetEvent(false);
+
+        // A callback still to run, or one still to come, is work to come (EngineLoop.IsIdle).
         static FrameQueue()
         {
-            EngineLoop.AddBusyCheck(() => { lock (_gate) { return _entries.Count > 0; } });
+            EngineLoop.AddBusyCheck(() => { lock (_gate) { return _entries.Count > 0 || _outstanding > 0; } });
+        }
+
+        /// <summary>Marks work begun on another thread that will Post its callback. Main thread.</summary>
+        public static void BeginOutside()
+        {
+            EnsureRunner();
+            lock (_gate) { _outstanding++; }
+        }
+
+        /// <summary>Marks that work as done (its callback has run). Main thread.</summary>
+        public static void EndOutside()
+        {
+            lock (_gate) { if (_outstanding > 0) _outstanding--; }
         }
 
         /// <summary>
@@ -48,6 +65,7 @@ namespace StandInSupport
             {
                 _entries.Add(new Entry { due = _clock + delaySeconds, action = action });
             }
+            _posted.Set();
         }
 
         // The runner goes only when the world is torn down (it is kept across scene loads); what
@@ -58,11 +76,18 @@ namespace StandInSupport
             lock (_gate)
             {
                 _entries.Clear();
+                _outstanding = 0;
             }
         }
 
         private void Update()
         {
+            // While work is out on another thread and nothing has come back, a frame lasts its
+            // time in real time too (as on a device), so a frame loop played faster than real
+            // time does not outrun a reply (e.g. MNNetwork's 15 s timeout, counted in frames).
+            bool waitOutside;
+            lock (_gate) { waitOutside = _outstanding > 0 && _entries.Count == 0; }
+            if (waitOutside) _posted.WaitOne(TimeSpan.FromSeconds(Time.unscaledDeltaTime));
             List<Action> ready = new List<Action>();
             lock (_gate)
             {
