@@ -18,7 +18,7 @@ public static class GameScenes
     // saved sound options through MGSound), so ManagerLoad comes first in the scene.
     static readonly string[] ManagerLoadPrefabs = { "MGSound", "MNTimeControl", "MNUserData", "MNSpecData", "MNFirebase", "MNFacebook", "MNColor", "LocalizedLocal" };
     // Manger's list: the scene and UI managers (MNUI parents its canvases to Manger.cvsGroupTs).
-    static readonly string[] MangerPrefabs = { "MNScene", "MNUI", "MNTutorial", "TutorialManager" };
+    static readonly string[] MangerPrefabs = { "MNScene", "MNUI", "MNTutorial", "TutorialManager", "ToolTipManager" };
 
     /// <summary>Registers the four scenes in build order (CheckLogo is index 0).</summary>
     public static void Register()
