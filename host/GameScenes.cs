@@ -100,12 +100,25 @@ public static class GameScenes
         EngineLoop.FillBlankFields(intro);
     }
 
+    // NewLobby: the scene's event system, whose drag threshold the lobby sets (UISetDragHold).
+    // The screens themselves are canvases MNUI opens.
     static void BuildNewLobby()
     {
+        BuildEventSystem();
     }
 
+    // Stage: the scene's event system. (The battle's own roots are not built yet.)
     static void BuildStage()
     {
+        BuildEventSystem();
+    }
+
+    static void BuildEventSystem()
+    {
+        GameObject go = new GameObject("EventSystem");
+        UISetDragHold drag = go.AddComponent<UISetDragHold>();
+        drag.eventSystem = go.AddComponent<UnityEngine.EventSystems.EventSystem>();
+        EngineLoop.FillBlankFields(drag);
     }
 
     static GameObject[] LoadManagers(string[] names)
