@@ -295,11 +295,11 @@ namespace GameServer
             }
         }
 
-        /// <summary>A random unit card (spec Type 0) with Rank in [min,max] and OpenLv > 0.</summary>
+        /// <summary>A random unit card (spec Type 1, eUnitType.Unit) with Rank in [min,max] and OpenLv > 0.</summary>
         private int RandomCardOfRank(int min, int max)
         {
             List<int> pool = Specs.Rows("spec_card").OfType<JObject>()
-                .Where(r => (int)r["Type"] == 0 && (int)r["Rank"] >= min && (int)r["Rank"] <= max && (int)r["OpenLv"] > 0)
+                .Where(r => (int)r["Type"] == 1 && (int)r["Rank"] >= min && (int)r["Rank"] <= max && (int)r["OpenLv"] > 0)
                 .Select(r => (int)r["Idx"]).ToList();
             if (pool.Count == 0) throw new GameError(10001, "no card of rank " + min + "-" + max);
             return pool[_rand.Next(pool.Count)];
