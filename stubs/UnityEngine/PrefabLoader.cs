@@ -34,6 +34,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -44,7 +45,9 @@ namespace UnityEngine
 
         internal static GameObject LoadTemplate(string file)
         {
-            JObject root = JObject.Parse(File.ReadAllText(file));
+            JObject root;
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(File.ReadAllText(file))) { DateParseHandling = DateParseHandling.None })
+                root = JObject.Load(reader);
             string defName = Path.GetFileName(file);
             defName = defName.Substring(0, defName.Length - ResourcesStore.PrefabExtension.Length);
             List<KeyValuePair<Component, JObject>> pending = new List<KeyValuePair<Component, JObject>>();
@@ -55,12 +58,15 @@ namespace UnityEngine
             return go;
         }
 
-        // A component type by class name or full name, from any loaded assembly.
+        // A component type by full name, or by class name when only one loaded type has it (write
+        // the full name, e.g. "UnityEngine.UI.Text", where two do).
         internal static Type FindComponentType(string name)
         {
             Type t;
-            if (s_Types.TryGetValue(name, out t) && t != null) return t;
-            t = null;
+            if (s_Types.TryGetValue(name, out t)) return t;
+            // Not found yet is not cached: the assembly may load later.
+            Type exact = null;
+            List<Type> byName = new List<Type>();
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;
@@ -69,12 +75,14 @@ namespace UnityEngine
                 foreach (Type x in types)
                 {
                     if (x == null || !typeof(Component).IsAssignableFrom(x)) continue;
-                    if (x.FullName == name) { t = x; break; }
-                    if (x.Name == name && t == null) t = x;
+                    if (x.FullName == name) exact = x;
+                    else if (x.Name == name) byName.Add(x);
                 }
-                if (t != null && t.FullName == name) break;
             }
-            s_Types[name] = t;
+            t = exact ?? (byName.Count == 1 ? byName[0] : null);
+            if (t == null && byName.Count > 1)
+                Debug.LogWarning("Prefab component type '" + name + "' is ambiguous: " + string.Join(", ", byName.ConvertAll(x => x.FullName)));
+            if (t != null) s_Types[name] = t;
             return t;
         }
 
@@ -171,7 +179,7 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 string s = (string)tok;
-                if (s.StartsWith("res:")) return Resources.Load(s.Substring(4), t);
+                if (s.StartsWith("res:")) return ResourcesStore.Load(s.Substring(4), t);
                 Transform found = s == "" || s == "." ? root.m_Transform : root.m_Transform.Find(s);
                 if (found == null)
                 {
@@ -184,7 +192,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t))
             {
                 string s = (string)tok;
-                return Resources.Load(s.StartsWith("res:") ? s.Substring(4) : s, t);
+                return ResourcesStore.Load(s.StartsWith("res:") ? s.Substring(4) : s, t);
             }
             if (t.IsArray)
             {
