@@ -103,6 +103,7 @@ namespace GameServer
             {
                 bool wasAllClear = EpisodeAllClear(a, (int)spec["Episode"], (int)spec["Difficulty"]);
                 s.Clear++;
+                CountQuest(a, QuestStageClear, 1);
                 if (prevClear == 0) { s.FirstReward = 1; firstReward = 1; }
                 s.Star1 = Math.Max(s.Star1, res[0] == 1 ? 1 : 0);
                 s.Star2 = Math.Max(s.Star2, res[1] == 1 ? 1 : 0);
@@ -195,13 +196,38 @@ namespace GameServer
             JArray list = (JArray)Specs.Table("daily_quest");
             foreach (JObject q in list)
             {
-                int idx = (int)q["Idx"], cnt;
-                a.QuestCnt.TryGetValue(idx, out cnt);
+                int idx = (int)q["Idx"];
+                int cnt = QuestCount(a, q);
                 q["mid"] = idx;
                 q["ClearCnt"] = cnt;
                 q["ClearState"] = a.QuestDone.Contains(idx) ? 2 : cnt >= (int)q["Qval1"] ? 1 : 0;
             }
             return list;
+        }
+
+        // Daily quest Idx, as the client reads it (eDQType).
+        private const int QuestStageClear = 1, QuestOpenBox = 16, QuestGetCardInBox = 17;
+
+        /// <summary>Adds to the progress of today's quest with this Idx, up to its target Qval1.</summary>
+        private void CountQuest(Account a, int idx, int n)
+        {
+            JObject q = Specs.Row("daily_quest", "Idx", idx);
+            if (q == null || a.QuestDone.Contains(idx)) return;
+            int cnt;
+            a.QuestCnt.TryGetValue(idx, out cnt);
+            a.QuestCnt[idx] = Math.Min(cnt + n, (int)q["Qval1"]);
+        }
+
+        /// <summary>
+        /// A quest's progress; the all-clear quest (QType 99, eDQType.AllClear) counts the other
+        /// quests whose reward was taken.
+        /// </summary>
+        private static int QuestCount(Account a, JObject q)
+        {
+            int idx = (int)q["Idx"], cnt;
+            if ((int)q["QType"] == 99) return a.QuestDone.Count(i => i != idx);
+            a.QuestCnt.TryGetValue(idx, out cnt);
+            return cnt;
         }
 
         private void SetDailyQuest(Ctx c)
@@ -216,14 +242,23 @@ namespace GameServer
         private void RewardDailyQuest(Ctx c)
         {
             Account a = c.Acc;
-            int idx = c.Int("Idx"), cnt;
+            int idx = c.Int("Idx");
             JObject q = Specs.Row("daily_quest", "Idx", idx);
             if (q == null) throw new GameError(10001, "no quest " + idx);
-            a.QuestCnt.TryGetValue(idx, out cnt);
-            if (a.QuestDone.Contains(idx) || cnt < (int)q["Qval1"]) throw new GameError(10303, "quest " + idx + " not done");
-            Grant(c, (int)q["ItemType"], (int)q["ItemIdx"], (int)q["Cnt"], NewAddCard());
+            if (a.QuestDone.Contains(idx) || QuestCount(a, q) < (int)q["Qval1"]) throw new GameError(10303, "quest " + idx + " not done");
+            // A box reward goes into the first free box slot (the client flies it there).
+            SlotRec slot = null;
+            if ((int)q["ItemType"] == 5)
+            {
+                slot = a.Slots.FirstOrDefault(s => s.BoxIdx == 0);
+                if (slot == null) throw new GameError(10001, "no free box slot");
+                slot.BoxIdx = (int)q["ItemIdx"];
+                slot.OpenAt = c.Now + BoxOpenTime(slot.BoxIdx);
+            }
+            else Grant(c, (int)q["ItemType"], (int)q["ItemIdx"], (int)q["Cnt"], NewAddCard());
             a.QuestDone.Add(idx);
             c.Result = new JObject { ["daily_quest"] = DailyQuests(a) };
+            if (slot != null) c.Result["user_slot_box"] = SlotBoxJson(a, c.Now);
         }
     }
 }
