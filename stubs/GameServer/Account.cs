@@ -156,7 +156,7 @@ namespace GameServer
         public int DailyDay = 1;
         public int DailyState;          // 0 today's bonus not taken, 1 taken
         public int AccessIdx = 1;       // next access reward (AcIdx)
-        public int AccessState;         // 0 counting, 1 one taken today, 2 all taken
+        public int AccessState;         // eAccessRewardState: 1 rewards still being earned, 2 all taken today
         public Dictionary<int, int> ShopBuys = new Dictionary<int, int>();   // shop Idx -> buys today
 
         public SlotRec[] Slots = { new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec() };

@@ -178,7 +178,7 @@ namespace GameServer
             a.LastResetDay = today;
             a.DailyState = 0;
             a.AccessIdx = 1;
-            a.AccessState = 0;
+            a.AccessState = 1;
             a.ShopBuys.Clear();
             a.AirshipRefreshCount = 0;
             a.AirshipAdCnt = 0;
