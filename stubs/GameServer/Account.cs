@@ -154,7 +154,7 @@ namespace GameServer
         public int NextMid = 1;
 
         public int DailyDay = 1;
-        public int DailyState;          // 0 today's bonus not taken, 1 taken
+        public int DailyState;          // 0 the bonus of DailyDay not taken yet, 1 taken today (DailyDay moves on at the reset)
         public int AccessIdx = 1;       // next access reward (AcIdx)
         public int AccessState;         // eAccessRewardState: 1 rewards still being earned, 2 all taken today
         public Dictionary<int, int> ShopBuys = new Dictionary<int, int>();   // shop Idx -> buys today

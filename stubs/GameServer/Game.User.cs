@@ -201,8 +201,8 @@ namespace GameServer
             List<JObject> rows = Specs.Rows("spec_daily_bonus").OfType<JObject>().Where(r => (int)r["Day"] == a.DailyDay).ToList();
             JObject addCard = NewAddCard();
             foreach (JObject r in rows) Grant(c, (int)r["ItemType"], (int)r["Idx"], (int)r["Cnt"], addCard);
-            int maxDay = Specs.Rows("spec_daily_bonus").Max(r => (int)r["Day"]);
-            a.DailyDay = a.DailyDay % maxDay + 1;
+            // The day stays on the one just taken until the daily reset: the client shows the cell
+            // of userDailyInfo.day (= next_day) with state 1 as today's reward taken.
             a.DailyState = 1;
             c.Result = new JObject { ["state"] = a.DailyState, ["next_day"] = a.DailyDay, ["add_card"] = addCard };
         }

@@ -170,12 +170,17 @@ namespace GameServer
         public static string Day(long now) { return DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
         public static string DateTime(long now) { return DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
-        /// <summary>Once a day (UTC): the daily bonus, play-time rewards and daily shop counts start over.</summary>
+        /// <summary>Once a day (UTC): the daily bonus moves on past a taken day, play-time rewards and daily shop counts start over.</summary>
         private void DailyReset(Account a, long now)
         {
             string today = Day(now);
             if (a.LastResetDay == today) return;
             a.LastResetDay = today;
+            if (a.DailyState == 1)
+            {
+                int maxDay = Specs.Rows("spec_daily_bonus").Max(r => (int)r["Day"]);
+                a.DailyDay = a.DailyDay % maxDay + 1;
+            }
             a.DailyState = 0;
             a.AccessIdx = 1;
             a.AccessState = 1;
