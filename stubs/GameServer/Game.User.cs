@@ -140,11 +140,24 @@ namespace GameServer
             };
         }
 
+        /// <summary>
+        /// The message_type code of a mail's form, as UIMessageCell picks its MSG_TYPE_/MSG_FROM_
+        /// texts by it.
+        /// </summary>
+        private static readonly Dictionary<string, string> MailTypeCodes = new Dictionary<string, string>
+        {
+            ["MSG_TYPE_OPR"] = "0", ["MSG_TYPE_EVTR"] = "1", ["MSG_TYPE_BUYR"] = "2", ["MSG_TYPE_PUR"] = "3",
+            ["MSG_TYPE_LVR"] = "4", ["MSG_TYPE_CTGR"] = "5", ["MSG_TYPE_CARDR"] = "6", ["MSG_TYPE_PUSH"] = "9",
+            ["MSG_TYPE_TRWD"] = "14",
+        };
+
         private JObject MailJson(Account a, MailRec m)
         {
+            string code;
+            if (m.Form == null || !MailTypeCodes.TryGetValue(m.Form, out code)) code = "1";
             return new JObject
             {
-                ["mid"] = m.Mid, ["state"] = m.State, ["message_type"] = "1", ["message_form"] = m.Form,
+                ["mid"] = m.Mid, ["state"] = m.State, ["message_type"] = code, ["message_form"] = m.Form,
                 ["sender"] = 0, ["receiver"] = a.CaUid, ["reg_date"] = m.RegDate, ["limit_date"] = m.LimitDate,
                 ["Type"] = m.Type, ["Idx"] = m.Idx, ["Cnt"] = m.Cnt,
             };
