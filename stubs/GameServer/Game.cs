@@ -170,15 +170,20 @@ namespace GameServer
         public static string Day(long now) { return DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
         public static string DateTime(long now) { return DateTimeOffset.FromUnixTimeSeconds(now).UtcDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
-        /// <summary>Once a day (UTC): the daily bonus, play-time rewards and daily shop counts start over.</summary>
+        /// <summary>Once a day (UTC): the daily bonus moves on past a taken day, play-time rewards and daily shop counts start over.</summary>
         private void DailyReset(Account a, long now)
         {
             string today = Day(now);
             if (a.LastResetDay == today) return;
             a.LastResetDay = today;
+            if (a.DailyState == 1)
+            {
+                int maxDay = Specs.Rows("spec_daily_bonus").Max(r => (int)r["Day"]);
+                a.DailyDay = a.DailyDay % maxDay + 1;
+            }
             a.DailyState = 0;
             a.AccessIdx = 1;
-            a.AccessState = 0;
+            a.AccessState = 1;
             a.ShopBuys.Clear();
             a.AirshipRefreshCount = 0;
             a.AirshipAdCnt = 0;
@@ -295,11 +300,11 @@ namespace GameServer
             }
         }
 
-        /// <summary>A random unit card (spec Type 0) with Rank in [min,max] and OpenLv > 0.</summary>
+        /// <summary>A random unit card (spec Type 1, eUnitType.Unit) with Rank in [min,max] and OpenLv > 0.</summary>
         private int RandomCardOfRank(int min, int max)
         {
             List<int> pool = Specs.Rows("spec_card").OfType<JObject>()
-                .Where(r => (int)r["Type"] == 0 && (int)r["Rank"] >= min && (int)r["Rank"] <= max && (int)r["OpenLv"] > 0)
+                .Where(r => (int)r["Type"] == 1 && (int)r["Rank"] >= min && (int)r["Rank"] <= max && (int)r["OpenLv"] > 0)
                 .Select(r => (int)r["Idx"]).ToList();
             if (pool.Count == 0) throw new GameError(10001, "no card of rank " + min + "-" + max);
             return pool[_rand.Next(pool.Count)];
@@ -373,12 +378,13 @@ namespace GameServer
         /// <summary>
         /// Rolls a reward box of spec_reward_box: each row with Rate 10000 always drops, others
         /// drop with Rate/10000; the count is in [Min,Max]. A card row with ItemIdx 0 picks a
-        /// random card of a rank in [TierMin,TierMax].
+        /// random card of a rank in [TierMin,TierMax]. Counts for the box daily quests.
         /// </summary>
         private void OpenBox(Ctx c, int boxIdx, JObject addCard)
         {
             List<JObject> rows = Specs.Rows("spec_reward_box").OfType<JObject>().Where(r => (int)r["BoxIdx"] == boxIdx).ToList();
             if (rows.Count == 0) throw new GameError(10001, "no box " + boxIdx);
+            CountQuest(c.Acc, QuestOpenBox, 1);
             foreach (JObject r in rows)
             {
                 int rate = (int)r["Rate"];
@@ -387,6 +393,7 @@ namespace GameServer
                 int type = (int)r["ItemType"];
                 int idx = (int)r["ItemIdx"];
                 if (type == 4 && idx == 0) idx = RandomCardOfRank((int)r["TierMin"], (int)r["TierMax"]);
+                if (type == 4) CountQuest(c.Acc, QuestGetCardInBox, cnt);
                 Grant(c, type, idx, cnt, addCard);
             }
         }
