@@ -80,18 +80,35 @@ namespace StandInSupport
             }
         }
 
+        // Under _gate.
+        private static bool AnyDue()
+        {
+            foreach (Entry e in _entries)
+                if (e.due <= _clock) return true;
+            return false;
+        }
+
         private void Update()
         {
-            // While work is out on another thread and nothing has come back, a frame lasts its
-            // time in real time too (as on a device), so a frame loop played faster than real
-            // time does not outrun a reply (e.g. MNNetwork's 15 s timeout, counted in frames).
-            bool waitOutside;
-            lock (_gate) { waitOutside = _outstanding > 0 && _entries.Count == 0; }
-            if (waitOutside) _posted.WaitOne(TimeSpan.FromSeconds(Time.unscaledDeltaTime));
             List<Action> ready = new List<Action>();
+            lock (_gate) { _clock += Time.unscaledDeltaTime; }
+            // While work is out on another thread and nothing is due, a frame lasts its time in
+            // real time too (as on a device), so a frame loop played faster than real time does
+            // not outrun a reply (e.g. MNNetwork's 15 s timeout, counted in frames).
+            System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+            TimeSpan frame = TimeSpan.FromSeconds(Time.unscaledDeltaTime);
+            while (true)
+            {
+                lock (_gate)
+                {
+                    if (_outstanding == 0 || AnyDue()) break;
+                }
+                TimeSpan left = frame - waited.Elapsed;
+                if (left <= TimeSpan.Zero) break;
+                _posted.WaitOne(left);
+            }
             lock (_gate)
             {
-                _clock += Time.unscaledDeltaTime;
                 for (int i = 0; i < _entries.Count; i++)
                 {
                     if (_entries[i].due <= _clock)
