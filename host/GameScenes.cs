@@ -16,7 +16,7 @@ public static class GameScenes
 
     // ManagerLoad's list: the managers the others read from their own Awake (Manger applies the
     // saved sound options through MGSound), so ManagerLoad comes first in the scene.
-    static readonly string[] ManagerLoadPrefabs = { "MGSound", "MNTimeControl", "MNUserData", "MNSpecData", "MNFirebase", "MNFacebook", "MNColor", "LocalizedLocal" };
+    static readonly string[] ManagerLoadPrefabs = { "MGSound", "MNTimeControl", "MNUserData", "MNSpecData", "MNFirebase", "MNFacebook", "MNColor", "LocalizedLocal", "MNRes" };
     // Manger's list: the scene and UI managers (MNUI parents its canvases to Manger.cvsGroupTs).
     static readonly string[] MangerPrefabs = { "MNScene", "MNUI", "MNTutorial", "TutorialManager", "ToolTipManager" };
 
