@@ -492,8 +492,6 @@ public static class Util
         to.targetPos = from.targetPos;
         to.UserAbilLv1 = from.UserAbilLv1;
         to.UserAbilLv2 = from.UserAbilLv2;
-
-        projectile._rNo = shooter._rNo;
     }
 
     /// <summary>
