@@ -59,9 +59,6 @@ namespace BestHTTP
             FrameQueue.BeginOutside();
             HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, Uri);
             message.Content = new FormUrlEncodedContent(_fields);
-            // One connection a request: a kept-alive connection to the server stand-in's
-            // HttpListener could leave a later reply unfinished.
-            message.Headers.ConnectionClose = true;
             Task.Run(async () =>
             {
                 HTTPResponse response = null;
