@@ -3,16 +3,21 @@
 // waits on nothing or a time limit in game seconds has passed; Debug.Log prints to stdout.
 //
 //   Host [server-url] [--seconds N]
-//   server-url: argument, else env GAME_SERVER_URL (written to NetworkEntityData.DevServerURL)
+//   server-url: argument, else env GAME_SERVER_URL, else the server stand-in's default
+//   http://127.0.0.1:8085/api.php (written to NetworkEntityData.DevServerURL)
 using System;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class Program
 {
+    // The game server stand-in's address when it runs on its own (stubs/GameServer, port 8085).
+    public const string DefaultServerUrl = "http://127.0.0.1:8085/api.php";
+
     public static int Main(string[] args)
     {
         string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
@@ -24,8 +29,10 @@ public static class Program
             else
                 url = args[i];
         }
-        if (!string.IsNullOrEmpty(url))
-            NetworkEntityData.DevServerURL = url;
+        // Never the code's own hosts: without a setting, the server stand-in's default address.
+        if (string.IsNullOrEmpty(url))
+            url = DefaultServerUrl;
+        NetworkEntityData.DevServerURL = url;
         Console.WriteLine("host: server " + NetworkEntityData.DevServerURL + ", time limit " + seconds + " s");
 
         GameScenes.Register();
@@ -34,23 +41,26 @@ public static class Program
         int frames = Run(seconds);
         Console.WriteLine("host: stopped after " + frames + " frames, " + Time.time.ToString("0.0", CultureInfo.InvariantCulture)
             + " s, scene " + SceneManager.GetActiveScene().name + (EngineLoop.IsIdle ? ", waiting on nothing" : ", time limit"));
-        Console.WriteLine("host: on screen: " + DescribeScreen());
         return 0;
     }
 
     /// <summary>
     /// Plays frames until the game waits on nothing (after at least one frame) or the time limit
-    /// in game seconds; the consent popup, when it asks, is answered as a player would (Agree).
-    /// Returns the number of frames played.
+    /// in game seconds, printing what is on screen whenever it changes; the consent popup, when it
+    /// asks, is answered as a player would (Agree). Returns the number of frames played.
     /// </summary>
     public static int Run(float seconds)
     {
         int frames = 0;
         float end = Time.time + seconds;
+        string screen = null;
         while (Time.time < end)
         {
             EngineLoop.Step();
             frames++;
+            string now = DescribeScreen();
+            if (now != screen) Console.WriteLine("host: on screen: " + now);
+            screen = now;
             AgreeToConsent();
             // The consent popup waits on the player, who answers it.
             if (EngineLoop.IsIdle && s_ConsentOpenSince < 0f) break;
@@ -58,11 +68,22 @@ public static class Program
         return frames;
     }
 
-    /// <summary>The canvases MNUI has open, top last, each with the texts it shows.</summary>
+    /// <summary>
+    /// The logo while it shows (the alpha of its images, to a tenth) and the canvases MNUI has
+    /// open, top last, each with the texts it shows.
+    /// </summary>
     public static string DescribeScreen()
     {
-        if (MNUI.instance == null) return "(no UI)";
         StringBuilder sb = new StringBuilder();
+        UILogo logo = Object.FindObjectOfType<UILogo>();
+        if (logo != null)
+        {
+            sb.Append("Logo");
+            foreach (Image image in new[] { logo.imageDorteriaLogo, logo.imageTitleEng })
+                if (image != null && image.gameObject.activeInHierarchy)
+                    sb.Append(" [" + image.name + " " + image.color.a.ToString("0.0", CultureInfo.InvariantCulture) + "]");
+        }
+        if (MNUI.instance == null) return sb.Length == 0 ? "(no UI)" : sb.ToString();
         foreach (CanvasR canvas in MNUI.instance._layerList)
         {
             if (canvas == null || !canvas.gameObject.activeInHierarchy) continue;
