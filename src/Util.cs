@@ -369,7 +369,8 @@ public static class Util
     #region 전투
     /// <summary>
     /// How far in front of its base a card may be summoned, in world units. Zero for cards with no
-    /// summon range (they spawn at the base). The player's side adds the summon-range talent.
+    /// summon range (they spawn at the base). The player's side adds the summon-range talent; in a
+    /// battle each side adds the range its living Vayne Zeolite gives (MNBattle).
     /// </summary>
     public static float GetSummonRange(eTeamType teamType, CardData cardData)
     {
@@ -380,6 +381,8 @@ public static class Util
         float range = spec.summonRange;
         if (teamType != eTeamType.Enemy)
             range += StatsAttribute.Summons_Ranged_AttributeLoad();
+        if (MNBattle.instance != null)
+            range += teamType == eTeamType.Enemy ? MNBattle.instance._addEnemyVayneUnitSummonRange : MNBattle.instance._addVayneUnitSummonRange;
         return range;
     }
 

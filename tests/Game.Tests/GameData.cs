@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// A fresh world for a test class: its own data folder, no objects, and the game's spec and user
+// data managers filled the way MNNetwork fills them from the server's tables.
+public static class GameData
+{
+    public static string FreshWorld()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        EngineLoop.PersistentDataPath = dir;
+        EngineLoop.Reset();
+        MNSpecData.instance = null;
+        MNUserData.instance = null;
+        MNBattle.instance = null;
+        Manger.instance = null;
+        MGSound.instance = null;
+        MNRes.instance = null;
+        CMDontDestroyOnLoad.instance = null;
+        CharacteristicManager.characteristicList.Clear();
+        return dir;
+    }
+
+    // The managers as the logo scene's manager prefabs bring them.
+    public static void Managers()
+    {
+        new GameObject("MNSpecData").AddComponent<MNSpecData>();
+        new GameObject("MNUserData").AddComponent<MNUserData>();
+    }
+
+    // spec_card rows, as Protocol_spec_card_Res reads them.
+    public static void SpecCards(string rowsJson)
+    {
+        PacketDataSpecCard packet = JsonUtility.FromJson<PacketDataSpecCard>("{\"result\":" + rowsJson + "}");
+        foreach (PacketDataSpecCardItem item in packet.result)
+        {
+            CardBasic card = new CardBasic();
+            card.ReplaceData(item);
+            MNSpecData.instance._cardDataList.Add(card);
+        }
+        MNSpecData.instance.PushCardDataDic();
+    }
+
+    // spec_option rows, as SetSpecOption reads them.
+    public static void Option(eOptionType type, string value)
+    {
+        SpecOption option = new SpecOption();
+        option.SetData(new PacketDataSpecOptionItem { option_id = type.ToString(), option_value = value });
+        MNSpecData.instance.PushSpecOptionData(option);
+    }
+}
