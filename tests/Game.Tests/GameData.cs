@@ -43,6 +43,19 @@ public static class GameData
         MNSpecData.instance.PushCardDataDic();
     }
 
+    // spec_card_level rows, as SetSpecCardLevel reads them.
+    public static void CardLevels(string rowsJson)
+    {
+        PacketDataSpecCardLevel packet = JsonUtility.FromJson<PacketDataSpecCardLevel>("{\"result\":" + rowsJson + "}");
+        foreach (PacketDataSpecCardLevelItem item in packet.result)
+        {
+            MNSpecData.instance._specCardLevelList.Add(item.Level, new SpecCardLevel
+            {
+                Level = item.Level, Piece = item.Piece, Cost1 = item.Cost1, Cost2 = item.Cost2, Cost3 = item.Cost3, Cost4 = item.Cost4
+            });
+        }
+    }
+
     // spec_option rows, as SetSpecOption reads them.
     public static void Option(eOptionType type, string value)
     {
