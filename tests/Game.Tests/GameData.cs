@@ -23,6 +23,22 @@ public static class GameData
         return dir;
     }
 
+    // Points Resources at a folder of its own holding these files (path under Resources, text);
+    // returns the previous path for the test to put back.
+    public static string ResourcesWith(params string[] pathAndText)
+    {
+        string before = EngineLoop.ResourcesPath;
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests-res-" + Guid.NewGuid().ToString("N"));
+        for (int i = 0; i + 1 < pathAndText.Length; i += 2)
+        {
+            string file = Path.Combine(dir, pathAndText[i]);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, pathAndText[i + 1]);
+        }
+        EngineLoop.ResourcesPath = dir;
+        return before;
+    }
+
     // The managers as the logo scene's manager prefabs bring them.
     public static void Managers()
     {
