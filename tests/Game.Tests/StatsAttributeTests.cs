@@ -62,8 +62,7 @@ public class StatsAttributeTests
         Assert.Equal(50f, StatsAttribute.Hp_AttributeLoad(eUnitTrait.Castle, 1000), 3);
         Assert.Equal(0f, StatsAttribute.Master_Attack_Attribute(eUnitTrait.Castle, 100), 3);
 
-        // At 40 points every mastery is reached: +5% castle HP, +10% castle attack, whatever the
-        // points behind them.
+        // At 40 points every mastery is reached: +5% castle HP, +10% castle attack.
         CharacteristicManager.CheckMasterOn(40);
         Assert.Equal(100f, StatsAttribute.Hp_AttributeLoad(eUnitTrait.Castle, 1000), 3);
         Assert.Equal(10f, StatsAttribute.Master_Attack_Attribute(eUnitTrait.Castle, 100), 3);
