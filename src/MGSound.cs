@@ -186,10 +186,12 @@ public partial class MGSound : MonoBehaviour
     IEnumerator StopEffAfter(EffectSource source, string effName, float playTime)
     {
         yield return new WaitForSeconds(playTime);
-        // The source may have been handed to another effect meanwhile.
+        // The source may have been handed to another effect meanwhile. Once stopped it is no
+        // longer a running loop, so the next effects may use it again.
         if (source.myName == effName)
         {
             source.mySource.Stop();
+            source.mySource.loop = false;
         }
     }
 

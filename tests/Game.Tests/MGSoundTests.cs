@@ -10,7 +10,8 @@ public class MGSoundTests : IDisposable
     {
         GameData.FreshWorld();
         _resourcesBefore = GameData.ResourcesWith(
-            "RealSound/tws_sfx_lobby_all_count.wav", "", "RealSound/tws_sfx_magic_blackhole_03_loop.wav", "");
+            "RealSound/tws_sfx_lobby_all_count.wav", "", "RealSound/tws_sfx_magic_blackhole_03_loop.wav", "",
+            "RealSound/tws_sfx_lobby_click.wav", "", "RealSound/tws_sfx_lobby_reward_normal.wav", "");
         PlayerPrefEx.init();
         PlayerPrefEx.setInt(eLocalData.OptionSound.ToString(), 1);
     }
@@ -50,5 +51,15 @@ public class MGSoundTests : IDisposable
         Assert.False(counting.isPlaying);
         EngineLoop.Step(30);
         Assert.True(hole.isPlaying);
+
+        // A running loop is not cut off by other effects, but the speaker of a loop that has
+        // stopped plays them again.
+        EffectSource click = MGSound.instance.playEff("tws_sfx_lobby_click");
+        EffectSource reward = MGSound.instance.playEff("tws_sfx_lobby_reward_normal");
+        Assert.NotNull(reward);
+        Assert.Equal("tws_sfx_lobby_click", click.myName);
+        Assert.Same(counting, reward.mySource);
+        Assert.True(hole.isPlaying);
+        Assert.Equal("tws_sfx_magic_blackhole_03_loop", hole.clip.name);
     }
 }
