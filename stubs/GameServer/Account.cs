@@ -145,6 +145,7 @@ namespace GameServer
         public SortedDictionary<int, CardRec> Cards = new SortedDictionary<int, CardRec>();
         public SortedDictionary<int, StageRec> Stages = new SortedDictionary<int, StageRec>();
         public int LastStage, CurrentStage, FinalStage;
+        public HashSet<string> EpisodeRewards = new HashSet<string>();   // "episode:mode:Star1|Star2|Star3|Bonus|AllClear" taken
 
         public int PlayingStage;        // remembered by game_stage_start: game_stage_end sends no index
         public long PlayStart;

@@ -18,6 +18,7 @@ namespace GameServer
             On("game_get_daily_quest", c => c.Result = new JObject { ["daily_quest"] = DailyQuests(c.Acc) });
             On("game_set_daily_quest", SetDailyQuest);
             On("reward_daily_quest", RewardDailyQuest);
+            On("reward_episode", RewardEpisode);
         }
 
         /// <summary>
@@ -183,10 +184,70 @@ namespace GameServer
                 ["mid"] = episode * 10 + mode, ["ca_uid"] = a.CaUid, ["episode"] = episode, ["mode"] = mode,
                 ["stage_total"] = list.Count(s => s.Clear > 0),
                 ["star_total"] = list.Sum(s => s.Star1 + s.Star2 + s.Star3),
-                ["star1"] = list.Count(s => s.Star1 > 0), ["star2"] = list.Count(s => s.Star2 > 0), ["star3"] = list.Count(s => s.Star3 > 0),
-                ["bonus"] = 0,
-                ["allc"] = EpisodeAllClear(a, episode, mode) ? 1 : 0,
+                // 1 once that episode reward is taken (UIEpisodeRewardBox shows it as rewarded).
+                ["star1"] = EpisodeRewardTaken(a, episode, mode, "Star1"), ["star2"] = EpisodeRewardTaken(a, episode, mode, "Star2"),
+                ["star3"] = EpisodeRewardTaken(a, episode, mode, "Star3"), ["bonus"] = EpisodeRewardTaken(a, episode, mode, "Bonus"),
+                ["allc"] = EpisodeRewardTaken(a, episode, mode, "AllClear"),
                 ["reg_date"] = a.RegDate,
+            };
+        }
+
+        private static int EpisodeRewardTaken(Account a, int episode, int mode, string reward)
+        {
+            return a.EpisodeRewards.Contains(episode + ":" + mode + ":" + reward) ? 1 : 0;
+        }
+
+        /// <summary>
+        /// An episode reward (type: the EpisodeRewardType name), once each: StarN when the episode's
+        /// star total reaches the spec's StarN (StarNType with StarNIndex, a count or, for a box, the
+        /// box); AllClear1-4 when 6 of its stages are cleared, box AllCIndex into the first free box
+        /// slot (add_slot, 1-based); Bonus when its bonus stage (stage LEVELBALL_CNT = 4 of the
+        /// episode) is cleared, for which the spec names no item.
+        /// </summary>
+        private void RewardEpisode(Ctx c)
+        {
+            Account a = c.Acc;
+            int episode = c.Int("episode"), mode = c.Int("mode");
+            string type = c.Str("type", "");
+            JObject spec = Specs.Rows("spec_episode").OfType<JObject>().FirstOrDefault(r => (int)r["Episode"] == episode && (int)r["Mode"] == mode);
+            if (spec == null) throw new GameError(10001, "no episode " + episode + "/" + mode);
+            string reward = type.StartsWith("AllClear") ? "AllClear" : type;
+            if (EpisodeRewardTaken(a, episode, mode, reward) == 1) throw new GameError(10001, "episode reward " + reward + " taken");
+            JObject before = EpisodeJson(a, episode, mode);
+            JObject addCard = NewAddCard();
+            int addSlot = 0;
+            if (reward == "Star1" || reward == "Star2" || reward == "Star3")
+            {
+                string n = reward.Substring(4);
+                if ((int)before["star_total"] < (int)spec["Star" + n]) throw new GameError(10001, "not enough stars for " + reward);
+                int itemType = (int)spec["Star" + n + "Type"], index = (int)spec["Star" + n + "Index"];
+                if (itemType == 5) OpenBox(c, index, addCard);
+                else Grant(c, itemType, 0, index, addCard);
+            }
+            else if (reward == "AllClear")
+            {
+                if ((int)before["stage_total"] < 6) throw new GameError(10001, "episode not cleared");
+                int free = Array.FindIndex(a.Slots, s => s.BoxIdx == 0);
+                if (free < 0) throw new GameError(10001, "no free box slot");
+                a.Slots[free].BoxIdx = (int)spec["AllCIndex"];
+                a.Slots[free].OpenAt = c.Now + BoxOpenTime(a.Slots[free].BoxIdx);
+                addSlot = free + 1;
+            }
+            else if (reward == "Bonus")
+            {
+                JObject bonusStage = EpisodeStages(episode, mode).Skip(3).FirstOrDefault();
+                StageRec s;
+                if (bonusStage == null || !a.Stages.TryGetValue((int)bonusStage["Idx"], out s) || s.Clear == 0)
+                    throw new GameError(10001, "bonus stage not cleared");
+            }
+            else throw new GameError(10001, "unknown episode reward " + type);
+            a.EpisodeRewards.Add(episode + ":" + mode + ":" + reward);
+            c.Result = new JObject
+            {
+                ["add_card"] = addCard,
+                ["user_episode"] = new JArray(EpisodeJson(a, episode, mode)),
+                ["user_slot_box"] = SlotBoxJson(a, c.Now),
+                ["add_slot"] = addSlot,
             };
         }
 
