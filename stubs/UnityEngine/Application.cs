@@ -1,10 +1,8 @@
-// Stand-in for Unity's UnityEngine.Application (an Android player, not the editor): platform,
-// version, paths, OpenURL and Quit (logged; Quit does not end the process, it sets
-// EngineLoop.QuitRequested), logMessageReceived. identifier and installerName are empty: no store
-// build is being run. (EngineLoop.ApplicationQuit() sends OnApplicationQuit when a host ends the run.)
+// Stand-in for Unity's UnityEngine.Application (an Android player): platform, paths, OpenURL and
+// Quit (logged; Quit does not end the process), logMessageReceived. identifier and installerName
+// are empty: no store build is being run.
 using System;
 using System.IO;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -44,31 +42,13 @@ namespace UnityEngine
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
         static string s_PersistentDataPath;
-        static string s_Version;
 
         public static event LogCallback logMessageReceived;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
 
-        // The device's language (English unless a test sets EngineLoop.SystemLanguage).
-        public static SystemLanguage systemLanguage { get { return EngineLoop.SystemLanguage; } }
-
-        // The app's bundle version, which the game keeps in BundleVersion.bundleversion.
-        public static string version
-        {
-            get
-            {
-                if (s_Version != null) return s_Version;
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    Type t = a.GetType("BundleVersion", false);
-                    FieldInfo f = t == null ? null : t.GetField("bundleversion", BindingFlags.Public | BindingFlags.Static);
-                    if (f != null) return s_Version = (string)f.GetValue(null);
-                }
-                return "";
-            }
-        }
+        // The device's language.
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         // Empty: no store build is being run.
         public static string identifier { get { return ""; } }
@@ -77,9 +57,10 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 
+        // This machine reaches the server stand-in over the local network.
         public static NetworkReachability internetReachability
         {
-            get { return EngineLoop.InternetReachability; }
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
         public static string persistentDataPath
@@ -115,15 +96,11 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Debug.Log("Application.OpenURL: " + url);
-            EngineLoop.OpenedUrls.Add(url);
         }
 
-        public static void Quit() { Quit(0); }
-
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
-            Debug.Log("Application.Quit(" + exitCode + ")");
-            EngineLoop.QuitRequested = true;
+            Debug.Log("Application.Quit()");
         }
 
         // No advertising id on this machine: not supported, no callback.
@@ -148,8 +125,6 @@ namespace UnityEngine
             logMessageReceived = null;
             targetFrameRate = -1;
             runInBackground = false;
-            EngineLoop.QuitRequested = false;
-            EngineLoop.OpenedUrls.Clear();
         }
     }
 }

@@ -25,12 +25,6 @@ namespace UnityEngine
         Overflow = 1,
     }
 
-    public enum VerticalWrapMode
-    {
-        Truncate = 0,
-        Overflow = 1,
-    }
-
     public sealed class Camera : Behaviour
     {
         static readonly List<Camera> s_Cameras = new List<Camera>();
@@ -73,7 +67,6 @@ namespace UnityEngine
     {
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -91,19 +84,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-
-        [SerializeField] Material m_Material;
-
-        // The renderer's own material (a default one until set).
-        public Material material
-        {
-            get
-            {
-                if (m_Material == null) m_Material = new Material(new Shader { name = "Default" });
-                return m_Material;
-            }
-            set { m_Material = value; }
-        }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -136,7 +116,6 @@ namespace UnityEngine
     // Holds the parameters and the state the code sets; no animation is played.
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         readonly HashSet<string> m_Triggers = new HashSet<string>();
 
         public float speed { get; set; } = 1f;
@@ -154,15 +133,6 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { m_Triggers.Add(name); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-
-        public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-        public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-        public int GetInteger(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-        public float GetFloat(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-
     }
 
     public sealed class AudioSource : Behaviour
@@ -172,7 +142,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPaused { get; private set; }
 

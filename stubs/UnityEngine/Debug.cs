@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Debug, ILogger (Debug.unityLogger), LogType and
 // StackTraceUtility: messages go to stdout as "[Type] message" (an exception followed by its stack
-// trace) and raise
-// Application.logMessageReceived.
+// trace) and raise Application.logMessageReceived.
 using System;
 using System.Diagnostics;
 
@@ -50,7 +49,6 @@ namespace UnityEngine
 
         public static void Log(object message) { s_Logger.Log(LogType.Log, message); }
         public static void Log(object message, Object context) { s_Logger.Log(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { s_Logger.Log(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { s_Logger.Log(LogType.Warning, message); }
         public static void LogWarning(object message, Object context) { s_Logger.Log(LogType.Warning, message); }
         public static void LogError(object message) { s_Logger.Log(LogType.Error, message); }
@@ -65,17 +63,6 @@ namespace UnityEngine
             Console.WriteLine("[Exception] " + exception.GetType().Name + ": " + exception.Message + (stack.Length > 0 ? "\n" + stack : ""));
             Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, stack, LogType.Exception);
         }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) s_Logger.Log(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) s_Logger.Log(LogType.Assert, message);
-        }
-
     }
 
     public static class StackTraceUtility

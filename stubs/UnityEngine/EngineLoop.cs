@@ -38,18 +38,6 @@ namespace UnityEngine
             set { Application.SetPersistentDataPath(value); }
         }
 
-        // The device's language (Application.systemLanguage).
-        public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
-
-        // Application.internetReachability (default: reachable over the local network).
-        public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        // Set by Application.Quit() (the process goes on).
-        public static bool QuitRequested { get; internal set; }
-
-        // The URLs Application.OpenURL was given, in order.
-        public static readonly List<string> OpenedUrls = new List<string>();
-
         // ---- hook for the other stand-ins ------------------------------------------------------
 
         // Raised by Reset() after the objects are destroyed, for the stand-ins to clear their state.
@@ -100,7 +88,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float Due;
-            public float Repeat;
         }
 
         // ---- the frame --------------------------------------------------------------------------
@@ -227,36 +214,16 @@ namespace UnityEngine
             }
         }
 
-        // ---- application messages ---------------------------------------------------------------
-
-        // The app goes to the background (true) or comes back (false): OnApplicationPause(paused)
-        // to the scripts of active objects.
-        public static void SetApplicationPaused(bool paused) { SendToActive("OnApplicationPause", paused); }
-
-        // The app loses (false) or gains (true) focus: OnApplicationFocus(focused).
-        public static void SetApplicationFocus(bool focused) { SendToActive("OnApplicationFocus", focused); }
-
-        // The app is about to end (Application.Quit only sets QuitRequested; a host that ends the
-        // run calls this): OnApplicationQuit to the scripts of active objects.
-        public static void ApplicationQuit() { SendToActive("OnApplicationQuit", null); }
-
-        static void SendToActive(string message, object arg)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (mb.m_Awoken && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
-                    Messages.Send(mb, message, arg, arg != null);
-        }
-
         // ---- Invoke -----------------------------------------------------------------------------
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
             if (Messages.FindMethod(owner.GetType(), method, 0) == null)
             {
                 Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
                 return;
             }
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.time + Math.Max(0f, time), Repeat = repeat });
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.time + Math.Max(0f, time) });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -278,8 +245,7 @@ namespace UnityEngine
                 if (!s_Invokes.Contains(e)) continue;
                 if (e.Owner.m_Destroyed) { s_Invokes.Remove(e); continue; }
                 if (Time.time < e.Due) continue;
-                if (e.Repeat > 0f) e.Due += e.Repeat;
-                else s_Invokes.Remove(e);
+                s_Invokes.Remove(e);
                 Messages.Send(e.Owner, e.Method);
             }
         }
@@ -389,8 +355,6 @@ namespace UnityEngine
             old.m_Destroyed = true;
             return rt;
         }
-
-        internal static bool Deferring { get { return s_Defer > 0; } }
 
         // Holds back Awake/OnEnable while a scene or a clone is being put together.
         internal static void BeginDefer() { s_Defer++; }
@@ -594,15 +558,6 @@ namespace UnityEngine
             }
         }
 
-        // Runs build with Awake/OnEnable held back until it returns, as a scene's objects all
-        // exist before the first Awake; FillBlankFields can be used inside it.
-        public static void BuildDeferred(Action build)
-        {
-            BeginDefer();
-            try { build(); }
-            finally { EndDefer(); }
-        }
-
         // Gives each unset serialized field (public or [SerializeField], not [HideInInspector]) of
         // type GameObject or of an engine / stand-in component type a blank child object named
         // after the field, holding that component, so the code finds something there (the blank
@@ -654,7 +609,6 @@ namespace UnityEngine
 
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException() { }
         public MissingReferenceException(string message) : base(message) { }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject (no rendering): a node with a Transform and
-// components, active state (activeSelf / activeInHierarchy), tag, layer, and the static finds.
+// components, active state (activeSelf / activeInHierarchy), tag and layer.
 using System;
 using System.Collections.Generic;
 
@@ -154,41 +154,6 @@ namespace UnityEngine
             List<T> list = new List<T>();
             m_Transform.CollectInParent(list, includeInactive);
             return list.ToArray();
-        }
-
-        // ---- static finds -----------------------------------------------------------------------
-
-        // An active GameObject by name, or by path ("A/B/C", a leading '/' meaning a root).
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            if (name.IndexOf('/') >= 0)
-            {
-                bool rootOnly = name[0] == '/';
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string first = slash < 0 ? path : path.Substring(0, slash);
-                string rest = slash < 0 ? null : path.Substring(slash + 1);
-                foreach (GameObject go in EngineLoop.AllSceneGameObjects())
-                {
-                    if (!go.activeInHierarchy || go.name != first) continue;
-                    if (rootOnly && go.m_Transform.m_Parent != null) continue;
-                    if (rest == null) return go;
-                    Transform t = go.m_Transform.Find(rest);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            foreach (GameObject go in EngineLoop.AllSceneGameObjects())
-                if (go.name == name && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in EngineLoop.AllSceneGameObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            return null;
         }
     }
 }

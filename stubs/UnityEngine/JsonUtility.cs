@@ -99,13 +99,6 @@ namespace UnityEngine
             return JsonConvert.DeserializeObject(json, type, Settings);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
-        }
-
         public static string ToJson(object obj) { return ToJson(obj, false); }
 
         public static string ToJson(object obj, bool prettyPrint)

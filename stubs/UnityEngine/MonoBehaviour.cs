@@ -77,12 +77,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            EngineLoop.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+            EngineLoop.AddInvoke(this, methodName, time);
         }
 
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }

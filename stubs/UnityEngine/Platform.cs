@@ -1,5 +1,5 @@
 // Stand-in for Unity's device-facing statics (no screen, no input device): Screen (settable size,
-// dpi, safe area), Input (no mouse or touch: nothing pressed), SystemInfo (a device id kept under
+// dpi), Input (no mouse or touch: nothing pressed), SystemInfo (a device id kept under
 // Application.persistentDataPath), QualitySettings, RectTransformUtility, KeyCode, SleepTimeout.
 using System;
 using System.Collections.Generic;
@@ -30,8 +30,6 @@ namespace UnityEngine
         {
             get { return new Resolution { width = width, height = height }; }
         }
-
-        public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
 
     }
 
@@ -83,8 +81,6 @@ namespace UnityEngine
             }
         }
 
-        public static string deviceModel { get { return "StandIn Device"; } }
-        public static string operatingSystem { get { return "Android OS (stand-in on " + Environment.OSVersion + ")"; } }
     }
 
     public static class QualitySettings

@@ -16,12 +16,6 @@ namespace UnityEngine.Events
 
         protected void AddCall(Delegate call) { if (call != null) m_Calls.Add(call); }
 
-        protected void RemoveCall(Delegate call)
-        {
-            int i = m_Calls.LastIndexOf(call);
-            if (i >= 0) m_Calls.RemoveAt(i);
-        }
-
         public void RemoveAllListeners() { m_Calls.Clear(); }
 
         protected void InvokeCalls(Action<Delegate> call)
@@ -38,7 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { InvokeCalls(d => ((UnityAction)d)()); }
     }
 
@@ -46,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { InvokeCalls(d => ((UnityAction<T0>)d)(arg0)); }
     }
 }

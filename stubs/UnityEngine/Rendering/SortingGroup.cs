@@ -4,7 +4,6 @@ namespace UnityEngine.Rendering
     public sealed class SortingGroup : Behaviour
     {
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
     }
 }

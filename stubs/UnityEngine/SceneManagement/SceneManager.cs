@@ -20,12 +20,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
 
         public string name { get { return SceneTable.NameOf(m_Handle); } }
-        public int buildIndex { get { return SceneTable.BuildIndexOf(m_Handle); } }
-
-        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
-        public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
-        public override int GetHashCode() { return m_Handle; }
     }
 
     public static class SceneManager
@@ -89,7 +83,7 @@ namespace UnityEngine
     internal static class SceneTable
     {
         class Entry { public string Name; public Action Build; }
-        class Loaded { public int Handle; public int Index; public string Name; }
+        class Loaded { public int Handle; public string Name; }
 
         static readonly List<Entry> s_Registered = new List<Entry>();
         static readonly List<Loaded> s_Loaded = new List<Loaded>();
@@ -118,12 +112,6 @@ namespace UnityEngine
             if (handle == DontDestroyOnLoadHandle) return "DontDestroyOnLoad";
             foreach (Loaded l in s_Loaded) if (l.Handle == handle) return l.Name;
             return "";
-        }
-
-        internal static int BuildIndexOf(int handle)
-        {
-            foreach (Loaded l in s_Loaded) if (l.Handle == handle) return l.Index;
-            return -1;
         }
 
         internal static AsyncOperation Request(int index, string name, LoadSceneMode mode, bool async)
@@ -166,7 +154,7 @@ namespace UnityEngine
                 }
                 s_Loaded.Clear();
             }
-            Loaded loaded = new Loaded { Handle = s_NextHandle++, Index = index, Name = e.Name };
+            Loaded loaded = new Loaded { Handle = s_NextHandle++, Name = e.Name };
             s_Loaded.Add(loaded);
             if (mode == LoadSceneMode.Single || ActiveHandle == 0) ActiveHandle = loaded.Handle;
             int saveActive = ActiveHandle;
