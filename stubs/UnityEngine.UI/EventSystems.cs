@@ -35,15 +35,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return m_EventSystems.Count > 0 ? m_EventSystems[0] : null; }
-            set
-            {
-                int index = m_EventSystems.IndexOf(value);
-                if (index >= 0)
-                {
-                    m_EventSystems.RemoveAt(index);
-                    m_EventSystems.Insert(0, value);
-                }
-            }
         }
 
         [SerializeField] private int m_DragThreshold = 10;
@@ -90,7 +81,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    /// <summary>A pointer (mouse or touch) event: where it is, where it was pressed, which button.</summary>
+    /// <summary>A pointer (mouse or touch) event: where it is, which button.</summary>
     public class PointerEventData : BaseEventData
     {
         public enum InputButton
@@ -102,15 +93,10 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            pointerId = -1;
             button = InputButton.Left;
         }
 
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
         public InputButton button { get; set; }
     }
 

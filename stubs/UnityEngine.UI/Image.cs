@@ -34,9 +34,6 @@ namespace UnityEngine.UI
             rt.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
         }
 
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-
         public virtual float minWidth { get { return 0f; } }
 
         /// <summary>The sprite's width, or 0 without a sprite.</summary>
@@ -45,7 +42,6 @@ namespace UnityEngine.UI
             get { return m_Sprite != null ? m_Sprite.rect.width : 0f; }
         }
 
-        public virtual float flexibleWidth { get { return -1f; } }
         public virtual float minHeight { get { return 0f; } }
 
         /// <summary>The sprite's height, or 0 without a sprite.</summary>
@@ -53,8 +49,5 @@ namespace UnityEngine.UI
         {
             get { return m_Sprite != null ? m_Sprite.rect.height : 0f; }
         }
-
-        public virtual float flexibleHeight { get { return -1f; } }
-        public virtual int layoutPriority { get { return 0; } }
     }
 }

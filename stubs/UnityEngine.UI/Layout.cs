@@ -10,15 +10,10 @@ namespace UnityEngine.UI
     /// <summary>A component that reports the size it wants to a layout group.</summary>
     public interface ILayoutElement
     {
-        void CalculateLayoutInputHorizontal();
-        void CalculateLayoutInputVertical();
         float minWidth { get; }
         float preferredWidth { get; }
-        float flexibleWidth { get; }
         float minHeight { get; }
         float preferredHeight { get; }
-        float flexibleHeight { get; }
-        int layoutPriority { get; }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -67,11 +62,8 @@ namespace UnityEngine.UI
 
         public virtual float minWidth { get { return m_TotalMinSize.x; } }
         public virtual float preferredWidth { get { return m_TotalPreferredSize.x; } }
-        public virtual float flexibleWidth { get { return -1f; } }
         public virtual float minHeight { get { return m_TotalMinSize.y; } }
         public virtual float preferredHeight { get { return m_TotalPreferredSize.y; } }
-        public virtual float flexibleHeight { get { return -1f; } }
-        public virtual int layoutPriority { get { return 0; } }
 
         protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, int axis)
         {

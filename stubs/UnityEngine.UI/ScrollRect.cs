@@ -1,9 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI.ScrollRect (no rendering, no dragging or inertia): the
-// content and viewport, the vertical scroll position computed from their rects, and
-// StopMovement clearing the velocity.
-using System;
+// content and viewport, and the vertical scroll position computed from their rects.
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -11,41 +8,21 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField] private RectTransform m_Content;
         // Serialized in Unity; left unmarked here so that the engine stand-in, which gives unset
         // serialized component fields blank children, leaves it null: null means this object's
         // own rect is the view. Prefab files and Instantiate still set and copy it.
         private RectTransform m_Viewport;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-
-        private Vector2 m_Velocity;
 
         public RectTransform content
         {
             get { return m_Content; }
-            set { m_Content = value; }
         }
 
         /// <summary>The visible area: the viewport, or this object's own rect without one.</summary>
         public RectTransform viewport
         {
             get { return m_Viewport; }
-            set { m_Viewport = value; }
-        }
-
-        public Vector2 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
-
-        public ScrollRectEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         private RectTransform viewRect
@@ -87,16 +64,13 @@ namespace UnityEngine.UI
                 {
                     position.y = newY;
                     m_Content.anchoredPosition = position;
-                    m_Velocity.y = 0f;
-                    m_OnValueChanged.Invoke(new Vector2(0f, verticalNormalizedPosition));
                 }
             }
         }
 
-        /// <summary>Stops any scrolling that is under way.</summary>
+        /// <summary>Stops any scrolling that is under way: none here, nothing scrolls on its own.</summary>
         public virtual void StopMovement()
         {
-            m_Velocity = Vector2.zero;
         }
 
         /// <summary>

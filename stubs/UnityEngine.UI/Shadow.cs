@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.BaseMeshEffect and Shadow (no rendering): a shadow effect
-// on a graphic, holding its colour and offset; the game only switches it on and off.
+// on a graphic, holding its colour; the game only switches it on and off.
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -13,18 +13,11 @@ namespace UnityEngine.UI
     public class Shadow : BaseMeshEffect
     {
         [SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
 
         public Color effectColor
         {
             get { return m_EffectColor; }
             set { m_EffectColor = value; }
-        }
-
-        public Vector2 effectDistance
-        {
-            get { return m_EffectDistance; }
-            set { m_EffectDistance = value; }
         }
     }
 }

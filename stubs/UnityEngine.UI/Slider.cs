@@ -1,8 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI.Slider (no rendering): value clamped to min/max (rounded
-// when wholeNumbers), onValueChanged on change, and the fill rect's anchors following the value.
-using System;
+// when wholeNumbers), and the fill rect's anchors following the value.
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -17,39 +15,16 @@ namespace UnityEngine.UI
             TopToBottom,
         }
 
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] private RectTransform m_FillRect;
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers = false;
         [SerializeField] protected float m_Value;
-        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public RectTransform fillRect
         {
             get { return m_FillRect; }
-            set { m_FillRect = value; UpdateVisuals(); }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value); UpdateVisuals(); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value); UpdateVisuals(); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value); UpdateVisuals(); }
         }
 
         public virtual float value
@@ -69,19 +44,12 @@ namespace UnityEngine.UI
                 }
                 return Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
             }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         protected override void OnEnable()
         {
             base.OnEnable();
-            Set(m_Value, false);
+            Set(m_Value);
             UpdateVisuals();
         }
 
@@ -95,7 +63,7 @@ namespace UnityEngine.UI
             return newValue;
         }
 
-        protected virtual void Set(float input, bool sendCallback = true)
+        protected virtual void Set(float input)
         {
             float newValue = ClampValue(input);
             if (m_Value == newValue)
@@ -104,10 +72,6 @@ namespace UnityEngine.UI
             }
             m_Value = newValue;
             UpdateVisuals();
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(newValue);
-            }
         }
 
         /// <summary>The fill rect spans from the start edge to the value's share of the slider.</summary>

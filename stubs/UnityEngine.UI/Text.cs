@@ -48,15 +48,6 @@ namespace UnityEngine.UI
             set { m_Alignment = value; }
         }
 
-        public HorizontalWrapMode horizontalOverflow
-        {
-            get { return m_HorizontalOverflow; }
-            set { m_HorizontalOverflow = value; }
-        }
-
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-
         public virtual float minWidth { get { return 0f; } }
 
         /// <summary>The widest line, unwrapped.</summary>
@@ -73,7 +64,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual float flexibleWidth { get { return -1f; } }
         public virtual float minHeight { get { return 0f; } }
 
         /// <summary>
@@ -94,9 +84,6 @@ namespace UnityEngine.UI
                 return lines * m_FontSize * m_LineSpacing;
             }
         }
-
-        public virtual float flexibleHeight { get { return -1f; } }
-        public virtual int layoutPriority { get { return 0; } }
 
         private string VisibleText()
         {
