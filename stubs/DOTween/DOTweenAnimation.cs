@@ -1,6 +1,6 @@
 // Stand-in for DOTween Pro's DOTweenAnimation component (DG.Tweening.DOTweenAnimation): a tween
 // set up in the inspector fields below, created when the component wakes (played at once if
-// autoPlay), and driven by DOPlay/DOPause/DORestart/DORewind/DOComplete/DOKill.
+// autoPlay), and restarted by DORestart.
 using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -103,16 +103,6 @@ namespace DG.Tweening
             else t.Pause();
         }
 
-        public void DOPlay()
-        {
-            if (tween != null) tween.Play();
-        }
-
-        public void DOPause()
-        {
-            if (tween != null) tween.Pause();
-        }
-
         /// <summary>Plays again from the start.</summary>
         public void DORestart(bool fromHere = false)
         {
@@ -120,20 +110,5 @@ namespace DG.Tweening
             tween.Restart();
         }
 
-        public void DORewind()
-        {
-            if (tween != null) tween.Rewind();
-        }
-
-        public void DOComplete()
-        {
-            if (tween != null) tween.Complete();
-        }
-
-        public void DOKill()
-        {
-            if (tween != null) tween.Kill(false);
-            tween = null;
-        }
     }
 }

@@ -67,27 +67,9 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active) t.onStart = action;
-            return t;
-        }
-
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active) t.onPlay = action;
-            return t;
-        }
-
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null && t.active) t.onUpdate = action;
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active) t.onStepComplete = action;
             return t;
         }
 
@@ -119,12 +101,6 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t)
         {
             if (s != null) s.Append(t);
-            return s;
-        }
-
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            if (s != null) s.Prepend(t);
             return s;
         }
 
@@ -174,42 +150,6 @@ namespace DG.Tweening
         {
             if (t != null && t.parent == null) t.Play();
             return t;
-        }
-
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null && t.parent == null) t.Pause();
-            return t;
-        }
-
-        public static void Restart(this Tween t)
-        {
-            if (t != null && t.parent == null) t.Restart();
-        }
-
-        public static void Rewind(this Tween t)
-        {
-            if (t != null && t.parent == null) t.Rewind();
-        }
-
-        public static void Complete(this Tween t)
-        {
-            if (t != null && t.parent == null) t.Complete();
-        }
-
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t != null && t.parent == null) t.Kill(complete);
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t != null && t.active && t.isPlaying && !t.isComplete;
         }
     }
 }

@@ -1,9 +1,8 @@
 // Stand-in for the Spine runtime's AnimationState, AnimationStateData and TrackEntry (namespace
 // Spine, 3.7/3.8 API as the game calls it; no pose is applied). Each track holds its current
 // TrackEntry (and entries queued after it); Update moves track time on, and Apply fires, through
-// an event queue as Spine does, the entry's Event keys, Complete (each loop, or once at the end),
-// and Start/Interrupt/End/Dispose as entries are set, replaced or cleared. Each is given to the
-// entry's own handlers first, then to the state's. No mixing: a replaced entry ends at once.
+// an event queue as Spine does, the entry's Event keys and Complete (each loop, or once at the
+// end) to the state's handlers. No mixing: a replaced entry ends at once.
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +11,6 @@ namespace Spine
     public class AnimationStateData
     {
         readonly SkeletonData skeletonData;
-        public float DefaultMix;
 
         public AnimationStateData(SkeletonData skeletonData)
         {
@@ -28,7 +26,7 @@ namespace Spine
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
-        public event TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
+        public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
         /// <summary>The length given to an animation that the skeleton data does not name.</summary>
@@ -36,7 +34,7 @@ namespace Spine
 
         static readonly Animation EmptyAnimation = new Animation("<empty>", new ExposedList<Timeline>(), 0f);
 
-        enum EventType { Start, Interrupt, End, Dispose, Complete, Event }
+        enum EventType { Complete, Event }
 
         struct QueuedEvent
         {
@@ -58,16 +56,12 @@ namespace Spine
             this.data = data;
         }
 
-        public AnimationStateData Data => data;
-
         /// <summary>Multiplies the delta time of every track.</summary>
         public float TimeScale
         {
             get { return timeScale; }
             set { timeScale = value; }
         }
-
-        public ExposedList<TrackEntry> Tracks => tracks;
 
         #region Setting animations
 
@@ -76,15 +70,13 @@ namespace Spine
             return SetAnimation(trackIndex, FindOrPlain(animationName), loop);
         }
 
-        /// <summary>Plays the animation now on the track, ending what was there (Interrupt, End).</summary>
+        /// <summary>Plays the animation now on the track, ending what was there and what was queued after it.</summary>
         public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
         {
             if (animation == null) throw new ArgumentNullException(nameof(animation), "animation cannot be null.");
-            TrackEntry current = ExpandToIndex(trackIndex);
-            if (current != null) DisposeNext(current);
-            TrackEntry entry = NewTrackEntry(trackIndex, animation, loop);
-            SetCurrent(trackIndex, entry, true);
-            Drain();
+            ExpandToIndex(trackIndex);
+            TrackEntry entry = NewTrackEntry(animation, loop);
+            tracks.Items[trackIndex] = entry;
             return entry;
         }
 
@@ -105,11 +97,10 @@ namespace Spine
             {
                 while (last.next != null) last = last.next;
             }
-            TrackEntry entry = NewTrackEntry(trackIndex, animation, loop);
+            TrackEntry entry = NewTrackEntry(animation, loop);
             if (last == null)
             {
-                SetCurrent(trackIndex, entry, true);
-                Drain();
+                tracks.Items[trackIndex] = entry;
             }
             else
             {
@@ -136,15 +127,6 @@ namespace Spine
         public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration)
         {
             TrackEntry entry = SetAnimation(trackIndex, EmptyAnimation, false);
-            entry.MixDuration = mixDuration;
-            entry.TrackEnd = mixDuration;
-            return entry;
-        }
-
-        public TrackEntry AddEmptyAnimation(int trackIndex, float mixDuration, float delay)
-        {
-            TrackEntry entry = AddAnimation(trackIndex, EmptyAnimation, false, delay);
-            entry.MixDuration = mixDuration;
             entry.TrackEnd = mixDuration;
             return entry;
         }
@@ -154,26 +136,16 @@ namespace Spine
             return trackIndex >= 0 && trackIndex < tracks.Count ? tracks.Items[trackIndex] : null;
         }
 
-        /// <summary>Ends the animations on every track (End, then Dispose).</summary>
+        /// <summary>Ends the animations on every track.</summary>
         public void ClearTracks()
         {
-            bool old = draining;
-            draining = true;
-            for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
             tracks.Clear();
-            draining = old;
-            Drain();
         }
 
         public void ClearTrack(int trackIndex)
         {
             if (trackIndex >= tracks.Count) return;
-            TrackEntry current = tracks.Items[trackIndex];
-            if (current == null) return;
-            Enqueue(EventType.End, current);
-            DisposeNext(current);
             tracks.Items[trackIndex] = null;
-            Drain();
         }
 
         // An animation the data does not name gets a plain one of the default length.
@@ -197,40 +169,18 @@ namespace Spine
             return tracks.Items[index];
         }
 
-        TrackEntry NewTrackEntry(int trackIndex, Animation animation, bool loop)
+        TrackEntry NewTrackEntry(Animation animation, bool loop)
         {
             return new TrackEntry
             {
-                TrackIndex = trackIndex,
                 Animation = animation,
                 loop = loop,
                 AnimationStart = 0f,
                 AnimationEnd = animation.Duration,
                 TrackEnd = float.MaxValue,
                 TimeScale = 1f,
-                trackLast = -1f,
-                MixDuration = data.DefaultMix
+                trackLast = -1f
             };
-        }
-
-        void SetCurrent(int index, TrackEntry current, bool interrupt)
-        {
-            TrackEntry from = ExpandToIndex(index);
-            tracks.Items[index] = current;
-            if (from != null && interrupt) Enqueue(EventType.Interrupt, from);
-            Enqueue(EventType.Start, current);
-            if (from != null) Enqueue(EventType.End, from);
-        }
-
-        void DisposeNext(TrackEntry entry)
-        {
-            TrackEntry next = entry.next;
-            while (next != null)
-            {
-                Enqueue(EventType.Dispose, next);
-                next = next.next;
-            }
-            entry.next = null;
         }
 
         #endregion
@@ -264,7 +214,7 @@ namespace Spine
                         next.TrackTime += current.TimeScale == 0f ? 0f : (nextTime / current.TimeScale + delta) * next.TimeScale;
                         current.TrackTime += currentDelta;
                         current.next = null;
-                        SetCurrent(i, next, true);
+                        tracks.Items[i] = next;
                         continue;
                     }
                 }
@@ -272,13 +222,10 @@ namespace Spine
                 {
                     // Past its track end with nothing queued: the track is cleared.
                     tracks.Items[i] = null;
-                    Enqueue(EventType.End, current);
-                    DisposeNext(current);
                     continue;
                 }
                 current.TrackTime += currentDelta;
             }
-            Drain();
         }
 
         /// <summary>Fires the events and completions the tracks passed since the last Apply.</summary>
@@ -369,35 +316,8 @@ namespace Spine
                 {
                     QueuedEvent q = queue[i];
                     TrackEntry entry = q.entry;
-                    switch (q.type)
-                    {
-                        case EventType.Start:
-                            entry.OnStart();
-                            Start?.Invoke(entry);
-                            break;
-                        case EventType.Interrupt:
-                            entry.OnInterrupt();
-                            Interrupt?.Invoke(entry);
-                            break;
-                        case EventType.End:
-                            entry.OnEnd();
-                            End?.Invoke(entry);
-                            entry.OnDispose();
-                            Dispose?.Invoke(entry);
-                            break;
-                        case EventType.Dispose:
-                            entry.OnDispose();
-                            Dispose?.Invoke(entry);
-                            break;
-                        case EventType.Complete:
-                            entry.OnComplete();
-                            Complete?.Invoke(entry);
-                            break;
-                        case EventType.Event:
-                            entry.OnEvent(q.e);
-                            Event?.Invoke(entry, q.e);
-                            break;
-                    }
+                    if (q.type == EventType.Complete) Complete?.Invoke(entry);
+                    else Event?.Invoke(entry, q.e);
                 }
             }
             finally
@@ -417,18 +337,7 @@ namespace Spine
         internal bool loop;
         internal float trackLast;
 
-        public event AnimationState.TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
-        public event AnimationState.TrackEntryEventDelegate Event;
-
         public Animation Animation { get; internal set; }
-        public int TrackIndex { get; internal set; }
-        public TrackEntry Next => next;
-
-        public bool Loop
-        {
-            get { return loop; }
-            set { loop = value; }
-        }
 
         /// <summary>Seconds to wait before the entry starts.</summary>
         public float Delay { get; set; }
@@ -439,32 +348,6 @@ namespace Spine
         public float TimeScale { get; set; }
         public float AnimationStart { get; set; }
         public float AnimationEnd { get; set; }
-        public float MixDuration { get; set; }
-
-        /// <summary>The time within the animation (wrapped when looping).</summary>
-        public float AnimationTime
-        {
-            get
-            {
-                float duration = AnimationEnd - AnimationStart;
-                if (loop)
-                {
-                    if (duration == 0f) return AnimationStart;
-                    return TrackTime % duration + AnimationStart;
-                }
-                return Math.Min(TrackTime + AnimationStart, AnimationEnd);
-            }
-        }
-
-        /// <summary>True once the track time has passed one whole animation length.</summary>
-        public bool IsComplete => TrackTime >= AnimationEnd - AnimationStart;
-
-        internal void OnStart() { Start?.Invoke(this); }
-        internal void OnInterrupt() { Interrupt?.Invoke(this); }
-        internal void OnEnd() { End?.Invoke(this); }
-        internal void OnDispose() { Dispose?.Invoke(this); }
-        internal void OnComplete() { Complete?.Invoke(this); }
-        internal void OnEvent(Event e) { Event?.Invoke(this, e); }
 
         public override string ToString() => Animation == null ? "<none>" : Animation.Name;
     }

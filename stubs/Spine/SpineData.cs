@@ -84,8 +84,6 @@ namespace Spine
             Events = new Event[frameCount];
         }
 
-        public int FrameCount => Frames.Length;
-
         public void SetFrame(int frameIndex, Event e)
         {
             Frames[frameIndex] = e.Time;
@@ -227,12 +225,6 @@ namespace Spine
         }
 
         public SkeletonData Data => data;
-
-        public Skin Skin
-        {
-            get { return skin; }
-            set { SetSkin(value); }
-        }
 
         /// <summary>
         /// Sets the skin by name. A name that the data does not hold (a blank placeholder asset has

@@ -17,7 +17,6 @@ namespace Spine.Unity
         /// <summary>The Spine JSON export; a blank placeholder asset has none and gives empty data.</summary>
         public TextAsset skeletonJSON;
         public float scale = 0.01f;
-        public float defaultMix;
 
         SkeletonData skeletonData;
         AnimationStateData stateData;
@@ -34,7 +33,7 @@ namespace Spine.Unity
             {
                 skeletonData = new SkeletonJson().ReadSkeletonData(skeletonJSON.text, name);
             }
-            stateData = new AnimationStateData(skeletonData) { DefaultMix = defaultMix };
+            stateData = new AnimationStateData(skeletonData);
             return skeletonData;
         }
 
@@ -42,13 +41,6 @@ namespace Spine.Unity
         {
             if (stateData == null) GetSkeletonData(false);
             return stateData;
-        }
-
-        /// <summary>Forgets the data read, so the next call reads it again.</summary>
-        public void Clear()
-        {
-            skeletonData = null;
-            stateData = null;
         }
     }
 
@@ -58,15 +50,6 @@ namespace Spine.Unity
         public string initialSkinName;
         [NonSerialized] public bool valid;
         [NonSerialized] public Skeleton skeleton;
-
-        public Skeleton Skeleton
-        {
-            get
-            {
-                Initialize(false);
-                return skeleton;
-            }
-        }
 
         public virtual void Awake()
         {
@@ -105,24 +88,6 @@ namespace Spine.Unity
         public float timeScale = 1f;
 
         public Spine.AnimationState AnimationState => state;
-
-        /// <summary>The animation on track 0; setting it plays the animation there.</summary>
-        public string AnimationName
-        {
-            get
-            {
-                if (!valid) return _animationName;
-                TrackEntry entry = state.GetCurrent(0);
-                return entry == null ? null : entry.Animation.Name;
-            }
-            set
-            {
-                _animationName = value;
-                if (!valid) return;
-                if (string.IsNullOrEmpty(value)) state.ClearTrack(0);
-                else state.SetAnimation(0, value, loop);
-            }
-        }
 
         public override void ClearState()
         {
@@ -170,7 +135,6 @@ namespace Spine.Unity
         protected Skeleton skeleton;
         protected Spine.AnimationState state;
 
-        public Skeleton Skeleton => skeleton;
         public SkeletonData SkeletonData => skeleton == null ? null : skeleton.Data;
         public Spine.AnimationState AnimationState => state;
         public bool IsValid => skeleton != null;
@@ -179,11 +143,6 @@ namespace Spine.Unity
         {
             base.Awake();
             if (!IsValid) Initialize(false);
-        }
-
-        public void Clear()
-        {
-            skeleton = null;
         }
 
         /// <summary>Builds the skeleton and state (again, if overwrite) and plays the starting animation.</summary>
