@@ -24,6 +24,8 @@ namespace StandInSupport
 
         // Work out on another thread (a request sent) that will post its callback here.
         private static int _outstanding;
+        // Counts the worlds torn down: work begun in an earlier world is not counted in this one.
+        private static int _world;
         private static readonly System.Threading.AutoResetEvent _posted = new System.Threading.AutoResetEvent(false);
 
         // A callback still to run, or one still to come, is work to come (EngineLoop.IsIdle).
@@ -32,17 +34,28 @@ namespace StandInSupport
             EngineLoop.AddBusyCheck(() => { lock (_gate) { return _entries.Count > 0 || _outstanding > 0; } });
         }
 
-        /// <summary>Marks work begun on another thread that will Post its callback. Main thread.</summary>
-        public static void BeginOutside()
+        /// <summary>
+        /// Marks work begun on another thread that will Post its callback. Main thread. Returns
+        /// the ticket to hand to EndOutside.
+        /// </summary>
+        public static int BeginOutside()
         {
             EnsureRunner();
-            lock (_gate) { _outstanding++; }
+            lock (_gate) { _outstanding++; return _world; }
         }
 
-        /// <summary>Marks that work as done (its callback has run). Main thread.</summary>
-        public static void EndOutside()
+        /// <summary>
+        /// Marks that work as done, from its posted callback. False when the work was begun in a
+        /// world since torn down: its callback belongs to no one now and is dropped.
+        /// </summary>
+        public static bool EndOutside(int ticket)
         {
-            lock (_gate) { if (_outstanding > 0) _outstanding--; }
+            lock (_gate)
+            {
+                if (ticket != _world) return false;
+                if (_outstanding > 0) _outstanding--;
+                return true;
+            }
         }
 
         /// <summary>
@@ -77,6 +90,7 @@ namespace StandInSupport
             {
                 _entries.Clear();
                 _outstanding = 0;
+                _world++;
             }
         }
 
