@@ -79,11 +79,9 @@ namespace GameServer
         public int Heart, HeartMax;
         public int Mode;
         public int Round;               // current round (1-based)
-        public int RoundLast;           // last cleared round
         public int TotalClearTime;
         public int Score;
         public int RwdIdx;
-        public int RwdTaken;
         public int CardRefresh, ShopRefresh;
         public int FreeDateKey;
         public long StartTime, EndTime;

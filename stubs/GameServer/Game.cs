@@ -18,15 +18,12 @@ namespace GameServer
     /// <summary>One request being answered.</summary>
     public class Ctx
     {
-        public string Cmd;
         public JObject P;
         public Account Acc;
         public long Now;
         public JObject Goods = new JObject();
         public JToken Result;
         public JObject Extra = new JObject();
-
-        public bool Has(string k) { return P[k] != null && P[k].Type != JTokenType.Null; }
 
         public int Int(string k, int def = 0)
         {
@@ -103,8 +100,6 @@ namespace GameServer
             lock (_lock) { Account a; return _accounts.TryGetValue(caUid, out a) ? a : null; }
         }
 
-        public IEnumerable<string> Commands { get { return _handlers.Keys; } }
-
         private void On(string cmd, Action<Ctx> handler) { _handlers[cmd] = handler; }
 
         /// <summary>Answers one command with the reply envelope the client parses.</summary>
@@ -112,7 +107,7 @@ namespace GameServer
         {
             lock (_lock)
             {
-                Ctx c = new Ctx { Cmd = cmd, P = prms, Now = Clock() };
+                Ctx c = new Ctx { P = prms, Now = Clock() };
                 int error = 0;
                 try
                 {
@@ -259,12 +254,6 @@ namespace GameServer
                 c.Goods["jewel"] = a.Jewel;
             }
             else throw new GameError(10001, "price type " + priceType + " is not paid here");
-        }
-
-        private void CheckPay(Account a, int priceType, int price)
-        {
-            if (priceType == 1 && a.Gold < price) throw new GameError(10502, "gold " + a.Gold + " < " + price);
-            if (priceType == 2 && a.Jewel < price) throw new GameError(10501, "jewel " + a.Jewel + " < " + price);
         }
 
         private static JObject NewAddCard()
@@ -431,15 +420,6 @@ namespace GameServer
                 ["add_energy"] = energy,
                 ["rwd_energy"] = energy,
                 ["max_energy"] = a.MaxEnergy,
-            };
-        }
-
-        private JObject NoLevelChange(Account a)
-        {
-            return new JObject
-            {
-                ["level_up"] = "N", ["level"] = a.Level, ["exp"] = a.Exp, ["add_exp"] = 0, ["add_gold"] = 0,
-                ["add_jewel"] = 0, ["add_energy"] = 0, ["rwd_energy"] = 0, ["max_energy"] = a.MaxEnergy,
             };
         }
 

@@ -22,7 +22,6 @@ namespace GameServer
 
         /// <summary>The URL the client posts to (NetworkEntityData.DevServerURL), set by Start.</summary>
         public string Url { get; private set; }
-        public int Port { get; private set; }
         /// <summary>The game state, for tests that look at an account.</summary>
         public Game Game { get { return _game; } }
 
@@ -50,7 +49,6 @@ namespace GameServer
                 port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
-            Port = port;
             _listener = new HttpListener();
             _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             _listener.Start();
@@ -101,7 +99,7 @@ namespace GameServer
                     string raw;
                     using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
                         raw = r.ReadToEnd();
-                    string commands = FormField(ctx.Request.ContentType, raw, "commands");
+                    string commands = FormField(raw, "commands");
                     if (commands == null)
                     {
                         status = 400;
@@ -143,26 +141,9 @@ namespace GameServer
             return "[" + reply.ToString(Formatting.None) + "]";
         }
 
-        /// <summary>Reads a field from a url-encoded or multipart form body.</summary>
-        internal static string FormField(string contentType, string raw, string name)
+        /// <summary>Reads a field from a url-encoded form body (as the BestHTTP stand-in sends it).</summary>
+        internal static string FormField(string raw, string name)
         {
-            if (contentType != null && contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
-            {
-                int b = contentType.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-                if (b < 0) return null;
-                string boundary = "--" + contentType.Substring(b + 9).Trim().Trim('"');
-                foreach (string part in raw.Split(new[] { boundary }, StringSplitOptions.None))
-                {
-                    int head = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                    if (head < 0) continue;
-                    string headers = part.Substring(0, head);
-                    if (headers.IndexOf("name=\"" + name + "\"", StringComparison.Ordinal) < 0) continue;
-                    string value = part.Substring(head + 4);
-                    if (value.EndsWith("\r\n", StringComparison.Ordinal)) value = value.Substring(0, value.Length - 2);
-                    return value;
-                }
-                return null;
-            }
             foreach (string pair in raw.Split('&'))
             {
                 int eq = pair.IndexOf('=');

@@ -248,7 +248,6 @@ namespace UnityEngine.Purchasing
     {
         private static readonly object _gate = new object();
         private static string _nextReceipt;
-        private static PurchaseFailureReason? _nextFailure;
 
         // A fresh boot of the stand-in engine (EngineLoop.Reset) forgets a result set before it.
         static StandInStore()
@@ -258,7 +257,6 @@ namespace UnityEngine.Purchasing
                 lock (_gate)
                 {
                     _nextReceipt = null;
-                    _nextFailure = null;
                 }
             };
         }
@@ -269,17 +267,6 @@ namespace UnityEngine.Purchasing
             lock (_gate)
             {
                 _nextReceipt = receipt;
-                _nextFailure = null;
-            }
-        }
-
-        /// <summary>Tests only: the next purchase fails with this reason.</summary>
-        public static void SetPurchaseResult(PurchaseFailureReason reason)
-        {
-            lock (_gate)
-            {
-                _nextReceipt = null;
-                _nextFailure = reason;
             }
         }
 
@@ -300,18 +287,15 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product, string payload)
         {
             string receipt;
-            PurchaseFailureReason failure;
             lock (_gate)
             {
                 receipt = _nextReceipt;
-                failure = _nextFailure ?? PurchaseFailureReason.PurchasingUnavailable;
                 _nextReceipt = null;
-                _nextFailure = null;
             }
             FrameQueue.EnsureRunner();
             if (receipt == null)
             {
-                FrameQueue.Post(() => _listener.OnPurchaseFailed(product, failure));
+                FrameQueue.Post(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable));
                 return;
             }
             FrameQueue.Post(() =>

@@ -66,29 +66,14 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         bool m_IsDone;
-        float m_Progress;
-        Action<AsyncOperation> m_Completed;
         internal Func<AsyncOperation, bool> m_Tick;
 
         public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_Progress; } internal set { m_Progress = value; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
 
         internal void Complete()
         {
-            if (m_IsDone) return;
-            m_Progress = 1f;
             m_IsDone = true;
-            Action<AsyncOperation> c = m_Completed;
-            m_Completed = null;
-            if (c != null) c(this);
         }
     }
 

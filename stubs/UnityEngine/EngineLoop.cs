@@ -11,7 +11,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -322,14 +321,7 @@ namespace UnityEngine
                 foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (t != null && go.GetComponent(t) == null) AddComponent(go, t, activate);
 
-            // The constructor (field initializers) runs with gameObject already set.
-            Component c = (Component)RuntimeHelpers.GetUninitializedObject(type);
-            c.m_GameObject = go;
-            ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            if (ctor == null) throw new MissingMethodException(type.FullName + " has no parameterless constructor");
-            try { ctor.Invoke(c, null); }
-            catch (TargetInvocationException e) { throw e.InnerException ?? e; }
-            c.m_GameObject = go;
+            Component c = Cloner.Construct(type, go);
             if (c is MonoBehaviour) SerializedFields.FillEmpty(c);
             go.m_Components.Add(c);
             if (c is MonoBehaviour mb && !go.m_IsAsset) s_Behaviours.Add(mb);

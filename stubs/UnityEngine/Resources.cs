@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Resources (and ResourceRequest): assets come from the project's
+// Stand-in for Unity's UnityEngine.Resources: assets come from the project's
 // own Resources folder (src/Resources; see EngineLoop.ResourcesPath). A text file (.txt, .json,
 // .xml, .bytes, .csv, ...) loads as a TextAsset; a prefab is a "<Name>.prefab.json" file in the
 // stand-in's own form (see PrefabLoader) built into a template GameObject that Instantiate
@@ -10,12 +10,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
-    }
-
     public static class Resources
     {
         public static Object Load(string path) { return ResourcesStore.Load(path, typeof(Object)); }
@@ -27,17 +21,6 @@ namespace UnityEngine
             List<T> list = new List<T>();
             foreach (Object o in ResourcesStore.LoadAll(path, typeof(T))) list.Add((T)o);
             return list.ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
-        // The asset is ready on the next frame.
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest r = new ResourceRequest();
-            r.m_Tick = o => { r.m_Asset = ResourcesStore.Load(path, type); return true; };
-            EngineLoop.AddOperation(r);
-            return r;
         }
 
         // Nothing is held that could be unloaded; the operation completes on the next frame.

@@ -125,11 +125,11 @@ namespace UnityEngine
             int frames = 0;
             op.m_Tick = o =>
             {
-                // A synchronous load happens on the next frame; an async one reports 0.9 on its
-                // first frame and activates when allowed.
+                // A synchronous load happens on the next frame; an async one waits a frame more
+                // and for allowSceneActivation.
                 frames++;
-                if (async && frames == 1) { o.progress = 0.9f; return false; }
-                if (!o.allowSceneActivation) { o.progress = 0.9f; return false; }
+                if (async && frames == 1) return false;
+                if (!o.allowSceneActivation) return false;
                 Load(index, mode);
                 return true;
             };
