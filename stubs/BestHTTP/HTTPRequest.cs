@@ -51,7 +51,7 @@ namespace BestHTTP
                     using (HttpResponseMessage answer = await _client.SendAsync(message).ConfigureAwait(false))
                     {
                         byte[] data = await answer.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                        response = new HTTPResponse((int)answer.StatusCode, data);
+                        response = new HTTPResponse(data);
                     }
                 }
                 catch (Exception e)
@@ -73,7 +73,6 @@ namespace BestHTTP
 
     public class HTTPResponse
     {
-        public int StatusCode { get; private set; }
         public byte[] Data { get; private set; }
 
         /// <summary>The body decoded as UTF-8.</summary>
@@ -82,9 +81,8 @@ namespace BestHTTP
             get { return Data == null ? null : System.Text.Encoding.UTF8.GetString(Data); }
         }
 
-        internal HTTPResponse(int statusCode, byte[] data)
+        internal HTTPResponse(byte[] data)
         {
-            StatusCode = statusCode;
             Data = data;
         }
     }

@@ -19,7 +19,6 @@ namespace DG.Tweening
         internal bool isPlaying = true;
         internal bool isComplete;
         internal bool startupDone;
-        internal bool playedOnce;
         internal bool autoKill = DOTween.defaultAutoKill;
         internal bool isIndependentUpdate;
         internal bool isRelative;
@@ -40,7 +39,7 @@ namespace DG.Tweening
         // Extra incremental loops given by an Incremental parent sequence.
         internal int inheritedIncLoops;
 
-        internal TweenCallback onStart, onPlay, onPause, onUpdate, onStepComplete, onComplete, onKill;
+        internal TweenCallback onUpdate, onComplete, onKill;
 
         /// <summary>The length of one cycle, without delay.</summary>
         internal abstract float Duration { get; }
@@ -105,21 +104,13 @@ namespace DG.Tweening
 
         /// <summary>
         /// Moves to the given time from the tween's first cycle start (delay excluded), rendering
-        /// each crossed cycle end, and fires OnStart/OnUpdate/OnStepComplete/OnComplete.
+        /// each crossed cycle end, and fires OnUpdate/OnComplete.
         /// fireInternal false skips a sequence's own inserted callbacks (a jump, as Complete does).
         /// </summary>
         internal void GotoFull(float to, bool fireInternal)
         {
             if (!active) return;
             DoStartup();
-            if (!playedOnce)
-            {
-                playedOnce = true;
-                Fire(onStart);
-                if (!active) return;
-                Fire(onPlay);
-                if (!active) return;
-            }
 
             float d = Duration;
             bool wasComplete = isComplete;
@@ -133,7 +124,6 @@ namespace DG.Tweening
                     RenderCycle(fireInternal);
                     if (!active) return;
                     if (loops >= 0 && cycle + 1 >= target) { isComplete = true; break; }
-                    Fire(onStepComplete);
                     cycle++;
                     BeginCycle();
                     if (loops < 0) break;
@@ -163,8 +153,6 @@ namespace DG.Tweening
                             isComplete = true;
                             break;
                         }
-                        Fire(onStepComplete);
-                        if (!active) return;
                         cycle++;
                         position = 0f;
                         BeginCycle();
@@ -196,8 +184,6 @@ namespace DG.Tweening
             if (!active) return;
             if (isComplete && !wasComplete)
             {
-                Fire(onStepComplete);
-                if (!active) return;
                 Fire(onComplete);
             }
         }
@@ -249,14 +235,12 @@ namespace DG.Tweening
         {
             if (!active || isPlaying || isComplete) return;
             isPlaying = true;
-            if (playedOnce) Fire(onPlay);
         }
 
         internal void Pause()
         {
             if (!active || !isPlaying) return;
             isPlaying = false;
-            Fire(onPause);
         }
 
         internal void Rewind()
@@ -268,7 +252,6 @@ namespace DG.Tweening
             cycle = 0;
             position = 0f;
             isComplete = false;
-            playedOnce = false;
             OnRewound();
         }
 
@@ -377,13 +360,6 @@ namespace DG.Tweening
         internal void Join(Tween t)
         {
             Insert(lastInsertTime, t);
-        }
-
-        internal void Prepend(Tween t)
-        {
-            if (!CanAdd(t) || t == null) return;
-            Shift(t.delay + (t.loops < 0 ? t.Duration : t.FullDuration));
-            Insert(0f, t);
         }
 
         internal void AppendInterval(float interval)

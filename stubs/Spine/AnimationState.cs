@@ -142,12 +142,6 @@ namespace Spine
             tracks.Clear();
         }
 
-        public void ClearTrack(int trackIndex)
-        {
-            if (trackIndex >= tracks.Count) return;
-            tracks.Items[trackIndex] = null;
-        }
-
         // An animation the data does not name gets a plain one of the default length.
         Animation FindOrPlain(string animationName)
         {

@@ -142,11 +142,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)m_Transform.FindInParent(typeof(T), false);
-        }
-
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
 
         public T[] GetComponentsInParent<T>(bool includeInactive)

@@ -147,17 +147,6 @@ namespace UnityEngine
             foreach (Transform ch in m_Children) ch.CollectInChildren(list, includeInactive);
         }
 
-        internal Component FindInParent(Type type, bool includeInactive)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.ActiveChain) continue;
-                Component c = t.m_GameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
         internal void CollectInParent<T>(List<T> list, bool includeInactive)
         {
             for (Transform t = this; t != null; t = t.m_Parent)
