@@ -6,10 +6,17 @@ using UnityEngine;
 // data managers filled the way MNNetwork fills them from the server's tables.
 public static class GameData
 {
-    public static string FreshWorld()
+    // A new empty folder under the temp folder.
+    public static string NewFolder()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string FreshWorld()
+    {
+        string dir = NewFolder();
         EngineLoop.PersistentDataPath = dir;
         EngineLoop.Reset();
         MNSpecData.instance = null;
@@ -28,7 +35,7 @@ public static class GameData
     public static string ResourcesWith(params string[] pathAndText)
     {
         string before = EngineLoop.ResourcesPath;
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests-res-" + Guid.NewGuid().ToString("N"));
+        string dir = NewFolder();
         for (int i = 0; i + 1 < pathAndText.Length; i += 2)
         {
             string file = Path.Combine(dir, pathAndText[i]);

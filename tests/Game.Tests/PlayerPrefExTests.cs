@@ -4,6 +4,11 @@ using Xunit;
 
 public class PlayerPrefExTests
 {
+    public PlayerPrefExTests()
+    {
+        GameData.FreshWorld();
+    }
+
     [Fact]
     public void ListAndDictionaryComeBackAsStored()
     {

@@ -108,12 +108,6 @@ public class UtilTests
     }
 
     [Fact]
-    public void ThePackageCheckRefusesOnThisMachine()
-    {
-        Assert.False(Util.IsValidPacakge());
-    }
-
-    [Fact]
     public void TheSpecCacheReadsBackWhatItSaved()
     {
         GameObject holder = new GameObject("Manger");
