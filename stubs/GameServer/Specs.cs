@@ -19,7 +19,6 @@ namespace GameServer
                 _tables[Path.GetFileNameWithoutExtension(file)] = JToken.Parse(File.ReadAllText(file));
         }
 
-
         /// <summary>A fresh copy of a table, so replies never share tokens with the specs.</summary>
         public JToken Table(string name)
         {
