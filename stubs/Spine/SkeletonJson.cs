@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime's JSON loader (Spine.SkeletonJson), reading only what this
 // runtime uses from a Spine 3.7/3.8 export: the skins' names, the event definitions, and each
-// animation's timelines (their key times), its events and its duration (the last key time).
+// animation's events and its duration (the last key time of any of its timelines).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -66,39 +66,37 @@ namespace Spine
             ExposedList<Timeline> timelines = new ExposedList<Timeline>();
             float duration = 0f;
 
-            void AddKeys(string kind, string target, JToken keys)
+            void AddKeys(JToken keys)
             {
                 if (!(keys is JArray list)) return;
-                float[] frames = new float[list.Count];
-                for (int i = 0; i < list.Count; i++)
+                foreach (JToken key in list)
                 {
-                    frames[i] = (float?)list[i]["time"] ?? 0f;
-                    if (frames[i] > duration) duration = frames[i];
+                    float time = (float?)key["time"] ?? 0f;
+                    if (time > duration) duration = time;
                 }
-                timelines.Add(new KeyedTimeline(kind, target, frames));
             }
 
-            // Per-target maps of timeline type -> keys, in the order the runtime reads them.
+            // Per-target maps of timeline type -> keys.
             foreach (string section in new[] { "slots", "bones" })
             {
                 if (!(map[section] is JObject targets)) continue;
                 foreach (JProperty t in targets.Properties())
                 {
                     if (!(t.Value is JObject types)) continue;
-                    foreach (JProperty type in types.Properties()) AddKeys(section + "." + type.Name, t.Name, type.Value);
+                    foreach (JProperty type in types.Properties()) AddKeys(type.Value);
                 }
             }
             foreach (string section in new[] { "ik", "transform" })
             {
                 if (!(map[section] is JObject targets)) continue;
-                foreach (JProperty t in targets.Properties()) AddKeys(section, t.Name, t.Value);
+                foreach (JProperty t in targets.Properties()) AddKeys(t.Value);
             }
             if (map["paths"] is JObject paths)
             {
                 foreach (JProperty t in paths.Properties())
                 {
                     if (!(t.Value is JObject types)) continue;
-                    foreach (JProperty type in types.Properties()) AddKeys("paths." + type.Name, t.Name, type.Value);
+                    foreach (JProperty type in types.Properties()) AddKeys(type.Value);
                 }
             }
             // Deform keys: skin -> slot -> attachment -> keys.
@@ -111,11 +109,11 @@ namespace Spine
                     foreach (JProperty slot in slots.Properties())
                     {
                         if (!(slot.Value is JObject attachments)) continue;
-                        foreach (JProperty a in attachments.Properties()) AddKeys("deform", skin.Name + "/" + slot.Name + "/" + a.Name, a.Value);
+                        foreach (JProperty a in attachments.Properties()) AddKeys(a.Value);
                     }
                 }
             }
-            AddKeys("drawOrder", null, map["drawOrder"] ?? map["draworder"]);
+            AddKeys(map["drawOrder"] ?? map["draworder"]);
 
             if (map["events"] is JArray eventKeys)
             {

@@ -57,21 +57,6 @@ namespace Spine
     {
     }
 
-    /// <summary>A bone, slot, constraint or draw-order timeline, kept for its key times.</summary>
-    internal class KeyedTimeline : Timeline
-    {
-        internal readonly string Kind;
-        internal readonly string Name;
-        internal readonly float[] Frames;
-
-        internal KeyedTimeline(string kind, string name, float[] frames)
-        {
-            Kind = kind;
-            Name = name;
-            Frames = frames;
-        }
-    }
-
     /// <summary>The events keyed in an animation, by time.</summary>
     public class EventTimeline : Timeline
     {
