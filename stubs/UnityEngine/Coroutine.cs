@@ -1,6 +1,6 @@
 // Stand-in for Unity's coroutine types (Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, WaitWhile,
-// CustomYieldInstruction, AsyncOperation) and the scheduler that resumes them on the frame loop.
+// WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation) and the
+// scheduler that resumes them on the frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,8 +16,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     // A yield instruction whose coroutine waits while keepWaiting is true (checked once a frame).
     public abstract class CustomYieldInstruction : IEnumerator
@@ -48,20 +46,6 @@ namespace UnityEngine
         public override void Reset() { m_WaitUntilTime = -1f; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     // A background operation (scene load, unload of unused assets); the frame loop advances it.
     public class AsyncOperation : YieldInstruction
     {
@@ -79,7 +63,7 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, FixedUpdate, Nested, Operation, Done }
+        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Nested, Operation, Done }
 
         internal readonly MonoBehaviour m_Owner;
         internal readonly IEnumerator m_Routine;
@@ -176,7 +160,6 @@ namespace UnityEngine
             if (y == null) { m_Wait = Wait.NextFrame; return; }
             if (y is WaitForSeconds ws) { m_Wait = Wait.Seconds; m_WaitUntil = Time.time + ws.m_Seconds; return; }
             if (y is WaitForEndOfFrame) { m_Wait = Wait.EndOfFrame; return; }
-            if (y is WaitForFixedUpdate) { m_Wait = Wait.FixedUpdate; return; }
             if (y is Coroutine other)
             {
                 if (other.IsDone) { Resume(); return; }

@@ -124,7 +124,6 @@ namespace UnityEngine
                     fixedSteps++;
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                         if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "FixedUpdate");
-                    ResumeCoroutines(Coroutine.Wait.FixedUpdate);
                 }
                 if (fixedSteps == 10) s_FixedAccumulator = 0f;
 
@@ -205,9 +204,6 @@ namespace UnityEngine
                         break;
                     case Coroutine.Wait.EndOfFrame:
                         if (phase == Coroutine.Wait.EndOfFrame) c.Resume();
-                        break;
-                    case Coroutine.Wait.FixedUpdate:
-                        if (phase == Coroutine.Wait.FixedUpdate && frame > c.m_WaitFrame) c.Resume();
                         break;
                 }
             }
