@@ -18,6 +18,7 @@ namespace MovementEffects
             public IEnumerator<float> coroutine;
             public string tag;
             public float waitUntil;
+            public int steppedFrame;
             public bool killed;
         }
 
@@ -128,6 +129,7 @@ namespace MovementEffects
             if (r.killed) return;
             float wait = r.coroutine.Current;
             r.waitUntil = float.IsNaN(wait) ? 0f : wait;
+            r.steppedFrame = Time.frameCount;
         }
 
         void Update()
@@ -137,7 +139,8 @@ namespace MovementEffects
             Routine[] snapshot = routines.ToArray();
             foreach (Routine r in snapshot)
             {
-                if (r.killed || localTime < r.waitUntil) continue;
+                // A routine stepped this frame (one started by a script's Update) waits for the next.
+                if (r.killed || localTime < r.waitUntil || r.steppedFrame == Time.frameCount) continue;
                 Step(r);
             }
         }
