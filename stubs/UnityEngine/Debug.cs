@@ -18,7 +18,6 @@ namespace UnityEngine
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        void Log(LogType logType, object message);
     }
 
     public class Logger : ILogger
