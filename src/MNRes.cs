@@ -124,11 +124,6 @@ public class MNRes : MonoBehaviour
         return GetSprite(_rateBgSmallSprites, rankIndex);
     }
 
-    public Sprite GetRateBgSpriteSmall(int rankIndex)
-    {
-        return GetRateBgSmall(rankIndex);
-    }
-
     public Sprite GetRateHeroBgSprite(int rankIndex)
     {
         return GetSprite(_rateHeroBgSprites, rankIndex);

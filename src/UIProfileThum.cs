@@ -61,7 +61,7 @@ public class UIProfileThum : MonoBehaviour
         
         // Rank is 1-based, while the background sprite index is 0-based.
         if(smallBg)
-            _imgBg.sprite = MNRes.instance.GetRateBgSpriteSmall(cardBasic.rank - 1);
+            _imgBg.sprite = MNRes.instance.GetRateBgSmall(cardBasic.rank - 1);
         else
             _imgBg.sprite = MNRes.instance.GetRateBgSprite(cardBasic.rank - 1);
         _btn.onClick.AddListener(action);
@@ -89,7 +89,7 @@ public class UIProfileThum : MonoBehaviour
         }
 
         if (smallBg)
-            _imgBg.sprite = MNRes.instance.GetRateBgSpriteSmall(cardBasic.rank - 1);
+            _imgBg.sprite = MNRes.instance.GetRateBgSmall(cardBasic.rank - 1);
         else
             _imgBg.sprite = MNRes.instance.GetRateBgSprite(cardBasic.rank - 1);
     }
