@@ -30,11 +30,6 @@ public class ChallengeScrollUserItem : UnityEngine.EventSystems.UIBehaviour, Mos
         UpdateItemObserver += observer;
     }
 
-    public void DetachObserver(Action<ChallengeScrollUserItem, int> observer)
-    {
-        UpdateItemObserver -= observer;
-    }
-
     public void onUpdateItem(int index)
     {
         if (UpdateItemObserver != null)
