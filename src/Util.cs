@@ -318,8 +318,8 @@ public static class Util
     }
 
     /// <summary>
-    /// Extra copies a summon makes: the spec's summon count, plus one from merge level 2 for the
-    /// cards whose merge ability adds a unit (SkeletonWarrior and DarkBat, as in
+    /// How many units one summon makes: the spec's summon count, plus one from merge level 2 for
+    /// the cards whose merge ability adds a unit (SkeletonWarrior and DarkBat, as in
     /// CardBasic.CalcCardAbilityStat). The ability levels raise no count for any card.
     /// </summary>
     public static int GetAdditiveSummonCount(eCard card, int star, int abilityLv1, int abilityLv2)
