@@ -16,7 +16,6 @@ public class CvsBottomBar : CanvasR
     public List<Button> _btnBottmList = new List<Button>();
     public eCanavs[] _tabCanvas = new eCanavs[] { eCanavs.CvsShop, eCanavs.CvsDeck, eCanavs.CvsStage, eCanavs.CvsChallenge, eCanavs.CvsDailyQuest };
 
-    public DeckNotiIcon deckNotiIcon;
     public NotiIconBase challengeNotiIcon;
 
     // The tab open now; -1 before the first.
