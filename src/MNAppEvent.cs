@@ -1261,7 +1261,7 @@ public class MNAppEvent
 
     public void SetLastEventTime(int UTCTime)
     {
-        _lastEventTime = Util.UnixTimeToDateTime(UTCTime);
+        _lastEventTime = GameUtils.UnixTimeStampToDateTime(UTCTime);
     }
     public void SetLastEventTime(string UTCTime)
     {

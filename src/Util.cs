@@ -89,14 +89,12 @@ public static class Util
     #endregion
 
     #region 시간
-    static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
     /// <summary>
     /// Seconds since 1970-01-01 UTC by this device's clock.
     /// </summary>
     public static int GetLocalUnixTime()
     {
-        return (int)(DateTime.UtcNow - UnixEpoch).TotalSeconds;
+        return GameUtils.ConvertToTimestamp(DateTime.UtcNow);
     }
 
     /// <summary>
@@ -109,18 +107,13 @@ public static class Util
         return GetLocalUnixTime() + offset;
     }
 
-    public static DateTime UnixTimeToDateTime(int unixTime)
-    {
-        return UnixEpoch.AddSeconds(unixTime);
-    }
-
     /// <summary>
     /// Today's date as yyyyMMdd, e.g. 20261213, for once-a-day checks: server time (GetUnixTime)
     /// in the device's time zone, so later days always give larger ids.
     /// </summary>
     public static int GetDayIdValue()
     {
-        DateTime now = UnixTimeToDateTime(GetUnixTime()).ToLocalTime();
+        DateTime now = GameUtils.UnixTimeStampToDateTime(GetUnixTime()).ToLocalTime();
         return now.Year * 10000 + now.Month * 100 + now.Day;
     }
 
@@ -130,11 +123,7 @@ public static class Util
     /// </summary>
     public static string GetReplaceTime(int seconds)
     {
-        if (seconds < 0) seconds = 0;
-        int h = seconds / 3600;
-        int m = seconds % 3600 / 60;
-        int s = seconds % 60;
-        return string.Format("{0:00}:{1:00}:{2:00}", h, m, s);
+        return HHmmssFromNumeric(seconds);
     }
 
     /// <summary>
