@@ -273,7 +273,7 @@ public static class GameUtils
     public static void CheckDailyQuestClearReward()
     {
         List<GameDailyQuest> quests = MNUserData.instance._gameDailyQuestList;
-        GameDailyQuest allClear = quests.Find(x => x.Idx == (int)eDQType.AllClear);
+        GameDailyQuest allClear = quests.Find(x => x.QType == (int)eDQType.AllClear);
         if (allClear == null)
             return;
 
