@@ -50,8 +50,7 @@ public class CvsArena : FullScreen
 
     void OnEnable()
     {
-        if (_btnBattle != null)
-            _btnBattle.interactable = true;
+        _btnBattle.interactable = true;
 
         RefreshMyInfo();
         RefreshStarStoneGauge();
@@ -74,8 +73,7 @@ public class CvsArena : FullScreen
     /// </summary>
     public void SetClickBattle()
     {
-        if (_btnBattle != null)
-            _btnBattle.interactable = false;
+        _btnBattle.interactable = false;
     }
 
     private void RefreshMyInfo()

@@ -39,9 +39,6 @@ public class CvsBottomBar : CanvasR
     /// </summary>
     public void OnClickBottomBtn(int idx, bool force = false)
     {
-        if (idx < 0 || idx >= _tabCanvas.Length)
-            return;
-
         if (idx == _selectIdx && !force)
             return;
 

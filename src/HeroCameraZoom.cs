@@ -30,12 +30,7 @@ public class HeroCameraZoom : MonoBehaviour
     /// </summary>
     public void Zoom(eTeamType teamType)
     {
-        if (CvsBattle.instance == null || MNBattle.instance == null)
-            return;
-
         CharCharacter baseChar = teamType == eTeamType.Enemy ? MNBattle.instance._enemyBaseChar : MNBattle.instance._myBaseChar;
-        if (baseChar == null)
-            return;
 
         _cam = CvsBattle.instance._camInGame;
         DOTween.Kill(this);

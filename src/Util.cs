@@ -395,7 +395,6 @@ public static class Util
     public static float GetCameraSize(float halfWidth)
     {
         float aspect = (Screen.height > 0) ? (float)Screen.width / (float)Screen.height : 1f;
-        if (aspect <= 0f) aspect = 1f;
         return halfWidth * 0.01f / aspect;
     }
 
