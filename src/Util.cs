@@ -651,13 +651,14 @@ public static class Util
 
     /// <summary>
     /// A short pulse after delay seconds: up 15%, down to 90%, back to the resting scale, 0.3 s in
-    /// all. A pulse already running on the transform is stopped first.
+    /// all. A pulse already running on the transform is finished first, so its resting scale is
+    /// the one kept (stones landing 0.07 s apart pulse the same icon again and again).
     /// </summary>
     public static void ScaleTween(Transform ts, float delay)
     {
         if (ts == null)
             return;
-        DOTween.Kill(ts);
+        DOTween.Kill(ts, true);
         Vector3 rest = ts.localScale;
         Sequence sequence = DOTween.Sequence();
         sequence.SetId(ts);
