@@ -487,7 +487,9 @@ public static class Util
 
     /// <summary>
     /// Shakes the battle camera for duration seconds after delay seconds, by up to amount world
-    /// units, easing out, then puts it back where it was.
+    /// units, easing out. Each frame takes back the quake's own last offset before adding the
+    /// next, so overlapping quakes, the map scroll and the zoom moves of the camera are kept and
+    /// the camera ends where they left it.
     /// </summary>
     public static IEnumerator NewEarthQuake(float amount, float delay, float duration)
     {
@@ -498,20 +500,21 @@ public static class Util
             yield break;
 
         Transform cam = CvsBattle.instance._camInGame.transform;
-        Vector3 origin = cam.localPosition;
+        Vector3 lastOffset = Vector3.zero;
         float elapsed = 0f;
         while (elapsed < duration)
         {
             if (cam == null)
                 yield break;
             float power = amount * (1f - elapsed / duration);
-            Vector2 offset = UnityEngine.Random.insideUnitCircle * power;
-            cam.localPosition = new Vector3(origin.x + offset.x, origin.y + offset.y, origin.z);
+            Vector3 offset = UnityEngine.Random.insideUnitCircle * power;
+            cam.position += offset - lastOffset;
+            lastOffset = offset;
             elapsed += Time.deltaTime;
             yield return null;
         }
         if (cam != null)
-            cam.localPosition = origin;
+            cam.position -= lastOffset;
     }
 
     /// <summary>
