@@ -346,8 +346,8 @@ public static class Util
     }
 
     /// <summary>
-    /// The spells that strengthen one's own units and so go behind them (TypeEnum comments:
-    /// Reinforce "반드시 뒤에 위치", Haste, Heal).
+    /// The spells cast on one's own units rather than on the enemy: Reinforce, Haste and Heal
+    /// (MNBattle.MagicPosAi places them on a unit of the caster's side).
     /// </summary>
     public static bool IsBuffMagic(eCard card)
     {
