@@ -284,7 +284,8 @@ public class PopupCardInfo : Popup
 
         // star is 1-based, so rank tab 0 means star 1.
         _curStatInfo.star = index + 1;
-        // The gauge view shows DEFENCE stats, and every other view shows OFFENCE stats.
+        // The gauge view (the player's own card) shows the player's side's stats, talents included;
+        // every other view (an enemy or elite card) shows the enemy's.
         _curStatInfo.RefreshMergeStatsUI(_bGaugeActive?eTeamType.My:eTeamType.Enemy);
         if (_curStatInfo.type == eUnitType.General)
         {
