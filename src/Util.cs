@@ -89,14 +89,12 @@ public static class Util
     #endregion
 
     #region 시간
-    static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
     /// <summary>
     /// Seconds since 1970-01-01 UTC by this device's clock.
     /// </summary>
     public static int GetLocalUnixTime()
     {
-        return (int)(DateTime.UtcNow - UnixEpoch).TotalSeconds;
+        return GameUtils.ConvertToTimestamp(DateTime.UtcNow);
     }
 
     /// <summary>
@@ -109,18 +107,13 @@ public static class Util
         return GetLocalUnixTime() + offset;
     }
 
-    public static DateTime UnixTimeToDateTime(int unixTime)
-    {
-        return UnixEpoch.AddSeconds(unixTime);
-    }
-
     /// <summary>
     /// Today's date as yyyyMMdd, e.g. 20261213, for once-a-day checks: server time (GetUnixTime)
     /// in the device's time zone, so later days always give larger ids.
     /// </summary>
     public static int GetDayIdValue()
     {
-        DateTime now = UnixTimeToDateTime(GetUnixTime()).ToLocalTime();
+        DateTime now = GameUtils.UnixTimeStampToDateTime(GetUnixTime()).ToLocalTime();
         return now.Year * 10000 + now.Month * 100 + now.Day;
     }
 
@@ -130,11 +123,7 @@ public static class Util
     /// </summary>
     public static string GetReplaceTime(int seconds)
     {
-        if (seconds < 0) seconds = 0;
-        int h = seconds / 3600;
-        int m = seconds % 3600 / 60;
-        int s = seconds % 60;
-        return string.Format("{0:00}:{1:00}:{2:00}", h, m, s);
+        return HHmmssFromNumeric(seconds);
     }
 
     /// <summary>
@@ -318,8 +307,8 @@ public static class Util
     }
 
     /// <summary>
-    /// Extra copies a summon makes: the spec's summon count, plus one from merge level 2 for the
-    /// cards whose merge ability adds a unit (SkeletonWarrior and DarkBat, as in
+    /// How many units one summon makes: the spec's summon count, plus one from merge level 2 for
+    /// the cards whose merge ability adds a unit (SkeletonWarrior and DarkBat, as in
     /// CardBasic.CalcCardAbilityStat). The ability levels raise no count for any card.
     /// </summary>
     public static int GetAdditiveSummonCount(eCard card, int star, int abilityLv1, int abilityLv2)
@@ -357,8 +346,8 @@ public static class Util
     }
 
     /// <summary>
-    /// The spells that strengthen one's own units and so go behind them (TypeEnum comments:
-    /// Reinforce "반드시 뒤에 위치", Haste, Heal).
+    /// The spells cast on one's own units rather than on the enemy: Reinforce, Haste and Heal
+    /// (MNBattle.MagicPosAi places them on a unit of the caster's side).
     /// </summary>
     public static bool IsBuffMagic(eCard card)
     {
@@ -406,7 +395,6 @@ public static class Util
     public static float GetCameraSize(float halfWidth)
     {
         float aspect = (Screen.height > 0) ? (float)Screen.width / (float)Screen.height : 1f;
-        if (aspect <= 0f) aspect = 1f;
         return halfWidth * 0.01f / aspect;
     }
 
@@ -499,7 +487,9 @@ public static class Util
 
     /// <summary>
     /// Shakes the battle camera for duration seconds after delay seconds, by up to amount world
-    /// units, easing out, then puts it back where it was.
+    /// units, easing out. Each frame takes back the quake's own last offset before adding the
+    /// next, so overlapping quakes, the map scroll and the zoom moves of the camera are kept and
+    /// the camera ends where they left it.
     /// </summary>
     public static IEnumerator NewEarthQuake(float amount, float delay, float duration)
     {
@@ -510,20 +500,21 @@ public static class Util
             yield break;
 
         Transform cam = CvsBattle.instance._camInGame.transform;
-        Vector3 origin = cam.localPosition;
+        Vector3 lastOffset = Vector3.zero;
         float elapsed = 0f;
         while (elapsed < duration)
         {
             if (cam == null)
                 yield break;
             float power = amount * (1f - elapsed / duration);
-            Vector2 offset = UnityEngine.Random.insideUnitCircle * power;
-            cam.localPosition = new Vector3(origin.x + offset.x, origin.y + offset.y, origin.z);
+            Vector3 offset = UnityEngine.Random.insideUnitCircle * power;
+            cam.position += offset - lastOffset;
+            lastOffset = offset;
             elapsed += Time.deltaTime;
             yield return null;
         }
         if (cam != null)
-            cam.localPosition = origin;
+            cam.position -= lastOffset;
     }
 
     /// <summary>
@@ -663,13 +654,14 @@ public static class Util
 
     /// <summary>
     /// A short pulse after delay seconds: up 15%, down to 90%, back to the resting scale, 0.3 s in
-    /// all. A pulse already running on the transform is stopped first.
+    /// all. A pulse already running on the transform is finished first, so its resting scale is
+    /// the one kept (stones landing 0.07 s apart pulse the same icon again and again).
     /// </summary>
     public static void ScaleTween(Transform ts, float delay)
     {
         if (ts == null)
             return;
-        DOTween.Kill(ts);
+        DOTween.Kill(ts, true);
         Vector3 rest = ts.localScale;
         Sequence sequence = DOTween.Sequence();
         sequence.SetId(ts);
