@@ -73,6 +73,18 @@ namespace DG.Tweening
             }, endValue, duration, false);
         }
 
+        // Tweens one axis (0 x, 1 y) of a Vector3 property, leaving the others as they are each frame.
+        static Tweener AxisTween(Transform target, Func<Vector3> getter, Action<Vector3> setter, int axis, float endValue, float duration, bool snapping)
+        {
+            return FloatTween(target, () => axis == 0 ? getter().x : getter().y, a =>
+            {
+                Vector3 v = getter();
+                if (axis == 0) v.x = a;
+                else v.y = a;
+                setter(v);
+            }, endValue, duration, snapping);
+        }
+
         static Vector3 Snap(Vector3 v)
         {
             return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
@@ -99,22 +111,12 @@ namespace DG.Tweening
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return FloatTween(target, () => target.position.x, x =>
-            {
-                Vector3 p = target.position;
-                p.x = x;
-                target.position = p;
-            }, endValue, duration, snapping);
+            return AxisTween(target, () => target.position, v => target.position = v, 0, endValue, duration, snapping);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return FloatTween(target, () => target.position.y, y =>
-            {
-                Vector3 p = target.position;
-                p.y = y;
-                target.position = p;
-            }, endValue, duration, snapping);
+            return AxisTween(target, () => target.position, v => target.position = v, 1, endValue, duration, snapping);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -124,22 +126,12 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return FloatTween(target, () => target.localPosition.x, x =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = x;
-                target.localPosition = p;
-            }, endValue, duration, snapping);
+            return AxisTween(target, () => target.localPosition, v => target.localPosition = v, 0, endValue, duration, snapping);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return FloatTween(target, () => target.localPosition.y, y =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = y;
-                target.localPosition = p;
-            }, endValue, duration, snapping);
+            return AxisTween(target, () => target.localPosition, v => target.localPosition = v, 1, endValue, duration, snapping);
         }
 
         /// <summary>Jumps numJumps times (each jumpPower high) while moving to endValue.</summary>
@@ -269,22 +261,12 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.localScale.x, x =>
-            {
-                Vector3 s = target.localScale;
-                s.x = x;
-                target.localScale = s;
-            }, endValue, duration, false);
+            return AxisTween(target, () => target.localScale, v => target.localScale = v, 0, endValue, duration, false);
         }
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.localScale.y, y =>
-            {
-                Vector3 s = target.localScale;
-                s.y = y;
-                target.localScale = s;
-            }, endValue, duration, false);
+            return AxisTween(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration, false);
         }
 
         /// <summary>Pushes the scale by punch and lets it spring back, vibrato times, to where it was.</summary>

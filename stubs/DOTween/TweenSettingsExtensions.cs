@@ -1,89 +1,58 @@
 // Stand-in for DOTween's settings and sequence-building extensions
 // (DG.Tweening.TweenSettingsExtensions) and its control extensions (DG.Tweening.TweenExtensions).
 // Settings return the tween itself, so calls chain; the generic T keeps the caller's type.
+using System;
+
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
+        // A setting applies to a live tween; one marked "before start" only until it has started.
+        static T Live<T>(T t, Action<T> apply) where T : Tween
         {
-            if (t != null && t.active) t.autoKill = autoKillOnCompletion;
+            if (t != null && t.active) apply(t);
             return t;
         }
 
-        public static T SetId<T>(this T t, object id) where T : Tween
+        static T BeforeStart<T>(T t, Action<T> apply) where T : Tween
         {
-            if (t != null && t.active) t.id = id;
+            if (t != null && t.active && !t.startupDone) apply(t);
             return t;
         }
 
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null && t.active) t.target = target;
-            return t;
-        }
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { return Live(t, x => x.autoKill = autoKillOnCompletion); }
 
-        /// <summary>Loops -1 = infinite. Has no effect once the tween has started.</summary>
+        public static T SetId<T>(this T t, object id) where T : Tween { return Live(t, x => x.id = id); }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween { return Live(t, x => x.target = target); }
+
+        /// <summary>Loops -1 = infinite. Before start only.</summary>
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
-            if (t == null || !t.active || t.startupDone) return t;
-            t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
-            return t;
+            return BeforeStart(t, x => x.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops));
         }
 
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            if (t == null || !t.active || t.startupDone) return t;
-            t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
-            t.loopType = loopType;
-            return t;
+            return BeforeStart(t.SetLoops(loops), x => x.loopType = loopType);
         }
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            if (t != null && t.active) t.easeType = ease;
-            return t;
-        }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { return Live(t, x => x.easeType = ease); }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t == null || !t.active || t.startupDone) return t;
-            t.delay = delay < 0f ? 0f : delay;
-            return t;
-        }
+        /// <summary>Before start only.</summary>
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { return BeforeStart(t, x => x.delay = delay < 0f ? 0f : delay); }
 
-        /// <summary>Relative: the end value is added to the start value.</summary>
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
-        {
-            if (t == null || !t.active || t.startupDone) return t;
-            t.isRelative = isRelative;
-            return t;
-        }
+        /// <summary>Relative: the end value is added to the start value. Before start only.</summary>
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { return BeforeStart(t, x => x.isRelative = isRelative); }
 
         /// <summary>true: the tween runs on unscaled time (ignores Time.timeScale).</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            if (t != null && t.active) t.isIndependentUpdate = isIndependentUpdate;
-            return t;
-        }
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { return Live(t, x => x.isIndependentUpdate = isIndependentUpdate); }
 
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active) t.onUpdate = action;
-            return t;
-        }
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { return Live(t, x => x.onUpdate = action); }
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active) t.onComplete = action;
-            return t;
-        }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { return Live(t, x => x.onComplete = action); }
 
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active) t.onKill = action;
-            return t;
-        }
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { return Live(t, x => x.onKill = action); }
 
         /// <summary>Plays the tween from endValue to the current value; the target jumps there at once.</summary>
         public static Tweener From(this Tweener t, bool isRelative = false)
