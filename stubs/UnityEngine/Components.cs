@@ -123,7 +123,6 @@ namespace UnityEngine
         internal string currentStateName { get; private set; } = "";
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { currentStateName = stateName; }
 
         // No clips are held: one full-weight entry while a state has been played, none before.

@@ -142,8 +142,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             List<T> list = new List<T>();

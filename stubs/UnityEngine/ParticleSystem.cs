@@ -96,8 +96,6 @@ namespace UnityEngine
             if (withChildren) foreach (ParticleSystem ps in ChildSystems()) ps.Stop(false);
         }
 
-        public void Pause() { Pause(true); }
-
         public void Pause(bool withChildren)
         {
             if (m_Playing) m_Paused = true;

@@ -82,8 +82,6 @@ namespace UnityEngine
             return key != null && Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
         public static string GetString(string key, string defaultValue)
         {
             object v;

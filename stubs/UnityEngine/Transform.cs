@@ -237,8 +237,6 @@ namespace UnityEngine
         // Turns about the object's own axes (Unity's default, Space.Self).
         public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-
     }
 
     public class UnityException : Exception
