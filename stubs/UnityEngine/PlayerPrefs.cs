@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs: int/float/string values by key, kept in a JSON
+// Stand-in for Unity's UnityEngine.PlayerPrefs: int and string values by key, kept in a JSON
 // file (playerprefs.json) under Application.persistentDataPath, written on every change.
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,6 @@ namespace UnityEngine
                 string type = (string)v["type"];
                 JToken value = v["value"];
                 if (type == "int") s_Values[p.Name] = (int)value;
-                else if (type == "float") s_Values[p.Name] = (float)value;
                 else s_Values[p.Name] = (string)value;
             }
         }
@@ -51,7 +50,7 @@ namespace UnityEngine
             JObject o = new JObject();
             foreach (KeyValuePair<string, object> kv in Values)
             {
-                string type = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
+                string type = kv.Value is int ? "int" : "string";
                 o[kv.Key] = new JObject { ["type"] = type, ["value"] = JToken.FromObject(kv.Value) };
             }
             File.WriteAllText(FilePath, o.ToString(Formatting.Indented));
@@ -75,12 +74,6 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return key != null && Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
-        }
 
         public static string GetString(string key, string defaultValue)
         {
