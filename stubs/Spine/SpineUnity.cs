@@ -2,7 +2,7 @@
 // no drawing): SkeletonDataAsset (the skeleton's JSON export), SkeletonRenderer, SkeletonAnimation
 // and SkeletonGraphic. The components build their Skeleton and AnimationState when they wake,
 // play their starting animation, and in Update move the state on by Time.deltaTime times their
-// timeScale, which fires the animation events, completions and ends.
+// timeScale, which fires the animation events and completions.
 using System;
 using Spine;
 using UnityEngine;
