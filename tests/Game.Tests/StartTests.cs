@@ -42,18 +42,7 @@ public class StartTests
     {
         using (GameBoot game = new GameBoot())
         {
-            Assert.True(game.BootPastPackageCheck());
-            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage));
-            GameServer.Account account = game.Server.Game.GetAccount(MNUserData.instance.cauid);
-            account.TutorialStep = 99;
-            account.LastStage = 12;
-            account.Gold = 12345;
-            account.Level = 7;
-
-            game.Boot();
-            Assert.True(game.BootPastPackageCheck());
-            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsLobby) != null));
-            game.RunUntil(() => false, 30);
+            GameServer.Account account = game.BootToLobby(a => { a.Gold = 12345; a.Level = 7; });
 
             Assert.Equal(account.CaUid, MNUserData.instance.cauid);
             Assert.Equal(12345, MNUserData.instance.gold);
