@@ -39,9 +39,10 @@ public class CharacteristicPlusButton : MonoBehaviour
         SelectEffect.transform.SetParent(ts.transform);
         SelectEffect.transform.localPosition = new Vector3(0,0,0);
         SelectEffect.transform.localScale = new Vector3(0.8f,0.8f,0.8f);
-        // Clears the particles before playing them again, so that reselecting restarts the effect.
-        SelectEffect.GetComponentInChildren<ParticleSystem>().Clear();
+        // Shown first: the particles are found only while it is active (it is hidden after a save
+        // and when the screen closes). Cleared before playing, so reselecting restarts the effect.
         SelectEffect.SetActive(true);
+        SelectEffect.GetComponentInChildren<ParticleSystem>().Clear();
         SelectEffect.GetComponentInChildren<ParticleSystem>().Play();
     }
 }
