@@ -80,7 +80,8 @@ namespace GameServer
             c.Result = AttributePageJson(a, page);
         }
 
-        /// <summary>A new page (up to 5) from level UserAttributeAdd_Lv, for (page number × 100) jewels (PopupCharactristicPage).</summary>
+        /// <summary>A new page (up to 5) from level UserAttributeAdd_Lv, for (page number × 100) jewels (PopupCharactristicPage).
+        /// The current page stays: the game tells it with user_get_attribute when the tree closes on another page.</summary>
         private void BuyAttributePage(Ctx c)
         {
             Account a = c.Acc;
@@ -89,7 +90,6 @@ namespace GameServer
             if (a.Level < Specs.OptionInt("UserAttributeAdd_Lv")) throw new GameError(10001, "level too low for a page");
             Pay(c, 2, page * 100);
             a.AttributePageCnt = page;
-            a.AttributePage = page;
             c.Result = AttributePageJson(a, page);
         }
 
