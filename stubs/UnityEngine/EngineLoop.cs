@@ -589,6 +589,7 @@ namespace UnityEngine
             SceneTable.Reset();
             ResourcesStore.ClearCache();
             Application.ResetState();
+            Input.ResetState();
             Debug.ResetState();
             PlayerPrefs.Reload();
             Raise(Resetting);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's device-facing statics (no screen, no input device): Screen (settable size,
-// dpi), Input (no mouse or touch: nothing pressed), SystemInfo (a device id kept under
+// dpi), Input (no device: nothing is pressed but a tap a caller asks for), SystemInfo (a device id kept under
 // Application.persistentDataPath), QualitySettings, RectTransformUtility, KeyCode, SleepTimeout.
 using System;
 using System.Collections.Generic;
@@ -49,15 +49,28 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
     }
 
-    // No input device: nothing is pressed and there are no touches.
+    // No input device: no key is pressed and there are no touches; a mouse button is down only
+    // in the frame after a caller's PressMouseButton (a player's tap).
     public static class Input
     {
+        static int s_Button = -1;
+        static int s_PressFrame = -1;
+
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return 0; } }
 
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == s_Button && Time.frameCount == s_PressFrame; }
+
+        // The button goes down in the next frame the loop plays, and only in that frame.
+        public static void PressMouseButton(int button)
+        {
+            s_Button = button;
+            s_PressFrame = Time.frameCount + 1;
+        }
+
+        internal static void ResetState() { s_Button = s_PressFrame = -1; }
     }
 
     public static class SystemInfo
