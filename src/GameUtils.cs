@@ -12,10 +12,12 @@ using Dorteria.GDPR;
 public static class GameUtils
 {
     /// <summary>
-    /// Level balls per episode; the ball whose stage number ends in this digit is the bonus ball.
-    /// A mode spans LEVELBALL_CNT * 15 stages.
+    /// Level balls (stages) per episode: CvsStageInfo shows eight (a stage's place in its episode
+    /// is Idx % 8, ball 7 is the last) and CvsWorldMap moves to the next difficulty every 80
+    /// stages, ten episodes of eight. The earlier CvsStage flow (LevelBall, the view helpers below,
+    /// MNUserData's 60-stage modes) was laid out for four; nothing in this version opens it.
     /// </summary>
-    public const int LEVELBALL_CNT = 4;
+    public const int LEVELBALL_CNT = 8;
 
     /// <summary>
     /// Arena map size in map units (hundredths of a world unit): the bases stand at -15 and +15.

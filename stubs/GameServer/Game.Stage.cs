@@ -201,8 +201,8 @@ namespace GameServer
         /// An episode reward (type: the EpisodeRewardType name), once each: StarN when the episode's
         /// star total reaches the spec's StarN (StarNType with StarNIndex, a count or, for a box, the
         /// box); AllClear1-4 when 6 of its stages are cleared, box AllCIndex into the first free box
-        /// slot (add_slot, 1-based); Bonus when its bonus stage (stage LEVELBALL_CNT = 4 of the
-        /// episode) is cleared, for which the spec names no item.
+        /// slot (add_slot, 1-based); Bonus when its bonus stage (the fourth of the episode, the last
+        /// ball of the earlier four-ball stage flow) is cleared, for which the spec names no item.
         /// </summary>
         private void RewardEpisode(Ctx c)
         {
