@@ -3,7 +3,8 @@
 // .xml, .bytes, .csv, ...) loads as a TextAsset; a prefab is a "<Name>.prefab.json" file in the
 // stand-in's own form (see PrefabLoader) built into a template GameObject that Instantiate
 // clones; a sprite, audio clip, material, font or texture that has no file is a blank placeholder
-// named after its path, never null.
+// named after its path, never null, and so is an asset of another kind (a ScriptableObject's in
+// Unity, such as Spine's SkeletonDataAsset).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,7 +146,7 @@ namespace UnityEngine
                 if (text != null) return new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileName(rel) };
                 if (type == typeof(TextAsset)) return null;
             }
-            if (IsPlaceholderType(type)) return Placeholder(type, rel);
+            if (IsPlaceholderType(type) || (type != typeof(Object) && !type.IsAbstract)) return Placeholder(type, rel);
             if (type == typeof(Object))
             {
                 if (FindFile(rel, ImageExtensions) != null) return Placeholder(typeof(Sprite), rel);
