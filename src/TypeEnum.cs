@@ -1203,11 +1203,12 @@ using UnityEngine;
     }
 
     /// <summary>
-    /// Returned as an int index of the ability icon (CardBasic.GetLvAbilMgIcon).
+    /// Returned as an int by CardBasic.GetLvAbilMgIcon: the one-based number of the icon in
+    /// MNRes._mergeLvSprites that UICardGrowCell reads (MergeLv - 1).
     /// </summary>
     public enum eSpriteAbilityIcon
     {
-        att,
+        att = 1,
         cri,
         hp,
     }
