@@ -98,4 +98,163 @@ public class DeckTests
             Assert.Equal(requests, game.Server.RequestCount);
         }
     }
+
+    [Fact]
+    public void CardInfoLevelsTheCardUpForPiecesAndGold()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.Gold = 5000;
+                a.Cards[12] = new GameServer.CardRec { Idx = 12, Piece = 5 };   // OrcWarrior, rank 1: 2 pieces and 20 gold
+            });
+            CvsDeck deck = OpenDeck(game);
+            PopupCardInfo info = Tap(game, deck._scrollView.FindItem(12));
+            Assert.Equal("Orc Warrior", Text(info, "_txtCharName"));
+            Assert.Equal("1", Text(info, "_txtLevel"));
+            Assert.Equal("20", Text(info, "_txtBtnDesc"));
+            Assert.Equal("HP", Text(info, "Stats/Stat1/_txtTitle"));
+            Assert.Equal("320", Text(info, "Stats/Stat1/_txtStatNum"));
+
+            // The first press asks for confirmation and previews the next level's stats (HpLvup
+            // 32), the second sends game_card_levelUp.
+            info._btnLevelUp.onClick.Invoke();
+            Assert.True(info._btnLevelUp.GetComponent<ButtonLevelup>()._bIsConfirmMode);
+            Assert.True(game.RunUntil(() => Text(info, "Stats/Stat1/_txtAddStatNum") == "32", 60));
+            info._btnLevelUp.onClick.Invoke();
+            Assert.True(game.RunUntil(() => Text(info, "_txtLevel") == "2", 60));
+
+            Assert.Equal(2, account.Cards[12].Level);
+            Assert.Equal(3, account.Cards[12].Piece);
+            Assert.Equal(4980, account.Gold);
+            Assert.Equal(4980, MNUserData.instance.gold);
+            Assert.Equal("<color=white>3</color> / 4", Text(info, "CardCnt/Count"));
+            Assert.True(game.RunUntil(() => Text(info, "Stats/Stat1/_txtStatNum") == "352", 120));   // HpLvup 32
+            Assert.Equal("2", deck._scrollView.FindItem(12)._txtLevel.text);
+        }
+    }
+
+    [Fact]
+    public void LevelUpShortOfGoldOrPiecesSpendsNothing()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.Gold = 10;
+                a.Cards[12] = new GameServer.CardRec { Idx = 12, Piece = 5 };
+                a.Cards[24] = new GameServer.CardRec { Idx = 24, Piece = 1 };
+            });
+            CvsDeck deck = OpenDeck(game);
+            int requests = game.Server.RequestCount;
+
+            // Too few pieces: no level-up button.
+            PopupCardInfo info = Tap(game, deck._scrollView.FindItem(24));
+            Assert.False(info._btnLevelUp.gameObject.activeSelf);
+
+            // Too little gold: the button is greyed, and a press opens the gold charge popup.
+            info = Tap(game, deck._scrollView.FindItem(12));
+            Assert.True(info._btnLevelUp.gameObject.activeSelf);
+            Assert.Same(MNRes.instance._grayMaterial, info._btnLevelUp.image.material);
+            info._btnLevelUp.onClick.Invoke();
+            PopupGoldJewelCharge charge = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
+            Assert.NotNull(charge);
+            Assert.Equal("Not enough gold", Text(charge, "_txtTitle"));
+            Assert.Equal("You do not have enough gold.", Text(charge, "_txtContent"));
+            game.RunUntil(() => false, 30);
+
+            Assert.Equal(requests, game.Server.RequestCount);
+            Assert.Equal(1, account.Cards[12].Level);
+            Assert.Equal(5, account.Cards[12].Piece);
+            Assert.Equal(10, account.Gold);
+            Assert.Equal("1", Text(info, "_txtLevel"));
+        }
+    }
+
+    // The ability cell's info (its speech bubble) is pressed and let go; its upgrade button then
+    // spends a point while the bubble shows.
+    static void SpendPoint(PopupCardInfo info, string cell)
+    {
+        SpeechBubbleController bubble = info.transform.Find("Grow/" + cell + "/Info").GetComponent<SpeechBubbleController>();
+        bubble.OnPointerDown(new PointerEventData(EventSystem.current));
+        bubble.OnPointerUp(new PointerEventData(EventSystem.current));
+        info.transform.Find("Grow/" + cell + "/Upgrade").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void AbilityPointsAreSavedOnLeavingTheInfoAndResetForGold()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.Gold = 5000;
+                a.Cards[12] = new GameServer.CardRec { Idx = 12, Level = 3, Point = 2 };
+            });
+            CvsDeck deck = OpenDeck(game);
+            PopupCardInfo info = Tap(game, deck._scrollView.FindItem(12));
+            Assert.Equal("2", Text(info, "Grow/_txtPoint"));
+
+            SpendPoint(info, "Cell1");
+            game.RunUntil(() => false, 5);
+            SpendPoint(info, "Cell1");
+            Assert.Equal("2", Text(info, "Grow/Cell1/_txtSkillLv"));
+            Assert.Equal("0", Text(info, "Grow/_txtPoint"));
+            Assert.False(info.transform.Find("Grow/Cell1/Upgrade").gameObject.activeSelf);
+            Assert.Equal(0, account.Cards[12].Ability1);
+
+            // Closing the info with points spent asks to save them; saving sends game_card_abilityUp.
+            info._btnClose.onClick.Invoke();
+            game.RunUntil(() => false, 2);
+            PopupCardAbilitySave save = (PopupCardAbilitySave)GameBoot.OpenCanvas(eCanavs.PopupCardAbilitySave);
+            Assert.NotNull(save);
+            save.btn.onClick.Invoke();
+            Assert.True(game.RunUntil(() => account.Cards[12].Ability1 == 2 && MNUserData.instance.GetUserCardData(12).ability_lv1 == 2, 60));
+            Assert.Equal(2, account.Cards[12].PointUse);
+            Assert.Equal(0, account.Cards[12].Ability2);
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupCardInfo));
+
+            // The reset costs point_use x CardAbilityResetCost (500) and gives the points back.
+            info = Tap(game, deck._scrollView.FindItem(12));
+            Assert.Equal("2", Text(info, "Grow/Cell1/_txtSkillLv"));
+            Assert.Equal("1,000", Text(info, "Grow/_txtResetcoin"));
+            info.transform.Find("Grow/ResetAll").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(game.RunUntil(() => Text(info, "Grow/_txtPoint") == "2", 60));
+            Assert.Equal("0", Text(info, "Grow/Cell1/_txtSkillLv"));
+            Assert.Equal(0, account.Cards[12].Ability1);
+            Assert.Equal(0, account.Cards[12].PointUse);
+            Assert.Equal(4000, account.Gold);
+            Assert.Equal(4000, MNUserData.instance.gold);
+        }
+    }
+
+    [Fact]
+    public void AbilityResetShortOfGoldChangesNothing()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.Gold = 999;
+                a.Cards[12] = new GameServer.CardRec { Idx = 12, Level = 3, Point = 2, PointUse = 2, Ability1 = 2 };
+            });
+            CvsDeck deck = OpenDeck(game);
+            PopupCardInfo info = Tap(game, deck._scrollView.FindItem(12));
+            UnityEngine.UI.Button reset = info.transform.Find("Grow/ResetAll").GetComponent<UnityEngine.UI.Button>();
+            Assert.Same(MNRes.instance._grayMaterial, reset.image.material);
+            int requests = game.Server.RequestCount;
+
+            reset.onClick.Invoke();
+            PopupGoldJewelCharge charge = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
+            Assert.NotNull(charge);
+            Assert.Equal("Not enough gold", Text(charge, "_txtTitle"));
+            game.RunUntil(() => false, 30);
+
+            Assert.Equal(requests, game.Server.RequestCount);
+            Assert.Equal(2, account.Cards[12].Ability1);
+            Assert.Equal(999, account.Gold);
+            Assert.Equal("2", Text(info, "Grow/Cell1/_txtSkillLv"));
+        }
+    }
 }
