@@ -152,8 +152,9 @@ namespace GameServer
 
         /// <summary>
         /// my_result 1 is a win. Score: ±20, moved by a tenth of the score gap (within ±10), never
-        /// below 0; the tier follows spec_pve_tier. A win gives ArenaWinStone w_stone, doubled
-        /// (add_w_stone counts the double) while a stone doubler lasts.
+        /// below 0; the tier follows spec_pve_tier. A win gives ArenaWinStone w_stone, doubled by
+        /// the stone doubler (DoubleStones); a loss gives none (add_w_stone and use_w_stone_double 0,
+        /// which CvsResult.SetArenaUI subtracts).
         /// </summary>
         private void PveEnd(Ctx c)
         {
@@ -170,14 +171,13 @@ namespace GameServer
             else { a.SeasonLose++; a.WinStreak = 0; }
             int oldTier = a.ArenaTier;
             a.ArenaTier = TierOf(a.SeasonScore);
+            c.Goods["add_w_stone"] = 0;
+            c.Goods["use_w_stone_double"] = 0;
             if (win)
             {
-                int stones = Specs.OptionInt("ArenaWinStone");
-                int used = 0;
-                if (a.WStoneDouble > 0) { a.WStoneDouble--; used = 1; stones *= 2; }
+                int stones = DoubleStones(c, Specs.OptionInt("ArenaWinStone"));
                 a.WStone += stones;
                 c.Goods["add_w_stone"] = stones;
-                c.Goods["use_w_stone_double"] = used;
             }
             c.Goods["w_stone"] = a.WStone;
             c.Goods["w_stone_double"] = a.WStoneDouble;

@@ -57,7 +57,7 @@ namespace GameServer
         /// <summary>
         /// Rewards by the stage spec: the tier follows the clear count before this play (0 → *1,
         /// 1 → *2, more → *3); a loss gives RwdExp4 only. Talent pages add their GOLD/EXP/stone
-        /// bonus; a stone doubler doubles the stones. Stars are kept at their best.
+        /// bonus; the stone doubler doubles the stones (DoubleStones). Stars are kept at their best.
         /// </summary>
         private void StageEnd(Ctx c)
         {
@@ -86,17 +86,7 @@ namespace GameServer
 
             JObject addCard = NewAddCard();
             if (gold > 0) Grant(c, 1, 0, gold, addCard);
-            if (ws > 0)
-            {
-                if (a.WStoneDouble > 0)
-                {
-                    a.WStoneDouble--;
-                    ws *= 2;
-                    c.Goods["use_w_stone_double"] = 1;
-                    c.Goods["w_stone_double"] = a.WStoneDouble;
-                }
-                Grant(c, 7, 0, ws, addCard);
-            }
+            if (ws > 0) Grant(c, 7, 0, DoubleStones(c, ws), addCard);
             JObject level = AddExp(c, exp);
 
             int firstReward = 0, firstAllClear = 0;
@@ -129,6 +119,23 @@ namespace GameServer
                 ["check_level"] = level,
                 ["episode_info"] = EpisodeJson(a, (int)spec["Episode"], (int)spec["Difficulty"]),
             };
+        }
+
+        /// <summary>
+        /// The stone doubler: w_stone_double is a balance of stones still to be doubled. Of ws
+        /// earned, as many as the balance holds are doubled and taken off it; use_w_stone_double
+        /// is that number and add_w_stone counts the double (CvsResult reads them so). Returns ws
+        /// with the double.
+        /// </summary>
+        private int DoubleStones(Ctx c, int ws)
+        {
+            Account a = c.Acc;
+            int doubled = Math.Min(ws, a.WStoneDouble);
+            if (doubled <= 0) return ws;
+            a.WStoneDouble -= doubled;
+            c.Goods["use_w_stone_double"] = doubled;
+            c.Goods["w_stone_double"] = a.WStoneDouble;
+            return ws + doubled;
         }
 
         /// <summary>A revive paid in jewels: ContinueJewel + ContinueJewelAdd per earlier revive of this play.</summary>
