@@ -89,6 +89,7 @@ public class MNNetwork : MonoBehaviour
         game_set_tutorial,                  /*!< 튜토리얼 업데이트 Game set tutorial*/
         user_set_nickname,                  /*!< 유저 닉네임 변경 User setting nickname*/
         user_slot_remove,                   /*!< 유저 박스 에러발생시 해제 User slot remove*/
+        user_slot_box,                      /*!< 유저 보상상자 슬롯 정보 User slot box*/
         spec_localized,                     /*!< 로컬라이징 Specification Localized*/
         test_data_initialize,               /*!< 테스트용도로 가지고 있는 Ca_uid 데이터 초기화 시키기, Testing Data Initialization*/
         spec_level,                         /*!< 레벨 스펙 Specification Level*/
@@ -365,6 +366,7 @@ public class MNNetwork : MonoBehaviour
         this.Protocol_spec_box_info_Req();
         this.Protocol_spec_reward_access_Req();
         this.Protocol_user_start_data_Req();
+        this.Protocol_user_slot_box_Req();
         this.Protocol_user_card_Req();
         this.Protocol_dispatch_user_info_Req();
         this.Protocol_pve_user_info_Req();
@@ -2499,6 +2501,20 @@ public class MNNetwork : MonoBehaviour
     void Protocol_user_slot_remove_Res(string trimmedStr)
     {
         PacketDataUserSlotRemove _packetDataUserSlotRemove = JsonUtility.FromJson<PacketDataUserSlotRemove>(trimmedStr);
+        SetUserRewardBox(_packetDataUserSlotRemove.result.user_slot_box);
+    }
+    #endregion
+    #region 유저 보상상자 슬롯 정보
+    public void Protocol_user_slot_box_Req()
+    {
+        this.ReserveProtocol(NetWork_Type.user_slot_box, null, true);
+    }
+
+    void Protocol_user_slot_box_Res(string trimmedStr)
+    {
+        PacketDataUserSlotBox _packetDataUserSlotBox = JsonUtility.FromJson<PacketDataUserSlotBox>(trimmedStr);
+        SetUserRewardBox(_packetDataUserSlotBox.result.user_slot_box);
+        IntroCurUpdate("");
     }
     #endregion
     #region 챌린지 데이터 받아오기
@@ -3266,6 +3282,9 @@ public class MNNetwork : MonoBehaviour
                 break;
             case NetWork_Type.user_slot_remove:
                 Protocol_user_slot_remove_Res(trimmedStr);
+                break;
+            case NetWork_Type.user_slot_box:
+                Protocol_user_slot_box_Res(trimmedStr);
                 break;
             case NetWork_Type.message_list:
                 Protocol_message_list_Res(trimmedStr);

@@ -17,6 +17,7 @@ namespace GameServer
             On("reward_open_box_slot", OpenSlotBox);
             On("reward_open_box_slot_jewel", OpenSlotBoxJewel);
             On("user_slot_remove", RemoveSlot);
+            On("user_slot_box", c => c.Result = new JObject { ["user_slot_box"] = SlotBoxJson(c.Acc, c.Now), ["spec_slot_box"] = new JArray() });
         }
 
         /// <summary>
@@ -76,17 +77,21 @@ namespace GameServer
             c.Result = new JObject { ["add_card"] = addCard, ["user_slot_box"] = SlotBoxJson(a, c.Now) };
         }
 
-        /// <summary>Opens a box before its time for BoxOpenJewel jewels per started hour left.</summary>
+        /// <summary>
+        /// Opens a box before its time for one jewel per started minute left, the price the client
+        /// shows (GameUtils.GetJewelCostForBoxOpen).
+        /// </summary>
         private void OpenSlotBoxJewel(Ctx c)
         {
             Account a = c.Acc;
             SlotRec slot = SlotAt(a, c.Int("slot"));
             if (slot.BoxIdx == 0) throw new GameError(10001, "empty slot");
             long left = Math.Max(0, slot.OpenAt - c.Now);
-            Pay(c, 2, (int)((left + 3599) / 3600) * Specs.OptionInt("BoxOpenJewel"));
+            Pay(c, 2, (int)((left + 59) / 60));
             JObject addCard = NewAddCard();
             OpenBox(c, slot.BoxIdx, addCard);
             slot.BoxIdx = 0;
+            slot.OpenAt = 0;
             c.Result = new JObject { ["add_card"] = addCard, ["user_slot_box"] = SlotBoxJson(a, c.Now) };
         }
 
