@@ -124,6 +124,7 @@ namespace GameServer
         public string RegDate;
         public string LastLoginDay;     // yyyy-MM-dd (UTC) of the last check_auth
         public string LastResetDay;     // day of the last daily reset
+        public bool Blocked;            // every request is refused with 10050 (the client's server notice)
 
         public int Level = 1;
         public int Exp;
@@ -155,7 +156,7 @@ namespace GameServer
         public int DailyDay = 1;
         public int DailyState;          // 0 the bonus of DailyDay not taken yet, 1 taken today (DailyDay moves on at the reset)
         public int AccessIdx = 1;       // next access reward (AcIdx)
-        public int AccessState;         // eAccessRewardState: 1 rewards still being earned, 2 all taken today
+        public int AccessState;         // 0 none taken today (the client's play-time count starts), 1 some taken, 2 all taken today
         public Dictionary<int, int> ShopBuys = new Dictionary<int, int>();   // shop Idx -> buys today
 
         public SlotRec[] Slots = { new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec(), new SlotRec() };

@@ -65,6 +65,7 @@ namespace GameServer
                 acc = _accounts.Values.FirstOrDefault(a => a.VerifyId == verifyId);
             if (acc == null && !string.IsNullOrEmpty(deviceId))
                 acc = _accounts.Values.FirstOrDefault(a => a.DeviceId == deviceId && string.IsNullOrEmpty(a.VerifyId));
+            if (acc != null && acc.Blocked) throw new GameError(10050, "account " + acc.CaUid + " is blocked");
             bool exist = acc != null;
             if (acc == null) acc = NewAccount(c.Now, deviceId);
             if (!string.IsNullOrEmpty(verifyId) && c.Int("type") == 1010) acc.VerifyId = verifyId;

@@ -139,7 +139,9 @@ namespace GameServer
             env["expire_time"] = SecondsToDayEnd(c.Now);
             env["msg_count"] = c.Acc == null ? 0 : c.Acc.UnreadMail;
             env["cl_badge"] = c.Acc == null ? 0 : ChallengeBadge(c.Acc);
-            env["state"] = 0;
+            // 1 while the server is down for maintenance (data/versions.json): the client shows the
+            // maintenance alert after applying the reply.
+            env["state"] = (int)Specs.Versions["state"];
             if (error == 0)
             {
                 env["common_goods"] = c.Goods;
@@ -157,6 +159,7 @@ namespace GameServer
                 throw new GameError(20201, "no account " + caUid);
             if (c.Str("token_key") != acc.TokenKey)
                 throw new GameError(20202, "bad token for " + caUid);
+            if (acc.Blocked) throw new GameError(10050, "account " + caUid + " is blocked");
             return acc;
         }
 
@@ -178,7 +181,7 @@ namespace GameServer
             }
             a.DailyState = 0;
             a.AccessIdx = 1;
-            a.AccessState = 1;
+            a.AccessState = 0;
             a.ShopBuys.Clear();
             a.AirshipRefreshCount = 0;
             a.AirshipAdCnt = 0;
