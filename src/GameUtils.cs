@@ -360,10 +360,12 @@ public static class GameUtils
 
     /// <summary>
     /// Starts the game over from the logo scene: the persistent managers are destroyed so the
-    /// logo scene builds them again. The sign-in service stays, keeping its login state.
+    /// logo scene builds them again, and MNNetwork so that the Intro scene's own copy starts the
+    /// sign-in again. The sign-in service stays, keeping its login state.
     /// </summary>
     public static void RestartGameScene()
     {
+        if (MNNetwork.instance != null) MNNetwork.instance.DestroyMe();
         if (IRVManager.instance != null) IRVManager.instance.DestroyMe();
         if (Manger.instance != null) Manger.instance.DestroyMe();
         if (PopupDorteriaGDPR.Instance != null) PopupDorteriaGDPR.Instance.DestroyMe();
