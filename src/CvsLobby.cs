@@ -245,10 +245,11 @@ public class CvsLobby : FullScreen
     public void OnClickShop()
     {
         // Shop spec is refetched when the cached refresh time has run out or nothing is cached
-        // yet; the cell caches are cleared first so stale cells are not reused.
+        // yet; the cell caches are cleared first so stale cells are not reused (a shop not yet
+        // opened has none).
         if(MNUserData.instance._expireRefreshTime <= 0 || MNSpecData.instance._shopInfoDic.Count == 0)
         {
-            CvsShop.instance.ClearCellDics();
+            if (CvsShop.instance != null) CvsShop.instance.ClearCellDics();
             MNNetwork.instance.Protocol_spec_shop_Req(OpenShop);
             MNNetwork.instance.SendFirstPacketInProtocolQueue();
         }

@@ -22,7 +22,8 @@ namespace GameServer
         /// <summary>
         /// A spec_shop product: price by PriceType (1 gold → 10502, 2 jewel → 10501, 3 ad: free,
         /// counted against MaxCnt; 4 is a store product and goes through game_buy_payment), then
-        /// ItemCnt of ItemType/ItemIdx (a box is rolled ItemCnt times).
+        /// ItemCnt of ItemType/ItemIdx (a box is rolled ItemCnt times), or a mail of them for a
+        /// special or hot deal.
         /// </summary>
         private void BuyProduct(Ctx c)
         {
@@ -41,9 +42,12 @@ namespace GameServer
 
             JObject addCard = NewAddCard();
             int type = (int)row["ItemType"], cnt = (int)row["ItemCnt"];
-            if (type == 5) for (int i = 0; i < cnt; i++) OpenBox(c, (int)row["ItemIdx"], addCard);
+            // Special and hot deals go to the mailbox (the shop shows its mailbox button after them).
+            if ((int)row["Section"] <= 2) SendMail(a, c.Now, type, (int)row["ItemIdx"], cnt, "MSG_TYPE_BUYR", 30);
+            else if (type == 5) for (int i = 0; i < cnt; i++) OpenBox(c, (int)row["ItemIdx"], addCard);
             else Grant(c, type, (int)row["ItemIdx"], cnt, addCard);
-            c.Result = new JObject { ["add_card"] = addCard, ["MaxCnt"] = max > 0 ? max - bought - 1 : 0 };
+            // MaxCnt left to buy today; a product with no daily limit keeps its row's -1 (0 is sold out).
+            c.Result = new JObject { ["add_card"] = addCard, ["MaxCnt"] = max > 0 ? max - bought - 1 : (int)row["MaxCnt"] };
         }
 
         /// <summary>type 0: WstoneOpenCnt w_stone opens box WstoneBoxIdx; type 1: SWstoneOpenCnt sw_stone, SWstoneBoxIdx.</summary>
