@@ -21,7 +21,8 @@
 //           "_prefab": "res:Prefabs/Cell",  // "res:" = an asset loaded from Resources
 //           "_sprite": "UI/icon",           // asset field (Sprite, AudioClip, Material, Font,
 //                                           // TextAsset...): a Resources path
-//           "_list": [ ... ]                // arrays and lists, element by element
+//           "_list": [ ... ],               // arrays and lists, element by element
+//           "_none": null                   // left empty (None in the inspector): not filled below
 //         } } ],
 //     "children": [ { ...node... } ]
 //   }
@@ -52,9 +53,17 @@ namespace UnityEngine
             defName = defName.Substring(0, defName.Length - ResourcesStore.PrefabExtension.Length);
             List<KeyValuePair<Component, JObject>> pending = new List<KeyValuePair<Component, JObject>>();
             GameObject go = BuildNode(root, null, defName, pending);
-            foreach (KeyValuePair<Component, JObject> p in pending) SetFields(p.Key, p.Value, go);
+            Dictionary<Component, JObject> fieldsOf = new Dictionary<Component, JObject>();
+            foreach (KeyValuePair<Component, JObject> p in pending)
+            {
+                SetFields(p.Key, p.Value, go);
+                fieldsOf[p.Key] = p.Value;
+            }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                if (!(c is Transform)) BlankFields.Fill(c, 0);
+            {
+                JObject set;
+                if (!(c is Transform)) BlankFields.Fill(c, 0, fieldsOf.TryGetValue(c, out set) ? set : null);
+            }
             return go;
         }
 
