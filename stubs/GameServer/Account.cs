@@ -51,8 +51,8 @@ namespace GameServer
 
     public class MissionRec
     {
-        public int Idx;                 // row id in this account's list
-        public int Spec;                // template Idx in dispatch_mission.json
+        public int Idx;                 // the mission's Idx in dispatch_mission.json
+        public int Spec;                // the same
         public int State;               // 0 waiting, 1 running
         public int[] Cards = new int[3];
         public long StartDate, EndDate;
@@ -168,7 +168,6 @@ namespace GameServer
         public int AirshipAdCnt;
         public int BigReward;
         public List<MissionRec> Missions = new List<MissionRec>();
-        public int NextMissionIdx = 1;
 
         public int AttributePage = 1;
         public int AttributePageCnt = 1;

@@ -26,15 +26,21 @@ namespace GameServer
             return Specs.Row("spec_dispatch_airship", "Level", level) ?? (JObject)Specs.Rows("spec_dispatch_airship").Last;
         }
 
-        /// <summary>Tops the list up to AirshipCnt missions of rarity up to MsRarity.</summary>
+        /// <summary>
+        /// Tops the list up to DispatchMissionCnt missions of rarity up to MsRarity, each mission
+        /// once: a mission's Idx is its row's (the game names it Dispatch_Mission_Title_Idx).
+        /// AirshipCnt is how many of them can be out at once.
+        /// </summary>
         private void FillMissions(Account a, long now)
         {
             JObject ship = AirshipSpec(a.AirshipLevel);
-            List<JObject> pool = Specs.Rows("dispatch_mission").OfType<JObject>().Where(r => (int)r["DisRarity"] <= (int)ship["MsRarity"]).ToList();
-            while (a.Missions.Count < (int)ship["AirshipCnt"] && pool.Count > 0)
+            List<JObject> pool = Specs.Rows("dispatch_mission").OfType<JObject>()
+                .Where(r => (int)r["DisRarity"] <= (int)ship["MsRarity"] && !a.Missions.Any(m => m.Idx == (int)r["Idx"])).ToList();
+            while (a.Missions.Count < Specs.OptionInt("DispatchMissionCnt") && pool.Count > 0)
             {
                 JObject t = pool[_rand.Next(pool.Count)];
-                a.Missions.Add(new MissionRec { Idx = a.NextMissionIdx++, Spec = (int)t["Idx"], AdCnt = (int)ship["MiAdCnt"] });
+                pool.Remove(t);
+                a.Missions.Add(new MissionRec { Idx = (int)t["Idx"], Spec = (int)t["Idx"], AdCnt = (int)ship["MiAdCnt"] });
             }
         }
 
@@ -96,12 +102,16 @@ namespace GameServer
             c.Result = DispatchJson(c, null);
         }
 
-        /// <summary>Sends at least DisCCnt owned cards that are on no other mission; spends DisFuel of the airship's FuelMax.</summary>
+        /// <summary>
+        /// Sends at least DisCCnt owned cards that are on no other mission, on one of the
+        /// airship's AirshipCnt ships; spends DisFuel of the airship's FuelMax.
+        /// </summary>
         private void DispatchStart(Ctx c)
         {
             Account a = c.Acc;
             MissionRec m = Mission(c);
             if (m.State != 0) throw new GameError(10001, "mission running");
+            if (a.Missions.Count(x => x.State != 0) >= (int)AirshipSpec(a.AirshipLevel)["AirshipCnt"]) throw new GameError(10001, "no ship free");
             JObject spec = Specs.Row("dispatch_mission", "Idx", m.Spec);
             int[] cards = { c.Int("CardIdx1"), c.Int("CardIdx2"), c.Int("CardIdx3") };
             HashSet<int> busy = new HashSet<int>(a.Missions.Where(x => x.State == 1).SelectMany(x => x.Cards).Where(x => x > 0));
@@ -135,7 +145,8 @@ namespace GameServer
 
         /// <summary>
         /// Type 0: a finished mission; 1: finished at once for ICCostCnt of ICCostType a minute
-        /// left. Gives RwdType/RwdCnt 1-3, doubled on a big success (BigRate of 10000).
+        /// left. Gives RwdType/RwdCnt 1-3, times the DispatchBigRate option on a big success (the
+        /// airship's BigRate in percent, as its info popup shows it).
         /// </summary>
         private void DispatchComplete(Ctx c)
         {
@@ -149,13 +160,13 @@ namespace GameServer
                 Pay(c, (int)spec["ICCostType"], (int)Math.Ceiling(left / 60.0 * (int)spec["ICCostCnt"]));
             }
             else if (m.EndDate > c.Now) throw new GameError(10001, "mission not finished");
-            bool big = _rand.Next(10000) < (int)AirshipSpec(a.AirshipLevel)["BigRate"];
+            bool big = _rand.Next(100) < (int)AirshipSpec(a.AirshipLevel)["BigRate"];
             a.BigReward = big ? 1 : 0;
             JObject addCard = NewAddCard();
             JObject level = null;
             for (int i = 1; i <= 3; i++)
             {
-                int type = (int)spec["RwdType" + i], cnt = (int)spec["RwdCnt" + i] * (big ? 2 : 1);
+                int type = (int)spec["RwdType" + i], cnt = (int)spec["RwdCnt" + i] * (big ? Specs.OptionInt("DispatchBigRate") : 1);
                 if (type == 0 || cnt == 0) continue;
                 if (type == 10) level = AddExp(c, cnt);
                 else Grant(c, type, 0, cnt, addCard);
