@@ -1383,17 +1383,18 @@ using UnityEngine;
     }
 
     /// <summary>
-    /// Read as text-table ids, GetText((int)eText.X). The code shows no id for them, so they keep
-    /// declaration order and the text table must hold these texts under the same numbers.
+    /// Read as text-table ids, GetText((int)eText.X). The code shows no id for them; 1 and 4 are
+    /// the texts GetText(1) and GetText(4) read elsewhere, so those two stand beside the other
+    /// dispatch texts, and the text table holds these texts under the same numbers.
     /// </summary>
     public enum eText
     {
-        Txt_DispatchCell_1,
-        Txt_DispatchCell_3,
-        Txt_DispatchCell_4,
-        DispatchCell_2,
-        DispatchCell_3,
-        DeckEditInfo,
+        Txt_DispatchCell_1 = 0,
+        Txt_DispatchCell_3 = 1821,
+        Txt_DispatchCell_4 = 2,
+        DispatchCell_2 = 3,
+        DispatchCell_3 = 1822,
+        DeckEditInfo = 5,
     }
 
     public enum eTxtType
