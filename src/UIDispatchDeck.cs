@@ -298,7 +298,7 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
         {
             // Each reward cell reads the same position in RewardTypes and RewardCounts, so both
             // arrays need at least as many entries as there are cells.
-            if ((int)eGoodsType.None != _missionData.RewardTypes[i])
+            if ((int)eGoodsType.NONE != _missionData.RewardTypes[i])
             {
                 _rewardCells[i].Init((eGoodsType)_missionData.RewardTypes[i], _missionData.RewardCounts[i]);
             }
