@@ -1,0 +1,280 @@
+using System;
+using System.Linq;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Dispatch missions and the airship (CvsDispatch) from the lobby's dispatch button, against the
+/// server stand-in. The server's clock starts at noon of a fixed day, so no test crosses a day.
+/// Missions (dispatch_mission.json): 1 "Patrol the outskirts" takes a card of rank 1 or more,
+/// 2 "Escort the caravan" a Human, 3 "Train the recruits" a card of level 2 or more, 4 "Guard the
+/// mine" a card of rank 2 or more; each takes one card, 10 fuel and 30 minutes.
+/// </summary>
+public class DispatchTests
+{
+    const long Noon = 1797163200;   // 2026-12-12 12:00 UTC
+
+    static CvsDispatch Screen { get { return (CvsDispatch)GameBoot.OpenCanvas(eCanavs.CvsDispatch); } }
+    static CvsDeck Deck { get { return (CvsDeck)GameBoot.OpenCanvas(eCanavs.CvsDeck); } }
+    static UIDispatchDeck Slots { get { return Deck.GetComponentInChildren<UIDispatchDeck>(); } }
+
+    static CellDispatch Cell(string title)
+    {
+        return Screen._cvsScroll.GetComponentsInChildren<CellDispatch>().First(c => c._txtTitle.text == title);
+    }
+
+    // The deck screen's list cell of that card.
+    static UIDeckCard ListCard(int cardIdx)
+    {
+        return Deck._scrollView.GetComponentsInChildren<UIDeckCard>().First(c => c._cardData != null && c._cardData.card_idx == cardIdx);
+    }
+
+    static string LastAlert()
+    {
+        UISimpleAlert[] alerts = UnityEngine.Object.FindObjectsOfType<UISimpleAlert>();
+        return alerts.Length == 0 ? null : alerts[alerts.Length - 1]._txtDesc.text;
+    }
+
+    static void Answered(GameBoot game)
+    {
+        game.RunUntil(() => !MNNetwork.instance._bNetworkIng, 100);
+    }
+
+    // A new game whose server clock runs from Noon; Later moves it (and the game's) on.
+    static GameBoot NewGame()
+    {
+        GameBoot game = new GameBoot();
+        long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        game.Server.Game.Clock = () => Noon + DateTimeOffset.UtcNow.ToUnixTimeSeconds() - start;
+        return game;
+    }
+
+    // Time passes: the server's clock and the server time the game keeps move on together.
+    static void Later(GameBoot game, int seconds)
+    {
+        Func<long> clock = game.Server.Game.Clock;
+        game.Server.Game.Clock = () => clock() + seconds;
+        MNNetwork.instance._utcLocalDistanceTime += seconds;
+        game.RunUntil(() => false, 2);
+    }
+
+    static GameServer.Account Lobby(GameBoot game, Action<GameServer.Account> setup)
+    {
+        return game.BootToLobby(a =>
+        {
+            a.Level = 10;
+            a.Cards[12] = new GameServer.CardRec { Idx = 12, Count = 1 };      // OrcWarrior, rank 1
+            a.Cards[24] = new GameServer.CardRec { Idx = 24, Count = 1 };      // Knight, a Human of rank 2
+            a.Missions.Clear();
+            foreach (int m in new[] { 1, 2, 3, 4 }) a.Missions.Add(new GameServer.MissionRec { Idx = m, Spec = m, AdCnt = 3 });
+            setup(a);
+        });
+    }
+
+    static void OpenDispatch(GameBoot game)
+    {
+        CvsLobby.instance.OnClickDispatch();
+        game.RunUntil(() => Screen != null, 30);
+        game.RunUntil(() => false, 2);
+    }
+
+    [Fact]
+    public void ACardGoesOnAMissionThatTakesItAndComesBackWithTheRewards()
+    {
+        using (GameBoot game = NewGame())
+        {
+            GameServer.Account account = Lobby(game, a => a.Gold = 1000);
+            OpenDispatch(game);
+            Assert.Equal("Airships 3/3", Screen._uiAirShip._txtTitle.text);
+
+            // The Human mission's deck: the Orc does not meet its rule, the Knight does.
+            Cell("Escort the caravan").OnClickSelect();
+            game.RunUntil(() => Deck != null, 30);
+            Assert.False(Slots.GetComponentsInChildren<Button>().First(b => b.name == "Start").interactable);
+            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(12));
+            Assert.Equal("This card does not meet the mission's condition.", LastAlert());
+            Assert.Empty(Slots.GetSlotCards());
+            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(24));
+            Assert.Equal(new[] { 24 }, Slots.GetSlotCards());
+            Slots.OnClickStart();
+            game.RunUntil(() => Screen != null, 100);
+            game.RunUntil(() => false, 2);
+            GameServer.MissionRec sent = account.Missions.First(m => m.Idx == 2);
+            Assert.Equal(1, sent.State);
+            Assert.Equal(new[] { 24, 0, 0 }, sent.Cards);
+            Assert.Equal(10, account.AirshipFuel);
+            Assert.Equal("Airships 2/3", Screen._uiAirShip._txtTitle.text);
+            Assert.Contains(Cell("Escort the caravan")._txtProgressTime.text, new[] { "30m 0s", "29m 59s" });
+
+            // On a mission, the Knight can't be picked for another.
+            Cell("Guard the mine").OnClickSelect();
+            game.RunUntil(() => Deck != null, 30);
+            Assert.Equal("On dispatch", ListCard(24)._busyMask.GetComponentsInChildren<Text>().First(t => t.name == "_label").text);
+            Assert.False(ListCard(24)._btn.enabled);
+            CvsTopBar.instance.OnClickBackButton();
+            game.RunUntil(() => Screen != null, 30);
+
+            // Its time is up: the mission pays its rewards, and the list gets a new mission.
+            Later(game, 1800);
+            CellDispatch cell = Cell("Escort the caravan");
+            Assert.True(cell._btnConfirm.gameObject.activeSelf);
+            cell.OnClickConfirm();
+            Answered(game);
+            PopupRewardCommon rewards = (PopupRewardCommon)GameBoot.OpenCanvas(eCanavs.PopupRewardCommon);
+            game.RunUntil(() => false, 2);
+            int times = account.BigReward == 1 ? 2 : 1;
+            Assert.Equal(new[] { "X800", "X30" }, rewards.GetComponentsInChildren<RewardItem>().Where(r => r.transform.parent.name == "Slots")
+                .Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "_count").text));
+            Assert.Equal(1000 + 800 * times, account.Gold);
+            Assert.Equal(0, account.Missions.Single(m => m.Idx == 2).State);
+            Assert.DoesNotContain(24, MNUserData.instance._userDispatchDeck);
+            rewards.transform.Find("BoxEffectButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupRewardCommon));
+            Assert.Equal(1000 + 800 * times, MNUserData.instance.gold);
+
+            // A free refresh (the ad's reward) draws the waiting missions again.
+            Assert.Equal("Free refresh 3/3", Screen._txtAdsRefresh.text);
+            Screen._cvsScroll.OnClickCellRefresh();
+            Answered(game);
+            Assert.Equal(1, account.AirshipRefreshCount);
+            Assert.Equal("Free refresh 2/3", Screen._txtAdsRefresh.text);
+        }
+    }
+
+    [Fact]
+    public void AMissionIsGivenUpOrFinishedEarlyForJewelsAndNoFuelLeftStopsTheNext()
+    {
+        using (GameBoot game = NewGame())
+        {
+            // Airship level 2: FuelMax 150, of which 115 is spent; mission 5 "Clear the forest road"
+            // takes two cards of rank 1 or more, 20 fuel and an hour.
+            GameServer.Account account = Lobby(game, a =>
+            {
+                a.Jewel = 100; a.AirshipLevel = 2; a.AirshipFuel = 115;
+                a.Missions.Add(new GameServer.MissionRec { Idx = 5, Spec = 5, AdCnt = 3 });
+            });
+            OpenDispatch(game);
+
+            // Sent, then given up from the mission's remove button: the card is free again.
+            Cell("Patrol the outskirts").OnClickSelect();
+            game.RunUntil(() => Deck != null, 30);
+            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(12));
+            Slots.OnClickStart();
+            game.RunUntil(() => Screen != null, 100);
+            Assert.Equal(1, account.Missions.First(m => m.Idx == 1).State);
+            Cell("Patrol the outskirts").OnClickRemove();
+            game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup) != null, 30);
+            ((PopupDispatchGiveup)GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup)).OnClickOk();
+            game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup) == null, 100);
+            Assert.Equal(0, account.Missions.First(m => m.Idx == 1).State);
+            Assert.Equal("Start", Slots.GetComponentsInChildren<Text>().First(t => t.name == "_startBtnText").text);
+            CvsTopBar.instance.OnClickBackButton();
+            game.RunUntil(() => Screen != null, 30);
+            Assert.Empty(MNUserData.instance._userDispatchDeck);
+
+            // Two cards it takes: with one, the start button stays off and nothing is sent.
+            Cell("Clear the forest road").OnClickSelect();
+            game.RunUntil(() => Deck != null, 30);
+            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(12));
+            Slots.OnClickStart();
+            game.RunUntil(() => false, 5);
+            Assert.Equal(0, account.Missions.First(m => m.Idx == 5).State);
+            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(24));
+            Slots.OnClickStart();
+            game.RunUntil(() => Screen != null, 100);
+            game.RunUntil(() => false, 2);
+            Assert.Equal(145, account.AirshipFuel);
+
+            // Its three ads take 10 minutes each off the hour; the last half hour costs 30 jewels.
+            CellDispatch cell = Cell("Clear the forest road");
+            for (int i = 0; i < 3; i++)
+            {
+                cell._btnAds.onClick.Invoke();
+                Answered(game);
+            }
+            game.RunUntil(() => false, 2);
+            Assert.True(cell._btnComplete.gameObject.activeSelf);
+            Assert.Equal("30", cell._txtCostComplete._txtCostCnt.text);
+            cell.OnClickComplete();
+            PopupDispatchComplete pay = (PopupDispatchComplete)GameBoot.OpenCanvas(eCanavs.PopupDispatchComplete);
+            Assert.Equal("30", pay._txtCostConfirm._txtCostCnt.text);
+            pay.OnClickOk();
+            game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null, 100);
+            Assert.Equal(70, account.Jewel);
+            Assert.Equal(0, account.Missions.Count(m => m.State != 0));
+
+            // 5 fuel is left: the next mission, which takes 10, is refused before its deck opens.
+            game.RunUntil(() => false, 2);
+            GameBoot.OpenCanvas(eCanavs.PopupRewardCommon).transform.Find("BoxEffectButton").GetComponent<Button>().onClick.Invoke();
+            Cell("Escort the caravan").OnClickSelect();
+            Assert.Equal("Not enough fuel.", LastAlert());
+            game.RunUntil(() => false, 2);
+            Assert.Null(Deck);
+            Assert.Equal(145, account.AirshipFuel);
+        }
+    }
+
+    [Fact]
+    public void TheAirshipIsUpgradedAndFinishedEarlyForJewelsButNotWithoutTheGold()
+    {
+        using (GameBoot game = NewGame())
+        {
+            GameServer.Account account = Lobby(game, a => { a.Gold = 3000; a.Jewel = 100; });
+            OpenDispatch(game);
+            UIAirShip ship = Screen._uiAirShip;
+            Assert.Equal("2,000", ship._txtCostUpgrade._txtCostCnt.text);
+
+            // Level 2 takes 2,000 gold and 30 minutes; an ad takes 10 off, and the 20 left cost 20 jewels.
+            ship.OnClickUpgrade();
+            Answered(game);
+            Assert.Equal(1000, account.Gold);
+            Assert.True(ship._goBtnComplete.activeSelf);
+            ship.OnClickAds();
+            Answered(game);
+            game.RunUntil(() => false, 2);
+            Assert.Equal("(1/2)", ship._txtAdsCnt.text);
+            Assert.Equal("20", ship._txtCostComplete._txtCostCnt.text);
+            ship.OnClickComplete();
+            ((PopupDispatchComplete)GameBoot.OpenCanvas(eCanavs.PopupDispatchComplete)).OnClickOk();
+            Answered(game);
+            Assert.Equal(2, account.AirshipLevel);
+            Assert.Equal(80, account.Jewel);
+            Assert.Equal("2", ship._txtLevel.text);
+            Assert.Equal("Airships 4/4", ship._txtTitle.text);
+            Assert.Equal(5, MNUserData.instance.userDispatchData.result.dispatch_list.Count);
+
+            // The info popup lists the three levels.
+            ship.OnClickShipInfo();
+            PopupDispatchAirshipInfo info = (PopupDispatchAirshipInfo)GameBoot.OpenCanvas(eCanavs.PopupDispatchAirshipInfo);
+            CellAirshipInfo[] rows = info.GetComponentsInChildren<CellAirshipInfo>();
+            Assert.Equal(new[] { "x3", "x4", "x5" }, rows.Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "_shipCount").text));
+            Assert.Equal("Big success<color=#FFBE32> 15%</color>", rows[1].GetComponentsInChildren<Text>().First(t => t.name == "_bigHitProb").text);
+            Assert.Equal("Rare mission", rows[1].GetComponentsInChildren<Text>().First(t => t.name == "_rareMission").text);
+            info.OnClose();
+
+            // Level 3 takes 4,000 gold, more than the 1,000 left: refused, nothing sent.
+            ship.OnClickUpgrade();
+            PopupGoldJewelCharge shortage = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
+            Assert.Contains(shortage.GetComponentsInChildren<Text>(), t => t.text == "You do not have enough gold.");
+            game.RunUntil(() => false, 5);
+            Assert.Equal(1000, account.Gold);
+            Assert.Equal(0, account.AirshipUpgradeEnd);
+        }
+    }
+
+    [Fact]
+    public void BelowItsLevelDispatchStaysShut()
+    {
+        using (GameBoot game = NewGame())
+        {
+            Lobby(game, a => a.Level = 5);
+            CvsLobby.instance.OnClickDispatch();
+            game.RunUntil(() => false, 5);
+            Assert.Null(Screen);
+            SpeechBubbleController bubble = CvsLobby.instance.transform.Find("DispatchBubble").GetComponent<SpeechBubbleController>();
+            bubble.OnPointerDown(null);
+            Assert.True(game.RunUntil(() => bubble.IsShowing, 30));
+            Assert.Equal("Opens at level 6.", SpeechBubbleController.speechBubble.TxtContent.text);
+        }
+    }
+}
