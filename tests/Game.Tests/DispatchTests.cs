@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class DispatchTests
 {
-    const long Noon = 1797163200;   // 2026-12-12 12:00 UTC
+    const long Noon = 1797163200;   // 2026-12-13 12:00 UTC
 
     static CvsDispatch Screen { get { return (CvsDispatch)GameBoot.OpenCanvas(eCanavs.CvsDispatch); } }
     static CvsDeck Deck { get { return (CvsDeck)GameBoot.OpenCanvas(eCanavs.CvsDeck); } }
