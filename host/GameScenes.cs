@@ -40,14 +40,15 @@ public static class GameScenes
 
         GameObject loadGo = new GameObject("ManagerLoad");
         ManagerLoad load = loadGo.AddComponent<ManagerLoad>();
-        load._managerPrefab = LoadManagers(ManagerLoadPrefabs);
+        load._managerPrefab = LoadPrefabs(ManagerLoadPrefabs);
 
         GameObject mangerGo = new GameObject("Manger");
         Manger manger = mangerGo.AddComponent<Manger>();
-        manger._managerPrefab = LoadManagers(MangerPrefabs);
+        manger._managerPrefab = LoadPrefabs(MangerPrefabs);
 
         GameObject camGo = new GameObject("UICamera");
         Camera cam = camGo.AddComponent<Camera>();
+        camGo.tag = "MainCamera";
         camGo.AddComponent<UICamera>();
 
         GameObject groupGo = new GameObject("UIGroup");
@@ -107,11 +108,40 @@ public static class GameScenes
         BuildEventSystem();
     }
 
-    // Stage: the scene's event system. (The battle's own roots are not built yet.)
+    // Stage: the event system, the battle's helpers (the background parallax, the camera zoom on
+    // a falling base, the unit behaviours) and, last, MNBattle under the in-game root, since its
+    // Awake starts the battle at once. Its inspector values: one background per map, the spawn
+    // area, and the bases it instantiates, one per hero (Resources Stage/<hero>).
     static void BuildStage()
     {
         BuildEventSystem();
+
+        GameObject rootGo = new GameObject("IngameRoot");
+        GameObject bgGo = new GameObject("Bg0");
+        bgGo.transform.SetParent(rootGo.transform, false);
+
+        GameObject parallaxGo = new GameObject("OrthoParallax");
+        OrthoParallax parallax = parallaxGo.AddComponent<OrthoParallax>();
+        parallax._layers = new Transform[] { bgGo.transform };
+        parallax._parallaxRates = new float[] { 0.5f };
+
+        new GameObject("HeroCameraZoom").AddComponent<HeroCameraZoom>();
+        new GameObject("MNUnitBehaviour").AddComponent<MNUnitBehaviour>();
+
+        GameObject areaGo = new GameObject("MyArea");
+        areaGo.transform.SetParent(rootGo.transform, false);
+        areaGo.SetActive(false);
+
+        GameObject battleGo = new GameObject("MNBattle");
+        battleGo.transform.SetParent(rootGo.transform, false);
+        MNBattle battle = battleGo.AddComponent<MNBattle>();
+        battle._bgList = new GameObject[] { bgGo };
+        battle._myArea = areaGo.transform;
+        battle._heroBasePrefabList = LoadPrefabs(StageBases, "Stage/");
     }
+
+    // MNBattle's bases: index 3 is the one a mode-3 (boss) stage takes.
+    static readonly string[] StageBases = { "Garon", "Randolf", "Vayne", "Deina" };
 
     static void BuildEventSystem()
     {
@@ -121,11 +151,11 @@ public static class GameScenes
         EngineLoop.FillBlankFields(drag);
     }
 
-    static GameObject[] LoadManagers(string[] names)
+    static GameObject[] LoadPrefabs(string[] names, string folder = "Managers/")
     {
         GameObject[] list = new GameObject[names.Length];
         for (int i = 0; i < names.Length; i++)
-            list[i] = Resources.Load<GameObject>("Managers/" + names[i]);
+            list[i] = Resources.Load<GameObject>(folder + names[i]);
         return list;
     }
 

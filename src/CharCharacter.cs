@@ -534,6 +534,56 @@ public class CharCharacter : CharEntity
         }
     }
 
+    /// <summary>
+    /// A hit from enemyEntity: its own damage (CalculateDamage), a fixed amount for an Attack CC
+    /// (CalculateFixDamage), or, with no attacker, the CC tick's value as it is. Returns true
+    /// when the unit died of it.
+    /// </summary>
+    public override bool BeHit(CharEntity enemyEntity, CCData ccData = null, int plusAttackDamage = 0, string hitEffectName = "")
+    {
+        if (_protected || _myStats.hp <= 0 || _myState == eState.Death || !gameObject.activeSelf)
+            return false;
+
+        if (enemyEntity != null && enemyEntity._teamType == _teamType)
+            return false;
+
+        if (_myStats.type == eUnitType.Projectile || _myStats.type == eUnitType.Magic)
+            return false;
+
+        bool critical = false;
+        int damage;
+        Color txtColor = default(Color);
+
+        if (enemyEntity == null)
+        {
+            damage = (int)ccData._value;
+
+            if (ccData._type == eCCType.Dot)
+                txtColor = new Color(255.0f / 255.0f, 117.0f / 255.0f, 245.0f / 255.0f, 1f);
+            else if (ccData._type == eCCType.Bleeding)
+                txtColor = new Color(180.0f / 255.0f, 0f, 0f, 1f);
+        }
+        else
+        {
+            critical = enemyEntity.CriticalTest();
+
+            if (ccData != null && ccData._type == eCCType.Attack)
+                damage = enemyEntity.CalculateFixDamage(critical, this, (int)ccData._value + plusAttackDamage);
+            else
+                damage = enemyEntity.CalculateDamage(critical, this, plusAttackDamage);
+
+            OnHitEffect(enemyEntity._eCard, enemyEntity.CriticalEffectName(), hitEffectName, critical);
+            CalculateReflectDamage(enemyEntity, damage);
+        }
+
+        bool result = HitDamage(damage, critical, txtColor);
+
+        if (_myStats.hp <= 0 && _teamType == eTeamType.Enemy)
+            GameUtils.IncreaseQuestProgress(eDQType.KillMonster);
+
+        return result;
+    }
+
     //데미지 처리
     public virtual bool HitDamage(int damage, bool critical = false, Color txtColor = default(Color), bool photonEvent = false)
     {

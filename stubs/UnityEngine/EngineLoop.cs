@@ -118,13 +118,17 @@ namespace UnityEngine
 
                 s_FixedAccumulator += Time.deltaTime;
                 int fixedSteps = 0;
+                // Inside FixedUpdate, Time.deltaTime is the fixed step, as in Unity.
+                float frameDelta = Time.deltaTime;
                 while (Time.fixedDeltaTime > 0f && s_FixedAccumulator >= Time.fixedDeltaTime && fixedSteps < 10)
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
                     fixedSteps++;
+                    Time.deltaTime = Time.fixedDeltaTime;
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                         if (mb.m_Started && mb.isActiveAndEnabled) Messages.Send(mb, "FixedUpdate");
                 }
+                Time.deltaTime = frameDelta;
                 if (fixedSteps == 10) s_FixedAccumulator = 0f;
 
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())

@@ -152,6 +152,17 @@ namespace UnityEngine
             return false;
         }
 
+        // An asset's serialized fields from its "<Name>.asset.json" (an object of field -> value).
+        internal static void SetAssetFields(Object asset, string file)
+        {
+            foreach (JProperty p in JObject.Parse(File.ReadAllText(file)).Properties())
+            {
+                FieldInfo f = SerializedFields.FindField(asset.GetType(), p.Name);
+                if (f == null) Debug.LogWarning("Asset " + file + ": no field '" + p.Name + "'");
+                else f.SetValue(asset, Convert(p.Value, f.FieldType, null));
+            }
+        }
+
         static void SetFields(Component comp, JObject fields, GameObject root)
         {
             foreach (JProperty p in fields.Properties())

@@ -3,7 +3,9 @@
 // .xml, .bytes, .csv, ...) loads as a TextAsset; a prefab is a "<Name>.prefab.json" file in the
 // stand-in's own form (see PrefabLoader) built into a template GameObject that Instantiate
 // clones; a sprite, audio clip, material, font or texture that has no file is a blank placeholder
-// named after its path, never null.
+// named after its path, never null. An asset of another kind (a ScriptableObject's in Unity, such
+// as Spine's SkeletonDataAsset) is "<Name>.asset.json": its serialized fields, as in a prefab's
+// "fields"; with no file it is a blank one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +46,7 @@ namespace UnityEngine
         static readonly string[] AudioExtensions = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
         static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".psd", ".tga", ".bmp", ".gif" };
         internal const string PrefabExtension = ".prefab.json";
+        const string AssetExtension = ".asset.json";
 
         internal static string RootPath
         {
@@ -146,6 +149,13 @@ namespace UnityEngine
                 if (type == typeof(TextAsset)) return null;
             }
             if (IsPlaceholderType(type)) return Placeholder(type, rel);
+            if (type != typeof(Object) && !type.IsAbstract)
+            {
+                Object asset = Placeholder(type, rel);
+                string file = FindFile(rel, new[] { AssetExtension });
+                if (file != null) PrefabLoader.SetAssetFields(asset, file);
+                return asset;
+            }
             if (type == typeof(Object))
             {
                 if (FindFile(rel, ImageExtensions) != null) return Placeholder(typeof(Sprite), rel);
