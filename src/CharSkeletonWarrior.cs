@@ -21,11 +21,11 @@ public class CharSkeletonWarrior : CharCharacter
         if (_myAnimation != null && _myAnimation.skeleton != null && _myAnimation.skeleton.Data != null && _syncopeAni == null && _resurrectionAni == null)
         {
             Spine.Animation DeathAni = _myAnimation.skeleton.Data.FindAnimation("Death");
-            _dethTime = DeathAni.Duration;
 
             //Syncope 만들기
             if (DeathAni != null)
             {
+                _dethTime = DeathAni.Duration;
                 ExposedList<Timeline> syncopeTimeline = new ExposedList<Timeline>();
                 ExposedList<Timeline> resurrectionTimeline = new ExposedList<Timeline>();
 

@@ -199,7 +199,7 @@ public class CharSuccubus : CharCharacter
 
     private bool IsAbleToSeduceTarget(CharCharacter target)
     {
-        if (target._ccSkill._seductionData != null || eUnitType.Unit != target._myStats.type || null != target._ccPig)
+        if (eUnitType.Unit != target._myStats.type || target._ccSkill._seductionData != null || null != target._ccPig)
         {
             return false;
         }
