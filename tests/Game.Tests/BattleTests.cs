@@ -1,0 +1,137 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The adventure battle, from the lobby to its end, through the game's own code on the host's
+/// Stage scene and the server stand-in: the player turns on auto play and the x2 speed, the
+/// battle plays on the frame loop, and a base falls (or the player gives up).
+/// </summary>
+public class BattleTests
+{
+    /// <summary>
+    /// The calls CvsStageInfo.OnClickBattle makes when the player presses Battle (the stage data,
+    /// game_stage_start with MoveToStageScene), then the player's auto and speed buttons.
+    /// </summary>
+    static void StartStage(GameBoot game, int stage)
+    {
+        MNSpecData.instance._stageData = MNSpecData.instance.GetStageReward(stage);
+        MNUserData.instance.InGameType = eInGameType.Adventure;
+        MNNetwork.instance.Protocol_game_stage_start_Req(stage, () => MNNetwork.instance.MoveToStageScene());
+        MNNetwork.instance.SendFirstPacketInProtocolQueue();
+        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
+        CvsBattle.instance.OnClickAuto();
+        CvsBattle.instance._btnGameSpeed.onClick.Invoke();
+    }
+
+    static JObject StageSpec(GameBoot game, int stage)
+    {
+        return game.Server.Game.Specs.Stage(stage);
+    }
+
+    // Plays until the result screen (after the continue popup, when one opens) has shown.
+    static CvsResult PlayToResult(GameBoot game)
+    {
+        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null || GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) != null, 6000));
+        game.RunUntil(() => false, 150);
+        return (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
+    }
+
+    static void ContinueToLobby(GameBoot game, CvsResult result)
+    {
+        result.OnClickContinue();
+        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsLobby) != null, 600));
+        Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
+    }
+
+    [Fact]
+    public void Stage1IsWonAndItsRewardsShownAndAdded()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby();
+            JObject spec = StageSpec(game, 1);
+            int energy = account.Energy, exp = account.Exp;
+            long gold = account.Gold;
+
+            StartStage(game, 1);
+            Assert.Equal(energy - (int)spec["UseEnergy"], account.Energy);
+            CvsResult result = PlayToResult(game);
+
+            Assert.True(MNUserData.instance._recentBattleResult);
+            Assert.True(result._goPnClear.activeSelf);
+            Assert.Equal(3, result._goStarIcon.Count(star => star.activeSelf));
+            Assert.Equal(new[] { "+" + spec["RwdExp1"], "+" + spec["RwdGold1"], "+" + spec["RwdWs1"] }, result._txtRewardCntList.Select(t => t.text));
+            Assert.Equal(1, account.Stages[1].Clear);
+            Assert.Equal(gold + (int)spec["RwdGold1"], account.Gold);
+            Assert.Equal(exp + (int)spec["RwdExp1"], account.Exp);
+            Assert.Equal(account.Gold, MNUserData.instance.gold);
+
+            ContinueToLobby(game, result);
+        }
+    }
+
+    [Fact]
+    public void ALostStageOffersAContinueAndRefusingItShowsTheDefeat()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // A one-card deck against the strong waves of stage 16, and no jewels to pay a continue.
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.LastStage = 15;
+                a.Jewel = 0;
+                a.Decks[0].Slots = new[] { 27, 0, 0, 0, 0 };
+            });
+            JObject spec = StageSpec(game, 16);
+            int exp = account.Exp;
+
+            StartStage(game, 16);
+            Assert.Null(PlayToResult(game));
+            PopupBattleContinue popup = (PopupBattleContinue)GameBoot.OpenCanvas(eCanavs.PopupBattleContinue);
+            Assert.False(MNUserData.instance._recentBattleResult);
+
+            // Too few jewels: the game's own message, and no continue request.
+            int requests = game.Server.RequestCount;
+            popup._btnOk.onClick.Invoke();
+            game.RunUntil(() => false, 10);
+            Assert.Contains(Manger.instance.cvsGroupTs.GetComponentsInChildren<UISimpleAlert>(), a => a._txtDesc.text == MNSpecData.instance.GetText(112));
+            Assert.Equal(requests, game.Server.RequestCount);
+
+            popup._btnNo.onClick.Invoke();
+            CvsResult result = PlayToResult(game);
+            Assert.True(result._goPnFaill.activeSelf);
+            Assert.False(result._goPnClear.activeSelf);
+            Assert.Equal("+" + spec["RwdExp4"], result._txtFailExp.text);
+            Assert.False(account.Stages[16].Clear > 0);
+            Assert.Equal(exp + (int)spec["RwdExp4"], account.Exp);
+            Assert.Equal(0, account.PlayingStage);
+
+            ContinueToLobby(game, result);
+        }
+    }
+
+    [Fact]
+    public void GivingUpLeavesTheBattleForTheLobby()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby();
+
+            StartStage(game, 2);
+            game.RunUntil(() => false, 300);
+            CvsBattle.instance._btnClose.onClick.Invoke();
+            PopupGameExit popup = (PopupGameExit)GameBoot.OpenCanvas(eCanavs.PopupGameExit);
+            Assert.NotNull(popup);
+            Assert.Equal(0f, Time.timeScale);
+
+            popup._btnYes.onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsLobby) != null, 600));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupGameExit));
+            Assert.Equal(0, account.Stages[2].Clear);
+        }
+    }
+}
