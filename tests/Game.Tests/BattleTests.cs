@@ -14,14 +14,14 @@ public class BattleTests
     /// The calls CvsStageInfo.OnClickBattle makes when the player presses Battle (the stage data,
     /// game_stage_start with MoveToStageScene), then the player's auto and speed buttons.
     /// </summary>
-    static void StartStage(GameBoot game, int stage)
+    static void StartStage(GameBoot game, int stage, bool auto = true)
     {
         MNSpecData.instance._stageData = MNSpecData.instance.GetStageReward(stage);
         MNUserData.instance.InGameType = eInGameType.Adventure;
         MNNetwork.instance.Protocol_game_stage_start_Req(stage, () => MNNetwork.instance.MoveToStageScene());
         MNNetwork.instance.SendFirstPacketInProtocolQueue();
         Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
-        CvsBattle.instance.OnClickAuto();
+        if (auto) CvsBattle.instance.OnClickAuto();
         CvsBattle.instance._btnGameSpeed.onClick.Invoke();
     }
 
@@ -55,8 +55,18 @@ public class BattleTests
             int energy = account.Energy, exp = account.Exp;
             long gold = account.Gold;
 
-            StartStage(game, 1);
+            StartStage(game, 1, false);
             Assert.Equal(energy - (int)spec["UseEnergy"], account.Energy);
+
+            // The deck's five cards are drawn into the hand's slots; using one summons its unit.
+            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 5, 300));
+            UICard card = CvsBattle.instance._slotList[0]._uiCard;
+            eCard summoned = card._cardData._eCard;
+            CvsBattle.instance.OnUseCard(card);
+            Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
+            Assert.Equal(4, CvsBattle.instance._cardListRT.Count);
+
+            CvsBattle.instance.OnClickAuto();
             CvsResult result = PlayToResult(game);
 
             Assert.True(MNUserData.instance._recentBattleResult);
