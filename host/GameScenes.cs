@@ -140,7 +140,8 @@ public static class GameScenes
         battle._heroBasePrefabList = LoadPrefabs(StageBases, "Stage/");
     }
 
-    // MNBattle's bases: index 3 is the one a mode-3 (boss) stage takes.
+    // MNBattle's bases, by hero name (index 3 is also the special base a mode-3 stage would take;
+    // no stage of the spec data is mode 3).
     static readonly string[] StageBases = { "Garon", "Randolf", "Vayne", "Deina" };
 
     static void BuildEventSystem()
