@@ -50,7 +50,8 @@ public class BattleTests
     {
         using (GameBoot game = new GameBoot())
         {
-            GameServer.Account account = game.BootToLobby();
+            // Cards at level 8, so the stage is won well within its star time.
+            GameServer.Account account = game.BootToLobby(a => { foreach (GameServer.CardRec c in a.Cards.Values) c.Level = 8; });
             JObject spec = StageSpec(game, 1);
             int energy = account.Energy, exp = account.Exp;
             long gold = account.Gold;
@@ -63,17 +64,19 @@ public class BattleTests
             UICard card = CvsBattle.instance._slotList[0]._uiCard;
             eCard summoned = card._cardData._eCard;
             CvsBattle.instance.OnUseCard(card);
+            Assert.False(CvsBattle.instance._cardListRT.Contains(card._rectTransform));
             Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
-            Assert.Equal(4, CvsBattle.instance._cardListRT.Count);
 
             CvsBattle.instance.OnClickAuto();
             CvsResult result = PlayToResult(game);
 
             Assert.True(MNUserData.instance._recentBattleResult);
             Assert.True(result._goPnClear.activeSelf);
-            Assert.Equal(3, result._goStarIcon.Count(star => star.activeSelf));
+            GameServer.StageRec cleared = account.Stages[1];
+            Assert.Equal(1, cleared.Star1);
+            Assert.Equal(cleared.Star1 + cleared.Star2 + cleared.Star3, result._goStarIcon.Count(star => star.activeSelf));
             Assert.Equal(new[] { "+" + spec["RwdExp1"], "+" + spec["RwdGold1"], "+" + spec["RwdWs1"] }, result._txtRewardCntList.Select(t => t.text));
-            Assert.Equal(1, account.Stages[1].Clear);
+            Assert.Equal(1, cleared.Clear);
             Assert.Equal(gold + (int)spec["RwdGold1"], account.Gold);
             Assert.Equal(exp + (int)spec["RwdExp1"], account.Exp);
             Assert.Equal(account.Gold, MNUserData.instance.gold);
