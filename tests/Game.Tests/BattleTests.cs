@@ -53,7 +53,7 @@ public class BattleTests
             // Cards at level 8, so the stage is won well within its star time.
             GameServer.Account account = game.BootToLobby(a => { foreach (GameServer.CardRec c in a.Cards.Values) c.Level = 8; });
             JObject spec = StageSpec(game, 1);
-            int energy = account.Energy, exp = account.Exp;
+            int energy = account.Energy, exp = account.Exp, stones = account.WStone;
             long gold = account.Gold;
 
             StartStage(game, 1, false);
@@ -79,6 +79,7 @@ public class BattleTests
             Assert.Equal(1, cleared.Clear);
             Assert.Equal(gold + (int)spec["RwdGold1"], account.Gold);
             Assert.Equal(exp + (int)spec["RwdExp1"], account.Exp);
+            Assert.Equal(stones + (int)spec["RwdWs1"], account.WStone);
             Assert.Equal(account.Gold, MNUserData.instance.gold);
 
             ContinueToLobby(game, result);
