@@ -10,17 +10,10 @@ using Xunit;
 /// </summary>
 public class BattleTests
 {
-    /// <summary>
-    /// The calls CvsStageInfo.OnClickBattle makes when the player presses Battle (the stage data,
-    /// game_stage_start with MoveToStageScene), then the player's auto and speed buttons.
-    /// </summary>
+    /// <summary>The stage started from the lobby as the player starts it, then the player's auto and speed buttons.</summary>
     static void StartStage(GameBoot game, int stage, bool auto = true)
     {
-        MNSpecData.instance._stageData = MNSpecData.instance.GetStageReward(stage);
-        MNUserData.instance.InGameType = eInGameType.Adventure;
-        MNNetwork.instance.Protocol_game_stage_start_Req(stage, () => MNNetwork.instance.MoveToStageScene());
-        MNNetwork.instance.SendFirstPacketInProtocolQueue();
-        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
+        game.StartStage(stage);
         if (auto) CvsBattle.instance.OnClickAuto();
         CvsBattle.instance._btnGameSpeed.onClick.Invoke();
     }
@@ -41,7 +34,7 @@ public class BattleTests
     static void ContinueToLobby(GameBoot game, CvsResult result)
     {
         result.OnClickContinue();
-        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsLobby) != null, 600));
+        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
         Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
     }
 
@@ -141,7 +134,7 @@ public class BattleTests
             Assert.Equal(0f, Time.timeScale);
 
             popup._btnYes.onClick.Invoke();
-            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsLobby) != null, 600));
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupGameExit));

@@ -16,15 +16,6 @@ public class WorldMapTests
         a.Energy = energy;
     }
 
-    static CvsStageInfo OpenEpisode(GameBoot game, int episode)
-    {
-        ((CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby)).OnClickBattle();
-        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsWorldMap) != null, 60));
-        CvsWorldMap.instance._cellEpiList[episode - 1].OnClickButton();
-        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 60));
-        return CvsStageInfo.instance;
-    }
-
     // The text of the newest simple alert on screen.
     static string LastAlert()
     {
@@ -43,7 +34,7 @@ public class WorldMapTests
         using (GameBoot game = new GameBoot())
         {
             GameServer.Account account = game.BootToLobby(a => { Cleared(a, 8, 30); a.DeckIdx = 1; });
-            CvsStageInfo info = OpenEpisode(game, 2);
+            CvsStageInfo info = game.OpenEpisode(2);
             Assert.Equal("The Orc Plains", info._txtEpisodeName.text);
 
             // The selected deck (the second: the general and two cards) is the deck list.
@@ -76,7 +67,7 @@ public class WorldMapTests
         using (GameBoot game = new GameBoot())
         {
             GameServer.Account account = game.BootToLobby(a => Cleared(a, 5, 2));
-            CvsStageInfo info = OpenEpisode(game, 1);
+            CvsStageInfo info = game.OpenEpisode(1);
             // Five of episode 1's eight stages cleared: episode 2 is still locked.
             Assert.True(CvsWorldMap.instance._cellEpiList[1]._goLock.activeSelf);
             int sent = game.Server.RequestCount;
