@@ -12,6 +12,15 @@ using Xunit;
 /// </summary>
 public class DispatchTests
 {
+    // The player taps the card in the deck screen's list and presses Add in its info popup.
+    static void Use(GameBoot game, int cardIdx)
+    {
+        Deck._scrollView.FindItem(cardIdx)._btn.onClick.Invoke();
+        game.RunUntil(() => false, 2);
+        ((PopupCardInfo)GameBoot.OpenCanvas(eCanavs.PopupCardInfo))._btnAdd.onClick.Invoke();
+        game.RunUntil(() => false, 2);
+    }
+
     const long Noon = 1797163200;   // 2026-12-13 12:00 UTC
 
     static CvsDispatch Screen { get { return (CvsDispatch)GameBoot.OpenCanvas(eCanavs.CvsDispatch); } }
@@ -91,10 +100,10 @@ public class DispatchTests
             Cell("Escort the caravan").OnClickSelect();
             game.RunUntil(() => Deck != null, 30);
             Assert.False(Slots.GetComponentsInChildren<Button>().First(b => b.name == "Start").interactable);
-            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(12));
+            Use(game, 12);
             Assert.Equal("This card does not meet the mission's condition.", LastAlert());
             Assert.Empty(Slots.GetSlotCards());
-            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(24));
+            Use(game, 24);
             Assert.Equal(new[] { 24 }, Slots.GetSlotCards());
             Slots.OnClickStart();
             game.RunUntil(() => Screen != null, 100);
@@ -158,7 +167,7 @@ public class DispatchTests
             // Sent, then given up from the mission's remove button: the card is free again.
             Cell("Patrol the outskirts").OnClickSelect();
             game.RunUntil(() => Deck != null, 30);
-            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(12));
+            Use(game, 12);
             Slots.OnClickStart();
             game.RunUntil(() => Screen != null, 100);
             Assert.Equal(1, account.Missions.First(m => m.Idx == 1).State);
@@ -175,11 +184,11 @@ public class DispatchTests
             // Two cards it takes: with one, the start button stays off and nothing is sent.
             Cell("Clear the forest road").OnClickSelect();
             game.RunUntil(() => Deck != null, 30);
-            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(12));
+            Use(game, 12);
             Slots.OnClickStart();
             game.RunUntil(() => false, 5);
             Assert.Equal(0, account.Missions.First(m => m.Idx == 5).State);
-            Deck.OnClickDeckUse(MNUserData.instance.GetUserCardData(24));
+            Use(game, 24);
             Slots.OnClickStart();
             game.RunUntil(() => Screen != null, 100);
             game.RunUntil(() => false, 2);
