@@ -9,10 +9,10 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         [SerializeField] private RectTransform m_Content;
-        // Serialized in Unity; left unmarked here so that the engine stand-in, which gives unset
+        // Serialized in Unity; hidden here so that the engine stand-in, which gives unset
         // serialized component fields blank children, leaves it null: null means this object's
         // own rect is the view. Prefab files and Instantiate still set and copy it.
-        private RectTransform m_Viewport;
+        [SerializeField, HideInInspector] private RectTransform m_Viewport;
 
         public RectTransform content
         {
