@@ -189,12 +189,13 @@ namespace GameServer
             c.Result = r;
         }
 
+        /// <summary>Takes the ended season's reward: it goes to the mailbox as an arena reward (MSG_TYPE_TRWD), which PopupArenaReward opens.</summary>
         private void PveSeasonReward(Ctx c)
         {
             Account a = c.Acc;
             ArenaTick(c);
             if (a.SeasonRwdState != 1) throw new GameError(10001, "no season reward");
-            Grant(c, a.SeasonRwdType, 0, a.SeasonRwdCount, NewAddCard());
+            SendMail(a, c.Now, a.SeasonRwdType, 0, a.SeasonRwdCount, "MSG_TYPE_TRWD", 30);
             a.SeasonRwdState = 2;
             c.Result = new JObject
             {
