@@ -6,8 +6,10 @@ using UnityEngine.UI;
 /// The arena lobby (opened as eCanavs.CvsMainArena from the lobby; eCanavs.CvsArena is the same
 /// screen). It shows the player's tier and score, the win gauge toward the star-stone reward, and
 /// the ranking in three tabs (_toggleArena): 0 the player's tier (made-up ranks from
-/// SpecArenaDommyData below the master tier), 1 the master ranking, 2 the hall of fame. The
-/// battle button is ArenaStart's.
+/// SpecArenaDommyData below the master tier), 1 the master ranking, 2 the hall of fame, and the
+/// tier list (score and season reward of each tier). The battle button is ArenaStart's. A season
+/// that ended with a reward (pve_info.season_rwd_state 1) is taken with pve_season_reward on
+/// entering: the server sends the reward to the mailbox, and PopupArenaReward shows it.
 /// </summary>
 public class CvsArena : FullScreen
 {
@@ -23,6 +25,7 @@ public class CvsArena : FullScreen
     public Slider _sldStarStoneGauge;
     public Text _txtStarStoneGauge;
     public Button _btnBattle;
+    public CvsTierDescriptionScroll _scTierDescription;
 
     // Set after a won arena battle: the gauge then fills from the wins before to the wins after.
     [HideInInspector]
@@ -66,6 +69,29 @@ public class CvsArena : FullScreen
                 tab = i;
         }
         RefreshRanking(tab);
+        _scTierDescription.SetTierData();
+        TakeSeasonReward();
+    }
+
+    public void OnClickRuleInfo()
+    {
+        MNUI.instance.OnActiveCanvas(eCanavs.PopupArenaRuleInfo);
+    }
+
+    private void TakeSeasonReward()
+    {
+        ArenaUserInfoData pveInfo = MNUserData.instance._arenaMyInfo.result.pve_info;
+        if (pveInfo.season_rwd_state != 1)
+            return;
+
+        MNNetwork.instance.Protocol_pve_season_reward_Req(() =>
+        {
+            RewardCommonData reward = new RewardCommonData();
+            reward.ItemTypeIdx = (eGoodsType)pveInfo.season_rwd_type;
+            reward.Count = pveInfo.season_rwd_count;
+            ((PopupArenaReward)MNUI.instance.OnActiveCanvas(eCanavs.PopupArenaReward)).SetData(pveInfo.season_rwd_tier, pveInfo.season_rwd_rank, reward);
+        });
+        MNNetwork.instance.SendFirstPacketInProtocolQueue();
     }
 
     /// <summary>
