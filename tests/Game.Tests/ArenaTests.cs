@@ -1,0 +1,144 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The arena from the lobby: the arena screen with its rankings, tier list, rules and the season
+/// reward, and the refusals on the way in (the lock below the arena's level, no ticket).
+/// </summary>
+public class ArenaTests
+{
+    static string Text(Component root, string path) { return root.transform.Find(path).GetComponent<Text>().text; }
+
+    // Other players on the server: masters (tier 13) who played this season.
+    static GameServer.Account Rival(GameBoot game, string name, int score)
+    {
+        JObject auth = game.Server.Game.Handle("check_auth", new JObject { ["device_id"] = name });
+        GameServer.Account rival = game.Server.Game.GetAccount((int)auth["result"]["ca_uid"]);
+        rival.Nickname = name;
+        rival.ArenaTier = 13;
+        rival.SeasonScore = score;
+        rival.SeasonWin = 3;
+        return rival;
+    }
+
+    static CvsArena OpenArena(GameBoot game)
+    {
+        ((CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby)).OnClickArena();
+        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsMainArena) != null, 60));
+        return CvsArena.instance;
+    }
+
+    [Fact]
+    public void ArenaTakesTheSeasonRewardAndShowsRankingsTierListAndRules()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                for (int i = 0; i < 6; i++) Rival(game, "Master" + i, 1300 + 10 * i);
+                // Last season (week 1) ended in tier 3 with games played: six masters above, rank 7.
+                a.Level = 5;
+                a.ArenaSeason = 1;
+                a.ArenaTier = 3;
+                a.SeasonScore = 250;
+                a.SeasonWin = 4;
+            });
+            CvsArena arena = OpenArena(game);
+
+            PopupArenaReward reward = null;
+            Assert.True(game.RunUntil(() => (reward = (PopupArenaReward)GameBoot.OpenCanvas(eCanavs.PopupArenaReward)) != null, 60));
+            Assert.Equal("Bronze I", Text(reward, "_txtLastTier"));
+            Assert.Equal("X160", Text(reward, "RewardItem/_count"));
+            GameServer.MailRec mail = account.Mails.Single(m => m.Form == "MSG_TYPE_TRWD");
+            Assert.Equal(new[] { 8, 160 }, new[] { mail.Type, mail.Cnt });
+            Assert.Equal(2, account.SeasonRwdState);
+
+            reward.OnClickOpenMainBox();
+            PopupMailbox mailbox = null;
+            Assert.True(game.RunUntil(() => (mailbox = (PopupMailbox)GameBoot.OpenCanvas(eCanavs.PopupMailbox)) != null
+                && mailbox.GetComponentsInChildren<UIMessageCell>().Any(c => c._txtTitle.text == "Arena reward"), 60));
+            Assert.Equal("160", mailbox.GetComponentsInChildren<UIMessageCell>().First(c => c._txtTitle.text == "Arena reward")._txtCnt.text);
+            mailbox.OnClose();
+
+            // The player's tier: score 250 of Bronze I (200-299) is rank 7 of 15 made-up players.
+            Assert.Equal("250", arena._txtScore.text);
+            Assert.Equal("icon_tier_3", arena._imgTier.sprite.name);
+            CvsArenaScroll scroll = arena._scArenaScroll;
+            Assert.Equal(15, scroll.dataList.Count);
+            Assert.Equal(MNUserData.instance.nickname, scroll.dataList[6].nickname);
+            string[] tierNames = JObject.Parse(Resources.Load<TextAsset>("Tier/Tier_3").text)["TierData"].Select(t => (string)t["NickName"]).ToArray();
+            Assert.All(scroll.dataList.Where(r => r.rank != 7), r => Assert.Contains(r.nickname, tierNames));
+            game.RunUntil(() => false, 5);
+            Transform content = scroll.transform.Find("Viewport/Content");
+            Assert.Equal(MNUserData.instance.nickname, Text(content, "6/_txtUserName"));
+            Assert.Equal("7", Text(content, "6/_txtRank"));
+
+            // The master and hall-of-fame tabs list the server's rankings.
+            arena._toggleArena[1].OnPointerClick(new PointerEventData(EventSystem.current));
+            game.RunUntil(() => false, 5);
+            Assert.Equal(new[] { "Master5", "Master4", "Master3", "Master2", "Master1", "Master0" }, scroll.dataList.Select(r => r.nickname).ToArray());
+            Assert.Equal("Master5", Text(content, "0/_txtUserName"));
+            Assert.Equal("1350", Text(content, "0/_txtScore"));
+            arena._toggleArena[2].OnPointerClick(new PointerEventData(EventSystem.current));
+            game.RunUntil(() => false, 5);
+            Assert.Equal(6, scroll.dataList.Count);
+            Assert.Equal("Master5", Text(content, "0/_txtUserName"));
+
+            // The tier list: each tier's name, lowest score and season rewards.
+            Assert.Equal("Bronze III", Text(arena, "TierDescription/Name/0"));
+            Assert.Equal("Dragon", Text(arena, "TierDescription/Name/12"));
+            Assert.Equal("100", Text(arena, "TierDescription/Score/1"));
+            Assert.Equal("160", Text(arena, "TierDescription/Reward/7"));
+
+            // The rules popup opens on its season tab; the hall-of-fame tab shows its own page.
+            arena.OnClickRuleInfo();
+            PopupArenaRuleInfo rules = (PopupArenaRuleInfo)GameBoot.OpenCanvas(eCanavs.PopupArenaRuleInfo);
+            Assert.NotNull(rules);
+            Assert.True(rules.transform.Find("Contents/Season").gameObject.activeSelf);
+            Assert.False(rules.transform.Find("Contents/HOF").gameObject.activeSelf);
+            rules.OnValueChangeHOF(true);
+            Assert.False(rules.transform.Find("Contents/Season").gameObject.activeSelf);
+            Assert.True(rules.transform.Find("Contents/HOF").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ArenaIsLockedBelowItsLevelAndABattleWithoutATicketIsRefused()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a => a.Level = 3);
+            CvsLobby lobby = (CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby);
+            SpeechBubbleController bubble = lobby.transform.Find("ArenaUnlockDes").GetComponent<SpeechBubbleController>();
+            bubble.OnPointerDown(new PointerEventData(EventSystem.current));
+            Assert.True(game.RunUntil(() => bubble.IsShowing, 30));
+            Assert.Equal("Opens at level 4.", bubble.GetComponentInChildren<SpeechBubble>().TxtContent.text);
+            lobby.OnClickArena();
+            game.RunUntil(() => false, 10);
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsMainArena));
+
+            // At the arena's level, with no ticket left (none due back yet).
+            account.Level = 4;
+            account.ArenaTicket = 0;
+            account.ArenaTicketTick = game.Server.Game.Clock();
+            game.Boot();
+            Assert.True(game.BootPastPackageCheck());
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsLobby) != null));
+            CvsArena arena = OpenArena(game);
+            int sent = game.Server.RequestCount;
+            arena.GetComponentInChildren<ArenaStart>().OnClickBattle();
+            game.RunUntil(() => false, 30);
+            PopupGoldJewelCharge popup = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
+            Assert.NotNull(popup);
+            Assert.Equal("Not enough tickets", Text(popup, "_txtTitle"));
+            Assert.Equal("You do not have enough arena tickets.", Text(popup, "_txtContent"));
+            Assert.Equal(sent, game.Server.RequestCount);
+            Assert.Equal(0, account.ArenaTicket);
+            Assert.Equal(GameScenes.NewLobby, GameBoot.ActiveScene);
+        }
+    }
+}
