@@ -141,4 +141,51 @@ public class ArenaTests
             Assert.Equal(GameScenes.NewLobby, GameBoot.ActiveScene);
         }
     }
+
+    [Fact]
+    public void ArenaBattleAgainstTheAISpendsATicketAndShowsTheScoreTheServerCounted()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // Cards at level 8, so the battle is won; 90 points of Bronze III, so a win moves up a tier.
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                foreach (GameServer.CardRec c in a.Cards.Values) c.Level = 8;
+                a.Level = 5;
+                a.SeasonScore = 90;
+            });
+            CvsArena arena = OpenArena(game);
+            arena.GetComponentInChildren<ArenaStart>().OnClickBattle();
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
+            Assert.Equal(eInGameType.PvP, MNUserData.instance.InGameType);
+            Assert.Equal(4, account.ArenaTicket);
+            // The opponent is a made-up Bronze III player with an AI deck; the battle's arena panel shows both sides.
+            ArenaUserData opponent = MNUserData.instance._arenaUserData;
+            Assert.Equal(0, account.ArenaTargetCaUid);
+            Assert.Equal(opponent.score, account.ArenaTargetScore);
+            Assert.Contains(opponent.nickName, JObject.Parse(Resources.Load<TextAsset>("Tier/Tier_1").text)["TierData"].Select(t => (string)t["NickName"]));
+            Assert.Equal(opponent.nickName, Text(CvsBattle.instance, "ArenaUI/ArenaEnter/_txtUserName"));
+            Assert.Equal(MNUserData.instance.nickname, Text(CvsBattle.instance, "ArenaUI/ArenaEnter/_txtMyName"));
+            Assert.Equal(opponent.generalIdx, CvsBattle.instance.transform.Find("ArenaUI/ArenaEnter/EnemyDeck/0").GetComponent<CellStageDeck>()._cardBasic.index);
+            CvsBattle.instance._btnGameSpeed.onClick.Invoke();
+
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 6000));
+            game.RunUntil(() => false, 150);
+            CvsResult result = (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
+            Assert.Equal(1, account.SeasonWin);
+            Assert.Equal(2, account.ArenaTier);
+            Assert.True(result._goArena.activeSelf);
+            Assert.Equal(account.SeasonScore.ToString(), result._txtMyScore.text);
+            Assert.Equal(account.LastScore.ToString(), result._txtGetScore.text);
+            Assert.Equal("icon_tier_2", result._imgTier.sprite.name);
+            Assert.True(result._fxTierUpgrade.activeSelf);
+
+            // Back in the arena: the new score and one win toward the star stones.
+            result.OnClickContinue();
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsMainArena) != null, 600));
+            game.RunUntil(() => false, 60);
+            Assert.Equal(account.SeasonScore.ToString(), arena._txtScore.text);
+            Assert.Equal("1/5", arena._txtStarStoneGauge.text);
+        }
+    }
 }
