@@ -188,4 +188,35 @@ public class ArenaTests
             Assert.Equal("1/5", arena._txtStarStoneGauge.text);
         }
     }
+
+    [Fact]
+    public void ArenaBattleInTheMasterTierFacesAMastersRecordedDeck()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account[] masters = new GameServer.Account[6];
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                for (int i = 0; i < 6; i++)
+                {
+                    masters[i] = Rival(game, "Master" + i, 1300 + 10 * i);
+                    masters[i].Cards[masters[i].Decks[0].GeneralIdx].Level = 7;
+                }
+                a.Level = 5;
+                a.ArenaTier = 13;
+                a.SeasonScore = 1250;
+            });
+            CvsArena arena = OpenArena(game);
+            arena.GetComponentInChildren<ArenaStart>().OnClickBattle();
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
+
+            // The server hands over the deck the picked master plays with, at its levels.
+            GameServer.Account master = masters.Single(m => m.CaUid == account.ArenaTargetCaUid);
+            ArenaUserData opponent = MNUserData.instance._arenaUserData;
+            Assert.Equal(new[] { master.Decks[0].GeneralIdx, master.Cards[master.Decks[0].GeneralIdx].Level }, new[] { opponent.generalIdx, opponent.generalLv });
+            Assert.Equal(master.Decks[0].Slots, opponent._userDeckList.Select(c => c.cardIdx).ToArray());
+            Assert.Equal(master.Nickname, Text(CvsBattle.instance, "ArenaUI/ArenaEnter/_txtUserName"));
+            Assert.Equal(master.SeasonScore.ToString("#,##0", System.Globalization.CultureInfo.InvariantCulture), Text(CvsBattle.instance, "ArenaUI/ArenaEnter/_txtUserScore"));
+        }
+    }
 }
