@@ -82,7 +82,7 @@ public class ShopTests
         using (GameBoot game = new GameBoot())
         {
             GameServer.Account account = game.BootToLobby(a => { a.Gold = 5000; a.Jewel = 500; });
-            int cards = account.Cards.Count;
+            int cards = account.Cards.Values.Sum(c => c.Count);
             // The top bar's gold counter opens the shop too.
             Tap(CvsTopBar.instance._btnGold);
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsShop) != null, 300));
@@ -93,8 +93,9 @@ public class ShopTests
             game.RunUntil(() => false, 5);
             Assert.Equal(400, account.Jewel);
             Assert.True(account.Gold > 5000);
-            Assert.True(account.Cards.Count > cards);
-            Assert.All(account.Cards.Keys, idx => Assert.NotNull(MNUserData.instance.GetUserCardData(idx)));
+            // The box's cards (new ones, or pieces of owned ones) are added on both sides.
+            Assert.True(account.Cards.Values.Sum(c => c.Count) > cards);
+            Assert.All(account.Cards.Values, c => Assert.Equal(c.Piece, MNUserData.instance.GetUserCardData(c.Idx).piece));
             // Each tap shows the next thing out of the box; the last one closes the popup and the
             // box's gold reaches the top bar.
             for (int i = 0; i < 20 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null; i++)
