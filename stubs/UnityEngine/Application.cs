@@ -42,6 +42,7 @@ namespace UnityEngine
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
         static string s_PersistentDataPath;
+        internal static string s_DataPath;
 
         public static event LogCallback logMessageReceived;
 
@@ -83,11 +84,14 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        // The player's data folder: here the folder the Resources folder sits in.
+        // The player's data folder (the editor's Assets folder): env UNITY_DATA_PATH (or
+        // EngineLoop.DataPath), else the folder the Resources folder sits in.
         public static string dataPath
         {
             get
             {
+                if (s_DataPath == null) s_DataPath = Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? "";
+                if (s_DataPath.Length > 0) return s_DataPath;
                 string r = ResourcesStore.RootPath;
                 return r != null ? Path.GetDirectoryName(Path.GetFullPath(r).TrimEnd(Path.DirectorySeparatorChar)) : AppContext.BaseDirectory;
             }

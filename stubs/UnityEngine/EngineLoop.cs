@@ -1,9 +1,9 @@
 // Not Unity API: the stand-in's own driver. The host and the tests run the game with it:
 // EngineLoop.Step() plays one frame, Reset() empties the world for a fresh boot, RegisterScene()
-// fills the scene table SceneManager loads from, ResourcesPath / PersistentDataPath are the
-// settings (env UNITY_RESOURCES_PATH / UNITY_PERSISTENT_DATA_PATH), FillBlankFields() gives a
-// component blank children for its unset serialized GameObject/Component fields; IsIdle tells
-// when the game waits on nothing.
+// fills the scene table SceneManager loads from, ResourcesPath / PersistentDataPath / DataPath are
+// the settings (env UNITY_RESOURCES_PATH / UNITY_PERSISTENT_DATA_PATH / UNITY_DATA_PATH),
+// FillBlankFields() gives a component blank children for its unset serialized GameObject/Component
+// fields; IsIdle tells when the game waits on nothing.
 //
 // Also the engine's internals: the object registry, the lifecycle (Awake/OnEnable/Start/Update/
 // LateUpdate/OnDisable/OnDestroy called in Unity's order), coroutine and Invoke scheduling and
@@ -35,6 +35,14 @@ namespace UnityEngine
         {
             get { return Application.persistentDataPath; }
             set { Application.SetPersistentDataPath(value); }
+        }
+
+        // Application.dataPath. Default: env UNITY_DATA_PATH, else the folder the Resources
+        // folder sits in.
+        public static string DataPath
+        {
+            get { return Application.dataPath; }
+            set { Application.s_DataPath = value; }
         }
 
         // ---- hook for the other stand-ins ------------------------------------------------------
