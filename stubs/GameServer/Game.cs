@@ -114,7 +114,10 @@ namespace GameServer
                     Action<Ctx> h;
                     if (cmd == null || !_handlers.TryGetValue(cmd, out h))
                         throw new GameError(10001, "unknown cmd " + cmd);
-                    if (cmd != "check_version" && cmd != "check_auth" && cmd != "test_data_initialize")
+                    // The plain spec tables are the same for every player: asked without an
+                    // account (the map tool's TEST_MODE fetch), they are served without one.
+                    bool openTable = c.Int("ca_uid") == 0 && Array.IndexOf(PlainTables, cmd) >= 0;
+                    if (cmd != "check_version" && cmd != "check_auth" && cmd != "test_data_initialize" && !openTable)
                     {
                         c.Acc = Authenticate(c);
                         DailyReset(c.Acc, c.Now);
