@@ -5,6 +5,7 @@
 // manager prefab lists of ManagerLoad and Manger are the prefabs under src/Resources/Managers.
 // Used by the host's Main and by the tests.
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class GameScenes
@@ -13,6 +14,7 @@ public static class GameScenes
     public const string Intro = "Intro";
     public const string NewLobby = "NewLobby";
     public const string Stage = "Stage";
+    public const string MapTool = "MapTool";
 
     // ManagerLoad's list: the managers the others read from their own Awake (Manger applies the
     // saved sound options through MGSound), so ManagerLoad comes first in the scene.
@@ -20,13 +22,14 @@ public static class GameScenes
     // Manger's list: the scene and UI managers (MNUI parents its canvases to Manger.cvsGroupTs).
     static readonly string[] MangerPrefabs = { "MNScene", "MNUI", "MNTutorial", "TutorialManager", "ToolTipManager" };
 
-    /// <summary>Registers the four scenes in build order (CheckLogo is index 0).</summary>
+    /// <summary>Registers the scenes in build order (CheckLogo is index 0).</summary>
     public static void Register()
     {
         EngineLoop.RegisterScene(CheckLogo, BuildCheckLogo);
         EngineLoop.RegisterScene(Intro, BuildIntro);
         EngineLoop.RegisterScene(NewLobby, BuildNewLobby);
         EngineLoop.RegisterScene(Stage, BuildStage);
+        EngineLoop.RegisterScene(MapTool, BuildMapTool);
     }
 
     // CheckLogo: the persistent managers, the UI camera and canvas group, the logo, the consent
@@ -111,6 +114,104 @@ public static class GameScenes
     static void BuildStage()
     {
         BuildEventSystem();
+    }
+
+    // MapTool: the game's own stage editor, a scene the code does not name. The Stage scene's
+    // battle with MNBattle.TEST_MODE (the editor drives it), its own MNNetwork in TEST_MODE (it
+    // fetches only the specs the editor reads, and its spec_option answer builds the card lists),
+    // and the editor: MNMapTool, the player's and the enemy's deck tools (CvsBattleMapTool, six
+    // level cells each), the timeline (MapToolTimeLine), the wave panel (MapToolWaveInfo, which
+    // hides itself on Awake), the slot popup (MapToolEnemyInfo), the elite panel and the field
+    // objects panel. Cells are the prefabs under src/Resources/MapTool.
+    static void BuildMapTool()
+    {
+        BuildStage();
+        MNBattle battle = Object.FindObjectOfType<MNBattle>();
+        if (battle == null) battle = new GameObject("MNBattle").AddComponent<MNBattle>();
+        battle.TEST_MODE = true;
+
+        MNNetwork net = new GameObject("MNNetwork").AddComponent<MNNetwork>();
+        net.TEST_MODE = true;
+        net._goIntroCvs = new GameObject("CvsIntro");
+        net._goIntroCvs.transform.SetParent(net.transform, false);
+        net._goIntroCvs.SetActive(false);
+        net._goNetworkingCvs = new GameObject("CvsNetworking");
+        net._goNetworkingCvs.transform.SetParent(net.transform, false);
+        net._goNetworkingCvs.SetActive(false);
+        EngineLoop.FillBlankFields(net);
+
+        GameObject canvasGo = new GameObject("CvsMapTool");
+        canvasGo.AddComponent<RectTransform>();
+        canvasGo.AddComponent<Canvas>();
+        Transform root = canvasGo.transform;
+        MNMapTool tool = canvasGo.AddComponent<MNMapTool>();
+
+        CvsBattleMapTool my = BuildDeckTool(root, "CvsBattleMapTool", eTeamType.My);
+        CvsBattleMapTool enemy = BuildDeckTool(root, "CvsEnemyMapTool", eTeamType.Enemy);
+        my._cvsEnemyMapTool = enemy.gameObject;
+
+        MapToolTimeLine timeLine = NewPart<MapToolTimeLine>(root, "TimeLine");
+        timeLine.gameObject.AddComponent<CanvasGroup>();
+        timeLine._rtTimeLineMap = NewPart<RectTransform>(timeLine.transform, "TimeLineMap");
+        timeLine._rtTimeLineMap.sizeDelta = new Vector2(1800f, 200f);
+        MapToolTimeInterval interval = NewPart<MapToolTimeInterval>(timeLine._rtTimeLineMap, "TimeInterval", false);
+        interval.enemyCell = Resources.Load<GameObject>("MapTool/MapToolEnemyCell");
+        timeLine._goTimeInterval = interval.gameObject;
+
+        MapToolWaveInfo wave = NewPart<MapToolWaveInfo>(root, "WaveInfo");
+        wave._goCellClone = Resources.Load<GameObject>("MapTool/MapToolWaveCell");
+        wave.enemyInfoCellClone = Resources.Load<GameObject>("MapTool/MapToolEnemyInfoCell");
+        MapToolEnemyInfo enemyInfo = NewPart<MapToolEnemyInfo>(root, "EnemyInfo");
+        enemyInfo._goCellClone = wave.enemyInfoCellClone;
+        MapToolEliteMode elite = NewPart<MapToolEliteMode>(root, "EliteMode", false);
+        CvsMapToolObject objects = NewPart<CvsMapToolObject>(root, "CvsMapToolObject");
+
+        tool._timeLine = timeLine.gameObject;
+        tool._bottomBar = new GameObject[] { NewPart<RectTransform>(root, "BottomBar").gameObject };
+        tool._cvsWavaeUi = wave.gameObject;
+        tool._cvsElteUi = elite.gameObject;
+        foreach (Component c in new Component[] { tool, timeLine, interval, wave, enemyInfo, elite, objects })
+            EngineLoop.FillBlankFields(c);
+        wave._popupWaveInfo.SetActive(false);
+        enemyInfo._goPopup.SetActive(false);
+        objects._goFieldUI.SetActive(false);
+    }
+
+    // A deck tool of the map tool: the card list, the deck slots (at most six cards, the general
+    // first) and a level cell for each slot, with its level list of six empty slots at level 1.
+    static CvsBattleMapTool BuildDeckTool(Transform parent, string name, eTeamType team)
+    {
+        CvsBattleMapTool deckTool = NewPart<CvsBattleMapTool>(parent, name);
+        deckTool.teamType = team;
+        deckTool._cardCell = Resources.Load<GameObject>("MapTool/MapToolCardCell");
+        for (int i = 0; i < 6; i++)
+        {
+            MapToolCarLvCell cell = NewPart<MapToolCarLvCell>(deckTool.transform, "LvCell" + i);
+            EngineLoop.FillBlankFields(cell);
+            deckTool._lvCellList.Add(cell);
+            deckTool._lvCellDataList.Add(new MapToolCarLvCellData { lv = 1 });
+        }
+        EngineLoop.FillBlankFields(deckTool);
+        return deckTool;
+    }
+
+    /// <summary>
+    /// The map tool's start, behind the package check as every start is: the Intro scene's
+    /// MNNetwork, which signs in, makes way for the map tool scene's own one.
+    /// </summary>
+    public static void OpenMapTool()
+    {
+        if (MNNetwork.instance != null) MNNetwork.instance.DestroyMe();
+        SceneManager.LoadScene(MapTool);
+    }
+
+    static T NewPart<T>(Transform parent, string name, bool active = true) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
     static void BuildEventSystem()

@@ -2,9 +2,11 @@
 // by a setting, registers the scene table, loads the first scene and plays frames until the game
 // waits on nothing or a time limit in game seconds has passed; Debug.Log prints to stdout.
 //
-//   Host [server-url] [--seconds N]
+//   Host [server-url] [--seconds N] [--maptool]
 //   server-url: argument, else env GAME_SERVER_URL, else the server stand-in's default
 //   http://127.0.0.1:8085/api.php (written to NetworkEntityData.DevServerURL)
+//   --maptool: the map tool (the game's stage editor, GameScenes.MapTool), opened behind the
+//   package check as every start is
 using System;
 using System.Globalization;
 using System.Text;
@@ -22,10 +24,13 @@ public static class Program
     {
         string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
         float seconds = 60f;
+        bool mapTool = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--seconds" && i + 1 < args.Length)
                 seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+            else if (args[i] == "--maptool")
+                mapTool = true;
             else
                 url = args[i];
         }
@@ -39,6 +44,7 @@ public static class Program
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("host: scene " + scene.name + " loaded");
         SceneManager.LoadScene(GameScenes.CheckLogo);
         int frames = Run(seconds);
+        if (mapTool) frames += RunMapTool(seconds);
         Console.WriteLine("host: stopped after " + frames + " frames, " + Time.time.ToString("0.0", CultureInfo.InvariantCulture)
             + " s, scene " + SceneManager.GetActiveScene().name + (EngineLoop.IsIdle ? ", waiting on nothing" : ", time limit"));
         return 0;
@@ -66,6 +72,21 @@ public static class Program
             if (EngineLoop.IsIdle && s_ConsentOpenSince < 0f) break;
         }
         return frames;
+    }
+
+    /// <summary>
+    /// The map tool's start: behind the package check, the map tool scene in place of the
+    /// sign-in. Where the check refused (as on this machine), the map tool stays shut.
+    /// </summary>
+    static int RunMapTool(float seconds)
+    {
+        if (PopupServerAlert.eAlertType == eServerAlertType.INVALIDPACKAGE)
+        {
+            Console.WriteLine("host: the package check refused: the map tool opens only behind it");
+            return 0;
+        }
+        GameScenes.OpenMapTool();
+        return Run(seconds);
     }
 
     /// <summary>
