@@ -68,7 +68,12 @@ public class MapToolTests
             Type(my._lvCellList[0]._inputLv, "5");
             Assert.Equal(new[] { "Randolf", "Guard", "Spearman", "Archer" }, Cards(my._slotListRoot));
 
+            // Stage 0 is refused with the editor's message; then stage 1's map is loaded.
             MNMapTool tool = MNMapTool.instance;
+            tool.IputStageIdx("0");
+            Assert.Contains("인덱스는 1부터 입니다.", Alerts());
+            Assert.Equal(1, my._stageIdx);
+            Assert.Empty(MapToolTimeLine.instance._enemyDataList);
             tool.IputStageIdx("1");
             Assert.Contains("데이터를 불러왓습니다.", Alerts());
             Assert.Equal(new[] { "Garon", "OrcWarrior", "TrollArcher", "Guard" }, Cards(enemy._slotListRoot));
