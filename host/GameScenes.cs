@@ -157,9 +157,10 @@ public static class GameScenes
     static void BuildMapTool()
     {
         BuildStage();
-        MNBattle battle = Object.FindObjectOfType<MNBattle>();
-        if (battle == null) battle = new GameObject("MNBattle").AddComponent<MNBattle>();
-        battle.TEST_MODE = true;
+        Object.FindObjectOfType<MNBattle>().TEST_MODE = true;
+        // The battle screen is the scene's own (the editor shows it with the card lists).
+        GameObject cvsBattle = Object.Instantiate(Resources.Load<GameObject>("RenewalCanvasUI/CvsBattle"));
+        cvsBattle.SetActive(false);
 
         MNNetwork net = new GameObject("MNNetwork").AddComponent<MNNetwork>();
         net.TEST_MODE = true;
@@ -180,6 +181,7 @@ public static class GameScenes
         CvsBattleMapTool my = BuildDeckTool(root, "CvsBattleMapTool", eTeamType.My);
         CvsBattleMapTool enemy = BuildDeckTool(root, "CvsEnemyMapTool", eTeamType.Enemy);
         my._cvsEnemyMapTool = enemy.gameObject;
+        my._cvsBattle = enemy._cvsBattle = cvsBattle;
 
         MapToolTimeLine timeLine = NewPart<MapToolTimeLine>(root, "TimeLine");
         timeLine.gameObject.AddComponent<CanvasGroup>();
