@@ -51,15 +51,23 @@ public class MapToolTests
         return Object.FindObjectsOfType<UISimpleAlert>().Select(a => a._txtDesc.text).ToArray();
     }
 
+    // The map maker's file for stage 1: the stage's map as the game has it (the server's
+    // spec_stage_map row), in the editor's folder. Returns its path.
+    static string StageFile(GameBoot game)
+    {
+        string file = Path.Combine(game.DataPath, "StageData", "stageData_1.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, game.Server.Game.Specs.Rows("spec_stage_map")[0].ToString());
+        return file;
+    }
+
     [Fact]
     public void StageMapIsEditedSavedToItsFileAndLoadedBackTheSame()
     {
         using (GameBoot game = new GameBoot())
         {
             BootToMapTool(game);
-            string file = Path.Combine(game.DataPath, "StageData", "stageData_1.json");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, game.Server.Game.Specs.Rows("spec_stage_map")[0].ToString());
+            string file = StageFile(game);
 
             CvsBattleMapTool my = CvsBattleMapTool.instance;
             CvsBattleMapTool enemy = my._enemyTool;
@@ -114,7 +122,7 @@ public class MapToolTests
             Assert.Equal(1, saved.idx);
             Assert.Equal(new[] { "1:1:4", "3:1:10", "2:1:12", "1:1:14", "2:2:18", "3:2:25.5" },
                 saved.enemyList.OrderBy(e => e.time).Select(e => e.idx + ":" + e.star + ":" + e.time));
-            Assert.Equal(3, saved.waveDataList.Length);
+            Assert.Equal(new[] { 0, 1, 2 }, saved.waveDataList.Select(w => w.idx));
             Assert.Equal("2:1:1.5", string.Join(",", saved.waveDataList[2].enemyList.Select(e => e.idx + ":" + e.star + ":" + e.time)));
             Assert.Equal(30f, saved.waveTime);
             Assert.Equal(new[] { eCard.Garon, eCard.OrcWarrior, eCard.TrollArcher, eCard.Guard }, saved.enemyInfoList.Select(e => e.cardType));
@@ -129,6 +137,66 @@ public class MapToolTests
             Assert.Equal(new[] { 1, 4, 1 }, slots.Take(3).Select(s => s._enemyCellList.Count));
             tool.SaveData(false);
             Assert.Equal(File.ReadAllText(file), JsonUtility.ToJson(tool._stageData, true));
+        }
+    }
+
+    [Fact]
+    public void TestBattleStartsFromTheEditorAndTheBackKeyReturnsToIt()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            BootToMapTool(game);
+            StageFile(game);
+            CvsBattleMapTool my = CvsBattleMapTool.instance;
+            CvsBattleMapTool enemy = my._enemyTool;
+            MNMapTool tool = MNMapTool.instance;
+
+            // A deck of one card is no deck: Start does nothing.
+            PressCard(my, eCard.Randolf);
+            my.OnClickStart();
+            Assert.True(my.gameObject.activeSelf);
+            Assert.True(MNBattle.instance._myBaseChar == null);
+
+            foreach (eCard card in new[] { eCard.Guard, eCard.Spearman, eCard.Archer, eCard.Priest, eCard.Rogue })
+                PressCard(my, card);
+            Type(my._lvCellList[0]._inputLv, "5");
+            tool.IputStageIdx("1");
+            Type(enemy._lvCellList[1]._inputLv, "4");
+            my.OnClickStart();
+
+            // The editor's panels give way to the battle: the bases of both generals on the
+            // stage's map, the general at the level set; the battle waits on the timeline.
+            Assert.False(my.gameObject.activeSelf);
+            Assert.False(enemy.gameObject.activeSelf);
+            Assert.True(CvsBattle.instance.gameObject.activeSelf);
+            Assert.Equal("1 스테이지 공성전 일반", my._txtStageIdx.text);
+            Assert.StartsWith("Randolf", MNBattle.instance._myBaseChar.name);
+            Assert.Equal(5, MNBattle.instance._myBaseChar._myStats.lv);
+            Assert.StartsWith("Garon", MNBattle.instance._enemyBaseChar.name);
+
+            // Play: the cards are drawn, the stage's enemies come at their times, at their levels.
+            tool.OnClickEditMode();
+            Assert.Equal(eTestMode.PlayMode, tool._eTestMode);
+            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count > 0
+                && MNBattle.instance._enemyList.Any(u => u._eCard == eCard.OrcWarrior), 600));
+            Assert.Equal(4, MNBattle.instance._enemyList.First(u => u._eCard == eCard.OrcWarrior)._myStats.lv);
+
+            // The back key: the battle is cleared and the editor is back, editing.
+            CvsBattle.instance._btnClose.onClick.Invoke();
+            game.RunUntil(() => false, 2);
+            Assert.True(my.gameObject.activeSelf);
+            Assert.True(enemy.gameObject.activeSelf);
+            Assert.Equal(eTestMode.EditMode, tool._eTestMode);
+            Assert.Empty(MNBattle.instance._enemyList);
+            Assert.True(MNBattle.instance._myBaseChar == null);
+            Assert.True(MNBattle.instance._enemyBaseChar == null);
+
+            // The deck and its levels are kept (PlayerPrefs MAP_TOOL_LV_LIST_*): the map tool's
+            // next start has them.
+            game.Boot();
+            BootToMapTool(game);
+            Assert.Equal(new[] { "Randolf", "Guard", "Spearman", "Archer", "Priest", "Rogue" }, Cards(CvsBattleMapTool.instance._slotListRoot));
+            Assert.Equal("5", CvsBattleMapTool.instance._lvCellList[0]._inputLv.text);
         }
     }
 }
