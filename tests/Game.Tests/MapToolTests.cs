@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// The map tool, the game's own stage editor, from its start behind the package check: the deck
 /// and level setup, a stage's map loaded, waves and units edited on the timeline, saved to its
-/// file and loaded back.
+/// file and loaded back; the test battle (MNBattle.TEST_MODE) and the back key's return.
 /// </summary>
 public class MapToolTests
 {
