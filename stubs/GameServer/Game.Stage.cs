@@ -150,12 +150,21 @@ namespace GameServer
             c.Result = new JObject { ["price_type"] = priceType, ["use_jewel"] = price, ["jewel"] = a.Jewel };
         }
 
-        /// <summary>The goblin tapper: PushBonusGold a tap (up to PushBonusMaxClick), twice that for type 1 (after an ad).</summary>
+        /// <summary>
+        /// The goblin tapper after a won stage, as CvsTapper shows it: the won stage's gold (RwdGold of
+        /// the tier it was won at) times the taps out of StageResultBonusTime * 10 (a tap each 0.1 s),
+        /// twice that for type 1 (after an ad).
+        /// </summary>
         private void PushBonus(Ctx c)
         {
-            int clicks = Math.Max(0, Math.Min(c.Int("click"), Specs.OptionInt("PushBonusMaxClick")));
+            Account a = c.Acc;
+            StageRec s;
+            if (!a.Stages.TryGetValue(a.CurrentStage, out s) || s.Clear == 0) throw new GameError(10001, "no stage won");
+            int maxClick = Specs.OptionInt("StageResultBonusTime") * 10;
+            int clicks = Math.Max(0, Math.Min(c.Int("click"), maxClick));
+            int stageGold = (int)Specs.Stage(a.CurrentStage)["RwdGold" + Math.Min(s.Clear, 3)];
             int type = c.Int("type");
-            int gold = clicks * Specs.OptionInt("PushBonusGold") * (type == 1 ? 2 : 1);
+            int gold = (int)(stageGold * ((float)clicks / (float)maxClick)) * (type == 1 ? 2 : 1);
             Grant(c, 1, 0, gold, NewAddCard());
             c.Result = new JObject { ["type"] = type };
         }
