@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Around the adventure battle: the level-up after a won stage, and energy coming back on the
+/// game's timer and checked with the server.
+/// </summary>
+public class BattleAroundTests
+{
+    /// <summary>A stage as the player starts it from the lobby, with the game's auto play and x2 speed.</summary>
+    static void StartStage(GameBoot game, int stage)
+    {
+        game.StartStage(stage);
+        CvsBattle.instance.OnClickAuto();
+        CvsBattle.instance._btnGameSpeed.onClick.Invoke();
+    }
+
+    // Plays until the result screen (after the continue popup, when one opens) has shown.
+    static CvsResult PlayToResult(GameBoot game)
+    {
+        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 6000));
+        game.RunUntil(() => false, 150);
+        return (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
+    }
+
+    static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+    }
+
+    [Fact]
+    public void AWonStagePastTheLevelsExpShowsTheLevelUpWithTheCardsItUnlocks()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // Level 4 ends at 260 exp; stage 1's first clear gives 24.
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.Level = 4; a.Exp = 250;
+                foreach (GameServer.CardRec c in a.Cards.Values) c.Level = 8;
+            });
+            long jewel = account.Jewel;
+            StartStage(game, 1);
+            PlayToResult(game).OnClickContinue();
+
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) != null, 600));
+            Assert.Equal(5, account.Level);
+            Assert.Equal(jewel + 15, account.Jewel);
+            PopupLevelUp popup = (PopupLevelUp)GameBoot.OpenCanvas(eCanavs.PopupLevelUp);
+            game.RunUntil(() => false, 120);
+
+            // Level 5: the tower HP and max energy of spec_level, its talent points, jewels and
+            // energy, the talent menu and a second deck; the cards whose OpenLv is 5.
+            Assert.Equal("5", ((Text)Field(popup, "_level")).text);
+            Assert.Equal(new[] { "TowerHP", "MaxEnergy", "AddTalentPoint", "AddEnergy", "AddJewel", "UnlockTalent", "AddDeckSlot" },
+                ((GameObject[])Field(popup, "_infoCells")).Where(c => c.activeSelf).Select(c => c.name));
+            Assert.Equal("+20", ((Text)Field(popup, "_addTalentPoint")).text);
+            Assert.Equal("+15", ((Text)Field(popup, "_addJewel")).text);
+            int[] unlocked = game.Server.Game.Specs.Rows("spec_card").Where(r => (int)r["OpenLv"] == 5).Select(r => (int)r["Idx"]).ToArray();
+            Assert.Equal(unlocked, popup.GetComponentsInChildren<UIDeckCard>().Select(c => c._cardData.card_idx).OrderBy(i => i));
+
+            popup.OnClose();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) == null, 60));
+            Assert.NotNull(GameBoot.OpenCanvas(eCanavs.CvsStageInfo));
+        }
+    }
+
+    static long RealNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+
+    [Fact]
+    public void SpentEnergyComesBackOnTheTimerAndTheTopBarFollowsTheServersCheck()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // The server's clock stands still while the game starts: 3 seconds to the next energy.
+            long start = RealNow();
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                game.Server.Game.Clock = () => start;
+                a.Level = 5; a.Energy = 10; a.EnergyTick = start - 597;
+            });
+            EnergyBar bar = CvsTopBar.instance._btnEnergy.GetComponent<EnergyBar>();
+            Assert.Equal("10/30", bar._txtEnergyCount.text);
+            Assert.Equal(Util.GetReplaceTime3(3), bar._txtRemainTime.text);
+            game.Server.Game.Clock = RealNow;
+
+            // MNTimeControl's timer gives the energy back on the game's side.
+            Assert.True(game.RunUntil(() => bar._txtEnergyCount.text == "11/30", 100000));
+            Assert.Equal(10, account.Energy);
+
+            // A saved talent has the game check its energy with the server in the background.
+            CvsLobby.instance.OnClickTalent();
+            game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsCharacteristic) != null, 30);
+            CharacteristicManager talents = CharacteristicManager.instance;
+            talents.PageObj.GetComponent<CharateristicBg>().cell[0].GetComponent<CharacteristicCellData>().iconimg.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            talents._btnIconPlus.GetComponent<CharacteristicPlusButton>().btn.onClick.Invoke();
+            talents.OnSave();
+            Assert.True(game.RunUntil(() => !MNNetwork.instance._bNetworkIng && account.Energy == 11, 300));
+            game.RunUntil(() => false, 2);
+            Assert.Equal("11/30", bar._txtEnergyCount.text);
+            Assert.InRange(MNUserData.instance.energy_process_time, 598 - (int)(RealNow() - account.EnergyTick), 600 - (int)(RealNow() - account.EnergyTick));
+        }
+    }
+}
