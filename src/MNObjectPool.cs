@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -53,12 +54,14 @@ public class MNObjectPool : Singleton<MNObjectPool>
 
     /// <summary>
     /// Takes an object back: it is switched off and, with a parent, moved under it. An object the
-    /// pool did not make is kept under its key as well. Returns false (and keeps nothing) when the
-    /// object is gone or has no key, so the caller can destroy it instead.
+    /// pool made under another key is kept under this one as well. Returns false (and keeps
+    /// nothing) when the object is gone, has no key or is not one the pool made, so the caller can
+    /// destroy it instead; a battle's base (instantiated) stays as it is when it falls, for a
+    /// continue to revive it (PopupBattleContinue.OnContinue).
     /// </summary>
     public bool PushToPool(string key, GameObject go, Transform parent = null)
     {
-        if (go == null || string.IsNullOrEmpty(key))
+        if (go == null || string.IsNullOrEmpty(key) || !_createdDic.Values.Any(made => made.Contains(go)))
         {
             return false;
         }
@@ -108,7 +111,9 @@ public class MNObjectPool : Singleton<MNObjectPool>
     }
 
     /// <summary>
-    /// Takes back every object the pool made that is still out.
+    /// Takes back every object the pool made that is still out, but those a screen (a Canvas)
+    /// holds: the screen gives them back itself, and the battle's hand of cards stays through a
+    /// continue (MNBattle.End, then StarGame(true)).
     /// </summary>
     public void AllPushObject()
     {
@@ -119,7 +124,7 @@ public class MNObjectPool : Singleton<MNObjectPool>
 
             for (int i = 0; i < created.Count; i++)
             {
-                if (!_poolDic[pair.Key].Contains(created[i]))
+                if (!_poolDic[pair.Key].Contains(created[i]) && created[i].GetComponentsInParent<Canvas>(true).Length == 0)
                 {
                     PushToPool(pair.Key, created[i], transform);
                 }

@@ -68,6 +68,56 @@ public class BattleAroundTests
         }
     }
 
+    [Fact]
+    public void AFallenBaseIsRevivedForJewelsAndTheDearerSecondContinueIsRefused()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // Stage 16's strong waves against a player who summons nothing, with jewels for one
+            // continue (ContinueJewel 20, then 10 more a continue).
+            GameServer.Account account = game.BootToLobby(a => { a.LastStage = 15; a.Jewel = 20; });
+            int exp = account.Exp;
+            game.StartStage(16);
+            CvsBattle.instance._btnGameSpeed.onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) != null, 6000));
+            PopupBattleContinue popup = PopupBattleContinue.instance;
+            CharCharacter myBase = MNBattle.instance._myBaseChar;
+            Assert.Equal("20", popup._txtGemCnt.text);
+            Assert.Equal(0, myBase._myStats.hp);
+
+            // The continue is paid on the server, the base's HP comes back and the battle goes on
+            // with the hand of cards the player had.
+            UICard[] hand = CvsBattle.instance._cardListRT.Select(rt => rt.GetComponent<UICard>()).ToArray();
+            Assert.NotEmpty(hand);
+            popup._btnOk.onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) == null, 300));
+            Assert.Equal(0, account.Jewel);
+            Assert.Equal(1, account.ContinueCount);
+            Assert.Equal(0, MNUserData.instance.jewel);
+            Assert.Equal(myBase._beforeHp, myBase._myStats.hp);
+            Assert.False(MNUserData.instance._battleEnd);
+            Assert.True(myBase.gameObject.activeInHierarchy);
+            Assert.Equal(hand, CvsBattle.instance._cardListRT.Select(rt => rt.GetComponent<UICard>()));
+            Assert.All(hand, card => Assert.True(card.gameObject.activeInHierarchy && card._cardData != null));
+
+            // The base falls again: the second continue costs 30, and with no jewels left the
+            // game's own message shows and nothing is sent.
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) != null, 6000));
+            Assert.Equal("30", popup._txtGemCnt.text);
+            int requests = game.Server.RequestCount;
+            popup._btnOk.onClick.Invoke();
+            game.RunUntil(() => false, 10);
+            Assert.Contains(Manger.instance.cvsGroupTs.GetComponentsInChildren<UISimpleAlert>(), a => a._txtDesc.text == MNSpecData.instance.GetText(112));
+            Assert.Equal(requests, game.Server.RequestCount);
+            Assert.Equal(1, account.ContinueCount);
+
+            popup._btnNo.onClick.Invoke();
+            CvsResult result = PlayToResult(game);
+            Assert.True(result._goPnFaill.activeSelf);
+            Assert.Equal(exp + (int)game.Server.Game.Specs.Stage(16)["RwdExp4"], account.Exp);
+        }
+    }
+
     static long RealNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
     [Fact]
