@@ -5,8 +5,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Around the adventure battle: the level-up after a won stage, and energy coming back on the
-/// game's timer and checked with the server.
+/// Around the adventure battle, from the lobby through the game's own screens: the level-up after a
+/// won stage, the continue after a fallen base, the goblin tapper after a boss stage, and energy
+/// coming back on the game's timer and checked with the server.
 /// </summary>
 public class BattleAroundTests
 {
@@ -18,7 +19,7 @@ public class BattleAroundTests
         CvsBattle.instance._btnGameSpeed.onClick.Invoke();
     }
 
-    // Plays until the result screen (after the continue popup, when one opens) has shown.
+    // Plays until the result screen (after the continue popup, which a win passes by) has shown.
     static CvsResult PlayToResult(GameBoot game)
     {
         Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 6000));
@@ -44,7 +45,9 @@ public class BattleAroundTests
             });
             long jewel = account.Jewel;
             StartStage(game, 1);
-            PlayToResult(game).OnClickContinue();
+            CvsResult result = PlayToResult(game);
+            Assert.False(result._cvsTapper.gameObject.activeSelf);
+            result.OnClickContinue();
 
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) != null, 600));
             Assert.Equal(5, account.Level);
@@ -118,6 +121,42 @@ public class BattleAroundTests
         }
     }
 
+    [Fact]
+    public void TheGoblinAfterABossStageCountsTapsAndTheAdDoublesItsCoins()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // Stage 12 is a boss stage (mode 2) past index 8: its win brings out the goblin.
+            GameServer.Account account = game.BootToLobby(a => { foreach (GameServer.CardRec c in a.Cards.Values) c.Level = 8; });
+            StartStage(game, 12);
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 6000));
+            CvsResult result = CvsResult.instance;
+            CvsTapper tapper = result._cvsTapper;
+            Assert.True(tapper.gameObject.activeInHierarchy);
+
+            // Twenty taps in the goblin's time (StageResultBonusTime 10 s, a tap each 0.1 s at most):
+            // a fifth of the stage's gold.
+            for (int i = 0; i < 20; i++)
+            {
+                tapper.TappingBox.OnBtnClick();
+                game.RunUntil(() => false, 4);
+            }
+            Assert.Equal(20, tapper.TappingBox._coinCnt);
+            GameObject rewardPopup = (GameObject)Field(tapper, "_rewardPopup");
+            Assert.True(game.RunUntil(() => rewardPopup.activeSelf, 400));
+            int coins = (int)game.Server.Game.Specs.Stage(12)["RwdGold1"] / 5;
+            Assert.True(game.RunUntil(() => ((Text)Field(tapper, "_txtCoin")).text == coins.ToString(), 60));
+
+            // The ad button: no ad is shown on the host's dev server, the doubled claim (type 1)
+            // is sent and the game goes back to the lobby.
+            long gold = account.Gold;
+            tapper.OnClickAds();
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null && !MNNetwork.instance._bNetworkIng, 600));
+            Assert.Equal(gold + 2 * coins, account.Gold);
+            Assert.Equal(account.Gold, MNUserData.instance.gold);
+        }
+    }
+
     static long RealNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
     [Fact]
@@ -145,7 +184,7 @@ public class BattleAroundTests
             CvsLobby.instance.OnClickTalent();
             game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsCharacteristic) != null, 30);
             CharacteristicManager talents = CharacteristicManager.instance;
-            talents.PageObj.GetComponent<CharateristicBg>().cell[0].GetComponent<CharacteristicCellData>().iconimg.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            talents.PageObj.GetComponent<CharateristicBg>().cell[0].GetComponent<CharacteristicCellData>().iconimg.GetComponent<Button>().onClick.Invoke();
             talents._btnIconPlus.GetComponent<CharacteristicPlusButton>().btn.onClick.Invoke();
             talents.OnSave();
             Assert.True(game.RunUntil(() => !MNNetwork.instance._bNetworkIng && account.Energy == 11, 300));
