@@ -74,11 +74,13 @@ namespace GameServer
 
     public class ChallengeRec
     {
-        public int State;               // 0 none, 1 running, 2 finished
-        public int StateResult;         // 1 won all rounds, 2 failed
+        public int State;               // 0 none, 1 a run open, 2 ended (result and reward due)
+        public int StateResult;         // 1 won all rounds, 2 out of hearts, 3 given up or timed out
         public int Heart, HeartMax;
-        public int Mode;
-        public int Round;               // current round (1-based)
+        public int Mode = 1;            // the mode of the run, or of the last one (the client's default pick)
+        public int Round = 1;           // the round played last (1 before the first)
+        public int RoundNext = 1;       // the round to play next
+        public int Playing;             // the round started and not ended yet, 0 when none
         public int TotalClearTime;
         public int Score;
         public int RwdIdx;
@@ -188,7 +190,7 @@ namespace GameServer
         public HashSet<int> QuestDone = new HashSet<int>();
 
         public ChallengeRec Challenge = new ChallengeRec();
-        public Dictionary<int, int> ChallengeBest = new Dictionary<int, int>();   // mode -> best score
+        public Dictionary<int, ChallengeRec> ChallengeBest = new Dictionary<int, ChallengeRec>();   // mode -> the ended run with the best score
 
         public int UnreadMail
         {

@@ -1,7 +1,10 @@
-// Stand-in for the game's own server: the challenge mode. Rounds are the rows of
-// spec_stage_challenge.json in Idx order; prices are the rows of spec_challenge_price.json by
-// position, as MNUserData.GetChallengePriceData reads them (0-7 entry fee by mode and payment,
-// 8 bonus card, 9 card refresh, 10 goblin shop refresh, 11-14 goblin shop prices by rank).
+// Stand-in for the game's own server: the challenge mode. A run has one round a row of
+// spec_stage_challenge.json; a round is played on the stage the client picks for it
+// (ChallengeRoundSetting: mode×10000 + round×100 + 1..3). Prices are the rows of
+// spec_challenge_price.json by position, as MNUserData.GetChallengePriceData reads them (0-7 entry
+// fee by mode and payment, 8 bonus card, 9 card refresh, 10 goblin shop refresh, 11-14 goblin shop
+// prices by rank). The reward of an ended run is the box of its last cleared round, as
+// PopupChallengeReward shows them: 80-89 for normal, 90-99 for hard.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,13 +51,14 @@ namespace GameServer
         private JObject ChallengeStateJson(Account a)
         {
             ChallengeRec ch = a.Challenge;
+            EnsureRounds(ch);
             return new JObject
             {
                 ["state"] = ch.State, ["state_result"] = ch.StateResult, ["heart"] = ch.Heart, ["heart_max"] = ch.HeartMax,
-                ["mode"] = ch.Mode, ["round"] = ch.Round, ["round_next"] = Math.Min(ch.Round + 1, Math.Max(1, ch.Rounds.Count)),
+                ["mode"] = ch.Mode, ["round"] = ch.Round, ["round_next"] = ch.RoundNext,
                 ["round_last_idx"] = ch.Rounds.Count, ["total_clear_time"] = ch.TotalClearTime, ["score"] = ch.Score,
                 ["rwd_idx"] = ch.RwdIdx, ["card_refresh"] = ch.CardRefresh, ["shop_refresh"] = ch.ShopRefresh,
-                ["free_date_key"] = ch.FreeDateKey, ["start_time"] = (int)ch.StartTime, ["end_time"] = (int)ch.EndTime,
+                ["free_date_key"] = ch.FreeDateKey == DayKey(Clock()) ? ch.FreeDateKey : 0, ["start_time"] = (int)ch.StartTime, ["end_time"] = (int)ch.EndTime,
             };
         }
 
@@ -77,11 +81,13 @@ namespace GameServer
             return j;
         }
 
-        private JArray ShopJson(ChallengeRec ch)
+        /// <summary>The goblin shop's offers; Unlock and ExistCard: the player owns the card (UIGoblinShopCell shows it owned).</summary>
+        private JArray ShopJson(Account a)
         {
-            return new JArray(ch.Shop.Select(o => new JObject
+            return new JArray(a.Challenge.Shop.Select(o => new JObject
             {
-                ["Unlock"] = o.Unlock, ["NewCard"] = 0, ["ExistCard"] = 0, ["ItemIdx"] = o.ItemIdx, ["Rank"] = o.Rank,
+                ["Unlock"] = a.Cards.ContainsKey(o.ItemIdx) ? 1 : 0, ["NewCard"] = a.Cards.ContainsKey(o.ItemIdx) ? 0 : 1,
+                ["ExistCard"] = a.Cards.ContainsKey(o.ItemIdx) ? 1 : 0, ["ItemIdx"] = o.ItemIdx, ["Rank"] = o.Rank,
                 ["ItemCnt"] = o.Bought == 1 ? 0 : o.ItemCnt, ["PriceType"] = o.PriceType, ["Price"] = o.Price,
             }));
         }
@@ -102,16 +108,24 @@ namespace GameServer
             return r;
         }
 
+        /// <summary>The rounds of a run, one a spec_stage_challenge row, none played yet.</summary>
+        private void EnsureRounds(ChallengeRec ch)
+        {
+            for (int n = ch.Rounds.Count; n < Specs.Rows("spec_stage_challenge").Count; n++)
+                ch.Rounds.Add(new ChallengeRound { Round = n + 1 });
+        }
+
         /// <summary>
         /// PriceType 0: today's free entry; 1 gold / 2 jewel: the entry row of the mode
-        /// ((Mode-1)×2 + PriceType-1); 3: after an ad, free. Opens a run of every challenge round.
+        /// ((Mode-1)×2 + PriceType-1); 3: after an ad, free. Opens a run at round 1; its time starts
+        /// once its first deck is whole (challenge_set_deck).
         /// </summary>
         private void ChallengeEnter(Ctx c)
         {
             Account a = c.Acc;
             ChallengeRec ch = a.Challenge;
             int mode = c.Int("Mode"), pay = c.Int("PriceType");
-            if (ch.State == 1 || ch.State == 2) throw new GameError(10001, "a challenge run is open");
+            if (ch.State != 0) throw new GameError(10001, "a challenge run is open");
             if (mode < 1 || mode > 4) throw new GameError(10001, "mode " + mode);
             if (a.Level < Specs.OptionInt(mode == 1 ? "ChallengeOpenLv" : "ChallengeHardOpenLv")) throw new GameError(10001, "level too low");
             if (pay == 0)
@@ -129,13 +143,10 @@ namespace GameServer
             int free = ch.FreeDateKey;
             a.Challenge = ch = new ChallengeRec
             {
-                State = 2, Mode = mode, Round = 1, HeartMax = Specs.OptionInt("ChallengeHeartMax"), FreeDateKey = free,
-                StartTime = c.Now, EndTime = c.Now + ChallengeExpire(c.Now), PriceType = pay,
+                State = 1, Mode = mode, HeartMax = Specs.OptionInt("ChallengeHeartMax"), FreeDateKey = free, PriceType = pay,
             };
             ch.Heart = ch.HeartMax;
-            int n = 0;
-            foreach (JObject s in Specs.Rows("spec_stage_challenge").OfType<JObject>().OrderBy(s => (int)s["Idx"]))
-                ch.Rounds.Add(new ChallengeRound { Round = ++n, RoundIdx = (int)s["Idx"] });
+            EnsureRounds(ch);
             RollGoblinShop(ch);
             c.Result = ChallengeInfoJson(c);
         }
@@ -154,90 +165,108 @@ namespace GameServer
             }
         }
 
+        /// <summary>The round to play next, while a run is open.</summary>
         private ChallengeRound CurrentRound(ChallengeRec ch)
         {
-            if (ch.State != 1 && ch.State != 2) throw new GameError(10001, "no challenge run");
-            return ch.Rounds[ch.Round - 1];
+            if (ch.State != 1) throw new GameError(10001, "no challenge run");
+            return ch.Rounds[ch.RoundNext - 1];
         }
 
+        /// <summary>The next round, on a stage of its mode and round (mode×10000 + round×100 + 1..3), with a deck set for it.</summary>
         private void ChallengeRoundStart(Ctx c)
         {
             ChallengeRec ch = c.Acc.Challenge;
             ChallengeRound r = CurrentRound(ch);
-            if (c.Int("round") != ch.Round || c.Int("round_idx") != r.RoundIdx) throw new GameError(10001, "not the current round");
-            ch.State = 1;
-            r.ClearTime = 0;
+            int stage = c.Int("round_idx");
+            if (c.Int("round") != ch.RoundNext || stage / 100 != ch.Mode * 100 + ch.RoundNext || stage % 100 < 1 || stage % 100 > 3)
+                throw new GameError(10001, "not the next round's stage: " + c.Int("round") + "/" + stage);
+            if (r.GeneralIdx == 0) throw new GameError(10001, "no deck for round " + r.Round);
+            r.RoundIdx = stage;
+            ch.Playing = r.Round;
             c.Result = RoundJson(r);
         }
 
-        /// <summary>A won round (first result "1") moves to the next; a lost one costs a heart. The run ends after the last round or the last heart.</summary>
+        /// <summary>
+        /// Ends the round started (stage_result: won "1" or not, the base's half hp, the seconds it
+        /// took). A won round is cleared (clear 2) and the next comes, with new goblin shop offers;
+        /// a lost one (clear 1) costs a heart and is played again. The run ends after the last round
+        /// or the last heart.
+        /// </summary>
         private void ChallengeRoundEnd(Ctx c, List<int> res)
         {
-            ChallengeRec ch = c.Acc.Challenge;
-            ChallengeRound r = CurrentRound(ch);
+            Account a = c.Acc;
+            ChallengeRec ch = a.Challenge;
+            if (ch.State != 1 || ch.Playing == 0) throw new GameError(10001, "no challenge round started");
+            ChallengeRound r = ch.Rounds[ch.Playing - 1];
+            ch.Round = ch.Playing;
+            ch.Playing = 0;
             while (res.Count < 3) res.Add(0);
             if (res[0] == 1)
             {
-                r.Clear = 1;
+                r.Clear = 2;
                 r.ClearTime = Math.Max(0, res[2]);
                 ch.TotalClearTime += r.ClearTime;
                 ch.Score += 100 * ch.Mode + Math.Max(0, res[2]);
                 ch.Win++;
-                if (ch.Round >= ch.Rounds.Count) { ch.State = 3; ch.StateResult = 1; }
-                else { ch.Round++; ch.State = 2; }
+                if (r.Round >= ch.Rounds.Count) { ch.State = 2; ch.StateResult = 1; }
+                else { ch.RoundNext = r.Round + 1; RollGoblinShop(ch); }
             }
             else
             {
+                if (r.Clear == 0) r.Clear = 1;
                 ch.Lose++;
                 ch.Heart = Math.Max(0, ch.Heart - 1);
-                if (ch.Heart == 0) { ch.State = 3; ch.StateResult = 2; }
-                else ch.State = 2;
+                if (ch.Heart == 0) { ch.State = 2; ch.StateResult = 2; }
             }
             c.Result = new JObject
             {
                 ["stage_result"] = new JArray(res.Take(3).Select(x => x.ToString())),
-                ["challenge_info"] = ChallengeStateJson(c.Acc),
+                ["challenge_info"] = ChallengeStateJson(a),
                 ["cl_expire_time"] = ChallengeExpire(c.Now),
                 ["challenge_stage"] = RoundJson(r),
-                ["shop_info"] = ShopJson(ch),
+                ["shop_info"] = ShopJson(a),
             };
         }
 
         /// <summary>
-        /// Ends the run: the rank among runs of its mode and a reward box (option
-        /// ChallengeRewardBox + rounds cleared / 3) to take with challenge_result_reward.
+        /// Ends the run (an open run is given up: state_result 3) and answers its result: the rank
+        /// of its score among the best runs of its mode and the reward box of its last cleared
+        /// round, taken with challenge_result_reward.
         /// </summary>
         private void ChallengeResult(Ctx c)
         {
             Account a = c.Acc;
             ChallengeRec ch = a.Challenge;
             if (ch.State == 0) throw new GameError(10001, "no challenge run");
-            int cleared = ch.Rounds.Count(r => r.Clear == 1);
-            if (ch.Score > Best(a, ch.Mode)) a.ChallengeBest[ch.Mode] = ch.Score;
-            JObject rank = new JObject
+            int cleared = ch.Rounds.Count(r => r.Clear == 2);
+            if (ch.State == 1)
+            {
+                ch.State = 2;
+                ch.StateResult = 3;
+                ch.Playing = 0;
+            }
+            ch.RwdIdx = cleared > 0 ? (ch.Mode == 2 ? 90 : 80) + cleared - 1 : 0;
+            if (ch.Score > Best(a, ch.Mode)) a.ChallengeBest[ch.Mode] = ch;
+            JObject r = ChallengeInfoJson(c);
+            r["rwd_idx"] = ch.RwdIdx;
+            r["rank_info"] = new JObject
             {
                 ["mode"] = ch.Mode, ["round"] = cleared, ["score"] = ch.Score, ["win"] = ch.Win, ["lose"] = ch.Lose,
                 ["total_clear_time"] = ch.TotalClearTime,
-                ["rank"] = 1 + _accounts.Values.Count(x => x != a && Best(x, ch.Mode) > ch.Score),
+                ["rank"] = ch.Score > 0 ? 1 + _accounts.Values.Count(x => x != a && Best(x, ch.Mode) > ch.Score) : 0,
             };
-            int rwd = cleared > 0 ? Specs.OptionInt("ChallengeRewardBox") + Math.Min(2, cleared / 3) : 0;
-            int free = ch.FreeDateKey;
-            a.Challenge = ch = new ChallengeRec { FreeDateKey = free, HeartMax = Specs.OptionInt("ChallengeHeartMax"), RwdIdx = rwd };
-            JObject r = ChallengeInfoJson(c);
-            r["rwd_idx"] = rwd;
-            r["rank_info"] = rank;
             c.Result = r;
         }
 
+        /// <summary>Opens the ended run's reward box (none when no round was cleared) and closes the run.</summary>
         private void ChallengeResultReward(Ctx c)
         {
             ChallengeRec ch = c.Acc.Challenge;
-            if (ch.RwdIdx == 0) throw new GameError(10001, "no challenge reward");
+            if (ch.State != 2) throw new GameError(10001, "no ended challenge run");
             JObject addCard = NewAddCard();
-            OpenBox(c, ch.RwdIdx, addCard);
-            int rwd = ch.RwdIdx;
-            ch.RwdIdx = 0;
-            c.Result = new JObject { ["rwd_idx"] = rwd, ["add_card"] = addCard };
+            if (ch.RwdIdx > 0) OpenBox(c, ch.RwdIdx, addCard);
+            c.Acc.Challenge = new ChallengeRec { FreeDateKey = ch.FreeDateKey, HeartMax = ch.HeartMax, Mode = ch.Mode };
+            c.Result = new JObject { ["rwd_idx"] = ch.RwdIdx, ["add_card"] = addCard };
         }
 
         /// <summary>UType 5: bonus card (price row 8); 6: card refresh (row 9, ChallCardRefreshMaxCnt); 7: goblin shop refresh (row 10, ChallGShopRefreshMaxCnt).</summary>
@@ -253,7 +282,7 @@ namespace GameServer
             Pay(c, (int)row["PriceType"], (int)row["Price"]);
             if (type == 6) ch.CardRefresh++;
             if (type == 7) { ch.ShopRefresh++; RollGoblinShop(ch); }
-            c.Result = new JObject { ["challenge_info"] = ChallengeStateJson(c.Acc), ["shop_info"] = ShopJson(ch) };
+            c.Result = new JObject { ["challenge_info"] = ChallengeStateJson(c.Acc), ["shop_info"] = ShopJson(c.Acc) };
         }
 
         /// <summary>Buys a goblin shop offer: its price, then ItemCnt pieces of the card.</summary>
@@ -263,9 +292,7 @@ namespace GameServer
             CurrentRound(ch);
             ShopOffer o = ch.Shop.FirstOrDefault(x => x.ItemIdx == c.Int("ItemIdx") && x.Rank == c.Int("Rank"));
             if (o == null || o.Bought == 1) throw new GameError(10001, "no such offer");
-            if (o.Unlock == 0 && c.Int("Unlock") == 0) throw new GameError(10001, "offer locked");
             Pay(c, o.PriceType, o.Price);
-            o.Unlock = 1;
             o.Bought = 1;
             JObject addCard = NewAddCard();
             GiveCard(c, o.ItemIdx, o.ItemCnt, addCard);
@@ -286,19 +313,25 @@ namespace GameServer
         {
             ChallengeRec ch = c.Acc.Challenge;
             int round = c.Int("round");
-            if (round < 1 || round > ch.Rounds.Count || ch.State == 0 || ch.State == 3) throw new GameError(10001, "round " + round);
+            if (round < 1 || round > ch.Rounds.Count || ch.State != 1) throw new GameError(10001, "round " + round);
             ChallengeRound r = ch.Rounds[round - 1];
             for (int i = 0; i < 5; i++) { r.Slots[i] = c.Int("slot_" + (i + 1)); r.SlotLv[i] = c.Int("slot_" + (i + 1) + "_lv"); }
             r.SkillIdx = c.Int("skill_idx");
             r.GeneralIdx = c.Int("general_idx");
             r.GeneralLv = c.Int("general_lv");
+            // deco_num: the cards of the deck in round 1; the run's time starts with its sixth.
+            if (ch.StartTime == 0 && round == 1 && c.Int("deco_num") >= 6)
+            {
+                ch.StartTime = c.Now;
+                ch.EndTime = c.Now + ChallengeExpire(c.Now);
+            }
             c.Result = new JObject { ["start_time"] = (int)ch.StartTime, ["cl_expire_time"] = ChallengeExpire(c.Now) };
         }
 
         private static int Best(Account a, int mode)
         {
-            int best;
-            return a.ChallengeBest.TryGetValue(mode, out best) ? best : 0;
+            ChallengeRec best;
+            return a.ChallengeBest.TryGetValue(mode, out best) ? best.Score : 0;
         }
 
         /// <summary>Best run scores of the mode: the asker's place and the top 50.</summary>
@@ -306,10 +339,16 @@ namespace GameServer
         {
             int mode = c.Int("Mode");
             List<Account> list = _accounts.Values.Where(x => Best(x, mode) > 0).OrderByDescending(x => Best(x, mode)).ThenBy(x => x.CaUid).ToList();
-            Func<Account, int, JObject> row = (x, rank) => new JObject
+            Func<Account, int, JObject> row = (x, rank) =>
             {
-                ["ca_uid"] = x.CaUid, ["nickname"] = x.Nickname, ["profile_img"] = x.ProfileImg, ["rank"] = rank,
-                ["score"] = Best(x, mode).ToString(), ["round"] = 0, ["win"] = 0, ["lose"] = 0, ["total_clear_time"] = 0,
+                ChallengeRec b;
+                if (!x.ChallengeBest.TryGetValue(mode, out b)) b = new ChallengeRec { Round = 0 };
+                return new JObject
+                {
+                    ["ca_uid"] = x.CaUid, ["nickname"] = x.Nickname, ["profile_img"] = x.ProfileImg, ["rank"] = rank,
+                    ["score"] = b.Score.ToString(), ["round"] = b.Rounds.Count(r => r.Clear == 2), ["win"] = b.Win, ["lose"] = b.Lose,
+                    ["total_clear_time"] = b.TotalClearTime,
+                };
             };
             int mine = list.IndexOf(c.Acc);
             c.Result = new JObject

@@ -325,8 +325,7 @@ namespace GameServer
             }
             else Grant(c, (int)q["ItemType"], (int)q["ItemIdx"], (int)q["Cnt"], NewAddCard());
             a.QuestDone.Add(idx);
-            c.Result = new JObject { ["daily_quest"] = DailyQuests(a) };
-            if (slot != null) c.Result["user_slot_box"] = SlotBoxJson(a, c.Now);
+            c.Result = new JObject { ["daily_quest"] = DailyQuests(a), ["user_slot_box"] = SlotBoxJson(a, c.Now) };
         }
     }
 }
