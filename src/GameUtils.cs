@@ -250,8 +250,9 @@ public static class GameUtils
     #region 일일 퀘스트
     /// <summary>
     /// Counts progress on the day's quest of this type (quest Idx = eDQType): ClearCnt and the
-    /// not-yet-sent ClearTempCnt rise by count, and the quest becomes claimable (ClearState 1)
-    /// once ClearCnt reaches its target Qval1. An open quest screen is refreshed.
+    /// not-yet-sent ClearTempCnt rise by count, the quest becomes claimable (ClearState 1) once
+    /// ClearCnt reaches its target Qval1, and the count goes to the server (game_set_daily_quest).
+    /// An open quest screen is refreshed.
     /// </summary>
     public static void IncreaseQuestProgress(eDQType type, int count = 1)
     {
@@ -263,6 +264,9 @@ public static class GameUtils
         quest.ClearTempCnt += count;
         if (quest.ClearCnt >= quest.Qval1)
             quest.ClearState = 1;
+
+        MNNetwork.instance.Protocol_game_set_daily_quest_Req(quest.Idx, quest.ClearCnt);
+        MNNetwork.instance.SendFirstPacketInProtocolQueue();
 
         if (CvsDailyQuest.instance != null && CvsDailyQuest.instance.gameObject.activeSelf)
             CvsDailyQuest.instance.RefreshQuestList(type);

@@ -377,6 +377,7 @@ public class MNNetwork : MonoBehaviour
         this.Protocol_spec_pve_reward_Req();
         this.Protocol_spec_card_ap_Req();
         this.Protocol_spec_deck_ap_Req();
+        this.Protocol_game_get_daily_quest_Req();
         
         // user_stage is reserved last, so its callback, which finishes initialisation, runs only
         // after every earlier init response has been handled.
@@ -2451,6 +2452,7 @@ public class MNNetwork : MonoBehaviour
     {
         PacketDataRewardDailyQuest _packetDataRewardDailyQuest = JsonUtility.FromJson<PacketDataRewardDailyQuest>(trimmedStr);
         SetGameDailyQuest(_packetDataRewardDailyQuest.result.daily_quest);
+        SetUserRewardBox(_packetDataRewardDailyQuest.result.user_slot_box);
         MNUserData.instance.SetUserCommonGoodsData(_packetDataRewardDailyQuest.common_goods);
     }
     #endregion

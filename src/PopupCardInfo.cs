@@ -387,12 +387,16 @@ public class PopupCardInfo : Popup
         bool _isInDeck = true;
 
 
-        // In Deck mode only the dispatch deck is checked. Otherwise every saved deck is checked,
-        // both its slots and its general.
+        // In Deck mode only the dispatch deck is checked, in the challenge the challenge deck.
+        // Otherwise every saved deck is checked, both its slots and its general.
         if (CvsDeck.instance != null && CvsDeck.instance._mode == DeckMode.BattleDeck)
         {
             //출전 유닛 리스트
             _isInDeck &= !MNUserData.instance._userDispatchDeck.Contains(_userCardData.card_idx);
+        }
+        else if (displayDataType == eInGameType.Challenge)
+        {
+            _isInDeck &= MNUserData.instance.GetChallengeCardData(_userCardData.card_idx) == null;
         }
         else
         {
