@@ -372,6 +372,9 @@ using UnityEngine;
         img_icon_reward_doubler,
         img_icon_reward_stone,
         img_icon_reward_wstone,
+        shop_coin_01,
+        shop_jewel_01,
+        shop_energy_01,
     }
 
     public enum ConvertCase
