@@ -630,12 +630,14 @@ public class CvsBattle : FullScreen, IDragHandler, IEndDragHandler, IPointerClic
     /// </summary>
     public void IngameUISetting()
     {
+        // A challenge round plays as an adventure stage does: every mode but the arena takes the
+        // adventure hand and UI.
         for (int i = 0; i < this._goAdventureUiList.Length; i++)
         {
-            this._goAdventureUiList[i].SetActive(MNUserData.instance.InGameType == eInGameType.Adventure);
+            this._goAdventureUiList[i].SetActive(MNUserData.instance.InGameType != eInGameType.PvP);
         }
         this._goArenaUI.SetActive(MNUserData.instance.InGameType == eInGameType.PvP);
-        if (MNUserData.instance.InGameType == eInGameType.Adventure)
+        if (MNUserData.instance.InGameType != eInGameType.PvP)
         {
             this._nextCard = this._nextCardAdventure;
             // From here on the shared fields point at the adventure or arena lists, so all later

@@ -294,6 +294,14 @@ public partial class CvsChallenge : FullScreen {
             MNUserData.instance.SetChallengeStageIdx(stageIdx);
         }
 
+        // The battle plays the round's stage: its map, with the star time and hp of its challenge
+        // spec, as CvsStageInfo sets an adventure stage before its battle.
+        Stage round = MNUserData.instance.GetStageData();
+        MNSpecData.instance.SetStage(MNSpecData.instance._stageDataListTemp.Find(x => x.idx == stageIdx));
+        MNSpecData.instance._stageData.Idx = stageIdx;
+        MNSpecData.instance._stageData.StarTime = round.starGetTime;
+        MNSpecData.instance._stageData.StarValue = round.starGetHp;
+
         // IsReStarted is cleared only once the server answers the round start.
         MNNetwork.instance.Protocol_challenge_round_start_Req(roundNext, stageIdx, delegate { IsReStarted = false; });
         MNNetwork.instance.SendFirstPacketInProtocolQueue();

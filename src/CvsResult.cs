@@ -431,6 +431,13 @@ public class CvsResult : FullScreen
             // 서버에 결과 정보 전송
             SendResultProtocol();
         }
+        else if (MNUserData.instance.InGameType == eInGameType.Challenge)
+        {
+            // A challenge round brings no reward to count up: continuing waits for the server only.
+            SendChallengeRoundEnd(defeatedTeam);
+            ContinueTxtDoScaleEff();
+            _isAniComplet = true;
+        }
         else
         {
             SetArenaUI(defeatedTeam);
@@ -560,6 +567,12 @@ public class CvsResult : FullScreen
 
         MNBattle.instance.End();
         SetActive(false);
+        // A challenge round goes back to the challenge screen, which has its new state already.
+        if (MNUserData.instance.InGameType == eInGameType.Challenge)
+        {
+            MNNetwork.instance.MoveToCvsChallenge();
+            return;
+        }
 		// 결과창에서 나가기 버튼을 눌렀어도, ADVENTURE모드로서 처리해야 한다.
         MNUserData.instance.InGameType = eInGameType.Adventure;
         if (null != TutorialManager.instance
@@ -786,6 +799,36 @@ public class CvsResult : FullScreen
         {
             return false;
         }
+    }
+
+    /// <summary>
+    /// Ends the challenge round on the server, as CvsResult.2 does: won or not, the base's hp
+    /// against the stage's hp star (1 kept, 0 not), the seconds played. The challenge screen takes
+    /// the new state from the reply; a lost round is to be played again (IsReStarted).
+    /// </summary>
+    private void SendChallengeRoundEnd(eTeamType defeatedTeam)
+    {
+        float hpPer = (float)MNBattle.instance._myBaseChar._myStats.hp / (float)MNBattle.instance._myBaseChar._beforeHp;
+        hpPer = hpPer < MNBattle.instance._stageData.StarValue * 0.01f ? 0 : 1;
+        int exitTimeSec = (int)Math.Truncate(MNBattle.instance._curTime);
+        if (defeatedTeam == eTeamType.Enemy)
+        {
+            MNNetwork.instance.Protocol_challenge_round_end_Req(1, (int)hpPer, exitTimeSec, () =>
+            {
+                _isProtocolComplet = true;
+                CvsChallenge.instance.OnCompleteRcvChallengeInfo();
+            });
+        }
+        else
+        {
+            MNNetwork.instance.Protocol_challenge_round_end_Req(0, (int)hpPer, exitTimeSec, () =>
+            {
+                _isProtocolComplet = true;
+                CvsChallenge.instance.IsReStarted = true;
+                CvsChallenge.instance.OnCompleteRcvChallengeInfo();
+            });
+        }
+        MNNetwork.instance.SendFirstPacketInProtocolQueue();
     }
 
     private void SendResultProtocol()

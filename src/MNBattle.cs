@@ -1444,7 +1444,9 @@ public class MNBattle : MonoBehaviour
 
         ResetBase();
 
-        if (MNUserData.instance.InGameType == eInGameType.Adventure)
+        // A challenge round plays its stage as an adventure stage does (the frame loop spawns a
+        // stage's enemies in every mode but the arena's).
+        if (MNUserData.instance.InGameType != eInGameType.PvP)
         {
             SetStageData(MNSpecData.instance._stageData);
             AddListener();

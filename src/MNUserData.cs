@@ -412,8 +412,16 @@ public class MNUserData : MonoBehaviour {
 	/// <para>CvsMinStage에서 선택한 스테이지! (미사용 변수)</para>
 	/// </summary>
 	public List<int> _selectStageDummyList = new List<int>();
+	/// <summary>
+	/// The challenge round's stage selected (SetChallengeStageIdx) while in the challenge; null
+	/// otherwise or when the spec has no such stage.
+	/// </summary>
 	public Stage GetStageData()
 	{
+		if (_ingameType == eInGameType.Challenge && MNSpecData.instance._challengeRoundDataDic.ContainsKey(_selectChallengeIdx))
+		{
+			return MNSpecData.instance._challengeRoundDataDic[_selectChallengeIdx];
+		}
 		return null;
 	}
 
@@ -437,6 +445,11 @@ public class MNUserData : MonoBehaviour {
 	/// <returns></returns>
 	public UserDeckData GetUserDeckData()
 	{
+		// In the challenge the battle plays the challenge deck, as GetUserCardData reads its cards.
+		if (_ingameType == eInGameType.Challenge)
+		{
+			return _challengeMyDeckData;
+		}
 		return _userDeckList[deck_idx];
 	}
 	public UserDeckData GetChallengetDeckData()

@@ -45,6 +45,21 @@ public class PopupGameExit : Popup
 	{
 		Time.timeScale = 1.0f;
 
+		// A challenge round is left on the server first, as PopupGameExit.2 does; its reply goes
+		// back to the challenge screen (MoveToCvsChallenge), which takes the round again.
+		if (MNUserData.instance.InGameType == eInGameType.Challenge)
+		{
+			MNNetwork.instance.Protocol_challenge_round_exit_Req(() =>
+			{
+				MNUI.instance.OnActiveCanvas(eCanavs.CvsChallenge);
+				BattleEndProcess();
+				CvsChallenge.instance.IsReStarted = true;
+				CvsChallenge.instance.OnCompleteRcvChallengeInfo();
+			});
+			MNNetwork.instance.SendFirstPacketInProtocolQueue();
+			return;
+		}
+
 		// The battle is ended before the tutorial step runs, so the tutorial sees the post-battle
 		// state.
 		BattleEndProcess();
@@ -83,6 +98,10 @@ public class PopupGameExit : Popup
 			MNAppEvent.instance.LevelPlay_END_SendEvent(tempPacket,1);
 			
 			this.MoveScene();
+		}
+		else if (MNUserData.instance.InGameType == eInGameType.Challenge)
+		{
+			this.SetActive(false);
 		}
 		else
 		{
