@@ -1611,6 +1611,10 @@ public class MNNetwork : MonoBehaviour
 
     public void MoveToCvsChallenge()
     {
+        MNUI.instance.OnActiveCanvas(eCanavs.CvsBattle, false);
+        MNUserData.instance.InGameType = eInGameType.Challenge;
+        MNUI.instance.OnActiveCanvas(eCanavs.CvsChallenge);
+        MNScene.instance.MoveHomeScene();
     }
 
     #region 에너지 차감 게임
@@ -2051,6 +2055,12 @@ public class MNNetwork : MonoBehaviour
         SetShopInfoBySection<PacketDataShopItem>(eShopType.SEC_ENERGY, packetDataShop.result.section_8);
         SetShopInfoBySection<PacketDataShopItem>(eShopType.SEC_ARENATICKET, packetDataShop.result.section_9);
         SetShopInfoBySection<PacketDataShopItem>(eShopType.SEC_DISABLE, packetDataShop.result.section_disable);
+        // The flat product list the challenge's special shop reads (PopupChallengeGoblinShopSpecial:
+        // two jewel-priced gold packs at 2 and 3, two store jewel packs at 6 and 7): the gold
+        // packs, then the jewel packs.
+        MNSpecData.instance._shopInfoList.Clear();
+        MNSpecData.instance._shopInfoList.AddRange(MNSpecData.instance._shopInfoDic[eShopType.SEC_GOLD]);
+        MNSpecData.instance._shopInfoList.AddRange(MNSpecData.instance._shopInfoDic[eShopType.SEC_JEWEL]);
         MGPurchaser.instance.InitializePurchasing();
 
         //스펙리셋보다 시간리셋을 늦게시킨이유는 스펙리셋date에 시간 연산이 하나 붙기 때문
