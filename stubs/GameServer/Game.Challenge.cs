@@ -1,9 +1,9 @@
-// Stand-in for the game's own server: the challenge mode. A run has one round a row of
-// spec_stage_challenge.json; a round is played on the stage the client picks for it
-// (ChallengeRoundSetting: mode×10000 + round×100 + 1..3). Prices are the rows of
-// spec_challenge_price.json by position, as MNUserData.GetChallengePriceData reads them (0-7 entry
-// fee by mode and payment, 8 bonus card, 9 card refresh, 10 goblin shop refresh, 11-14 goblin shop
-// prices by rank). The reward of an ended run is the box of its last cleared round, as
+// Stand-in for the game's own server: the challenge mode. A round is played on one of the
+// spec_stage_challenge.json stages the client picks for it (ChallengeRoundSetting: Idx =
+// mode×10000 + round×100 + 1..3); a run has as many rounds as the stages have round numbers.
+// Prices are the rows of spec_challenge_price.json by position, as
+// MNUserData.GetChallengePriceData reads them (0-7 entry fee by mode and payment, 8 bonus card,
+// 9 card refresh, 10 goblin shop refresh, 11-14 goblin shop prices by rank). The reward of an ended run is the box of its last cleared round, as
 // PopupChallengeReward shows them: 80-89 for normal, 90-99 for hard.
 using System;
 using System.Collections.Generic;
@@ -108,10 +108,11 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>The rounds of a run, one a spec_stage_challenge row, none played yet.</summary>
+        /// <summary>The rounds of a run, one a round number of the spec_stage_challenge stages, none played yet.</summary>
         private void EnsureRounds(ChallengeRec ch)
         {
-            for (int n = ch.Rounds.Count; n < Specs.Rows("spec_stage_challenge").Count; n++)
+            int rounds = Specs.Rows("spec_stage_challenge").Select(r => (int)r["Idx"] / 100 % 100).Distinct().Count();
+            for (int n = ch.Rounds.Count; n < rounds; n++)
                 ch.Rounds.Add(new ChallengeRound { Round = n + 1 });
         }
 
@@ -172,13 +173,13 @@ namespace GameServer
             return ch.Rounds[ch.RoundNext - 1];
         }
 
-        /// <summary>The next round, on a stage of its mode and round (mode×10000 + round×100 + 1..3), with a deck set for it.</summary>
+        /// <summary>The next round, on a stage of its mode and round, with a deck set for it.</summary>
         private void ChallengeRoundStart(Ctx c)
         {
             ChallengeRec ch = c.Acc.Challenge;
             ChallengeRound r = CurrentRound(ch);
             int stage = c.Int("round_idx");
-            if (c.Int("round") != ch.RoundNext || stage / 100 != ch.Mode * 100 + ch.RoundNext || stage % 100 < 1 || stage % 100 > 3)
+            if (c.Int("round") != ch.RoundNext || stage / 100 != ch.Mode * 100 + ch.RoundNext || Specs.Row("spec_stage_challenge", "Idx", stage) == null)
                 throw new GameError(10001, "not the next round's stage: " + c.Int("round") + "/" + stage);
             if (r.GeneralIdx == 0) throw new GameError(10001, "no deck for round " + r.Round);
             r.RoundIdx = stage;
