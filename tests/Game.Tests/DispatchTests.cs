@@ -38,12 +38,6 @@ public class DispatchTests
         return Deck._scrollView.GetComponentsInChildren<UIDeckCard>().First(c => c._cardData != null && c._cardData.card_idx == cardIdx);
     }
 
-    static string LastAlert()
-    {
-        UISimpleAlert[] alerts = UnityEngine.Object.FindObjectsOfType<UISimpleAlert>();
-        return alerts.Length == 0 ? null : alerts[alerts.Length - 1]._txtDesc.text;
-    }
-
     static void Answered(GameBoot game)
     {
         game.RunUntil(() => !MNNetwork.instance._bNetworkIng, 100);
@@ -101,7 +95,7 @@ public class DispatchTests
             game.RunUntil(() => Deck != null, 30);
             Assert.False(Slots.GetComponentsInChildren<Button>().First(b => b.name == "Start").interactable);
             Use(game, 12);
-            Assert.Equal("This card does not meet the mission's condition.", LastAlert());
+            Assert.Equal("This card does not meet the mission's condition.", GameBoot.LastAlert());
             Assert.Empty(Slots.GetSlotCards());
             Use(game, 24);
             Assert.Equal(new[] { 24 }, Slots.GetSlotCards());
@@ -216,7 +210,7 @@ public class DispatchTests
             game.RunUntil(() => false, 2);
             GameBoot.OpenCanvas(eCanavs.PopupRewardCommon).transform.Find("BoxEffectButton").GetComponent<Button>().onClick.Invoke();
             Cell("Escort the caravan").OnClickSelect();
-            Assert.Equal("Not enough fuel.", LastAlert());
+            Assert.Equal("Not enough fuel.", GameBoot.LastAlert());
             game.RunUntil(() => false, 2);
             Assert.Null(Deck);
             Assert.Equal(145, account.AirshipFuel);

@@ -16,18 +16,6 @@ public class WorldMapTests
         a.Energy = energy;
     }
 
-    // The text of the newest simple alert on screen.
-    static string LastAlert()
-    {
-        Transform group = Manger.instance.cvsGroupTs;
-        for (int i = group.childCount - 1; i >= 0; i--)
-        {
-            UISimpleAlert alert = group.GetChild(i).GetComponent<UISimpleAlert>();
-            if (alert != null) return alert._txtDesc.text;
-        }
-        return null;
-    }
-
     [Fact]
     public void LobbyToEpisodeTwoStageOneStartsTheStageAndSpendsItsEnergy()
     {
@@ -75,7 +63,7 @@ public class WorldMapTests
             // Stage 7 comes after stage 6, which is not cleared yet.
             Assert.True(info._cellLevelBallList[6]._goLockIcon.activeSelf);
             info._cellLevelBallList[6]._btnClick.onClick.Invoke();
-            Assert.Equal("This stage is locked.", LastAlert());
+            Assert.Equal("This stage is locked.", GameBoot.LastAlert());
 
             // Stage 6 is open but costs 5 energy, and the account has 2.
             info._cellLevelBallList[5]._btnClick.onClick.Invoke();
