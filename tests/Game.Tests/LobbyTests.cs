@@ -76,27 +76,25 @@ public class LobbyTests
         {
             GameServer.Account account = game.BootToLobby(a => a.Gold = 1000);
             PopupDailyBonusWeek week = ReachDailyBonus(game);
-            Assert.Equal("+500", week._cellList[0]._txtCnt.text);
+            Assert.Equal("x10", week._cellList[0]._txtCnt.text);   // day 1: 10 Archer cards
             Assert.True(CvsTopBar.instance.badgeDailyBonus.activeSelf);
 
             Press(week._cellList[0].GetComponent<Button>());
             PopupRewardCommon reward = Open<PopupRewardCommon>(game, eCanavs.PopupRewardCommon);
             game.RunUntil(() => false, 5);
-            Assert.Equal("X500", reward.GetComponentsInChildren<RewardItem>().First().GetComponentInChildren<Text>().text);
-            Assert.Equal(1500, account.Gold);
+            Assert.Equal("X10", reward.GetComponentsInChildren<RewardItem>().First().GetComponentInChildren<Text>().text);
+            Assert.Equal(10, account.Cards[27].Piece);
             Assert.Equal(1, account.DailyState);
             Assert.False(CvsTopBar.instance.badgeDailyBonus.activeSelf);
-            Assert.Equal("1,000", CvsTopBar.instance._txtGold.text);
             reward.OnClickBoxEffect();
-            Assert.True(game.RunUntil(() => CvsTopBar.instance._txtGold.text == "1,500", 100));
-            Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupRewardCommon));
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null, 100));
 
             // The second claim: the cell shows it taken and sends nothing.
             int requests = game.Server.RequestCount;
             Press(week._cellList[0].GetComponent<Button>());
             game.RunUntil(() => false, 30);
             Assert.Equal(requests, game.Server.RequestCount);
-            Assert.Equal(1500, account.Gold);
+            Assert.Equal(10, account.Cards[27].Piece);
             Assert.True(week._cellList[0]._claimedObj.activeSelf);
         }
     }
