@@ -49,18 +49,20 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
     }
 
-    // No input device: no key is pressed and there are no touches; a mouse button is down only
-    // in the frame after a caller's PressMouseButton (a player's tap).
+    // No input device: there are no touches; a mouse button or a key is down only in the frame
+    // after a caller's PressMouseButton or PressKey (a player's tap or key press).
     public static class Input
     {
         static int s_Button = -1;
         static int s_PressFrame = -1;
+        static KeyCode s_Key;
+        static int s_KeyFrame = -1;
 
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return 0; } }
 
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return key == s_Key && Time.frameCount == s_KeyFrame; }
         public static bool GetMouseButtonDown(int button) { return button == s_Button && Time.frameCount == s_PressFrame; }
 
         // The button goes down in the next frame the loop plays, and only in that frame.
@@ -70,7 +72,13 @@ namespace UnityEngine
             s_PressFrame = Time.frameCount + 1;
         }
 
-        internal static void ResetState() { s_Button = s_PressFrame = -1; }
+        public static void PressKey(KeyCode key)
+        {
+            s_Key = key;
+            s_KeyFrame = Time.frameCount + 1;
+        }
+
+        internal static void ResetState() { s_Button = s_PressFrame = s_KeyFrame = -1; }
     }
 
     public static class SystemInfo
