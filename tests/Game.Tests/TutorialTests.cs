@@ -54,7 +54,7 @@ public class TutorialTests
     /// <summary>The finger TutorialManager shows over the step's target (a copy of its _touchPrefab), or null.</summary>
     static Transform Finger()
     {
-        return Object.FindObjectsOfType<Animator>().Where(a => a.name == "TutorialTouch(Clone)").Select(a => a.transform).FirstOrDefault();
+        return Object.FindObjectsOfType<Animator>().Where(a => a.name == "TouchFinger(Clone)").Select(a => a.transform).FirstOrDefault();
     }
 
     static Transform FingerOnOverlay()
