@@ -515,14 +515,17 @@ public class CvsBattle : FullScreen, IDragHandler, IEndDragHandler, IPointerClic
         // The hero skill cooldown is the hero's base value minus the attribute reduction, with the
         // reduction truncated to int.
         MNSpecData.instance._heroSkillCool = this.GetHeroSkillCool(MNBattle.instance._myBaseChar._myStats.eCard) - (int)StatsAttribute.Boss_CoolDown_AttributeLoad();
+        // The last battle's hand went back to the pool with MNBattle.End's AllPushObject. A
+        // deferred Destroy left those cards alive, and pooled, for the rest of the frame, so the
+        // first draw (in this same frame) took one of them and the hand kept a destroyed card.
         for (int i = 0; i < this._cardListRT.Count; i++)
         {
-            UnityEngine.Object.Destroy(this._cardListRT[i].gameObject);
+            UnityEngine.Object.DestroyImmediate(this._cardListRT[i].gameObject);
         }
         this._cardListRT.Clear();
         for (int i = 0; i < this._cardListEnemyRT.Count; i++)
         {
-            UnityEngine.Object.Destroy(this._cardListEnemyRT[i].gameObject);
+            UnityEngine.Object.DestroyImmediate(this._cardListEnemyRT[i].gameObject);
         }
         this._cardListEnemyRT.Clear();
         for (int i = 0; i < this._slotList.Count; i++)
