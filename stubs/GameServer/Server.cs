@@ -30,11 +30,12 @@ namespace GameServer
         public int RequestCount { get { return Volatile.Read(ref _requestCount); } }
 
         /// <param name="dataDir">Folder of the spec data files; default: "data" beside the program.</param>
-        public Server(string dataDir = null)
+        /// <param name="seed">Seed of the box and mission draws (Game's random); 0: a new one each run.</param>
+        public Server(string dataDir = null, int seed = 0)
         {
             if (dataDir == null)
                 dataDir = Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "data");
-            _game = new Game(new Specs(dataDir));
+            _game = new Game(new Specs(dataDir), seed);
         }
 
         /// <summary>
