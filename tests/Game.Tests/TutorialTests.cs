@@ -5,11 +5,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The guided tutorial (TutorialManager over the CvsTutorial canvas): a returning account resumes
-/// at its saved step through MNUI.TutorialTest, follows the finger from target to target (level
-/// balls, Battle, the w-stone chest, the deck, a card's level-up and Add, the daily bonus), reads
-/// the dialogues and reaches the lobby with the step past 6 on the server; the back key is locked
-/// until then.
+/// The guided tutorial (TutorialManager over the CvsTutorial canvas): a new account plays the
+/// forced stages 1 to 3 and follows the finger from target to target (the hand's cards, level
+/// balls, Battle, the w-stone chest, the deck, a card's level-up and Add, the daily bonus),
+/// reads the dialogues and reaches the lobby with the step past 6 on the server, the back key
+/// locked until then; a returning account resumes at its saved step through MNUI.TutorialTest.
 /// </summary>
 public class TutorialTests
 {
@@ -107,19 +107,121 @@ public class TutorialTests
         }
     }
 
-    [Fact]
-    public void ReturningAccountAtTheChestIsGuidedThroughTheDeckAndTheDailyBonusToTheLobby()
+    /// <summary>
+    /// Plays the stage until its result screen: stage 1, which hides auto and speed, by using each
+    /// card as it comes into the hand; the later ones on auto at x2.
+    /// </summary>
+    static CvsResult PlayToResult(GameBoot game, bool byHand)
     {
-        using (GameBoot game = new GameBoot())
+        // Auto and the speed stay as the last battle left them.
+        if (!byHand && !CvsBattle.instance.autoMerge) CvsBattle.instance.OnClickAuto();
+        if (!byHand && CvsBattle.instance._gameSpeed == 0) CvsBattle.instance._btnGameSpeed.onClick.Invoke();
+        int frame = 0;
+        Assert.True(game.RunUntil(() =>
         {
-            // Orc Warrior, out of the deck, has the pieces for a level; level 8 opens every rank 1
-            // and 2 card, so whatever the chest gives can be levelled too.
-            GameServer.Account account = Resume(game, 5, 3, a =>
+            if (byHand && ++frame % 30 == 0)
             {
-                a.WStone = 100; a.Gold = 1000; a.Level = 8;
-                a.Cards[12] = new GameServer.CardRec { Idx = 12, Piece = 2 };
-            });
-            game.RunUntil(() => false, 30);
+                UICardSlot slot = CvsBattle.instance._slotList.FirstOrDefault(s => s._uiCard != null && s._uiCard.gameObject.activeInHierarchy);
+                if (slot != null) CvsBattle.instance.OnUseCard(slot._uiCard);
+            }
+            return GameBoot.OpenCanvas(eCanavs.CvsResult) != null;
+        }, 9000));
+        game.RunUntil(() => false, 150);
+        CvsResult result = (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
+        Assert.True(result._goPnClear.activeSelf);
+        return result;
+    }
+
+    /// <summary>The result's Continue: back to episode 1's stage info in NewLobby.</summary>
+    static void Continue(GameBoot game, CvsResult result)
+    {
+        result.OnClickContinue();
+        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
+        Assert.Equal(new[] { eCanavs.CvsStageInfo, eCanavs.CvsWorldMap, eCanavs.CvsLobby }, MNUI.instance._viewStack.ToArray());
+    }
+
+    /// <summary>
+    /// The level ball the finger points at, then Battle where it moves next; the stage played on
+    /// auto and its result continued.
+    /// </summary>
+    static void PlayBall(GameBoot game, int ball)
+    {
+        game.RunUntil(() => false, 3);
+        FingerOnOverlay();
+        CvsStageInfo.instance._cellLevelBallList[ball]._btnClick.onClick.Invoke();
+        game.RunUntil(() => false, 20);
+        FingerOnOverlay();
+        CvsStageInfo.instance.OnClickBattle();
+        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null && CvsBattle.instance != null, 600));
+        game.RunUntil(() => false, 30);
+        Continue(game, PlayToResult(game, false));
+    }
+
+    /// <summary>The level-up popup the stage's exp brought, closed once its lines have shown (a tap closes it).</summary>
+    static void CloseLevelUp(GameBoot game, int level)
+    {
+        PopupLevelUp popup = (PopupLevelUp)GameBoot.OpenCanvas(eCanavs.PopupLevelUp);
+        Assert.NotNull(popup);
+        Assert.Equal(level.ToString(), popup.transform.Find("_level").GetComponent<Text>().text);
+        Assert.True(game.RunUntil(() => popup.transform.Find("_touchContinueObj").gameObject.activeSelf, 300));
+        popup.OnClose();
+        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) == null, 60));
+    }
+
+    [Fact]
+    public void NewAccountPlaysTheTutorialFromStageOneToTheLobby()
+    {
+        // The server's box draws are seeded: the first chest gives pieces of a card that is out
+        // of the deck and open at level 3, which the deck guide can take through its level-up
+        // and Add.
+        using (GameBoot game = new GameBoot(new GameServer.Server(seed: 4)))
+        {
+            // Stage 1, forced: the opening dialogue, then the finger on the hand's first card.
+            Assert.True(game.BootPastPackageCheck());
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 3000));
+            GameServer.Account account = game.Server.Game.GetAccount(MNUserData.instance.cauid);
+            Assert.Equal(1, account.PlayingStage);
+            Assert.False(CvsBattle.instance._btnAuto.gameObject.activeSelf);
+            Assert.Equal(3, Dialogue(game).Count);
+            game.RunUntil(() => false, 3);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(CvsTutorialTest.instance.InGameOverlay.activeSelf);
+            Assert.Same(CvsTutorialTest.instance.pos, Finger().parent);
+            BackKeyIsLocked(game);
+            CvsBattle.instance.OnUseCard(CvsBattle.instance._slotList[0]._uiCard);
+
+            // The enemy's first unit brings the merge dialogue; the finger drags the first card
+            // onto the second, then the merged card onto the field.
+            Assert.Equal(new[] { "Randolf: Two cards of the same unit? Merge them and the unit grows stronger." }, Dialogue(game));
+            game.RunUntil(() => false, 3);
+            Assert.NotNull(Finger());
+            CvsBattle.instance.Merge(CvsBattle.instance._slotList[0]._uiCard, CvsBattle.instance._slotList[1]._uiCard);
+            Assert.Equal(2, CvsBattle.instance._slotList[0]._uiCard._cardData._star);
+            game.RunUntil(() => false, 3);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(game.RunUntil(() => Finger() != null, 600));
+
+            // Stage 1 won: step 2 saved; the lobby (MNUI.TutorialTest) after the level-up.
+            Continue(game, PlayToResult(game, true));
+            Assert.Equal(2, account.TutorialStep);
+            Assert.Equal(1, account.Stages[1].Clear);
+            CloseLevelUp(game, 2);
+
+            // Stage 2: its dialogue, the second ball, Battle.
+            Assert.Equal(new[] { "Randolf: Well fought! The orcs still hold the next stage.", "Narrator: Tap the next level ball, then press Battle." }, Dialogue(game));
+            PlayBall(game, 1);
+            Assert.Equal(3, account.TutorialStep);
+
+            // The chest guide (step 4 saved), then the third ball and stage 3.
+            Assert.Equal(2, Dialogue(game).Count);
+            Assert.True(game.RunUntil(() => account.TutorialStep == 4, 60));
+            Assert.Single(Dialogue(game));
+            PlayBall(game, 2);
+            Assert.Equal(5, account.TutorialStep);
+            CloseLevelUp(game, 3);
+
+            // Step 5: the finger on the w-stone chest, which the three stages' stones fill.
+            game.RunUntil(() => Finger() != null, 300);
             UIWstoneCell chest = CvsBottomChest.instance._wonderStoneChest;
             Assert.NotNull(Finger());
             Assert.Same(chest.transform, Finger().parent);
@@ -132,7 +234,7 @@ public class TutorialTests
             int frame = 0;
             Assert.True(game.RunUntil(() => { if (++frame % 20 == 0) tap.onClick.Invoke(); return GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null; }, 2000));
             Assert.Equal(6, account.TutorialStep);
-            Assert.Equal(0, account.WStone);
+            Assert.True(account.WStone < 100);
             FingerOnOverlay();
             BackKeyIsLocked(game);
 
