@@ -57,7 +57,7 @@ public class BattleTests
             UICard card = CvsBattle.instance._slotList[0]._uiCard;
             eCard summoned = card._cardData._eCard;
             CvsBattle.instance.OnUseCard(card);
-            Assert.DoesNotContain(card._rectTransform, CvsBattle.instance._cardListRT);
+            Assert.False(CvsBattle.instance._cardListRT.Contains(card._rectTransform));
             Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
 
             CvsBattle.instance.OnClickAuto();
