@@ -113,10 +113,7 @@ public class ArenaTests
         {
             GameServer.Account account = game.BootToLobby(a => a.Level = 3);
             CvsLobby lobby = (CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby);
-            SpeechBubbleController bubble = lobby.transform.Find("ArenaUnlockDes").GetComponent<SpeechBubbleController>();
-            bubble.OnPointerDown(new PointerEventData(EventSystem.current));
-            Assert.True(game.RunUntil(() => bubble.IsShowing, 30));
-            Assert.Equal("Opens at level 4.", bubble.GetComponentInChildren<SpeechBubble>().TxtContent.text);
+            Assert.Equal("Opens at level 4.", game.LobbyLockText("ArenaUnlockDes"));
             lobby.OnClickArena();
             game.RunUntil(() => false, 10);
             Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsMainArena));

@@ -139,7 +139,7 @@ public class BoxTests
             game.RunUntil(() => false, 3);
             Assert.Equal(0, account.Slots[2].BoxIdx);
             Assert.False(removed._goGroup.activeSelf);
-            Assert.Equal("Box removed.", Object.FindObjectOfType<UISimpleAlert>()._txtDesc.text);
+            Assert.Equal("Box removed.", GameBoot.LastAlert());
             Assert.Equal(40, account.Jewel);
         }
     }

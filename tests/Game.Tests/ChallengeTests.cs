@@ -169,7 +169,7 @@ public class ChallengeTests
 
             // Hard opens at level 10: the mode stays Normal.
             Find<Button>(ch, "Main/ModeSelect/Modes/Hard").onClick.Invoke();
-            Assert.Equal("Hard opens at level 10.", Object.FindObjectsOfType<UISimpleAlert>().Last()._txtDesc.text);
+            Assert.Equal("Hard opens at level 10.", GameBoot.LastAlert());
             Assert.Equal(eDifficultyMode.Normal, MNUserData.instance._challSelectedMode);
 
             Find<Button>(ch, "Main/JoinGold").onClick.Invoke();

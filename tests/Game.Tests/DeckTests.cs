@@ -93,7 +93,7 @@ public class DeckTests
             Assert.True(deck.transform.Find("MyDeck/Deck2").GetComponent<UnityEngine.UI.Toggle>().interactable);
             int requests = game.Server.RequestCount;
             deck.OnClickUnlockBtn(1);
-            Assert.Equal("Unlocks at level 10.", Object.FindObjectOfType<UISimpleAlert>()._txtDesc.text);
+            Assert.Equal("Unlocks at level 10.", GameBoot.LastAlert());
             Assert.Equal(0, MNUserData.instance.deck_idx);
             Assert.Equal(requests, game.Server.RequestCount);
         }

@@ -274,10 +274,7 @@ public class DispatchTests
             CvsLobby.instance.OnClickDispatch();
             game.RunUntil(() => false, 5);
             Assert.Null(Screen);
-            SpeechBubbleController bubble = CvsLobby.instance.transform.Find("DispatchBubble").GetComponent<SpeechBubbleController>();
-            bubble.OnPointerDown(null);
-            Assert.True(game.RunUntil(() => bubble.IsShowing, 30));
-            Assert.Equal("Opens at level 6.", SpeechBubbleController.speechBubble.TxtContent.text);
+            Assert.Equal("Opens at level 6.", game.LobbyLockText("DispatchBubble"));
         }
     }
 }

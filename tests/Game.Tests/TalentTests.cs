@@ -172,10 +172,7 @@ public class TalentTests
             CvsLobby.instance.OnClickTalent();
             game.RunUntil(() => false, 5);
             Assert.Null(Screen);
-            SpeechBubbleController bubble = CvsLobby.instance.transform.Find("TalentUnlockDes").GetComponent<SpeechBubbleController>();
-            bubble.OnPointerDown(null);
-            Assert.True(game.RunUntil(() => bubble.IsShowing, 30));
-            Assert.Equal("Opens at level 5.", SpeechBubbleController.speechBubble.TxtContent.text);
+            Assert.Equal("Opens at level 5.", game.LobbyLockText("TalentUnlockDes"));
         }
     }
 }
