@@ -12,8 +12,8 @@ public class MNObjectPool : Singleton<MNObjectPool>
 {
     // Objects waiting in the pool, by key.
     private Dictionary<string, List<GameObject>> _poolDic = new Dictionary<string, List<GameObject>>();
-    // Every object the pool has made or been given, by key, so AllPushObject can take back those
-    // still out.
+    // Every object the pool has made, by key (and under each other key it was pushed back with), so
+    // AllPushObject can take back those still out.
     private Dictionary<string, List<GameObject>> _createdDic = new Dictionary<string, List<GameObject>>();
     private Dictionary<string, GameObject> _prefabDic = new Dictionary<string, GameObject>();
 
