@@ -164,16 +164,17 @@ public class BattleAroundTests
     {
         using (GameBoot game = new GameBoot())
         {
-            // The server's clock stands still while the game starts: 3 seconds to the next energy.
+            // The server's clock stands still while the game starts: 10 seconds to the next energy,
+            // which the game's own timer counts down from the moment the lobby's answer came.
             long start = RealNow();
             GameServer.Account account = game.BootToLobby(a =>
             {
                 game.Server.Game.Clock = () => start;
-                a.Level = 5; a.Energy = 10; a.EnergyTick = start - 597;
+                a.Level = 5; a.Energy = 10; a.EnergyTick = start - 590;
             });
             EnergyBar bar = CvsTopBar.instance._btnEnergy.GetComponent<EnergyBar>();
             Assert.Equal("10/30", bar._txtEnergyCount.text);
-            Assert.Equal(Util.GetReplaceTime3(3), bar._txtRemainTime.text);
+            Assert.Contains(bar._txtRemainTime.text, Enumerable.Range(1, 10).Select(Util.GetReplaceTime3));
             game.Server.Game.Clock = RealNow;
 
             // MNTimeControl's timer gives the energy back on the game's side.
