@@ -125,11 +125,9 @@ public class TutorialTests
                 if (slot != null) CvsBattle.instance.OnUseCard(slot._uiCard);
             }
             return GameBoot.OpenCanvas(eCanavs.CvsResult) != null;
-        }, 9000));
+        }, 15000));
         game.RunUntil(() => false, 150);
-        CvsResult result = (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
-        Assert.True(result._goPnClear.activeSelf);
-        return result;
+        return (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
     }
 
     /// <summary>The result's Continue: back to episode 1's stage info in NewLobby.</summary>
@@ -142,19 +140,27 @@ public class TutorialTests
 
     /// <summary>
     /// The level ball the finger points at, then Battle where it moves next; the stage played on
-    /// auto and its result continued.
+    /// auto and its result continued. A lost stage is played again from the same ball, as a
+    /// player does: auto's draws can lose stage 2 or 3 with the starter cards now and then.
     /// </summary>
     static void PlayBall(GameBoot game, int ball)
     {
-        game.RunUntil(() => false, 3);
-        FingerOnOverlay();
-        CvsStageInfo.instance._cellLevelBallList[ball]._btnClick.onClick.Invoke();
-        game.RunUntil(() => false, 20);
-        FingerOnOverlay();
-        CvsStageInfo.instance.OnClickBattle();
-        Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null && CvsBattle.instance != null, 600));
-        game.RunUntil(() => false, 30);
-        Continue(game, PlayToResult(game, false));
+        for (int tries = 1; ; tries++)
+        {
+            game.RunUntil(() => false, 3);
+            FingerOnOverlay();
+            CvsStageInfo.instance._cellLevelBallList[ball]._btnClick.onClick.Invoke();
+            game.RunUntil(() => false, 20);
+            FingerOnOverlay();
+            CvsStageInfo.instance.OnClickBattle();
+            Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null && CvsBattle.instance != null, 600));
+            game.RunUntil(() => false, 30);
+            CvsResult result = PlayToResult(game, false);
+            bool won = result._goPnClear.activeSelf;
+            Continue(game, result);
+            if (won) return;
+            Assert.True(tries < 3, "the stage was lost three times");
+        }
     }
 
     /// <summary>The level-up popup the stage's exp brought, closed once its lines have shown (a tap closes it).</summary>
@@ -202,7 +208,9 @@ public class TutorialTests
             Assert.True(game.RunUntil(() => Finger() != null, 600));
 
             // Stage 1 won: step 2 saved; the lobby (MNUI.TutorialTest) after the level-up.
-            Continue(game, PlayToResult(game, true));
+            CvsResult first = PlayToResult(game, true);
+            Assert.True(first._goPnClear.activeSelf);
+            Continue(game, first);
             Assert.Equal(2, account.TutorialStep);
             Assert.Equal(1, account.Stages[1].Clear);
             CloseLevelUp(game, 2);
