@@ -22,7 +22,11 @@
 //           "_sprite": "UI/icon",           // asset field (Sprite, AudioClip, Material, Font,
 //                                           // TextAsset...): a Resources path
 //           "_list": [ ... ],               // arrays and lists, element by element
-//           "_none": null                   // left empty (None in the inspector): not filled below
+//           "_none": null,                  // left empty (None in the inspector): not filled below
+//           "m_OnClick": [                  // a UnityEvent (Button.m_OnClick, Toggle.onValueChanged,
+//                                           // InputField.m_OnEndEdit...): the inspector's entries
+//             { "target": "Path", "type": "ClassName", "method": "OnClickX" },   // the event's value, or none
+//             { "target": "", "type": "ClassName", "method": "OnClickY", "arg": 2 } ]  // a constant
 //         } } ],
 //     "children": [ { ...node... } ]
 //   }
@@ -196,6 +200,7 @@ namespace UnityEngine
         internal static object Convert(JToken tok, Type t, GameObject root)
         {
             if (tok == null || tok.Type == JTokenType.Null) return null;
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(t)) return PersistentCalls((JArray)tok, t, root);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 string s = (string)tok;
@@ -239,7 +244,37 @@ namespace UnityEngine
                 if (t == typeof(Quaternion)) return Quaternion.Euler(v.x, v.y, v.z);
                 return new Rect(v.x, v.y, v.z, v.w);
             }
+            if (tok is JObject o && SerializedFields.IsStandIn(t) && !t.IsValueType)
+            {
+                // A stand-in's serializable class (an EventTrigger entry) field by field, so an
+                // event inside it takes its inspector entries.
+                object value = Activator.CreateInstance(t, true);
+                foreach (JProperty p in o.Properties())
+                    SerializedFields.FindField(t, p.Name).SetValue(value, Convert(p.Value, SerializedFields.FindField(t, p.Name).FieldType, root));
+                return value;
+            }
             return tok.ToObject(t, JsonUtility.Serializer);
+        }
+
+        // An event's inspector entries: each calls a method of a component (its object's path
+        // from the root, "" the root itself), with a constant "arg" where the entry gives one.
+        static Events.UnityEventBase PersistentCalls(JArray entries, Type t, GameObject root)
+        {
+            Events.UnityEventBase ev = (Events.UnityEventBase)Activator.CreateInstance(t, true);
+            foreach (JObject e in entries)
+            {
+                string path = (string)e["target"] ?? "";
+                Transform found = path == "" || path == "." ? root.m_Transform : root.m_Transform.Find(path);
+                Type type = FindComponentType((string)e["type"] ?? "");
+                Component target = found == null || type == null ? null : found.gameObject.GetComponent(type);
+                string method = (string)e["method"];
+                object arg = null;
+                if (e["arg"] != null && target != null)
+                    foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                        if (m.Name == method && m.GetParameters().Length == 1) { arg = e["arg"].ToObject(m.GetParameters()[0].ParameterType); break; }
+                ev.AddPersistentCall(target, method, e["arg"] != null, arg);
+            }
+            return ev;
         }
 
         static Vector4 ToVector(JToken tok, int n)

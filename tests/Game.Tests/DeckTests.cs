@@ -54,10 +54,10 @@ public class DeckTests
             Assert.Equal(12, deck._scrollView._rows[0]._containers[0]._cardData.card_idx);
             deck.transform.Find("Sort").GetComponent<UnityEngine.UI.Dropdown>().value = 1;
             Assert.Equal(24, Listed(deck)[0]);
-            deck.OnToggleRaceOrc(true);
+            deck.transform.Find("Races/Orc").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
             Assert.Equal(new[] { 12 }, Listed(deck));
             Assert.All(deck.GetDeckCardList(), p => Assert.Equal((int)DeckFilterType.Orc, p._userCardData.race));
-            deck.OnToggleRaceAll(true);
+            deck.transform.Find("Races/All").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
 
             // Rogue out of its slot, OrcWarrior into the freed one, through the info popup.
             UIDeckCard rogue = deck.GetEquipedUnitList().First(c => c.gameObject.activeSelf && c._cardData.card_idx == 31);
@@ -92,7 +92,7 @@ public class DeckTests
             Assert.True(third.Find("icon_lock").gameObject.activeSelf);
             Assert.True(deck.transform.Find("MyDeck/Deck2").GetComponent<UnityEngine.UI.Toggle>().interactable);
             int requests = game.Server.RequestCount;
-            deck.OnClickUnlockBtn(1);
+            third.Find("icon_lock").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.Equal("Unlocks at level 10.", GameBoot.LastAlert());
             Assert.Equal(0, MNUserData.instance.deck_idx);
             Assert.Equal(requests, game.Server.RequestCount);
