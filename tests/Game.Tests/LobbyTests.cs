@@ -154,6 +154,34 @@ public class LobbyTests
     }
 
     [Fact]
+    public void BoxRewardIconsShowTheBoxAndItsOdds()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // Level 3: the odds row of levels 1 to 5.
+            game.BootToLobby(a => a.Level = 3);
+            PopupDailyBonusWeek week = ReachDailyBonus(game);
+            Press(week._cellList[6]._btnIcon);   // day 7: a steel box
+            PopupBoxInfo info = Open<PopupBoxInfo>(game, eCanavs.PopupBoxInfo);
+            Assert.Equal("Steel box info", info.transform.Find("_title").GetComponent<Text>().text);
+            Assert.Equal("Open Steel box to get 3 cards.", info.transform.Find("_desc").GetComponent<Text>().text);
+            Assert.Equal(new[] { "69.50%", "23.00%", "6.40%", "1.10%" },
+                info.GetComponentsInChildren<Text>().Where(t => t.name == "Value").Select(t => t.text).ToArray());
+            Press(info._btnClose);
+            Press(week._btnClose);
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupBoxInfo) == null, 30));
+
+            // The access reward's fifth reward, an iron box.
+            Press(CvsLobby.instance.GetComponentInChildren<UIAccessRewardButton>().GetComponent<Button>());
+            PopupAccessReward popup = Open<PopupAccessReward>(game, eCanavs.PopupAccessReward);
+            game.RunUntil(() => false, 5);
+            Press(popup.GetComponentsInChildren<UIAccessRewardCell>()[4].transform.Find("Icon").GetComponent<Button>());
+            info = Open<PopupBoxInfo>(game, eCanavs.PopupBoxInfo);
+            Assert.Equal("Iron box info", info.transform.Find("_title").GetComponent<Text>().text);
+        }
+    }
+
+    [Fact]
     public void MailIsReceivedAndLeavesTheMailbox()
     {
         using (GameBoot game = new GameBoot())
