@@ -164,6 +164,20 @@ public class TalentTests
     }
 
     [Fact]
+    public void TheMasteryButtonExplainsTheMasteryCells()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            game.BootToLobby(a => a.Level = 12);
+            CvsLobby.instance.OnClickTalent();
+            game.RunUntil(() => Screen != null, 30);
+            Screen.PageObj.transform.Find("MasterDescription").GetComponent<Button>().onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupMasterDescription) != null, 30));
+            Assert.StartsWith("Masteries: the four mastery cells", GameBoot.OpenCanvas(eCanavs.PopupMasterDescription).GetComponentInChildren<Text>().text);
+        }
+    }
+
+    [Fact]
     public void BelowItsLevelTheTreeStaysShut()
     {
         using (GameBoot game = new GameBoot())
