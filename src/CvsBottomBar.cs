@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The bottom tab bar of the earlier lobby (eCanavs.CvsBottomBar). Each button opens its screen
-/// and closes the one of the tab before: 0 shop, 1 deck, 2 stage, 3 challenge, 4 daily quest
+/// and closes the one of the tab before: 0 shop, 1 deck, 2 stage (the world map), 3 challenge, 4 daily quest
 /// (_tabCanvas, set in the inspector). The selected tab's icon shows in the toggled colour.
 /// </summary>
 public class CvsBottomBar : CanvasR
@@ -14,7 +14,7 @@ public class CvsBottomBar : CanvasR
     private const int TAB_DECK = 1;
 
     public List<Button> _btnBottmList = new List<Button>();
-    public eCanavs[] _tabCanvas = new eCanavs[] { eCanavs.CvsShop, eCanavs.CvsDeck, eCanavs.CvsStage, eCanavs.CvsChallenge, eCanavs.CvsDailyQuest };
+    public eCanavs[] _tabCanvas = new eCanavs[] { eCanavs.CvsShop, eCanavs.CvsDeck, eCanavs.CvsWorldMap, eCanavs.CvsChallenge, eCanavs.CvsDailyQuest };
 
     public NotiIconBase challengeNotiIcon;
 

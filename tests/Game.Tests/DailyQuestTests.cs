@@ -66,6 +66,21 @@ public class DailyQuestTests
     }
 
     [Fact]
+    public void AQuestsGoOpensItsScreen()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            game.BootToLobby();
+            Cell(OpenQuestTab(game), "Clear 3 stages")._btnQuickMove.onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsWorldMap) != null, 30));
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsDailyQuest));
+
+            Cell(OpenQuestTab(game), "Open a box")._btnQuickMove.onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsShop) != null, 30));
+        }
+    }
+
+    [Fact]
     public void UnfinishedQuestsAndTheBoxBeforeAllAreDoneCannotBeTaken()
     {
         using (GameBoot game = new GameBoot())
