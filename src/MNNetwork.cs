@@ -2262,6 +2262,7 @@ public class MNNetwork : MonoBehaviour
     {
         PacketDataBuyProduct _packetDataBuyProduct = JsonUtility.FromJson<PacketDataBuyProduct>(trimmedStr);
         MNSpecData.instance._refreshProductInfo.SetData(_packetDataBuyProduct);
+        MNSpecData.instance._refreshProductInfo.MaxCnt = _packetDataBuyProduct.result.MaxCnt;
         MNUserData.instance.SetUserCommonGoodsData(_packetDataBuyProduct.common_goods);
 
         for (int i = 0; i < _packetDataBuyProduct.result.add_card.exist_card.Count; ++i)

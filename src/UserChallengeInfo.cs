@@ -236,7 +236,7 @@ public class RefreshGoodsCardInfo
     public PacketCommonGoods goodsDt = null;
     public PacketDataAddCardItem add_card = null;
     /// <summary>
-    /// Purchase limit the last game_buy_payment reply gave for the bought product.
+    /// Purchase limit the last game_buy_product or game_buy_payment reply gave for the bought product.
     /// </summary>
     public int MaxCnt;
     public void SetData(PacketCommonGoods packetGoods, PacketDataAddCardItem packetCard)
