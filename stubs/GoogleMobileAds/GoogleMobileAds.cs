@@ -1,7 +1,9 @@
 // Stand-in for Google Mobile Ads (GoogleMobileAds.Api, the old v3 plugin API) as
-// AdNetworkManager.cs calls it. No ad ever fills: every load ends, on the frame loop, with
-// OnAdFailedToLoad ("No fill") after about a second, the time an ad server takes to answer; so
-// IsLoaded stays false, Show shows nothing and no reward is ever given.
+// AdNetworkManager.cs calls it. Every ad fills: a load ends, on the frame loop, with OnAdLoaded
+// after about a second, the time an ad server takes to answer, and IsLoaded is then true. Show
+// plays the loaded ad to its end (a few seconds of unscaled time; it draws nothing): a rewarded
+// ad sends OnAdOpening and OnAdStarted, then OnAdRewarded and OnAdClosed; an interstitial sends
+// OnAdOpening, then OnAdClosed. A shown ad is used up: the next one must be loaded.
 using System;
 using UnityEngine;
 using StandInSupport;
@@ -53,11 +55,12 @@ namespace GoogleMobileAds.Api
         public double Amount { get; set; }
     }
 
-    internal static class NoFill
+    internal static class Fill
     {
-        // Seconds (unscaled) an ad request takes to come back unfilled.
+        // Seconds (unscaled) an ad request takes to come back filled.
         public const float AnswerSeconds = 1f;
-        public const string Message = "No fill";
+        // Seconds (unscaled) a shown ad plays before it ends.
+        public const float PlaySeconds = 5f;
     }
 
     public class RewardBasedVideoAd
@@ -87,6 +90,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
+        private bool _loaded;
+
         private RewardBasedVideoAd()
         {
         }
@@ -96,19 +101,32 @@ namespace GoogleMobileAds.Api
             FrameQueue.EnsureRunner();
             FrameQueue.Post(() =>
             {
-                if (OnAdFailedToLoad != null)
-                    OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = NoFill.Message });
-            }, NoFill.AnswerSeconds);
+                _loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            }, Fill.AnswerSeconds);
         }
 
         public bool IsLoaded()
         {
-            return false;
+            return _loaded;
         }
 
         public void Show()
         {
-            Debug.Log("[Mobile Ads] rewarded video not loaded; nothing to show");
+            if (!_loaded)
+            {
+                Debug.Log("[Mobile Ads] rewarded video not loaded; nothing to show");
+                return;
+            }
+            _loaded = false;
+            Debug.Log("[Mobile Ads] rewarded video plays");
+            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+            if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
+            FrameQueue.Post(() =>
+            {
+                if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            }, Fill.PlaySeconds);
         }
     }
 
@@ -116,6 +134,7 @@ namespace GoogleMobileAds.Api
     {
         private readonly string _adUnitId;
         private bool _destroyed;
+        private bool _loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -133,19 +152,31 @@ namespace GoogleMobileAds.Api
             FrameQueue.EnsureRunner();
             FrameQueue.Post(() =>
             {
-                if (!_destroyed && OnAdFailedToLoad != null)
-                    OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = NoFill.Message });
-            }, NoFill.AnswerSeconds);
+                if (_destroyed) return;
+                _loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            }, Fill.AnswerSeconds);
         }
 
         public bool IsLoaded()
         {
-            return false;
+            return _loaded;
         }
 
         public void Show()
         {
-            Debug.Log("[Mobile Ads] interstitial " + _adUnitId + " not loaded; nothing to show");
+            if (!_loaded)
+            {
+                Debug.Log("[Mobile Ads] interstitial " + _adUnitId + " not loaded; nothing to show");
+                return;
+            }
+            _loaded = false;
+            Debug.Log("[Mobile Ads] interstitial " + _adUnitId + " plays");
+            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+            FrameQueue.Post(() =>
+            {
+                if (!_destroyed && OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            }, Fill.PlaySeconds);
         }
 
         /// <summary>After Destroy the ad sends no more events.</summary>
