@@ -9,8 +9,8 @@ using Xunit;
 /// <summary>
 /// The shop (jobs 28-30) from the lobby of an account past the tutorial, through the game's own
 /// buttons, against the server stand-in: gold and jewel purchases, the shortage refusals, the
-/// in-app purchase through the store stand-in, the rewarded ad that never fills, and the spec
-/// fetched again after the day turns.
+/// in-app purchase through the store stand-in, the rewarded ad watched to its daily limit, and the
+/// spec fetched again after the day turns.
 /// </summary>
 public class ShopTests
 {
@@ -27,9 +27,11 @@ public class ShopTests
         return c.GetComponentsInChildren<Text>(false).Select(t => t.text).ToArray();
     }
 
+    static Button Btn(Component root, string path) { return root.transform.Find(path).GetComponent<Button>(); }
+
     static void OpenShop(GameBoot game)
     {
-        ((CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby)).OnClickShop();
+        Tap(Btn(GameBoot.OpenCanvas(eCanavs.CvsLobby), "Btns/Shop"));
         Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsShop) != null, 300));
         game.RunUntil(() => false, 5);
     }
@@ -60,10 +62,20 @@ public class ShopTests
             Assert.Equal(180, account.Jewel);
             Assert.Contains("X1,000", Texts(PopupRewardCommon.instance));
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupShopItemInfo));
-            PopupRewardCommon.instance.OnClickBoxEffect();
+            Tap(Btn(PopupRewardCommon.instance, "BoxEffectButton"));
             game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null && CvsTopBar.instance._txtGold.text == "6,000", 100);
             Assert.Equal("6,000", CvsTopBar.instance._txtGold.text);
             Assert.Equal("180", CvsTopBar.instance._txJewel.text);
+
+            // A product with no daily limit stays for sale, and is bought again.
+            Assert.False(Cell("gold_1000")._soldoutObj.activeSelf);
+            Buy("gold_1000");
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null, 300));
+            game.RunUntil(() => false, 5);
+            Assert.Equal(7000, account.Gold);
+            Assert.Equal(160, account.Jewel);
+            Tap(Btn(PopupRewardCommon.instance, "BoxEffectButton"));
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null && CvsTopBar.instance._txtGold.text == "7,000", 100));
 
             // The hot deal goes to the mailbox: the popup shows its mailbox button instead.
             int mails = account.Mails.Count;
@@ -71,7 +83,7 @@ public class ShopTests
             Tap(PopupShopItemInfo.instance._btnBuy);
             Assert.True(game.RunUntil(() => PopupShopItemInfo.instance._mailboxObj.activeSelf, 300));
             Assert.False(PopupShopItemInfo.instance._btnBuy.gameObject.activeSelf);
-            Assert.Equal(120, account.Jewel);
+            Assert.Equal(100, account.Jewel);
             Assert.Equal(mails + 1, account.Mails.Count);
         }
     }
@@ -100,7 +112,7 @@ public class ShopTests
             // box's gold reaches the top bar.
             for (int i = 0; i < 20 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null; i++)
             {
-                PopupRewardCommon.instance.OnClickBoxEffect();
+                Tap(Btn(PopupRewardCommon.instance, "BoxEffectButton"));
                 game.RunUntil(() => false, 60);
             }
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupRewardCommon));
@@ -148,7 +160,7 @@ public class ShopTests
             Assert.Equal(10, account.Jewel);
             Assert.Equal(100, account.Gold);
 
-            ((PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge)).OnClickGoToShop();
+            Tap(Btn(GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge), "_btnGoToShop"));
             game.RunUntil(() => false, 30);
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge));
             Assert.NotNull(GameBoot.OpenCanvas(eCanavs.CvsShop));
@@ -186,22 +198,34 @@ public class ShopTests
     }
 
     [Fact]
-    public void AdItemStaysShutWhileNoAdFills()
+    public void AnAdProductIsWatchedUntilItsDailyLimit()
     {
         using (GameBoot game = new GameBoot())
         {
-            GameServer.Account account = game.BootToLobby(a => { a.Gold = 1000; });
+            // One of today's three views is already watched: the server's spec shows two left.
+            GameServer.Account account = game.BootToLobby(a => { a.Gold = 1000; a.ShopBuys[301] = 1; });
             OpenShop(game);
             UIShopCell cell = Cell("daily_gold_ad");
-            Assert.Equal("3/3", cell._txtAdsCnt.text);
-            Assert.False(cell.GetComponent<Button>().interactable);
-            int requests = game.Server.RequestCount;
+            Assert.Equal("2/3", cell._txtAdsCnt.text);
 
-            Tap(cell);
-            game.RunUntil(() => false, 30);
-            Assert.Equal(requests, game.Server.RequestCount);
-            Assert.Equal(1000, account.Gold);
-            Assert.Equal("3/3", cell._txtAdsCnt.text);
+            // The button opens once a rewarded ad has loaded; with the host's Dev settings the
+            // reward is granted at once and the product is bought.
+            foreach (string left in new[] { "1/3", "0/3" })
+            {
+                Assert.True(game.RunUntil(() => cell.GetComponent<Button>().interactable, 120));
+                Tap(cell);
+                Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null && MNNetwork.instance._bNetworkIng == false, 300));
+                game.RunUntil(() => false, 5);
+                Assert.Equal(left, cell._txtAdsCnt.text);
+                Tap(Btn(PopupRewardCommon.instance, "BoxEffectButton"));
+                game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null, 100);
+            }
+            Assert.Equal(2000, account.Gold);
+            Assert.Equal(3, account.ShopBuys[301]);
+            // At its limit: sold out, the button off, the time to the daily reset shown.
+            Assert.True(cell._soldoutObj.activeSelf);
+            Assert.False(cell.GetComponent<Button>().enabled);
+            Assert.True(cell._adsRemainTimeObj.activeSelf);
         }
     }
 
