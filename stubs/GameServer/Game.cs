@@ -295,13 +295,24 @@ namespace GameServer
             }
         }
 
-        /// <summary>A random unit card (spec Type 1, eUnitType.Unit) with Rank in [min,max] and OpenLv > 0.</summary>
-        private int RandomCardOfRank(int min, int max)
+        /// <summary>
+        /// A random unit card (spec Type 1, eUnitType.Unit) with Rank in [min,max] and OpenLv > 0.
+        /// Drawn for an account in the tutorial (tutorial_step 6 or below), only a card its level has
+        /// opened and none of its decks holds, as the deck guide levels the card and adds it
+        /// (PopupCardInfo shows neither for a locked card, nor Add for one in a deck); 0 if none is.
+        /// </summary>
+        private int RandomCardOfRank(int min, int max, Account tutorial = null)
         {
             List<int> pool = Specs.Rows("spec_card").OfType<JObject>()
                 .Where(r => (int)r["Type"] == 1 && (int)r["Rank"] >= min && (int)r["Rank"] <= max && (int)r["OpenLv"] > 0)
                 .Select(r => (int)r["Idx"]).ToList();
             if (pool.Count == 0) throw new GameError(10001, "no card of rank " + min + "-" + max);
+            if (tutorial != null)
+            {
+                pool = pool.Where(i => (int)Specs.Card(i)["OpenLv"] <= tutorial.Level
+                    && !tutorial.Decks.Any(d => d.GeneralIdx == i || d.Slots.Contains(i))).ToList();
+                if (pool.Count == 0) return 0;
+            }
             return pool[_rand.Next(pool.Count)];
         }
 
@@ -373,7 +384,8 @@ namespace GameServer
         /// <summary>
         /// Rolls a reward box of spec_reward_box: each row with Rate 10000 always drops, others
         /// drop with Rate/10000; the count is in [Min,Max]. A card row with ItemIdx 0 picks a
-        /// random card of a rank in [TierMin,TierMax]. Counts for the box daily quests.
+        /// random card of a rank in [TierMin,TierMax] (in the tutorial, none if no card fits: see
+        /// RandomCardOfRank). Counts for the box daily quests.
         /// </summary>
         private void OpenBox(Ctx c, int boxIdx, JObject addCard)
         {
@@ -387,7 +399,11 @@ namespace GameServer
                 int cnt = _rand.Next((int)r["Min"], (int)r["Max"] + 1);
                 int type = (int)r["ItemType"];
                 int idx = (int)r["ItemIdx"];
-                if (type == 4 && idx == 0) idx = RandomCardOfRank((int)r["TierMin"], (int)r["TierMax"]);
+                if (type == 4 && idx == 0)
+                {
+                    idx = RandomCardOfRank((int)r["TierMin"], (int)r["TierMax"], c.Acc.TutorialStep <= 6 ? c.Acc : null);
+                    if (idx == 0) continue;
+                }
                 if (type == 4) CountQuest(c.Acc, QuestGetCardInBox, cnt);
                 Grant(c, type, idx, cnt, addCard);
             }

@@ -177,10 +177,7 @@ public class TutorialTests
     [Fact]
     public void NewAccountPlaysTheTutorialFromStageOneToTheLobby()
     {
-        // The server's box draws are seeded: the first chest gives pieces of a card that is out
-        // of the deck and open at level 3, which the deck guide can take through its level-up
-        // and Add.
-        using (GameBoot game = new GameBoot(new GameServer.Server(seed: 4)))
+        using (GameBoot game = new GameBoot())
         {
             // Stage 1, forced: the opening dialogue, then the finger on the hand's first card.
             Assert.True(game.BootPastPackageCheck());
