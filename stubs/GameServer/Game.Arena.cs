@@ -1,5 +1,6 @@
 // Stand-in for the game's own server: the asynchronous arena (spec_pve_tier, spec_pve_reward).
-// Seasons are weeks (UTC, from Monday); arena tickets come back one every ArenaCostTime minutes.
+// Seasons are weeks (UTC, from Monday); arena tickets come back at the daily reset (UTC midnight,
+// the expire_time the client's ArenaTicketTimer counts down): ArenaCostCnt a day.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,20 +34,21 @@ namespace GameServer
             return score < 0 ? 1 : MaxTier;
         }
 
-        /// <summary>Ticket regain, and the end of a season: its reward is set aside for pve_season_reward.</summary>
+        /// <summary>
+        /// Tickets given back, ArenaCostCnt for each daily reset passed since the last look, up to
+        /// ArenaMaxTicket; and the end of a season: its reward is set aside for pve_season_reward.
+        /// </summary>
         private void ArenaTick(Ctx c)
         {
             Account a = c.Acc;
-            int term = Specs.OptionInt("ArenaCostTime") * 60;
             int max = Specs.OptionInt("ArenaMaxTicket");
-            if (a.ArenaTicket >= max) a.ArenaTicketTick = c.Now;
-            else
+            long resets = c.Now / 86400 - a.ArenaTicketTick / 86400;
+            if (resets > 0)
             {
-                long n = (c.Now - a.ArenaTicketTick) / term;
-                if (n > 0)
+                a.ArenaTicketTick = c.Now;
+                if (a.ArenaTicket < max)
                 {
-                    a.ArenaTicket = (int)Math.Min(max, a.ArenaTicket + n);
-                    a.ArenaTicketTick += n * term;
+                    a.ArenaTicket = (int)Math.Min(max, a.ArenaTicket + resets * Specs.OptionInt("ArenaCostCnt"));
                     c.Goods["arena_ticket"] = a.ArenaTicket;
                 }
             }
@@ -123,7 +125,6 @@ namespace GameServer
                 if (!_accounts.TryGetValue(to, out o) || o == a) throw new GameError(10001, "no opponent " + to);
                 target = TargetDeck(o);
             }
-            if (a.ArenaTicket >= Specs.OptionInt("ArenaMaxTicket")) a.ArenaTicketTick = c.Now;
             a.ArenaTicket--;
             c.Delta("use_arena_ticket", 1);
             c.Goods["arena_ticket"] = a.ArenaTicket;

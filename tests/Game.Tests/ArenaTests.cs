@@ -140,6 +140,39 @@ public class ArenaTests
     }
 
     [Fact]
+    public void ArenaTicketsComeBackAtTheDailyResetTheTimerCountsDownTo()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // No ticket left, the server's clock a minute before a UTC midnight (the daily reset).
+            long reset = (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400 + 1) * 86400;
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                game.Server.Game.Clock = () => reset - 60;
+                a.Level = 4;
+                a.ArenaTicket = 0;
+                a.ArenaTicketTick = reset - 60;
+            });
+            CvsArena arena = OpenArena(game);
+            game.RunUntil(() => false, 70);
+            Assert.Contains(Text(arena, "TicketTimer/_txtArenaTicketTimer"), Enumerable.Range(50, 11).Select(s => "00:00:" + s).Concat(new[] { "00:01:00" }));
+            Assert.Equal("0/10", CvsTopBar.instance._txArenaTicket.text);
+
+            // A second past the reset the player comes back: ArenaCostCnt tickets, and the timer
+            // counts to the next reset.
+            game.Server.Game.Clock = () => reset + 1;
+            game.Boot();
+            Assert.True(game.BootPastPackageCheck());
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsLobby) != null));
+            Assert.Equal(5, account.ArenaTicket);
+            arena = OpenArena(game);
+            game.RunUntil(() => false, 70);
+            Assert.Equal("5/10", CvsTopBar.instance._txArenaTicket.text);
+            Assert.StartsWith("23:59:5", Text(arena, "TicketTimer/_txtArenaTicketTimer"));
+        }
+    }
+
+    [Fact]
     public void ArenaBattleAgainstTheAISpendsATicketAndShowsTheScoreTheServerCounted()
     {
         using (GameBoot game = new GameBoot())
