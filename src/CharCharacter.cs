@@ -581,6 +581,10 @@ public class CharCharacter : CharEntity
         if (_myStats.hp <= 0 && _teamType == eTeamType.Enemy)
             GameUtils.IncreaseQuestProgress(eDQType.KillMonster);
 
+        // A unit killed by a magic card counts for MagicMaster, as CharCharacter.2's DeathTarget.
+        if (_myStats.hp <= 0 && enemyEntity != null && enemyEntity._myStats.type == eUnitType.Magic)
+            GameUtils.IncreaseQuestProgress(eDQType.MagicMaster);
+
         return result;
     }
 

@@ -1043,6 +1043,16 @@ public class CvsBattle : FullScreen, IDragHandler, IEndDragHandler, IPointerClic
         {
             return;
         }
+        // The player's summons count for the daily quests (the arena's enemy hand plays here too).
+        if (teamType == eTeamType.My)
+        {
+            if (uiCard._cardData._star == 1)
+                GameUtils.IncreaseQuestProgress(eDQType.SummonTier1);
+            else if (uiCard._cardData._star == 2)
+                GameUtils.IncreaseQuestProgress(eDQType.SummonTier2);
+            else if (uiCard._cardData._star == 3)
+                GameUtils.IncreaseQuestProgress(eDQType.SummonTier3);
+        }
         CardData cardData = new CardData();
         cardData.CopyData(uiCard._cardData);
         // The card data is copied before RemoveCard, so the unit is built from the copy and not
@@ -1133,6 +1143,7 @@ public class CvsBattle : FullScreen, IDragHandler, IEndDragHandler, IPointerClic
         {
             cardData._wildCard = true;
             cardData._eCard = eCard.WildCard;
+            GameUtils.IncreaseQuestProgress(eDQType.WSCreate);
         }
         // A forced card overrides the random pick and also the wild flag's card type, though
         // _wildCard stays set.
@@ -1706,6 +1717,14 @@ public class CvsBattle : FullScreen, IDragHandler, IEndDragHandler, IPointerClic
             card2._cardData._type = card1._cardData._type;
             card2._cardData._star = card1._cardData._star;
         }
+        // The player's wild card merges count for the daily quests, a merge into a 3-star card also
+        // for WSMergeTier3 (card2 holds the star the merge starts from).
+        if (wildMerge && teamType == eTeamType.My)
+        {
+            GameUtils.IncreaseQuestProgress(eDQType.WSMerge);
+            if (card2._cardData._star == 2)
+                GameUtils.IncreaseQuestProgress(eDQType.WSMergeTier3);
+        }
         if (!canMerge)
         {
             return;
@@ -1906,6 +1925,7 @@ public class CvsBattle : FullScreen, IDragHandler, IEndDragHandler, IPointerClic
             this.ShowSkillFinish(MNBattle.instance._myBaseChar._eCard);
             this._heroSkillPoint = 0f;
             this.RefreshHeroPoint();
+            GameUtils.IncreaseQuestProgress(eDQType.UseHeroSkill);
         }
         this.autoMerge = prevAutoMerge;
     }

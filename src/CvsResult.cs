@@ -420,6 +420,7 @@ public class CvsResult : FullScreen
                 RewardCntTextSetting();
                 // 별 체크2
                 StarsCheck();
+                CheckDailyQuestAfterGameResult();
             }
             else
             {
@@ -813,6 +814,7 @@ public class CvsResult : FullScreen
         int exitTimeSec = (int)Math.Truncate(MNBattle.instance._curTime);
         if (defeatedTeam == eTeamType.Enemy)
         {
+            CheckDailyQuestAfterGameResult();
             MNNetwork.instance.Protocol_challenge_round_end_Req(1, (int)hpPer, exitTimeSec, () =>
             {
                 _isProtocolComplet = true;
@@ -829,6 +831,20 @@ public class CvsResult : FullScreen
             });
         }
         MNNetwork.instance.SendFirstPacketInProtocolQueue();
+    }
+
+    /// <summary>
+    /// A won stage or challenge round counts for the daily quests, as CvsResult.2 does: a stage
+    /// clear, a boss stage (mode 2, the stage info's BOSS) and a quick clear (120 seconds or more
+    /// left of the star time).
+    /// </summary>
+    private void CheckDailyQuestAfterGameResult()
+    {
+        GameUtils.IncreaseQuestProgress(eDQType.StageClear);
+        if (MNBattle.instance._stageData.specStageData.modeIdx == 2)
+            GameUtils.IncreaseQuestProgress(eDQType.BossStageClear);
+        if (MNSpecData.instance._stageData.StarTime - (int)System.Math.Truncate(MNBattle.instance._uiTime) >= 120)
+            GameUtils.IncreaseQuestProgress(eDQType.QuickClear);
     }
 
     private void SendResultProtocol()

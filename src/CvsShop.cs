@@ -411,6 +411,8 @@ public class CvsShop : FullScreen
     {
         UnityEngine.Debug.LogWarning("=== 상품 구매 완료 후 클라 지급처리");
 
+        GameUtils.IncreaseQuestProgress(eDQType.BuyShopItem);
+
         if (_selectedShopType == eShopType.SEC_SPECIAL || _selectedShopType == eShopType.SEC_HOT)
         {
             if (_selectedShopType == eShopType.SEC_HOT)

@@ -265,8 +265,10 @@ public static class GameUtils
         if (quest.ClearCnt >= quest.Qval1)
             quest.ClearState = 1;
 
+        // Sent on the next frame at the latest: a count made while a reply is read (UseGold) must
+        // not send before that reply's own handler has run.
         MNNetwork.instance.Protocol_game_set_daily_quest_Req(quest.Idx, quest.ClearCnt);
-        MNNetwork.instance.SendFirstPacketInProtocolQueue();
+        MNNetwork.instance.Invoke("SendFirstPacketInProtocolQueue", 0f);
 
         if (CvsDailyQuest.instance != null && CvsDailyQuest.instance.gameObject.activeSelf)
             CvsDailyQuest.instance.RefreshQuestList(type);

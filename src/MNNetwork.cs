@@ -2972,6 +2972,7 @@ public class MNNetwork : MonoBehaviour
     {
 		if (_data.common_goods.use_gold != 0)
 		{
+			GameUtils.IncreaseQuestProgress(eDQType.UseGold, _data.common_goods.use_gold);
 			if (CvsTopBar.instance != null && CvsTopBar.instance._gameObject.activeSelf)
 			{
 				CvsTopBar.instance.UseGold(_data.common_goods.use_gold);
