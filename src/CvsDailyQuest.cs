@@ -51,6 +51,9 @@ public class CvsDailyQuest : FullScreen
             RefreshQuestList(eDQType.None, true);
         }
 
+        // The box slot bar opens beside the quests: the all-clear box flies into it.
+        MNUI.instance.OnActiveCanvas(eCanavs.CvsBoxSlot, true);
+
         //9. 초기화 남은시간
         _txtRefreshTime.text = Util.GetReplaceTime(MNUserData.instance._expireRefreshTime);
     }
