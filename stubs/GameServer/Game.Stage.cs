@@ -94,7 +94,6 @@ namespace GameServer
             {
                 bool wasAllClear = EpisodeAllClear(a, (int)spec["Episode"], (int)spec["Difficulty"]);
                 s.Clear++;
-                CountQuest(a, QuestStageClear, 1);
                 if (prevClear == 0) { s.FirstReward = 1; firstReward = 1; }
                 s.Star1 = Math.Max(s.Star1, res[0] == 1 ? 1 : 0);
                 s.Star2 = Math.Max(s.Star2, res[1] == 1 ? 1 : 0);
@@ -282,19 +281,6 @@ namespace GameServer
             return list;
         }
 
-        // Daily quest Idx, as the client reads it (eDQType).
-        private const int QuestStageClear = 1, QuestOpenBox = 16, QuestGetCardInBox = 17;
-
-        /// <summary>Adds to the progress of today's quest with this Idx, up to its target Qval1.</summary>
-        private void CountQuest(Account a, int idx, int n)
-        {
-            JObject q = Specs.Row("daily_quest", "Idx", idx);
-            if (q == null || a.QuestDone.Contains(idx)) return;
-            int cnt;
-            a.QuestCnt.TryGetValue(idx, out cnt);
-            a.QuestCnt[idx] = Math.Min(cnt + n, (int)q["Qval1"]);
-        }
-
         /// <summary>
         /// A quest's progress; the all-clear quest (QType 99, eDQType.AllClear) counts the other
         /// quests whose reward was taken.
@@ -307,6 +293,7 @@ namespace GameServer
             return cnt;
         }
 
+        /// <summary>The client counts each quest where it happens and sends its count: kept up to Qval1.</summary>
         private void SetDailyQuest(Ctx c)
         {
             int idx = c.Int("Idx");

@@ -373,13 +373,12 @@ namespace GameServer
         /// <summary>
         /// Rolls a reward box of spec_reward_box: each row with Rate 10000 always drops, others
         /// drop with Rate/10000; the count is in [Min,Max]. A card row with ItemIdx 0 picks a
-        /// random card of a rank in [TierMin,TierMax]. Counts for the box daily quests.
+        /// random card of a rank in [TierMin,TierMax].
         /// </summary>
         private void OpenBox(Ctx c, int boxIdx, JObject addCard)
         {
             List<JObject> rows = Specs.Rows("spec_reward_box").OfType<JObject>().Where(r => (int)r["BoxIdx"] == boxIdx).ToList();
             if (rows.Count == 0) throw new GameError(10001, "no box " + boxIdx);
-            CountQuest(c.Acc, QuestOpenBox, 1);
             foreach (JObject r in rows)
             {
                 int rate = (int)r["Rate"];
@@ -388,7 +387,6 @@ namespace GameServer
                 int type = (int)r["ItemType"];
                 int idx = (int)r["ItemIdx"];
                 if (type == 4 && idx == 0) idx = RandomCardOfRank((int)r["TierMin"], (int)r["TierMax"]);
-                if (type == 4) CountQuest(c.Acc, QuestGetCardInBox, cnt);
                 Grant(c, type, idx, cnt, addCard);
             }
         }
