@@ -385,13 +385,12 @@ namespace GameServer
         /// Rolls a reward box of spec_reward_box: each row with Rate 10000 always drops, others
         /// drop with Rate/10000; the count is in [Min,Max]. A card row with ItemIdx 0 picks a
         /// random card of a rank in [TierMin,TierMax] (in the tutorial, none if no card fits: see
-        /// RandomCardOfRank). Counts for the box daily quests.
+        /// RandomCardOfRank).
         /// </summary>
         private void OpenBox(Ctx c, int boxIdx, JObject addCard)
         {
             List<JObject> rows = Specs.Rows("spec_reward_box").OfType<JObject>().Where(r => (int)r["BoxIdx"] == boxIdx).ToList();
             if (rows.Count == 0) throw new GameError(10001, "no box " + boxIdx);
-            CountQuest(c.Acc, QuestOpenBox, 1);
             foreach (JObject r in rows)
             {
                 int rate = (int)r["Rate"];
@@ -404,7 +403,6 @@ namespace GameServer
                     idx = RandomCardOfRank((int)r["TierMin"], (int)r["TierMax"], c.Acc.TutorialStep <= 6 ? c.Acc : null);
                     if (idx == 0) continue;
                 }
-                if (type == 4) CountQuest(c.Acc, QuestGetCardInBox, cnt);
                 Grant(c, type, idx, cnt, addCard);
             }
         }
