@@ -15,7 +15,7 @@ public class BattleAroundTests
     static void StartStage(GameBoot game, int stage)
     {
         game.StartStage(stage);
-        CvsBattle.instance.OnClickAuto();
+        CvsBattle.instance._btnAuto.onClick.Invoke();
         CvsBattle.instance._btnGameSpeed.onClick.Invoke();
     }
 
@@ -47,7 +47,7 @@ public class BattleAroundTests
             StartStage(game, 1);
             CvsResult result = PlayToResult(game);
             Assert.False(result._cvsTapper.gameObject.activeSelf);
-            result.OnClickContinue();
+            GameBoot.Press(result, "BtnContinue");
 
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) != null, 600));
             Assert.Equal(5, account.Level);
@@ -65,7 +65,7 @@ public class BattleAroundTests
             int[] unlocked = game.Server.Game.Specs.Rows("spec_card").Where(r => (int)r["OpenLv"] == 5).Select(r => (int)r["Idx"]).ToArray();
             Assert.Equal(unlocked, popup.GetComponentsInChildren<UIDeckCard>().Select(c => c._cardData.card_idx).OrderBy(i => i));
 
-            popup.OnClose();
+            popup._btnClose.onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) == null, 60));
             Assert.NotNull(GameBoot.OpenCanvas(eCanavs.CvsStageInfo));
         }
@@ -138,7 +138,7 @@ public class BattleAroundTests
             // a fifth of the stage's gold.
             for (int i = 0; i < 20; i++)
             {
-                tapper.TappingBox.OnBtnClick();
+                tapper.TappingBox._btn.onClick.Invoke();
                 game.RunUntil(() => false, 4);
             }
             Assert.Equal(20, tapper.TappingBox._coinCnt);
@@ -150,7 +150,7 @@ public class BattleAroundTests
             // The ad button: no ad is shown on the host's dev server, the doubled claim (type 1)
             // is sent and the game goes back to the lobby.
             long gold = account.Gold;
-            tapper.OnClickAds();
+            GameBoot.Press(tapper, "RewardPopup/Ads");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null && !MNNetwork.instance._bNetworkIng, 600));
             Assert.Equal(gold + 2 * coins, account.Gold);
             Assert.Equal(account.Gold, MNUserData.instance.gold);
@@ -182,7 +182,7 @@ public class BattleAroundTests
             Assert.Equal(10, account.Energy);
 
             // A saved talent has the game check its energy with the server in the background.
-            CvsLobby.instance.OnClickTalent();
+            GameBoot.Press(CvsLobby.instance, "Btns/Talent");
             game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsCharacteristic) != null, 30);
             CharacteristicManager talents = CharacteristicManager.instance;
             talents.PageObj.GetComponent<CharateristicBg>().cell[0].GetComponent<CharacteristicCellData>().iconimg.GetComponent<Button>().onClick.Invoke();

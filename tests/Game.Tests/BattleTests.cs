@@ -14,7 +14,7 @@ public class BattleTests
     static void StartStage(GameBoot game, int stage, bool auto = true)
     {
         game.StartStage(stage);
-        if (auto) CvsBattle.instance.OnClickAuto();
+        if (auto) CvsBattle.instance._btnAuto.onClick.Invoke();
         CvsBattle.instance._btnGameSpeed.onClick.Invoke();
     }
 
@@ -33,7 +33,7 @@ public class BattleTests
 
     static void ContinueToLobby(GameBoot game, CvsResult result)
     {
-        result.OnClickContinue();
+        GameBoot.Press(result, "BtnContinue");
         Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
         Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
     }
@@ -60,7 +60,8 @@ public class BattleTests
             Assert.False(CvsBattle.instance._cardListRT.Contains(card._rectTransform));
             Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
 
-            CvsBattle.instance.OnClickAuto();
+            CvsBattle.instance._btnAuto.onClick.Invoke();
+            Assert.True(CvsBattle.instance.autoMerge);
             CvsResult result = PlayToResult(game);
 
             Assert.True(MNUserData.instance._recentBattleResult);

@@ -99,7 +99,7 @@ public class TutorialTests
             Assert.Equal("1-3", info._txtStageIdx.text);
             FingerOnOverlay();
 
-            info.OnClickBattle();
+            GameBoot.Press(info, "StageInfo/BtnBattle");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && GameBoot.OpenCanvas(eCanavs.CvsBattle) != null, 300));
             Assert.False(CvsTutorialTest.instance.ArrowOverlay.activeSelf);
             Assert.Equal(3, account.PlayingStage);
@@ -114,7 +114,7 @@ public class TutorialTests
     static CvsResult PlayToResult(GameBoot game, bool byHand)
     {
         // Auto and the speed stay as the last battle left them.
-        if (!byHand && !CvsBattle.instance.autoMerge) CvsBattle.instance.OnClickAuto();
+        if (!byHand && !CvsBattle.instance.autoMerge) CvsBattle.instance._btnAuto.onClick.Invoke();
         if (!byHand && CvsBattle.instance._gameSpeed == 0) CvsBattle.instance._btnGameSpeed.onClick.Invoke();
         int frame = 0;
         Assert.True(game.RunUntil(() =>
@@ -133,7 +133,7 @@ public class TutorialTests
     /// <summary>The result's Continue: back to episode 1's stage info in NewLobby.</summary>
     static void Continue(GameBoot game, CvsResult result)
     {
-        result.OnClickContinue();
+        GameBoot.Press(result, "BtnContinue");
         Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
         Assert.Equal(new[] { eCanavs.CvsStageInfo, eCanavs.CvsWorldMap, eCanavs.CvsLobby }, MNUI.instance._viewStack.ToArray());
     }
@@ -152,7 +152,7 @@ public class TutorialTests
             CvsStageInfo.instance._cellLevelBallList[ball]._btnClick.onClick.Invoke();
             game.RunUntil(() => false, 20);
             FingerOnOverlay();
-            CvsStageInfo.instance.OnClickBattle();
+            GameBoot.Press(CvsStageInfo.instance, "StageInfo/BtnBattle");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null && CvsBattle.instance != null, 600));
             game.RunUntil(() => false, 30);
             CvsResult result = PlayToResult(game, false);
@@ -170,7 +170,7 @@ public class TutorialTests
         Assert.NotNull(popup);
         Assert.Equal(level.ToString(), popup.transform.Find("_level").GetComponent<Text>().text);
         Assert.True(game.RunUntil(() => popup.transform.Find("_touchContinueObj").gameObject.activeSelf, 300));
-        popup.OnClose();
+        popup._btnClose.onClick.Invoke();
         Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupLevelUp) == null, 60));
     }
 
@@ -248,7 +248,7 @@ public class TutorialTests
 
             // The deck: its dialogue, then the finger on the first listed card (not in the deck) that
             // has the pieces for a level.
-            CvsStageInfo.instance.OnClickDeck();
+            GameBoot.Press(CvsStageInfo.instance, "MyDeck/BtnDeck");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsDeck) != null, 60));
             Assert.Equal(new[] { "Randolf: Cards grow stronger with gold and copies. Let us train one." }, Dialogue(game));
             game.RunUntil(() => false, 5);
@@ -288,7 +288,7 @@ public class TutorialTests
             Assert.False(CvsTutorialTest.instance.ArrowOverlay.activeSelf);
             Assert.Null(Finger());
             Assert.Equal(10, account.Cards[27].Piece);
-            reward.OnClickBoxEffect();
+            GameBoot.Press(reward, "BoxEffectButton");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null, 100));
             week._btnClose.onClick.Invoke();
 

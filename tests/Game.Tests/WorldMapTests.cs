@@ -39,7 +39,7 @@ public class WorldMapTests
             Assert.Equal("2-1", info._txtStageIdx.text);
             Assert.Equal("5", info._txtBtnEnergy.text);
 
-            info.OnClickBattle();
+            GameBoot.Press(info, "StageInfo/BtnBattle");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && GameBoot.OpenCanvas(eCanavs.CvsBattle) != null, 300));
             Assert.Equal(9, MNSpecData.instance._stageData.Idx);
             Assert.Equal(eInGameType.Adventure, MNUserData.instance.InGameType);
@@ -68,7 +68,7 @@ public class WorldMapTests
             // Stage 6 is open but costs 5 energy, and the account has 2.
             info._cellLevelBallList[5]._btnClick.onClick.Invoke();
             game.RunUntil(() => false, 20);
-            info.OnClickBattle();
+            GameBoot.Press(info, "StageInfo/BtnBattle");
             game.RunUntil(() => false, 60);
             PopupGoldJewelCharge popup = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
             Assert.NotNull(popup);
