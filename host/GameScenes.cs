@@ -4,7 +4,10 @@
 // engine-type fields get blank children (EngineLoop.FillBlankFields), as a prefab's do. The
 // manager prefab lists of ManagerLoad and Manger are the prefabs under src/Resources/Managers.
 // Used by the host's Main and by the tests.
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -153,7 +156,8 @@ public static class GameScenes
     // and the editor: MNMapTool, the player's and the enemy's deck tools (CvsBattleMapTool, six
     // level cells each), the timeline (MapToolTimeLine), the wave panel (MapToolWaveInfo, which
     // hides itself on Awake), the slot popup (MapToolEnemyInfo), the elite panel and the field
-    // objects panel. Cells are the prefabs under src/Resources/MapTool.
+    // objects panel. Cells are the prefabs under src/Resources/MapTool. The buttons, fields and the
+    // timeline's pointer entries call the editor's methods as the inspector's entries do.
     static void BuildMapTool()
     {
         BuildStage();
@@ -187,12 +191,21 @@ public static class GameScenes
         timeLine.gameObject.AddComponent<CanvasGroup>();
         timeLine._rtTimeLineMap = NewPart<RectTransform>(timeLine.transform, "TimeLineMap");
         timeLine._rtTimeLineMap.sizeDelta = new Vector2(1800f, 200f);
+        EventTrigger trigger = timeLine._rtTimeLineMap.gameObject.AddComponent<EventTrigger>();
+        trigger.triggers.Add(NewEntry(EventTriggerType.PointerDown, timeLine.PointerDown));
+        trigger.triggers.Add(NewEntry(EventTriggerType.Drag, timeLine.PointMove));
         MapToolTimeInterval interval = NewPart<MapToolTimeInterval>(timeLine._rtTimeLineMap, "TimeInterval", false);
         interval.enemyCell = Resources.Load<GameObject>("MapTool/MapToolEnemyCell");
         timeLine._goTimeInterval = interval.gameObject;
+        // A slot's buttons: its spawns' popup, clear, jump the clock to its start; and the index to copy it to.
+        NewButton(interval.transform, "Btn", interval.OnClickBtn);
+        NewButton(interval.transform, "BtnRemove", interval.OnClickRemove);
+        NewButton(interval.transform, "BtnTimeMove", interval.OnClickTimeMove);
+        NewInput(interval.transform, "InputCopy", interval.CopyData);
 
         MapToolWaveInfo wave = NewPart<MapToolWaveInfo>(root, "WaveInfo");
         wave._goCellClone = Resources.Load<GameObject>("MapTool/MapToolWaveCell");
+        NewButton(wave.transform, "BtnCreateCell", wave.OnClickCreateCell);
         wave.enemyInfoCellClone = Resources.Load<GameObject>("MapTool/MapToolEnemyInfoCell");
         MapToolEnemyInfo enemyInfo = NewPart<MapToolEnemyInfo>(root, "EnemyInfo");
         enemyInfo._goCellClone = wave.enemyInfoCellClone;
@@ -203,8 +216,33 @@ public static class GameScenes
         tool._bottomBar = new GameObject[] { NewPart<RectTransform>(root, "BottomBar").gameObject };
         tool._cvsWavaeUi = wave.gameObject;
         tool._cvsElteUi = elite.gameObject;
+        // The editor's bar: the stage to load (index 0 is refused), the save, test and record
+        // buttons, the panels, and the copies of stage files to other indices.
+        NewInput(root, "InputStageIdx", tool.IputStageIdx);
+        UnityEventTools.AddBoolPersistentListener(NewButton(root, "BtnSave", null).onClick, tool.SaveData, true);
+        NewButton(root, "BtnTotalJsonSave", tool.TotalJsonSave);
+        NewButton(root, "BtnEditMode", tool.OnClickEditMode);
+        NewButton(root, "BtnRecodingStart", tool.OnClickRecodingStart);
+        UnityEventTools.AddIntPersistentListener(NewButton(root, "BtnShow", null).onClick, tool.OnClickShow, -1);
+        NewButton(root, "BtnWaveUI", tool.OnClickWaveUI);
+        NewButton(root, "BtnEliteUI", tool.OnClickEliteUI);
+        NewButton(root, "BtnObjectUI", tool.OnClickObjectUI);
+        NewInput(root, "InputStageCopyIdx", tool.IputStageCopyIdx);
+        NewInput(root, "InputStagePasteIdx", tool.IputStagePasteIdx);
+        NewButton(root, "BtnCopyPaste", tool.OnClickCopyPaste);
+        NewInput(root, "InputStartIdx", tool.InputStartIdx);
+        NewInput(root, "InputEndIdx", tool.InputEndIdx);
+        NewInput(root, "InputPlusIdx", tool.InputPlusIdx);
+        NewButton(root, "BtnPlusCopy", tool.OnClickPlusCopy);
+        NewButton(my.transform, "BtnStart", my.OnClickStart);
         foreach (Component c in new Component[] { tool, timeLine, interval, wave, enemyInfo, elite, objects })
             EngineLoop.FillBlankFields(c);
+        UnityEventTools.AddPersistentListener(tool._inputModeIdx.onEndEdit, tool.ValueChangeModeIdx);
+        UnityEventTools.AddPersistentListener(tool.inputMercuryHp.onEndEdit, tool.ValueChangeMercuryHp);
+        UnityEventTools.AddPersistentListener(my._inputMapIdx.onEndEdit, my.ChangeMapIdx);
+        UnityEventTools.AddPersistentListener(my._inputMapSize.onEndEdit, my.ChangeMapSize);
+        UnityEventTools.AddPersistentListener(wave._inputTime.onEndEdit, wave.OnValueWaveTimeChange);
+        UnityEventTools.AddPersistentListener(wave._inputHp.onEndEdit, wave.OnValueWaveHpChange);
         wave._popupWaveInfo.SetActive(false);
         enemyInfo._goPopup.SetActive(false);
         objects._goFieldUI.SetActive(false);
@@ -245,6 +283,27 @@ public static class GameScenes
         go.transform.SetParent(parent, false);
         go.SetActive(active);
         return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    // A button of the scene with the inspector's entry for its click (none when call is null).
+    static Button NewButton(Transform parent, string name, UnityAction call)
+    {
+        Button button = NewPart<Button>(parent, name);
+        if (call != null) UnityEventTools.AddPersistentListener(button.onClick, call);
+        return button;
+    }
+
+    // An input field whose end of editing calls endEdit with the text.
+    static void NewInput(Transform parent, string name, UnityAction<string> endEdit)
+    {
+        UnityEventTools.AddPersistentListener(NewPart<InputField>(parent, name).onEndEdit, endEdit);
+    }
+
+    static EventTrigger.Entry NewEntry(EventTriggerType id, UnityAction<BaseEventData> call)
+    {
+        EventTrigger.Entry entry = new EventTrigger.Entry { eventID = id };
+        UnityEventTools.AddPersistentListener(entry.callback, call);
+        return entry;
     }
 
     static void BuildEventSystem()

@@ -35,6 +35,12 @@ public class MapToolTests
         input.onEndEdit.Invoke(text);
     }
 
+    // The editor's stage index field: the stage typed in is loaded.
+    static void StageIdx(string text)
+    {
+        Type(MNMapTool.instance.transform.Find("InputStageIdx").GetComponent<UnityEngine.UI.InputField>(), text);
+    }
+
     static string[] Cards(Transform root)
     {
         return Enumerable.Range(0, root.childCount).Select(i => root.GetChild(i).GetComponent<MapToolCardCell>()._txtName.text).ToArray();
@@ -78,11 +84,11 @@ public class MapToolTests
 
             // Stage 0 is refused with the editor's message; then stage 1's map is loaded.
             MNMapTool tool = MNMapTool.instance;
-            tool.IputStageIdx("0");
+            StageIdx("0");
             Assert.Contains("인덱스는 1부터 입니다.", Alerts());
             Assert.Equal(1, my._stageIdx);
             Assert.Empty(MapToolTimeLine.instance._enemyDataList);
-            tool.IputStageIdx("1");
+            StageIdx("1");
             Assert.Contains("데이터를 불러왓습니다.", Alerts());
             Assert.Equal(new[] { "Garon", "OrcWarrior", "TrollArcher", "Guard" }, Cards(enemy._slotListRoot));
             List<MapToolTimeInterval> slots = MapToolTimeLine.instance.timeIntervalList;
@@ -90,12 +96,12 @@ public class MapToolTests
             Assert.Equal(2, MapToolWaveInfo.instance._cellList.Count);
 
             // The first slot's spawns: the one at 2 s moves to 4 s, the one at 6 s to the next slot.
-            slots[0].OnClickBtn();
+            GameBoot.Press(slots[0], "Btn");
             MapToolEnemyInfo info = MapToolEnemyInfo.instance;
             Type(Rows(game, info._tsCellRoot)[0]._inputTime, "4");
             Type(Rows(game, info._tsCellRoot).First(r => r._enemyData.time == 6)._inputTime, "12");
             // A new spawn in the third slot (20-30 s): enemy 3 at two stars, at 25.5 s.
-            slots[2].OnClickBtn();
+            GameBoot.Press(slots[2], "Btn");
             info._btnAdd.onClick.Invoke();
             MapToolEnemyInfoCell added = Rows(game, info._tsCellRoot).Single();
             Type(added._inputIdx, "3");
@@ -105,18 +111,18 @@ public class MapToolTests
             Assert.Equal(new[] { 1, 4, 1 }, slots.Take(3).Select(s => s._enemyCellList.Count));
 
             // A third wave with one unit, the waves 30 s apart, and the enemy's second card at level 4.
-            tool.OnClickWaveUI();
+            GameBoot.Press(tool, "BtnWaveUI");
             MapToolWaveInfo wave = MapToolWaveInfo.instance;
-            wave.OnClickCreateCell();
-            wave._cellList[2].OnClickCell();
+            GameBoot.Press(wave, "BtnCreateCell");
+            wave._cellList[2].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             wave._btnPopupAddUnit.onClick.Invoke();
             MapToolEnemyInfoCell waveUnit = Rows(game, wave._popupCellRoot).Single();
             Type(waveUnit._inputIdx, "2");
             Type(waveUnit._inputTime, "1.5");
-            wave.OnValueWaveTimeChange("30");
+            Type(wave._inputTime, "30");
             Type(enemy._lvCellList[1]._inputLv, "4");
 
-            tool.SaveData();
+            GameBoot.Press(tool, "BtnSave");
             Assert.Contains("저장 완료", Alerts());
             MNMapTool.StageSaveData saved = JsonUtility.FromJson<MNMapTool.StageSaveData>(File.ReadAllText(file));
             Assert.Equal(1, saved.idx);
@@ -130,10 +136,10 @@ public class MapToolTests
 
             // Another stage (no file yet: the editor says so and empties the timeline), then stage 1
             // again: the editor holds what the file holds.
-            tool.IputStageIdx("2");
+            StageIdx("2");
             Assert.Contains("저장된 데이터가 없으니, 이어서 정보를 저장 해주세요.", Alerts());
             Assert.Empty(MapToolTimeLine.instance._enemyDataList);
-            tool.IputStageIdx("1");
+            StageIdx("1");
             Assert.Equal(new[] { 1, 4, 1 }, slots.Take(3).Select(s => s._enemyCellList.Count));
             tool.SaveData(false);
             Assert.Equal(File.ReadAllText(file), JsonUtility.ToJson(tool._stageData, true));
@@ -153,16 +159,16 @@ public class MapToolTests
 
             // A deck of one card is no deck: Start does nothing.
             PressCard(my, eCard.Randolf);
-            my.OnClickStart();
+            GameBoot.Press(my, "BtnStart");
             Assert.True(my.gameObject.activeSelf);
             Assert.True(MNBattle.instance._myBaseChar == null);
 
             foreach (eCard card in new[] { eCard.Guard, eCard.Spearman, eCard.Archer, eCard.Priest, eCard.Rogue })
                 PressCard(my, card);
             Type(my._lvCellList[0]._inputLv, "5");
-            tool.IputStageIdx("1");
+            StageIdx("1");
             Type(enemy._lvCellList[1]._inputLv, "4");
-            my.OnClickStart();
+            GameBoot.Press(my, "BtnStart");
 
             // The editor's panels give way to the battle: the bases of both generals on the
             // stage's map, the general at the level set; the battle waits on the timeline.
@@ -175,7 +181,7 @@ public class MapToolTests
             Assert.StartsWith("Garon", MNBattle.instance._enemyBaseChar.name);
 
             // Play: the cards are drawn, the stage's enemies come at their times, at their levels.
-            tool.OnClickEditMode();
+            GameBoot.Press(tool, "BtnEditMode");
             Assert.Equal(eTestMode.PlayMode, tool._eTestMode);
             Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count > 0
                 && MNBattle.instance._enemyList.Any(u => u._eCard == eCard.OrcWarrior), 600));
