@@ -76,7 +76,7 @@ public class DispatchTests
 
     static void OpenDispatch(GameBoot game)
     {
-        CvsLobby.instance.OnClickDispatch();
+        GameBoot.Press(CvsLobby.instance, "Btns/Dispatch");
         game.RunUntil(() => Screen != null, 30);
         game.RunUntil(() => false, 2);
     }
@@ -91,7 +91,7 @@ public class DispatchTests
             Assert.Equal("Airships 3/3", Screen._uiAirShip._txtTitle.text);
 
             // The Human mission's deck: the Orc does not meet its rule, the Knight does.
-            Cell("Escort the caravan").OnClickSelect();
+            Cell("Escort the caravan")._btnSelect.onClick.Invoke();
             game.RunUntil(() => Deck != null, 30);
             Assert.False(Slots.GetComponentsInChildren<Button>().First(b => b.name == "Start").interactable);
             Use(game, 12);
@@ -99,7 +99,7 @@ public class DispatchTests
             Assert.Empty(Slots.GetSlotCards());
             Use(game, 24);
             Assert.Equal(new[] { 24 }, Slots.GetSlotCards());
-            Slots.OnClickStart();
+            GameBoot.Press(Slots, "Start");
             game.RunUntil(() => Screen != null, 100);
             game.RunUntil(() => false, 2);
             GameServer.MissionRec sent = account.Missions.First(m => m.Idx == 2);
@@ -110,18 +110,18 @@ public class DispatchTests
             Assert.Contains(Cell("Escort the caravan")._txtProgressTime.text, new[] { "30m 0s", "29m 59s" });
 
             // On a mission, the Knight can't be picked for another.
-            Cell("Guard the mine").OnClickSelect();
+            Cell("Guard the mine")._btnSelect.onClick.Invoke();
             game.RunUntil(() => Deck != null, 30);
             Assert.Equal("On dispatch", ListCard(24)._busyMask.GetComponentsInChildren<Text>().First(t => t.name == "_label").text);
             Assert.False(ListCard(24)._btn.enabled);
-            CvsTopBar.instance.OnClickBackButton();
+            GameBoot.Press(CvsTopBar.instance, "BtnBack");
             game.RunUntil(() => Screen != null, 30);
 
             // Its time is up: the mission pays its rewards, and the list gets a new mission.
             Later(game, 1800);
             CellDispatch cell = Cell("Escort the caravan");
             Assert.True(cell._btnConfirm.gameObject.activeSelf);
-            cell.OnClickConfirm();
+            cell._btnConfirm.onClick.Invoke();
             Answered(game);
             PopupRewardCommon rewards = (PopupRewardCommon)GameBoot.OpenCanvas(eCanavs.PopupRewardCommon);
             game.RunUntil(() => false, 2);
@@ -137,7 +137,7 @@ public class DispatchTests
 
             // A free refresh (the ad's reward) draws the waiting missions again.
             Assert.Equal("Free refresh 3/3", Screen._txtAdsRefresh.text);
-            Screen._cvsScroll.OnClickCellRefresh();
+            GameBoot.Press(Screen, "RefreshAds");
             Answered(game);
             Assert.Equal(1, account.AirshipRefreshCount);
             Assert.Equal("Free refresh 2/3", Screen._txtAdsRefresh.text);
@@ -159,31 +159,31 @@ public class DispatchTests
             OpenDispatch(game);
 
             // Sent, then given up from the mission's remove button: the card is free again.
-            Cell("Patrol the outskirts").OnClickSelect();
+            Cell("Patrol the outskirts")._btnSelect.onClick.Invoke();
             game.RunUntil(() => Deck != null, 30);
             Use(game, 12);
-            Slots.OnClickStart();
+            GameBoot.Press(Slots, "Start");
             game.RunUntil(() => Screen != null, 100);
             Assert.Equal(1, account.Missions.First(m => m.Idx == 1).State);
-            Cell("Patrol the outskirts").OnClickRemove();
+            Cell("Patrol the outskirts")._btnRemove.onClick.Invoke();
             game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup) != null, 30);
-            ((PopupDispatchGiveup)GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup)).OnClickOk();
+            GameBoot.Press(GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup), "BtnOk");
             game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupDispatchGiveup) == null, 100);
             Assert.Equal(0, account.Missions.First(m => m.Idx == 1).State);
             Assert.Equal("Start", Slots.GetComponentsInChildren<Text>().First(t => t.name == "_startBtnText").text);
-            CvsTopBar.instance.OnClickBackButton();
+            GameBoot.Press(CvsTopBar.instance, "BtnBack");
             game.RunUntil(() => Screen != null, 30);
             Assert.Empty(MNUserData.instance._userDispatchDeck);
 
             // Two cards it takes: with one, the start button stays off and nothing is sent.
-            Cell("Clear the forest road").OnClickSelect();
+            Cell("Clear the forest road")._btnSelect.onClick.Invoke();
             game.RunUntil(() => Deck != null, 30);
             Use(game, 12);
-            Slots.OnClickStart();
+            GameBoot.Press(Slots, "Start");
             game.RunUntil(() => false, 5);
             Assert.Equal(0, account.Missions.First(m => m.Idx == 5).State);
             Use(game, 24);
-            Slots.OnClickStart();
+            GameBoot.Press(Slots, "Start");
             game.RunUntil(() => Screen != null, 100);
             game.RunUntil(() => false, 2);
             Assert.Equal(145, account.AirshipFuel);
@@ -198,10 +198,10 @@ public class DispatchTests
             game.RunUntil(() => false, 2);
             Assert.True(cell._btnComplete.gameObject.activeSelf);
             Assert.Equal("30", cell._txtCostComplete._txtCostCnt.text);
-            cell.OnClickComplete();
+            cell._btnComplete.onClick.Invoke();
             PopupDispatchComplete pay = (PopupDispatchComplete)GameBoot.OpenCanvas(eCanavs.PopupDispatchComplete);
             Assert.Equal("30", pay._txtCostConfirm._txtCostCnt.text);
-            pay.OnClickOk();
+            GameBoot.Press(pay, "BtnOk");
             game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null, 100);
             Assert.Equal(70, account.Jewel);
             Assert.Equal(0, account.Missions.Count(m => m.State != 0));
@@ -209,7 +209,7 @@ public class DispatchTests
             // 5 fuel is left: the next mission, which takes 10, is refused before its deck opens.
             game.RunUntil(() => false, 2);
             GameBoot.OpenCanvas(eCanavs.PopupRewardCommon).transform.Find("BoxEffectButton").GetComponent<Button>().onClick.Invoke();
-            Cell("Escort the caravan").OnClickSelect();
+            Cell("Escort the caravan")._btnSelect.onClick.Invoke();
             Assert.Equal("Not enough fuel.", GameBoot.LastAlert());
             game.RunUntil(() => false, 2);
             Assert.Null(Deck);
@@ -228,17 +228,17 @@ public class DispatchTests
             Assert.Equal("2,000", ship._txtCostUpgrade._txtCostCnt.text);
 
             // Level 2 takes 2,000 gold and 30 minutes; an ad takes 10 off, and the 20 left cost 20 jewels.
-            ship.OnClickUpgrade();
+            ship._btnUpgrade.onClick.Invoke();
             Answered(game);
             Assert.Equal(1000, account.Gold);
             Assert.True(ship._goBtnComplete.activeSelf);
-            ship.OnClickAds();
+            ship._btnAds.onClick.Invoke();
             Answered(game);
             game.RunUntil(() => false, 2);
             Assert.Equal("(1/2)", ship._txtAdsCnt.text);
             Assert.Equal("20", ship._txtCostComplete._txtCostCnt.text);
-            ship.OnClickComplete();
-            ((PopupDispatchComplete)GameBoot.OpenCanvas(eCanavs.PopupDispatchComplete)).OnClickOk();
+            ship._btnComplete.onClick.Invoke();
+            GameBoot.Press(GameBoot.OpenCanvas(eCanavs.PopupDispatchComplete), "BtnOk");
             Answered(game);
             Assert.Equal(2, account.AirshipLevel);
             Assert.Equal(80, account.Jewel);
@@ -247,16 +247,16 @@ public class DispatchTests
             Assert.Equal(5, MNUserData.instance.userDispatchData.result.dispatch_list.Count);
 
             // The info popup lists the three levels.
-            ship.OnClickShipInfo();
+            GameBoot.Press(ship, "ShipInfo");
             PopupDispatchAirshipInfo info = (PopupDispatchAirshipInfo)GameBoot.OpenCanvas(eCanavs.PopupDispatchAirshipInfo);
             CellAirshipInfo[] rows = info.GetComponentsInChildren<CellAirshipInfo>();
             Assert.Equal(new[] { "x3", "x4", "x5" }, rows.Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "_shipCount").text));
             Assert.Equal("Big success<color=#FFBE32> 15%</color>", rows[1].GetComponentsInChildren<Text>().First(t => t.name == "_bigHitProb").text);
             Assert.Equal("Rare mission", rows[1].GetComponentsInChildren<Text>().First(t => t.name == "_rareMission").text);
-            info.OnClose();
+            info._btnClose.onClick.Invoke();
 
             // Level 3 takes 4,000 gold, more than the 1,000 left: refused, nothing sent.
-            ship.OnClickUpgrade();
+            ship._btnUpgrade.onClick.Invoke();
             PopupGoldJewelCharge shortage = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
             Assert.Contains(shortage.GetComponentsInChildren<Text>(), t => t.text == "You do not have enough gold.");
             game.RunUntil(() => false, 5);
@@ -271,7 +271,7 @@ public class DispatchTests
         using (GameBoot game = NewGame())
         {
             Lobby(game, a => a.Level = 5);
-            CvsLobby.instance.OnClickDispatch();
+            GameBoot.Press(CvsLobby.instance, "Btns/Dispatch");
             game.RunUntil(() => false, 5);
             Assert.Null(Screen);
             Assert.Equal("Opens at level 6.", game.LobbyLockText("DispatchBubble"));
