@@ -27,7 +27,7 @@ public class ArenaTests
 
     static CvsArena OpenArena(GameBoot game)
     {
-        ((CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby)).OnClickArena();
+        GameBoot.Press(GameBoot.OpenCanvas(eCanavs.CvsLobby), "Btns/Arena");
         Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsMainArena) != null, 60));
         return CvsArena.instance;
     }
@@ -57,12 +57,12 @@ public class ArenaTests
             Assert.Equal(new[] { 8, 160 }, new[] { mail.Type, mail.Cnt });
             Assert.Equal(2, account.SeasonRwdState);
 
-            reward.OnClickOpenMainBox();
+            GameBoot.Press(reward, "BtnOpenMainBox");
             PopupMailbox mailbox = null;
             Assert.True(game.RunUntil(() => (mailbox = (PopupMailbox)GameBoot.OpenCanvas(eCanavs.PopupMailbox)) != null
                 && mailbox.GetComponentsInChildren<UIMessageCell>().Any(c => c._txtTitle.text == "Arena reward"), 60));
             Assert.Equal("160", mailbox.GetComponentsInChildren<UIMessageCell>().First(c => c._txtTitle.text == "Arena reward")._txtCnt.text);
-            mailbox.OnClose();
+            mailbox._btnClose.onClick.Invoke();
 
             // The player's tier: score 250 of Bronze I (200-299) is rank 7 of 15 made-up players.
             Assert.Equal("250", arena._txtScore.text);
@@ -95,12 +95,12 @@ public class ArenaTests
             Assert.Equal("160", Text(arena, "TierDescription/Reward/7"));
 
             // The rules popup opens on its season tab; the hall-of-fame tab shows its own page.
-            arena.OnClickRuleInfo();
+            GameBoot.Press(arena, "BtnRuleInfo");
             PopupArenaRuleInfo rules = (PopupArenaRuleInfo)GameBoot.OpenCanvas(eCanavs.PopupArenaRuleInfo);
             Assert.NotNull(rules);
             Assert.True(rules.transform.Find("Contents/Season").gameObject.activeSelf);
             Assert.False(rules.transform.Find("Contents/HOF").gameObject.activeSelf);
-            rules.OnValueChangeHOF(true);
+            rules.transform.Find("Tabs/HOF").GetComponent<Toggle>().isOn = true;
             Assert.False(rules.transform.Find("Contents/Season").gameObject.activeSelf);
             Assert.True(rules.transform.Find("Contents/HOF").gameObject.activeSelf);
         }
@@ -114,7 +114,7 @@ public class ArenaTests
             GameServer.Account account = game.BootToLobby(a => a.Level = 3);
             CvsLobby lobby = (CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby);
             Assert.Equal("Opens at level 4.", game.LobbyLockText("ArenaUnlockDes"));
-            lobby.OnClickArena();
+            GameBoot.Press(lobby, "Btns/Arena");
             game.RunUntil(() => false, 10);
             Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsMainArena));
 
@@ -127,7 +127,7 @@ public class ArenaTests
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsLobby) != null));
             CvsArena arena = OpenArena(game);
             int sent = game.Server.RequestCount;
-            arena.GetComponentInChildren<ArenaStart>().OnClickBattle();
+            arena._btnBattle.onClick.Invoke();
             game.RunUntil(() => false, 30);
             PopupGoldJewelCharge popup = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
             Assert.NotNull(popup);
@@ -152,7 +152,7 @@ public class ArenaTests
                 a.SeasonScore = 90;
             });
             CvsArena arena = OpenArena(game);
-            arena.GetComponentInChildren<ArenaStart>().OnClickBattle();
+            arena._btnBattle.onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
             Assert.Equal(eInGameType.PvP, MNUserData.instance.InGameType);
             Assert.Equal(4, account.ArenaTicket);
@@ -178,7 +178,7 @@ public class ArenaTests
             Assert.True(result._fxTierUpgrade.activeSelf);
 
             // Back in the arena: the new score and one win toward the star stones.
-            result.OnClickContinue();
+            GameBoot.Press(result, "BtnContinue");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsMainArena) != null, 600));
             game.RunUntil(() => false, 60);
             Assert.Equal(account.SeasonScore.ToString(), arena._txtScore.text);
@@ -204,7 +204,7 @@ public class ArenaTests
                 a.SeasonScore = 1250;
             });
             CvsArena arena = OpenArena(game);
-            arena.GetComponentInChildren<ArenaStart>().OnClickBattle();
+            arena._btnBattle.onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
 
             // The server hands over the deck the picked master plays with, at its levels.
