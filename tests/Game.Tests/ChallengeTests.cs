@@ -53,7 +53,7 @@ public class ChallengeTests
         for (int i = 0; i < 5; i++) PickCard(game, ch);
         Find<Button>(ch, "Stage/CommonButtons/EnterBattle").onClick.Invoke();
         Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
-        CvsBattle.instance.OnClickAuto();
+        CvsBattle.instance._btnAuto.onClick.Invoke();
         CvsBattle.instance._btnGameSpeed.onClick.Invoke();
     }
 
@@ -80,15 +80,15 @@ public class ChallengeTests
             Assert.Equal(2, account.Challenge.RoundNext);
 
             // Back on the challenge screen, round 2 starts with a card to pick.
-            result.OnClickContinue();
+            GameBoot.Press(result, "BtnContinue");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsChallenge) != null, 600));
             Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
             Assert.Equal("Round 2[Normal]", Find<Text>(ch, "Stage/_stageTitle").text);
             Assert.True(ch.transform.Find("Stage/DeckSelection").gameObject.activeSelf);
 
-            ch.OnClickGiveupButton();
+            Find<Button>(ch, "Stage/CommonButtons/Giveup").onClick.Invoke();
             game.RunUntil(() => false, 10);
-            ((PopupChallengeGiveup)GameBoot.OpenCanvas(eCanavs.PopupChallengeGiveup)).OnClickGiveUp();
+            GameBoot.Press(GameBoot.OpenCanvas(eCanavs.PopupChallengeGiveup), "_giveupBtn");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupChallengeResult) != null, 100));
             PopupChallengeResult popup = (PopupChallengeResult)GameBoot.OpenCanvas(eCanavs.PopupChallengeResult);
             Assert.Equal("You gave up the challenge.", Find<Text>(popup, "_subTitle").text);
@@ -106,7 +106,7 @@ public class ChallengeTests
             Assert.True(account.Cards.Values.Sum(c => c.Count) > pieces);
             Assert.Equal(0, account.Challenge.State);
 
-            ch.OnClickRankButton();
+            Find<Button>(ch, "CommonButtons/Ranking").onClick.Invoke();
             game.RunUntil(() => false, 60);
             CanvasR rank = GameBoot.OpenCanvas(eCanavs.PopupChallengeRank);
             Assert.Equal("1", Find<Text>(rank, "MyRank/_txtRank").text);
@@ -144,7 +144,7 @@ public class ChallengeTests
             GameServer.ShopOffer offer = account.Challenge.Shop[0];
             int owned = account.Cards.TryGetValue(offer.ItemIdx, out GameServer.CardRec card) ? card.Count : 0;
             Assert.Equal(offer.Price.ToString(), first._txtPrice.text);
-            first.OnClickBuy();
+            first._btnBuy.onClick.Invoke();
             game.RunUntil(() => false, 30);
             Assert.True(first._soldoutObj.activeSelf);
             Assert.Equal(3700 - offer.Price, account.Gold);
@@ -152,7 +152,7 @@ public class ChallengeTests
 
             // Too few jewels for the last offer: the shop's special offers show, nothing is bought.
             account.Jewel = 0;
-            offers.GetChild(3).GetComponent<UIGoblinShopCell>().OnClickBuy();
+            offers.GetChild(3).GetComponent<UIGoblinShopCell>()._btnBuy.onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupChallengeGoblinShopSpecial) != null, 60));
             Assert.Equal(0, account.Challenge.Shop[3].Bought);
             Assert.Equal(0, account.Jewel);
