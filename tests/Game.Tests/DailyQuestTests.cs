@@ -45,11 +45,11 @@ public class DailyQuestTests
             // Stage 1 won on auto: the clear and the 1-star summons count as they happen, on the
             // client and on the server (once: the server keeps the client's count).
             game.StartStage(1);
-            CvsBattle.instance.OnClickAuto();
+            CvsBattle.instance._btnAuto.onClick.Invoke();
             CvsBattle.instance._btnGameSpeed.onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 6000));
             game.RunUntil(() => false, 150);
-            ((CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult)).OnClickContinue();
+            GameBoot.Press(GameBoot.OpenCanvas(eCanavs.CvsResult), "BtnContinue");
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
             Assert.Equal(2, account.QuestCnt[1]);
             Assert.Equal(5, account.QuestCnt[6]);
