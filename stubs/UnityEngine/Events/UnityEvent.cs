@@ -80,7 +80,7 @@ namespace UnityEngine.Events
                 {
                     Type argType = p.m_HasArgument ? (p.m_Argument == null ? typeof(string) : p.m_Argument.GetType()) : ArgumentType;
                     MethodInfo m = FindMethod(p.m_Target.GetType(), p.m_MethodName, argType);
-                    if (m != null) m.Invoke(p.m_Target, new object[] { p.m_HasArgument ? p.m_Argument : value });
+                    if (m != null) m.Invoke(p.m_Target, argType == null ? null : new object[] { p.m_HasArgument ? p.m_Argument : value });
                     else FindMethod(p.m_Target.GetType(), p.m_MethodName, null).Invoke(p.m_Target, null);
                 }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
