@@ -55,11 +55,8 @@ public class SettingsTests
             Assert.Equal(MNUserData.instance.nickname, setting._txtNickname.text);
             Assert.False(Off(setting, "Sound"));
 
-            setting.OnClickSFX();
-            setting.OnClickBGM();
-            setting.OnClickBattery();
-            setting.OnClickVibration();
-            setting.OnClickAlarm();
+            foreach (string item in new[] { "Sound", "Music", "Baterry", "Vibrate", "LocalNotification" })
+                Press(setting, "Items/" + item);
 
             Assert.Equal(0f, MGSound.instance._effObj[0].GetComponent<AudioSource>().volume);
             Assert.False(BgmPlaying());
@@ -92,6 +89,9 @@ public class SettingsTests
             CardBasic guard = MNSpecData.instance.GetCardData(23);
             Assert.NotEqual(guard.index, account.ProfileImg);
             Assert.Equal(6, setting._cellThumDic.Count);   // the owned unit and general cards
+            setting.transform.Find("Tabs/Profile").GetComponent<Toggle>().isOn = true;
+            Assert.True(setting._goThumList.activeSelf);
+            Assert.False(setting._goOption.activeSelf);
 
             setting._cellThumDic[guard.eCard.ToString()]._btn.onClick.Invoke();
             Assert.Equal(27, account.ProfileImg);          // nothing is sent before the popup closes
@@ -102,6 +102,14 @@ public class SettingsTests
             Assert.Equal(guard.index, MNUserData.instance.profile_img);
             Assert.Equal(guard.index, CvsTopBar.instance._profileThum._idx);
         }
+    }
+
+    // The player types the name and presses Confirm.
+    static void Confirm(PopupEditName edit, string name)
+    {
+        edit.mainInputField.text = name;
+        edit.mainInputField.onEndEdit.Invoke(name);
+        edit._btnConfirm.onClick.Invoke();
     }
 
     static PopupEditName OpenEditName(GameBoot game)
@@ -120,8 +128,7 @@ public class SettingsTests
             GameServer.Account account = ToLobby(game);
             PopupEditName edit = OpenEditName(game);
 
-            edit.mainInputField.text = "Hero";
-            edit.OnClickConfirm();
+            Confirm(edit, "Hero");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupEditName) == null, 300));
 
             Assert.Equal("Hero", account.Nickname);
@@ -140,8 +147,7 @@ public class SettingsTests
             string name = account.Nickname;
             PopupEditName edit = OpenEditName(game);
 
-            edit.mainInputField.text = "";
-            edit.OnClickConfirm();
+            Confirm(edit, "");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupServerAlert) != null, 300));
 
             PopupServerAlert alert = (PopupServerAlert)GameBoot.OpenCanvas(eCanavs.PopupServerAlert);
@@ -164,7 +170,7 @@ public class SettingsTests
             PopupSetting setting = OpenSettings(game);
             Manger manger = Manger.instance;
 
-            setting.OnClickGoogleLogin();
+            Press(setting, "Items/GoogleLogin");
             PopupLogoutCheck check = (PopupLogoutCheck)GameBoot.OpenCanvas(eCanavs.PopupLogoutCheck);
             Assert.Equal("Sign in", check._txtPopupTitle.text);
             check._btnRestart.onClick.Invoke();
@@ -192,17 +198,17 @@ public class SettingsTests
             };
             PopupSetting setting = OpenSettings(game);
 
-            setting.OnClickRate();
+            Press(setting, "Items/Rate");
             PopupRateUs rate = PopupRateUs.instance;
-            rate.OnClickOk();                       // five stars: the store page
-            setting.OnClickRate();
-            rate.OnClickStar(2);
-            rate.OnClickOk();                       // three or fewer: ask to contact support
+            Press(rate, "BtnOk");                   // five stars: the store page
+            Press(setting, "Items/Rate");
+            Press(rate, "Stars/Star2");
+            Press(rate, "BtnOk");                   // three or fewer: ask to contact support
             Assert.Equal("Contact us", rate._okButtonText.text);
-            rate.OnClickOk();
-            setting.OnClickQnA();
-            setting.OnClickTermsBtn();
-            setting.OnClickPPBtn();
+            Press(rate, "BtnOk");
+            Press(setting, "Items/Inqury");
+            Press(setting, "TermsBtn");
+            Press(setting, "PPBtn");
             Press(CvsTopBar.instance, "BtnDiscord");
 
             Assert.Equal(new[] { NetworkEntityData.AndroidStoreURL, NetworkEntityData.ZenDeskURL, NetworkEntityData.ZenDeskURL,
@@ -237,6 +243,12 @@ public class SettingsTests
         }
     }
 
+    static void BackKey(GameBoot game)
+    {
+        Input.PressKey(KeyCode.Escape);
+        game.RunUntil(() => false, 1);
+    }
+
     [Fact]
     public void BackKeyClosesPopupsAndAsksToQuitOnTheRootScreen()
     {
@@ -245,18 +257,22 @@ public class SettingsTests
             ToLobby(game);
             Press(CvsTopBar.instance, "ProfileThum");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupSetting) != null, 5));
-            MNUI.instance.OnClickBackBtn();
+            Press(PopupSetting.instance, "BtnProfileEdit");
+            Assert.NotNull(GameBoot.OpenCanvas(eCanavs.PopupProfile));
+            BackKey(game);
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupProfile));
+            Assert.NotNull(GameBoot.OpenCanvas(eCanavs.PopupSetting));
+            BackKey(game);
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupSetting));
 
             // Back and home on the root screen keep the lobby.
             Press(CvsTopBar.instance, "BtnBack");
-            CvsTopBar.instance.OnClickBackButton();
             Press(CvsTopBar.instance, "BtnHome");
             Assert.Equal(new[] { eCanavs.CvsLobby }, MNUI.instance._viewStack.ToArray());
             Assert.NotNull(GameBoot.OpenCanvas(eCanavs.CvsLobby));
             Assert.True(CvsTopBar.instance.transform.Find("BtnDiscord").gameObject.activeSelf);
 
-            MNUI.instance.OnClickBackBtn();
+            BackKey(game);
             PopupCommon quit = (PopupCommon)MNUI.instance._layerList[MNUI.instance._layerList.Count - 1];
             Assert.Equal("Quit game", quit._txtTitle.text);
             Assert.Equal("Do you want to quit the game?", quit._txtDesc.text);
@@ -266,7 +282,7 @@ public class SettingsTests
 
             bool quitCalled = false;
             Application.logMessageReceived += (text, stack, type) => quitCalled |= text == "Application.Quit()";
-            MNUI.instance.OnClickBackBtn();
+            BackKey(game);
             Assert.True(quit.gameObject.activeSelf);
             quit.buttons[1].onClick.Invoke();
             Assert.True(quitCalled);
