@@ -86,7 +86,7 @@ public class LobbyTests
             Assert.Equal(10, account.Cards[27].Piece);
             Assert.Equal(1, account.DailyState);
             Assert.False(CvsTopBar.instance.badgeDailyBonus.activeSelf);
-            reward.OnClickBoxEffect();
+            Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null, 100));
 
             // The second claim: the cell shows it taken and sends nothing.
@@ -146,7 +146,7 @@ public class LobbyTests
             Assert.Equal("X200", reward.GetComponentsInChildren<RewardItem>().First().GetComponentInChildren<Text>().text);
             Assert.Equal(1200, account.Gold);
             Assert.Equal(2, account.AccessIdx);
-            reward.OnClickBoxEffect();
+            Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             Press(popup._btnClose);
             game.RunUntil(() => false, 5);
             Assert.Equal("1 / 5", button.transform.Find("_countOfReward").GetComponent<Text>().text);
@@ -169,24 +169,24 @@ public class LobbyTests
             Assert.Equal("From the team", cells[0]._txtTitle.text);
             Assert.Equal("100", cells[0]._txtCnt.text);
 
-            cells[0].OnClickReceive();
+            Press(cells[0]._btnSend);
             PopupRewardCommon reward = Open<PopupRewardCommon>(game, eCanavs.PopupRewardCommon);
             game.RunUntil(() => false, 5);
             Assert.Equal("X100", reward.GetComponentsInChildren<RewardItem>().First().GetComponentInChildren<Text>().text);
             Assert.Equal(150, account.Jewel);
-            reward.OnClickBoxEffect();
+            Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             cells = mailbox.GetComponentsInChildren<UIMessageCell>();
             Assert.Single(cells);
             Assert.Equal("Event reward", cells[0]._txtTitle.text);
             Assert.True(CvsTopBar.instance.badgeMail.activeSelf);
 
             // The last mail holds a box: it opens with the box effect, a tap a reward, then claims.
-            cells[0].OnClickReceive();
+            Press(cells[0]._btnSend);
             reward = Open<PopupRewardCommon>(game, eCanavs.PopupRewardCommon);
             for (int i = 0; i < 10 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null; i++)
             {
                 game.RunUntil(() => !reward.GetComponentInChildren<BoxEffectCommon>(true).isProcess, 300);
-                reward.OnClickBoxEffect();
+                Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             }
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupRewardCommon));
             Assert.Empty(mailbox.GetComponentsInChildren<UIMessageCell>());
@@ -207,6 +207,12 @@ public class LobbyTests
             GameObject showcase = lobby.transform.Find("Showcase").gameObject;
             Assert.Equal("Deck 1", deckName.text);
             Assert.Equal(6, showcase.GetComponentsInChildren<UILobbyCard>().Length);
+
+            // A tap on a showcase box plays its card's attack, then the card idles again.
+            Spine.AnimationState general = showcase.transform.Find("General").GetComponentInChildren<Spine.Unity.SkeletonGraphic>().AnimationState;
+            Press(showcase.transform.Find("General").GetComponent<Button>());
+            Assert.Equal("Attack", general.GetCurrent(0).Animation.Name);
+            Assert.True(game.RunUntil(() => general.GetCurrent(0).Animation.Name == "Idle", 120));
 
             Button next = lobby.transform.Find("_btnNextDeck").GetComponent<Button>();
             Press(next);
