@@ -36,16 +36,28 @@ public class TalentTests
         return string.Join(",", account.Attributes.Select(r => r.Page + ":" + r.Idx + "=" + r.Point));
     }
 
+    // The lobby's talent button.
+    static void Open(GameBoot game)
+    {
+        CvsLobby.instance.transform.Find("Btns/Talent").GetComponent<Button>().onClick.Invoke();
+        game.RunUntil(() => Screen != null, 30);
+    }
+
+    static void Save(GameBoot game)
+    {
+        Screen.SaveBtn.GetComponent<Button>().onClick.Invoke();
+        Answered(game);
+    }
+
     static void OpenOnPage(GameBoot game, int page)
     {
-        CvsLobby.instance.OnClickTalent();
-        game.RunUntil(() => Screen != null, 30);
+        Open(game);
         Screen.characteristicToggleList[page - 1].GetComponent<Button>().onClick.Invoke();
     }
 
     static void Back(GameBoot game)
     {
-        CvsTopBar.instance.OnClickBackButton();
+        CvsTopBar.instance.transform.Find("BtnBack").GetComponent<Button>().onClick.Invoke();
         game.RunUntil(() => Screen == null, 60);
     }
 
@@ -55,21 +67,19 @@ public class TalentTests
         using (GameBoot game = new GameBoot())
         {
             GameServer.Account account = game.BootToLobby(a => { a.Level = 12; a.Jewel = 1000; });
-            CvsLobby.instance.OnClickTalent();
-            game.RunUntil(() => Screen != null, 30);
+            Open(game);
             Assert.Equal("8", Screen.txtAllPoint.text);
 
             // Talent 1 takes at most 5 points (MaxPt).
             Spend(1, 6);
             Assert.Equal("3", Screen.txtAllPoint.text);
             Assert.Equal("Hero skill cooldown -5 s", Panel._txtDescription.text);
-            Screen.OnSave();
-            Answered(game);
+            Save(game);
             Assert.Equal("1:1=5", Saved(account));
             Assert.Equal(5f, StatsAttribute.Boss_CoolDown_AttributeLoad());
 
             // A second page, bought for 200 jewels, opens empty.
-            Screen.plusObj.GetComponent<ButtonUserAttribute>().OnClick();
+            Screen.plusObj.GetComponent<Button>().onClick.Invoke();
             PopupCharactristicPage buy = (PopupCharactristicPage)GameBoot.OpenCanvas(eCanavs.PopupPagePurchase);
             Assert.Equal("200", buy.TxtCost.text);
             game.RunUntil(() => false, 2);
@@ -111,8 +121,7 @@ public class TalentTests
                 a.Attributes.Add(new GameServer.AttributeRec { Page = 1, Idx = 1, Point = 3 });
             });
             Assert.Equal(3f, StatsAttribute.Boss_CoolDown_AttributeLoad());
-            CvsLobby.instance.OnClickTalent();
-            game.RunUntil(() => Screen != null, 30);
+            Open(game);
             Assert.Equal("900", Screen.txtResetcoin.text);
 
             Screen.InitButton.onClick.Invoke();
@@ -123,8 +132,7 @@ public class TalentTests
 
             // A point saved again costs 300 to reset, more than the 100 gold left: refused.
             Spend(1, 1);
-            Screen.OnSave();
-            Answered(game);
+            Save(game);
             Screen.InitButton.onClick.Invoke();
             PopupGoldJewelCharge shortage = (PopupGoldJewelCharge)GameBoot.OpenCanvas(eCanavs.PopupGoldJewelCharge);
             Assert.Contains(shortage.GetComponentsInChildren<Text>(), t => t.text == "You do not have enough gold.");
@@ -140,8 +148,7 @@ public class TalentTests
         using (GameBoot game = new GameBoot())
         {
             GameServer.Account account = game.BootToLobby(a => a.Level = 6);
-            CvsLobby.instance.OnClickTalent();
-            game.RunUntil(() => Screen != null, 30);
+            Open(game);
 
             Spend(1, 3);
             Assert.Equal("0", Screen.txtAllPoint.text);
@@ -155,8 +162,7 @@ public class TalentTests
             Assert.Equal("1:1=2", Saved(account));
 
             // With no point left a tapped cell offers no plus button, and nothing more is saved.
-            CvsLobby.instance.OnClickTalent();
-            game.RunUntil(() => Screen != null, 30);
+            Open(game);
             Cell(2).iconimg.GetComponent<Button>().onClick.Invoke();
             Assert.False(Panel.btn.gameObject.activeSelf);
             Assert.False(Screen.SaveBtn.GetComponent<Button>().interactable);
@@ -169,7 +175,7 @@ public class TalentTests
         using (GameBoot game = new GameBoot())
         {
             game.BootToLobby(a => a.Level = 4);
-            CvsLobby.instance.OnClickTalent();
+            CvsLobby.instance.transform.Find("Btns/Talent").GetComponent<Button>().onClick.Invoke();
             game.RunUntil(() => false, 5);
             Assert.Null(Screen);
             Assert.Equal("Opens at level 5.", game.LobbyLockText("TalentUnlockDes"));
