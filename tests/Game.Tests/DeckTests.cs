@@ -12,7 +12,7 @@ public class DeckTests
     // The lobby's Deck button, then frames until the deck screen shows.
     static CvsDeck OpenDeck(GameBoot game)
     {
-        ((CvsLobby)GameBoot.OpenCanvas(eCanavs.CvsLobby)).OnClickDeck();
+        GameBoot.OpenCanvas(eCanavs.CvsLobby).transform.Find("Btns/Deck").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsDeck) != null, 30));
         return (CvsDeck)GameBoot.OpenCanvas(eCanavs.CvsDeck);
     }
@@ -69,7 +69,7 @@ public class DeckTests
             Assert.Equal(new[] { 23, 25, 27, 29, 31 }, account.Decks[0].Slots);
 
             // Leaving sends user_set_deck; the screen closes when the server has answered.
-            CvsTopBar.instance.OnClickBackButton();
+            CvsTopBar.instance.transform.Find("BtnBack").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.NotNull(GameBoot.OpenCanvas(eCanavs.CvsDeck));
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsDeck) == null, 60));
             Assert.NotNull(GameBoot.OpenCanvas(eCanavs.CvsLobby));
@@ -195,6 +195,11 @@ public class DeckTests
             CvsDeck deck = OpenDeck(game);
             PopupCardInfo info = Tap(game, deck._scrollView.FindItem(12));
             Assert.Equal("2", Text(info, "Grow/_txtPoint"));
+            info.transform.Find("Grow/Info").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            PopupCommon help = (PopupCommon)MNUI.instance._layerList[MNUI.instance._layerList.Count - 1];
+            Assert.Equal("Talent", help._txtTitle.text);
+            help._btnClose.onClick.Invoke();
+            Assert.False(help.gameObject.activeSelf);
 
             SpendPoint(info, "Cell1");
             game.RunUntil(() => false, 5);
