@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections;
 using System.Collections.Generic;
 
 public class PopupAccessReward : Popup
@@ -47,8 +48,24 @@ public class PopupAccessReward : Popup
         }
     }
 
+    /// <summary>
+    /// Takes every reward already due, one after another as a tap on its cell does: each cell in
+    /// turn, once the last one's reward popup has closed (a cell not yet due sends nothing).
+    /// </summary>
     public void OnClickReceiveAll()
     {
-        Debug.Log("");
+        StartCoroutine(ReceiveAll());
+    }
+
+    IEnumerator ReceiveAll()
+    {
+        foreach (UIAccessRewardCell cell in _cellList)
+        {
+            // A frame first: the cell marks itself due in its Update.
+            yield return null;
+            cell.OnClick();
+            while (MNNetwork.instance._bNetworkIng || (PopupRewardCommon.instance != null && PopupRewardCommon.instance.gameObject.activeSelf))
+                yield return null;
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 using Mosframe;
@@ -99,7 +101,28 @@ public class PopupMailbox : Popup
 		base.OnClose ();
 	}
 	
+	/// <summary>
+	/// Receives every message the list holds, one after another as a tap on its cell does: the
+	/// next once the last one's reward popup has closed. A refused message ends it.
+	/// </summary>
 	public void OnClickClaimAll()
 	{
+		StartCoroutine(ClaimAll());
+	}
+
+	IEnumerator ClaimAll()
+	{
+		List<MessageInfo> list = MNSpecData.instance._specMessageInfoList;
+		UIMessageCell cell = _contentsRt.GetComponentInChildren<UIMessageCell>();
+		while (list.Count > 0)
+		{
+			MessageInfo msg = list[0];
+			cell.updateCell(0);
+			cell.OnClickReceive();
+			while (MNNetwork.instance._bNetworkIng || (PopupRewardCommon.instance != null && PopupRewardCommon.instance.gameObject.activeSelf))
+				yield return null;
+			if (list.Contains(msg))
+				yield break;
+		}
 	}
 }

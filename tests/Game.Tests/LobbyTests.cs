@@ -195,6 +195,52 @@ public class LobbyTests
         }
     }
 
+    // Taps each reward popup that shows, as a player does, until done holds.
+    static bool TapRewardsUntil(GameBoot game, System.Func<bool> done)
+    {
+        int frame = 0;
+        return game.RunUntil(() =>
+        {
+            PopupRewardCommon reward = (PopupRewardCommon)GameBoot.OpenCanvas(eCanavs.PopupRewardCommon);
+            if (reward != null && ++frame % 20 == 0) Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
+            return done();
+        }, 3000);
+    }
+
+    [Fact]
+    public void ReceiveAllAndClaimAllTakeEveryDueRewardAndEveryMail()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // 1000 s played: the 300 s and 900 s rewards are due, the 1800 s one is not.
+            GameServer.Account account = game.BootToLobby(a => { a.Gold = 1000; a.Jewel = 50; PlayerPrefEx.setInt("_connectAccumulateTime", 1000); });
+            CloseDailyPopups(game);
+            Press(CvsLobby.instance.GetComponentInChildren<UIAccessRewardButton>().GetComponent<Button>());
+            PopupAccessReward access = Open<PopupAccessReward>(game, eCanavs.PopupAccessReward);
+            game.RunUntil(() => false, 5);
+
+            Press(access.transform.Find("BtnReceiveAll").GetComponent<Button>());
+            Assert.True(TapRewardsUntil(game, () => account.AccessIdx == 3 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null));
+            game.RunUntil(() => false, 30);
+            Assert.Equal(3, account.AccessIdx);
+            Assert.Equal(1200, account.Gold);
+            UIAccessRewardCell[] cells = access.GetComponentsInChildren<UIAccessRewardCell>();
+            Assert.Equal(new[] { true, true, false }, cells.Take(3).Select(c => c.transform.Find("_claimedObj").gameObject.activeSelf).ToArray());
+            Press(access._btnClose);
+
+            // The mailbox's two messages, the jewels and the box, one after the other.
+            Press(CvsTopBar.instance.GetComponentInChildren<ButtonMailbox>().GetComponent<Button>());
+            PopupMailbox mailbox = Open<PopupMailbox>(game, eCanavs.PopupMailbox);
+            game.RunUntil(() => false, 5);
+            Press(mailbox.transform.Find("BtnClaimAll").GetComponent<Button>());
+            Assert.True(TapRewardsUntil(game, () => account.UnreadMail == 0 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null));
+            game.RunUntil(() => false, 5);
+            Assert.Equal(150, account.Jewel);
+            Assert.Empty(mailbox.GetComponentsInChildren<UIMessageCell>());
+            Assert.False(CvsTopBar.instance.badgeMail.activeSelf);
+        }
+    }
+
     [Fact]
     public void DeckSwitchStopsAtTheDecksTheLevelUnlocks()
     {
