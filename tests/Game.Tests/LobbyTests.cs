@@ -86,7 +86,7 @@ public class LobbyTests
             Assert.Equal(10, account.Cards[27].Piece);
             Assert.Equal(1, account.DailyState);
             Assert.False(CvsTopBar.instance.badgeDailyBonus.activeSelf);
-            reward.OnClickBoxEffect();
+            Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null, 100));
 
             // The second claim: the cell shows it taken and sends nothing.
@@ -146,7 +146,7 @@ public class LobbyTests
             Assert.Equal("X200", reward.GetComponentsInChildren<RewardItem>().First().GetComponentInChildren<Text>().text);
             Assert.Equal(1200, account.Gold);
             Assert.Equal(2, account.AccessIdx);
-            reward.OnClickBoxEffect();
+            Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             Press(popup._btnClose);
             game.RunUntil(() => false, 5);
             Assert.Equal("1 / 5", button.transform.Find("_countOfReward").GetComponent<Text>().text);
@@ -197,28 +197,74 @@ public class LobbyTests
             Assert.Equal("From the team", cells[0]._txtTitle.text);
             Assert.Equal("100", cells[0]._txtCnt.text);
 
-            cells[0].OnClickReceive();
+            Press(cells[0]._btnSend);
             PopupRewardCommon reward = Open<PopupRewardCommon>(game, eCanavs.PopupRewardCommon);
             game.RunUntil(() => false, 5);
             Assert.Equal("X100", reward.GetComponentsInChildren<RewardItem>().First().GetComponentInChildren<Text>().text);
             Assert.Equal(150, account.Jewel);
-            reward.OnClickBoxEffect();
+            Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             cells = mailbox.GetComponentsInChildren<UIMessageCell>();
             Assert.Single(cells);
             Assert.Equal("Event reward", cells[0]._txtTitle.text);
             Assert.True(CvsTopBar.instance.badgeMail.activeSelf);
 
             // The last mail holds a box: it opens with the box effect, a tap a reward, then claims.
-            cells[0].OnClickReceive();
+            Press(cells[0]._btnSend);
             reward = Open<PopupRewardCommon>(game, eCanavs.PopupRewardCommon);
             for (int i = 0; i < 10 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) != null; i++)
             {
                 game.RunUntil(() => !reward.GetComponentInChildren<BoxEffectCommon>(true).isProcess, 300);
-                reward.OnClickBoxEffect();
+                Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
             }
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupRewardCommon));
             Assert.Empty(mailbox.GetComponentsInChildren<UIMessageCell>());
             Assert.Equal(0, account.UnreadMail);
+            Assert.False(CvsTopBar.instance.badgeMail.activeSelf);
+        }
+    }
+
+    // Taps each reward popup that shows, as a player does, until done holds.
+    static bool TapRewardsUntil(GameBoot game, System.Func<bool> done)
+    {
+        int frame = 0;
+        return game.RunUntil(() =>
+        {
+            PopupRewardCommon reward = (PopupRewardCommon)GameBoot.OpenCanvas(eCanavs.PopupRewardCommon);
+            if (reward != null && ++frame % 20 == 0) Press(reward.transform.Find("BoxEffectButton").GetComponent<Button>());
+            return done();
+        }, 3000);
+    }
+
+    [Fact]
+    public void ReceiveAllAndClaimAllTakeEveryDueRewardAndEveryMail()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            // 1000 s played: the 300 s and 900 s rewards are due, the 1800 s one is not.
+            GameServer.Account account = game.BootToLobby(a => { a.Gold = 1000; a.Jewel = 50; PlayerPrefEx.setInt("_connectAccumulateTime", 1000); });
+            CloseDailyPopups(game);
+            Press(CvsLobby.instance.GetComponentInChildren<UIAccessRewardButton>().GetComponent<Button>());
+            PopupAccessReward access = Open<PopupAccessReward>(game, eCanavs.PopupAccessReward);
+            game.RunUntil(() => false, 5);
+
+            Press(access.transform.Find("BtnReceiveAll").GetComponent<Button>());
+            Assert.True(TapRewardsUntil(game, () => account.AccessIdx == 3 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null));
+            game.RunUntil(() => false, 30);
+            Assert.Equal(3, account.AccessIdx);
+            Assert.Equal(1200, account.Gold);
+            UIAccessRewardCell[] cells = access.GetComponentsInChildren<UIAccessRewardCell>();
+            Assert.Equal(new[] { true, true, false }, cells.Take(3).Select(c => c.transform.Find("_claimedObj").gameObject.activeSelf).ToArray());
+            Press(access._btnClose);
+
+            // The mailbox's two messages, the jewels and the box, one after the other.
+            Press(CvsTopBar.instance.GetComponentInChildren<ButtonMailbox>().GetComponent<Button>());
+            PopupMailbox mailbox = Open<PopupMailbox>(game, eCanavs.PopupMailbox);
+            game.RunUntil(() => false, 5);
+            Press(mailbox.transform.Find("BtnClaimAll").GetComponent<Button>());
+            Assert.True(TapRewardsUntil(game, () => account.UnreadMail == 0 && GameBoot.OpenCanvas(eCanavs.PopupRewardCommon) == null));
+            game.RunUntil(() => false, 5);
+            Assert.Equal(150, account.Jewel);
+            Assert.Empty(mailbox.GetComponentsInChildren<UIMessageCell>());
             Assert.False(CvsTopBar.instance.badgeMail.activeSelf);
         }
     }
@@ -235,6 +281,12 @@ public class LobbyTests
             GameObject showcase = lobby.transform.Find("Showcase").gameObject;
             Assert.Equal("Deck 1", deckName.text);
             Assert.Equal(6, showcase.GetComponentsInChildren<UILobbyCard>().Length);
+
+            // A tap on a showcase box plays its card's attack, then the card idles again.
+            Spine.AnimationState general = showcase.transform.Find("General").GetComponentInChildren<Spine.Unity.SkeletonGraphic>().AnimationState;
+            Press(showcase.transform.Find("General").GetComponent<Button>());
+            Assert.Equal("Attack", general.GetCurrent(0).Animation.Name);
+            Assert.True(game.RunUntil(() => general.GetCurrent(0).Animation.Name == "Idle", 120));
 
             Button next = lobby.transform.Find("_btnNextDeck").GetComponent<Button>();
             Press(next);
