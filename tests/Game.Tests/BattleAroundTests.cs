@@ -187,7 +187,7 @@ public class BattleAroundTests
             CharacteristicManager talents = CharacteristicManager.instance;
             talents.PageObj.GetComponent<CharateristicBg>().cell[0].GetComponent<CharacteristicCellData>().iconimg.GetComponent<Button>().onClick.Invoke();
             talents._btnIconPlus.GetComponent<CharacteristicPlusButton>().btn.onClick.Invoke();
-            talents.OnSave();
+            talents.SaveBtn.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(game.RunUntil(() => !MNNetwork.instance._bNetworkIng && account.Energy == 11, 300));
             game.RunUntil(() => false, 2);
             Assert.Equal("11/30", bar._txtEnergyCount.text);

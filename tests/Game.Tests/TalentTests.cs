@@ -175,7 +175,7 @@ public class TalentTests
         using (GameBoot game = new GameBoot())
         {
             game.BootToLobby(a => a.Level = 12);
-            CvsLobby.instance.OnClickTalent();
+            GameBoot.Press(CvsLobby.instance, "Btns/Talent");
             game.RunUntil(() => Screen != null, 30);
             Screen.PageObj.transform.Find("MasterDescription").GetComponent<Button>().onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupMasterDescription) != null, 30));
