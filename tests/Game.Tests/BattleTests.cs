@@ -1,6 +1,7 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
@@ -119,15 +120,58 @@ public class BattleTests
         }
     }
 
+    // A pointer on a card or slot of the battle's hand, in screen space.
+    static PointerEventData PointerAt(RectTransform rect)
+    {
+        return new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(rect.position) };
+    }
+
     [Fact]
-    public void GivingUpLeavesTheBattleForTheLobby()
+    public void TheWildCardMergesOnAutoAndByHandAndGivingUpLeavesTheBattle()
     {
         using (GameBoot game = new GameBoot())
         {
-            GameServer.Account account = game.BootToLobby();
+            // Archers and Rogues: from two stars each attacks faster by its card's Mg2AyV.
+            GameServer.Account account = game.BootToLobby(a => a.Decks[0].Slots = new[] { 27, 31, 0, 0, 0 });
 
-            StartStage(game, 2);
-            game.RunUntil(() => false, 300);
+            StartStage(game, 5);
+            CvsBattle battle = CvsBattle.instance;
+
+            // On auto, the wild card merges into a card of the hand once its points are in (they
+            // are spent).
+            float points = 0;
+            Assert.True(game.RunUntil(() => { bool spent = battle._wildPoint < points; points = battle._wildPoint; return spent; }, 3000));
+            Assert.Equal(0f, battle.current_Wild_card);
+
+            // By hand: auto off, the oldest card played now and then until the wild card is full
+            // again and the hand holds a card it can merge into, then the wild card dragged onto
+            // that card, which gains a star.
+            battle.OnClickAuto();
+            int frame = 0;
+            UICard card = null;
+            Assert.True(game.RunUntil(() =>
+            {
+                if (++frame % 60 == 0 && battle._cardListRT.Count > 1) battle.OnUseCard(battle._slotList[0]._uiCard);
+                card = battle._slotList.Select(s => s._uiCard).FirstOrDefault(c => c != null && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime());
+                return battle.current_Wild_card >= 1 && card != null;
+            }, 3000));
+            int star = card._cardData._star + 1;
+            battle.OnPointerDown(PointerAt(battle._wildCard._rectTransform));
+            battle.OnDrag(PointerAt(card._slot._rectTransform));
+            battle.OnEndDrag(PointerAt(card._slot._rectTransform));
+            Assert.Equal(star, card._cardData._star);
+            Assert.Equal(0f, battle.current_Wild_card);
+
+            // The merged card's units attack faster than the card's speed, by its Mg2AyV.
+            eCard merged = card._cardData._eCard;
+            CharCharacter[] before = MNBattle.instance._myList.ToArray();
+            battle.OnUseCard(card);
+            CharCharacter unit = null;
+            Assert.True(game.RunUntil(() => (unit = MNBattle.instance._myList.FirstOrDefault(u => u._eCard == merged && u._myStats.star == star && !before.Contains(u))) != null, 60));
+            float mg2 = (float)game.Server.Game.Specs.Card((int)merged)["Mg2AyV"];
+            Assert.True(mg2 > 0f);
+            Assert.Equal(unit._myStats.attackSpeed / (1f + mg2), unit.GetAttackSpeed(), 4);
+
             CvsBattle.instance._btnClose.onClick.Invoke();
             PopupGameExit popup = (PopupGameExit)GameBoot.OpenCanvas(eCanavs.PopupGameExit);
             Assert.NotNull(popup);
@@ -138,7 +182,7 @@ public class BattleTests
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupGameExit));
-            Assert.Equal(0, account.Stages[2].Clear);
+            Assert.Equal(0, account.Stages[5].Clear);
         }
     }
 }
