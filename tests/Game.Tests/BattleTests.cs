@@ -147,7 +147,7 @@ public class BattleTests
             // By hand: auto off, the oldest card played now and then until the wild card is full
             // again and the hand holds a card it can merge into, then the wild card dragged onto
             // that card, which gains a star.
-            battle.OnClickAuto();
+            battle._btnAuto.onClick.Invoke();
             int frame = 0;
             UICard card = null;
             Assert.True(game.RunUntil(() =>
