@@ -63,10 +63,17 @@ namespace UnityEngine.Events
             return null;
         }
 
-        internal void AddPersistentCall(Object target, string method, bool hasArgument, object argument)
+        // The method an entry calls: one taking its constant, else one taking the event's value,
+        // else (with no constant) one taking nothing; null when there is none.
+        MethodInfo Resolve(Object target, string method, bool hasArgument, object argument)
         {
             Type argType = hasArgument ? (argument == null ? typeof(string) : argument.GetType()) : ArgumentType;
-            if (target == null || (FindMethod(target.GetType(), method, argType) == null && (hasArgument || FindMethod(target.GetType(), method, null) == null)))
+            return FindMethod(target.GetType(), method, argType) ?? (hasArgument ? null : FindMethod(target.GetType(), method, null));
+        }
+
+        internal void AddPersistentCall(Object target, string method, bool hasArgument, object argument)
+        {
+            if (target == null || Resolve(target, method, hasArgument, argument) == null)
                 throw new ArgumentException("no public method " + (target == null ? "?" : target.GetType().Name) + "." + method + " for this event");
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = method, m_HasArgument = hasArgument, m_Argument = argument });
         }
@@ -78,10 +85,8 @@ namespace UnityEngine.Events
                 if (Object.IsNullOrDestroyed(p.m_Target)) continue;
                 try
                 {
-                    Type argType = p.m_HasArgument ? (p.m_Argument == null ? typeof(string) : p.m_Argument.GetType()) : ArgumentType;
-                    MethodInfo m = FindMethod(p.m_Target.GetType(), p.m_MethodName, argType);
-                    if (m != null) m.Invoke(p.m_Target, m.GetParameters().Length == 0 ? null : new object[] { p.m_HasArgument ? p.m_Argument : value });
-                    else FindMethod(p.m_Target.GetType(), p.m_MethodName, null).Invoke(p.m_Target, null);
+                    MethodInfo m = Resolve(p.m_Target, p.m_MethodName, p.m_HasArgument, p.m_Argument);
+                    m.Invoke(p.m_Target, m.GetParameters().Length == 0 ? null : new object[] { p.m_HasArgument ? p.m_Argument : value });
                 }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
                 catch (Exception e) { Debug.LogException(e); }
