@@ -72,7 +72,8 @@ public class ChallengeTests
             Assert.Equal(round.RoundIdx, MNBattle.instance._stageData.specStageData.idx);
             Assert.StartsWith(MNSpecData.instance.GetCardData(round.GeneralIdx).eCard.ToString(), MNBattle.instance._myBaseChar.name);
 
-            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 8000));
+            // With the merge abilities (spec_card 5) the round takes 1 700 to 9 500 frames on auto.
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null, 15000));
             CvsResult result = (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
             Assert.True(result._goPnClear.activeSelf);
             game.RunUntil(() => false, 60);
