@@ -57,8 +57,12 @@ public static class GameScenes
         camGo.tag = "MainCamera";
         camGo.AddComponent<UICamera>();
 
+        // The canvas group spans the screen and is scaled into the UI camera's view, as the
+        // canvases MNUI parents to it are (Screen Space - Camera), so the alerts it holds show there too.
         GameObject groupGo = new GameObject("UIGroup");
-        groupGo.AddComponent<RectTransform>();
+        RectTransform groupRt = groupGo.AddComponent<RectTransform>();
+        groupRt.sizeDelta = new Vector2(Screen.width, Screen.height);
+        groupRt.localScale = Vector3.one * (2f * cam.orthographicSize / Screen.height);
         groupGo.AddComponent<UIGroup>();
 
         manger.cvsGroupTs = groupGo.transform;
@@ -162,8 +166,10 @@ public static class GameScenes
     {
         BuildStage();
         Object.FindObjectOfType<MNBattle>().TEST_MODE = true;
-        // The battle screen is the scene's own (the editor shows it with the card lists).
+        // The battle screen is the scene's own (the editor shows it with the card lists), a canvas
+        // of the UI camera as the lobby's are.
         GameObject cvsBattle = Object.Instantiate(Resources.Load<GameObject>("RenewalCanvasUI/CvsBattle"));
+        cvsBattle.GetComponent<Canvas>().worldCamera = Manger.instance.uiCamera;
         cvsBattle.SetActive(false);
 
         MNNetwork net = new GameObject("MNNetwork").AddComponent<MNNetwork>();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's built-in components (no rendering, no audio output): Camera (plain
-// orthographic screen/world maths), Canvas, CanvasGroup, Renderer/SpriteRenderer/MeshRenderer/
-// TrailRenderer/SpriteMask, Animator, AudioSource. They hold the values the code sets and reads.
+// orthographic screen/world maths), Canvas (a root canvas laid over its camera's view),
+// CanvasGroup, Renderer/SpriteRenderer/MeshRenderer/TrailRenderer/SpriteMask, Animator,
+// AudioSource. They hold the values the code sets and reads.
 using System;
 using System.Collections.Generic;
 
@@ -46,26 +47,50 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
 
         // Orthographic projection: the camera's position is the screen centre, orthographicSize
-        // is half the screen height in world units.
+        // is half the screen height in world units. As in Unity, the view follows the camera's
+        // position and rotation, not its scale.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Vector3 local = transform.InverseTransformPoint(position);
-            float unitsPerPixel = 2f * orthographicSize / Math.Max(1, Screen.height);
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float unitsPerPixel = UnitsPerPixel;
             return new Vector3(local.x / unitsPerPixel + Screen.width / 2f, local.y / unitsPerPixel + Screen.height / 2f, local.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float unitsPerPixel = 2f * orthographicSize / Math.Max(1, Screen.height);
+            float unitsPerPixel = UnitsPerPixel;
             Vector3 local = new Vector3((position.x - Screen.width / 2f) * unitsPerPixel, (position.y - Screen.height / 2f) * unitsPerPixel, position.z);
-            return transform.TransformPoint(local);
+            return transform.position + transform.rotation * local;
         }
+
+        internal float UnitsPerPixel { get { return 2f * orthographicSize / Math.Max(1, Screen.height); } }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public Camera worldCamera { get; set; }
+        Camera m_WorldCamera;
+
+        // Screen Space - Camera: a root canvas given a camera is laid over that camera's view, as
+        // Unity drives its RectTransform: the screen's size in canvas units (scale factor 1),
+        // centred on the camera and scaled so that a canvas unit is a pixel of the screen.
+        public Camera worldCamera
+        {
+            get { return m_WorldCamera; }
+            set
+            {
+                m_WorldCamera = value;
+                if (value == null || (transform.parent != null && transform.parent.gameObject.GetComponentsInParent<Canvas>(true).Length > 0)) return;
+                RectTransform rt = (RectTransform)transform;
+                rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0.5f, 0.5f);
+                rt.sizeDelta = new Vector2(Screen.width, Screen.height);
+                rt.SetPositionAndRotation(value.transform.position, value.transform.rotation);
+                Vector3 parentScale = rt.parent != null ? rt.parent.lossyScale : Vector3.one;
+                float scale = value.UnitsPerPixel;
+                rt.localScale = new Vector3(scale / parentScale.x, scale / parentScale.y, scale / parentScale.z);
+            }
+        }
+
         public int sortingOrder { get; set; }
     }
 
