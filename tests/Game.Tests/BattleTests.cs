@@ -24,10 +24,16 @@ public class BattleTests
         return game.Server.Game.Specs.Stage(stage);
     }
 
-    // Plays until the result screen (after the continue popup, when one opens) has shown.
-    static CvsResult PlayToResult(GameBoot game)
+    // Plays until the result screen (after the continue popup, when one opens) has shown; by
+    // hand, a card of the hand is dragged onto the field every half second.
+    static CvsResult PlayToResult(GameBoot game, bool byHand = false)
     {
-        Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsResult) != null || GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) != null, 6000));
+        int frame = 0;
+        Assert.True(game.RunUntil(() =>
+        {
+            if (byHand && ++frame % 30 == 0) GameBoot.PlayACard(CvsBattle.instance);
+            return GameBoot.OpenCanvas(eCanavs.CvsResult) != null || GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) != null;
+        }, 6000));
         game.RunUntil(() => false, 150);
         return (CvsResult)GameBoot.OpenCanvas(eCanavs.CvsResult);
     }
@@ -53,17 +59,26 @@ public class BattleTests
             StartStage(game, 1, false);
             Assert.Equal(energy - (int)spec["UseEnergy"], account.Energy);
 
-            // The deck's five cards are drawn into the hand's slots; using one summons its unit.
-            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 5, 300));
-            UICard card = CvsBattle.instance._slotList[0]._uiCard;
-            eCard summoned = card._cardData._eCard;
-            CvsBattle.instance.OnUseCard(card);
-            Assert.False(CvsBattle.instance._cardListRT.Contains(card._rectTransform));
-            Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
+            // The deck's five cards are drawn into the hand's slots, side by side in the panel at
+            // the bottom of the screen: a finger picks up the card of each slot.
+            CvsBattle battle = CvsBattle.instance;
+            Assert.True(game.RunUntil(() => battle._cardListRT.Count == 5 && !battle._goTouchLock.activeSelf, 300));
+            game.RunUntil(() => false, 30);
+            foreach (RectTransform rt in battle._cardListRT.ToArray())
+            {
+                PointerEventData touch = GameBoot.Touch(GameBoot.ScreenPoint(rt));
+                battle.OnPointerDown(touch);
+                Assert.Same(rt, battle._rtSelectCard);
+                battle.OnPointerClick(touch);
+            }
 
-            CvsBattle.instance._btnAuto.onClick.Invoke();
-            Assert.True(CvsBattle.instance.autoMerge);
-            CvsResult result = PlayToResult(game);
+            // Played by hand: a card dragged from its slot to the field above the panel summons its unit.
+            UICard card = battle._slotList[0]._uiCard;
+            eCard summoned = card._cardData._eCard;
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(card.transform), GameBoot.Field);
+            Assert.DoesNotContain(battle._cardListRT, rt => rt == card._rectTransform);
+            Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
+            CvsResult result = PlayToResult(game, true);
 
             Assert.True(MNUserData.instance._recentBattleResult);
             Assert.True(result._goPnClear.activeSelf);
@@ -121,12 +136,6 @@ public class BattleTests
         }
     }
 
-    // A pointer on a card or slot of the battle's hand, in screen space.
-    static PointerEventData PointerAt(RectTransform rect)
-    {
-        return new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(rect.position) };
-    }
-
     [Fact]
     public void TheWildCardMergesOnAutoAndByHandAndGivingUpLeavesTheBattle()
     {
@@ -144,29 +153,42 @@ public class BattleTests
             Assert.True(game.RunUntil(() => { bool spent = battle._wildPoint < points; points = battle._wildPoint; return spent; }, 3000));
             Assert.Equal(0f, battle.current_Wild_card);
 
-            // By hand: auto off, the oldest card played now and then until the wild card is full
-            // again and the hand holds a card it can merge into, then the wild card dragged onto
-            // that card, which gains a star.
+            // By hand: auto off, a card played onto the field now and then. A card dropped on its
+            // twin in another slot than the first merges into it, which gains a star.
             battle._btnAuto.onClick.Invoke();
             int frame = 0;
+            UICard[] twins = null;
+            Assert.True(game.RunUntil(() =>
+            {
+                if (++frame % 60 == 0 && battle._cardListRT.Count > 1) GameBoot.PlayACard(battle);
+                UICard[] hand = battle._slotList.Select(s => s._uiCard).Where(c => GameBoot.InSlot(c) && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime()).ToArray();
+                twins = hand.SelectMany(a => hand.Where(b => b != a && b._slot._idx > 0 && b._cardData._eCard == a._cardData._eCard && b._cardData._star == a._cardData._star).Select(b => new[] { a, b })).FirstOrDefault();
+                return twins != null && !battle._goTouchLock.activeSelf;
+            }, 3000));
+            int star = twins[1]._cardData._star + 1;
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(twins[0].transform), GameBoot.ScreenPoint(twins[1].transform));
+            Assert.Equal(star, twins[1]._cardData._star);
+            Assert.DoesNotContain(battle._cardListRT, rt => rt == twins[0]._rectTransform);
+
+            // The wild card, full again, dragged from its place beside the slots onto a card of
+            // the hand: that card gains a star.
             UICard card = null;
             Assert.True(game.RunUntil(() =>
             {
-                if (++frame % 60 == 0 && battle._cardListRT.Count > 1) battle.OnUseCard(battle._slotList[0]._uiCard);
-                card = battle._slotList.Select(s => s._uiCard).FirstOrDefault(c => c != null && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime());
+                if (++frame % 60 == 0 && battle._cardListRT.Count > 1) GameBoot.PlayACard(battle);
+                card = battle._slotList.Select(s => s._uiCard).FirstOrDefault(c => GameBoot.InSlot(c) && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime());
                 return battle.current_Wild_card >= 1 && card != null;
             }, 3000));
-            int star = card._cardData._star + 1;
-            battle.OnPointerDown(PointerAt(battle._wildCard._rectTransform));
-            battle.OnDrag(PointerAt(card._slot._rectTransform));
-            battle.OnEndDrag(PointerAt(card._slot._rectTransform));
+            star = card._cardData._star + 1;
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(battle._wildCard.transform), GameBoot.ScreenPoint(card.transform));
             Assert.Equal(star, card._cardData._star);
             Assert.Equal(0f, battle.current_Wild_card);
 
             // The merged card's units attack faster than the card's speed, by its Mg2AyV.
             eCard merged = card._cardData._eCard;
             CharCharacter[] before = MNBattle.instance._myList.ToArray();
-            battle.OnUseCard(card);
+            Assert.True(game.RunUntil(() => !card.RunningMegedCoolTime(), 600));
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(card.transform), GameBoot.Field);
             CharCharacter unit = null;
             Assert.True(game.RunUntil(() => (unit = MNBattle.instance._myList.FirstOrDefault(u => u._eCard == merged && u._myStats.star == star && !before.Contains(u))) != null, 60));
             float mg2 = (float)game.Server.Game.Specs.Card((int)merged)["Mg2AyV"];

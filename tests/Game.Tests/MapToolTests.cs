@@ -187,6 +187,15 @@ public class MapToolTests
                 && MNBattle.instance._enemyList.Any(u => u._eCard == eCard.OrcWarrior), 600));
             Assert.Equal(4, MNBattle.instance._enemyList.First(u => u._eCard == eCard.OrcWarrior)._myStats.lv);
 
+            // A card of the hand dragged onto the field summons its unit, as in a stage.
+            CvsBattle battle = CvsBattle.instance;
+            UICard first = null;
+            Assert.True(game.RunUntil(() => GameBoot.InSlot(first = battle._slotList[0]._uiCard) && !battle._goTouchLock.activeSelf, 300));
+            eCard summoned = first._cardData._eCard;
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(first.transform), GameBoot.Field);
+            Assert.DoesNotContain(battle._cardListRT, rt => rt == first._rectTransform);
+            Assert.True(game.RunUntil(() => MNBattle.instance._myList.Any(u => u._eCard == summoned), 60));
+
             // The back key: the battle is cleared and the editor is back, editing.
             CvsBattle.instance._btnClose.onClick.Invoke();
             game.RunUntil(() => false, 2);

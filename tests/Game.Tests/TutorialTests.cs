@@ -121,8 +121,7 @@ public class TutorialTests
         {
             if (byHand && ++frame % 30 == 0)
             {
-                UICardSlot slot = CvsBattle.instance._slotList.FirstOrDefault(s => s._uiCard != null && s._uiCard.gameObject.activeInHierarchy);
-                if (slot != null) CvsBattle.instance.OnUseCard(slot._uiCard);
+                GameBoot.PlayACard(CvsBattle.instance);
             }
             return GameBoot.OpenCanvas(eCanavs.CvsResult) != null;
         }, 15000));
@@ -191,15 +190,19 @@ public class TutorialTests
             Assert.True(CvsTutorialTest.instance.InGameOverlay.activeSelf);
             Assert.Same(CvsTutorialTest.instance.pos, Finger().parent);
             BackKeyIsLocked(game);
-            CvsBattle.instance.OnUseCard(CvsBattle.instance._slotList[0]._uiCard);
+            CvsBattle battle = CvsBattle.instance;
+            RectTransform card = battle._cardListRT[0];
+            Assert.Equal(GameBoot.ScreenPoint(card).x, GameBoot.ScreenPoint(Finger()).x, 1);
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(card), GameBoot.Field);
+            Assert.DoesNotContain(battle._cardListRT, rt => rt == card);
 
             // The enemy's first unit brings the merge dialogue; the finger drags the first card
             // onto the second, then the merged card onto the field.
             Assert.Equal(new[] { "Randolf: Two cards of the same unit? Merge them and the unit grows stronger." }, Dialogue(game));
             game.RunUntil(() => false, 3);
             Assert.NotNull(Finger());
-            CvsBattle.instance.Merge(CvsBattle.instance._slotList[0]._uiCard, CvsBattle.instance._slotList[1]._uiCard);
-            Assert.Equal(2, CvsBattle.instance._slotList[0]._uiCard._cardData._star);
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(battle._slotList[0]._uiCard.transform), GameBoot.ScreenPoint(battle._slotList[1]._uiCard.transform));
+            Assert.Equal(2, battle._slotList[0]._uiCard._cardData._star);
             game.RunUntil(() => false, 3);
             Assert.Equal(1f, Time.timeScale);
             Assert.True(game.RunUntil(() => Finger() != null, 600));
