@@ -59,10 +59,10 @@ public class BattleTests
             StartStage(game, 1, false);
             Assert.Equal(energy - (int)spec["UseEnergy"], account.Energy);
 
-            // The deck's five cards are drawn into the hand's slots, side by side in the panel at
-            // the bottom of the screen: a finger picks up the card of each slot.
+            // Cards are drawn into the hand's eight slots, side by side in the panel at the bottom
+            // of the screen: a finger picks up the card of each slot.
             CvsBattle battle = CvsBattle.instance;
-            Assert.True(game.RunUntil(() => battle._cardListRT.Count == 5 && !battle._goTouchLock.activeSelf, 300));
+            Assert.True(game.RunUntil(() => battle._cardListRT.Count == 8 && !battle._goTouchLock.activeSelf, 1200));
             game.RunUntil(() => false, 30);
             foreach (RectTransform rt in battle._cardListRT.ToArray())
             {
