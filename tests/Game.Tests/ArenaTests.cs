@@ -13,6 +13,8 @@ public class ArenaTests
 {
     static string Text(Component root, string path) { return root.transform.Find(path).GetComponent<Text>().text; }
 
+    static void Tap(Toggle tab) { tab.OnPointerClick(new PointerEventData(EventSystem.current)); }
+
     // Other players on the server: masters (tier 13) who played this season.
     static GameServer.Account Rival(GameBoot game, string name, int score)
     {
@@ -88,6 +90,14 @@ public class ArenaTests
             Assert.Equal(6, scroll.dataList.Count);
             Assert.Equal("Master5", Text(content, "0/_txtUserName"));
 
+            // The tabs are a group: the tier tab again lists the tier, and a second tap keeps it.
+            for (int tap = 0; tap < 2; tap++)
+            {
+                Tap(arena._toggleArena[0]);
+                Assert.Equal(15, scroll.dataList.Count);
+                Assert.Equal(new[] { true, false, false }, arena._toggleArena.Select(t => t.isOn).ToArray());
+            }
+
             // The tier list: each tier's name, lowest score and season rewards.
             Assert.Equal("Bronze III", Text(arena, "TierDescription/Name/0"));
             Assert.Equal("Dragon", Text(arena, "TierDescription/Name/12"));
@@ -103,6 +113,12 @@ public class ArenaTests
             rules.transform.Find("Tabs/HOF").GetComponent<Toggle>().isOn = true;
             Assert.False(rules.transform.Find("Contents/Season").gameObject.activeSelf);
             Assert.True(rules.transform.Find("Contents/HOF").gameObject.activeSelf);
+            // The season tab again shows its page alone, and a second tap keeps it.
+            for (int tap = 0; tap < 2; tap++)
+            {
+                Tap(rules.transform.Find("Tabs/Season").GetComponent<Toggle>());
+                Assert.Equal(new[] { true, false, false }, new[] { "Season", "TierRise", "HOF" }.Select(p => rules.transform.Find("Contents/" + p).gameObject.activeSelf).ToArray());
+            }
         }
     }
 

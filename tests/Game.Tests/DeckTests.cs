@@ -25,6 +25,10 @@ public class DeckTests
         return (PopupCardInfo)GameBoot.OpenCanvas(eCanavs.PopupCardInfo);
     }
 
+    static void Tap(UnityEngine.UI.Toggle tab) { tab.OnPointerClick(new PointerEventData(EventSystem.current)); }
+
+    static bool[] On(UnityEngine.UI.Toggle[] tabs) { return tabs.Select(t => t.isOn).ToArray(); }
+
     static int[] Listed(CvsDeck deck)
     {
         return deck.GetDeckCardList().Where(p => p._isPossess).Select(p => p._userCardData.card_idx).ToArray();
@@ -48,16 +52,22 @@ public class DeckTests
             });
             CvsDeck deck = OpenDeck(game);
 
-            // By level first (the stored sort), then by rank, then the Orc tab only.
+            // By level first (the stored sort), then by rank, then the Orc tab only (a second tap
+            // keeps it, the one tab on), and All again.
             Assert.Equal("10/45", deck._txtCollectionTitle.text);
             Assert.Equal(12, Listed(deck)[0]);
             Assert.Equal(12, deck._scrollView._rows[0]._containers[0]._cardData.card_idx);
             deck.transform.Find("Sort").GetComponent<UnityEngine.UI.Dropdown>().value = 1;
             Assert.Equal(24, Listed(deck)[0]);
-            deck.transform.Find("Races/Orc").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
-            Assert.Equal(new[] { 12 }, Listed(deck));
+            for (int tap = 0; tap < 2; tap++)
+            {
+                Tap(deck.raceToggles[(int)DeckFilterType.Orc]);
+                Assert.Equal(new[] { 12 }, Listed(deck));
+                Assert.Equal(new[] { false, false, true, false, false, false }, On(deck.raceToggles));
+            }
             Assert.All(deck.GetDeckCardList(), p => Assert.Equal((int)DeckFilterType.Orc, p._userCardData.race));
-            deck.transform.Find("Races/All").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Tap(deck.raceToggles[(int)DeckFilterType.None]);
+            Assert.Equal(new[] { true, false, false, false, false, false }, On(deck.raceToggles));
 
             // Rogue out of its slot, OrcWarrior into the freed one, through the info popup.
             UIDeckCard rogue = deck.GetEquipedUnitList().First(c => c.gameObject.activeSelf && c._cardData.card_idx == 31);
@@ -116,6 +126,15 @@ public class DeckTests
             Assert.Equal("20", Text(info, "_txtBtnDesc"));
             Assert.Equal("HP", Text(info, "Stats/Stat1/_txtTitle"));
             Assert.Equal("320", Text(info, "Stats/Stat1/_txtStatNum"));
+            // The rank tabs: 2 stars, then 1 again, where a second tap keeps the one tab on.
+            Tap(info.rankToggles[1]);
+            Assert.Equal("416", Text(info, "Stats/Stat1/_txtStatNum"));
+            for (int tap = 0; tap < 2; tap++)
+            {
+                Tap(info.rankToggles[0]);
+                Assert.Equal("320", Text(info, "Stats/Stat1/_txtStatNum"));
+                Assert.Equal(new[] { true, false, false }, On(info.rankToggles));
+            }
 
             // The first press asks for confirmation and previews the next level's stats (HpLvup
             // 32), the second sends game_card_levelUp.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -89,9 +90,14 @@ public class SettingsTests
             CardBasic guard = MNSpecData.instance.GetCardData(23);
             Assert.NotEqual(guard.index, account.ProfileImg);
             Assert.Equal(6, setting._cellThumDic.Count);   // the owned unit and general cards
-            setting.transform.Find("Tabs/Profile").GetComponent<Toggle>().isOn = true;
-            Assert.True(setting._goThumList.activeSelf);
-            Assert.False(setting._goOption.activeSelf);
+            // The tabs are a group: the pictures, the options (a second tap keeps them), the pictures.
+            Toggle option = setting.transform.Find("Tabs/Option").GetComponent<Toggle>(), profile = setting.transform.Find("Tabs/Profile").GetComponent<Toggle>();
+            foreach (Toggle tab in new[] { profile, option, option, profile })
+            {
+                tab.OnPointerClick(new PointerEventData(EventSystem.current));
+                Assert.Equal(new[] { tab == option, tab == profile }, new[] { option.isOn, profile.isOn });
+                Assert.Equal(new[] { tab == option, tab == profile }, new[] { setting._goOption.activeSelf, setting._goThumList.activeSelf });
+            }
 
             setting._cellThumDic[guard.eCard.ToString()]._btn.onClick.Invoke();
             Assert.Equal(27, account.ProfileImg);          // nothing is sent before the popup closes
