@@ -1,6 +1,7 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -79,6 +80,12 @@ public class BoxTests
             MNNetwork.instance.CommonStone(JsonUtility.FromJson<PacketDataGameStageEnd>(end.ToString()));
             Assert.True(game.RunUntil(() => left.text.EndsWith(" 65"), 200));
             Assert.Equal(account.WStone, MNUserData.instance.w_stone);
+
+            // A tap on the lobby's banner opens the shop at the stone doubler (_eGoods is its section).
+            CvsLobby.instance.transform.Find("BannerStoneDoubler").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsShop) != null, 300));
+            Assert.Equal(eGoodsType.WSDouble, MNUserData.instance._eGoods);
+            Assert.Equal("65", CvsShop.instance._txtStoneMyCnt.text);
         }
     }
 
