@@ -112,7 +112,9 @@ namespace GameServer
                 ArenaTicket = Specs.OptionInt("ArenaCostStart"),
                 ArenaTicketTick = now,
             };
-            a.Nickname = (string)n["nickname"] + a.CaUid;
+            // "Guest" and the account's number (uids count from 100001): within the rename field's
+            // 10 characters, where the whole uid made 11.
+            a.Nickname = (string)n["nickname"] + (a.CaUid - 100000);
             a.MaxEnergy = (int)Specs.Level(1)["MaxEnergy"];
             a.Energy = a.MaxEnergy;
             a.EnergyTick = now;

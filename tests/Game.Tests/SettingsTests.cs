@@ -134,6 +134,16 @@ public class SettingsTests
             GameServer.Account account = ToLobby(game);
             PopupEditName edit = OpenEditName(game);
 
+            // The guest's name fits the field: Confirm without typing sends nothing and keeps the rename.
+            int requests = game.Server.RequestCount;
+            edit._btnConfirm.onClick.Invoke();
+            game.RunUntil(() => false, 30);
+            Assert.Equal(requests, game.Server.RequestCount);
+            Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupEditName));
+            Assert.True(PopupSetting.instance._btnModify.gameObject.activeSelf);
+
+            PopupSetting.instance._btnModify.onClick.Invoke();
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupEditName) != null, 5));
             Confirm(edit, "Hero");
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupEditName) == null, 300));
 
