@@ -153,47 +153,49 @@ public class BattleTests
             Assert.True(game.RunUntil(() => { bool spent = battle._wildPoint < points; points = battle._wildPoint; return spent; }, 3000));
             Assert.Equal(0f, battle.current_Wild_card);
 
-            // By hand: auto off, a card played onto the field now and then. A card dropped on its
-            // twin in another slot than the first merges into it, which gains a star.
+            // By hand: auto off, a card played onto the field now and then. The wild card, full
+            // again, dragged from its place beside the slots onto a card of the hand: that card
+            // gains a star.
             battle._btnAuto.onClick.Invoke();
             int frame = 0;
-            UICard[] twins = null;
-            Assert.True(game.RunUntil(() =>
-            {
-                if (++frame % 60 == 0 && battle._cardListRT.Count > 1) GameBoot.PlayACard(battle);
-                UICard[] hand = battle._slotList.Select(s => s._uiCard).Where(c => GameBoot.InSlot(c) && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime()).ToArray();
-                twins = hand.SelectMany(a => hand.Where(b => b != a && b._slot._idx > 0 && b._cardData._eCard == a._cardData._eCard && b._cardData._star == a._cardData._star).Select(b => new[] { a, b })).FirstOrDefault();
-                return twins != null && !battle._goTouchLock.activeSelf;
-            }, 3000));
-            int star = twins[1]._cardData._star + 1;
-            GameBoot.Drag(battle, GameBoot.ScreenPoint(twins[0].transform), GameBoot.ScreenPoint(twins[1].transform));
-            Assert.Equal(star, twins[1]._cardData._star);
-            Assert.DoesNotContain(battle._cardListRT, rt => rt == twins[0]._rectTransform);
-
-            // The wild card, full again, dragged from its place beside the slots onto a card of
-            // the hand: that card gains a star.
+            System.Func<UICard, bool> canMerge = c => GameBoot.InSlot(c) && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime();
             UICard card = null;
             Assert.True(game.RunUntil(() =>
             {
                 if (++frame % 60 == 0 && battle._cardListRT.Count > 1) GameBoot.PlayACard(battle);
-                card = battle._slotList.Select(s => s._uiCard).FirstOrDefault(c => GameBoot.InSlot(c) && c._cardData._star < 3 && c._imgCoolTime.fillAmount <= 0f && !c.RunningMegedCoolTime());
+                card = battle._slotList.Select(s => s._uiCard).FirstOrDefault(canMerge);
                 return battle.current_Wild_card >= 1 && card != null;
             }, 3000));
-            star = card._cardData._star + 1;
+            int star = card._cardData._star + 1;
             GameBoot.Drag(battle, GameBoot.ScreenPoint(battle._wildCard.transform), GameBoot.ScreenPoint(card.transform));
             Assert.Equal(star, card._cardData._star);
             Assert.Equal(0f, battle.current_Wild_card);
 
             // The merged card's units attack faster than the card's speed, by its Mg2AyV.
             eCard merged = card._cardData._eCard;
-            CharCharacter[] before = MNBattle.instance._myList.ToArray();
             Assert.True(game.RunUntil(() => !card.RunningMegedCoolTime(), 600));
+            CharCharacter[] before = MNBattle.instance._myList.ToArray();
             GameBoot.Drag(battle, GameBoot.ScreenPoint(card.transform), GameBoot.Field);
             CharCharacter unit = null;
             Assert.True(game.RunUntil(() => (unit = MNBattle.instance._myList.FirstOrDefault(u => u._eCard == merged && u._myStats.star == star && !before.Contains(u))) != null, 60));
             float mg2 = (float)game.Server.Game.Specs.Card((int)merged)["Mg2AyV"];
             Assert.True(mg2 > 0f);
             Assert.Equal(unit._myStats.attackSpeed / (1f + mg2), unit.GetAttackSpeed(), 4);
+
+            // A card dropped on its twin in another slot than the first merges into it, which
+            // gains a star.
+            UICard[] twins = null;
+            Assert.True(game.RunUntil(() =>
+            {
+                if (++frame % 60 == 0 && battle._cardListRT.Count > 1) GameBoot.PlayACard(battle);
+                UICard[] hand = battle._slotList.Select(s => s._uiCard).Where(canMerge).ToArray();
+                twins = hand.SelectMany(a => hand.Where(b => b != a && b._slot._idx > 0 && b._cardData._eCard == a._cardData._eCard && b._cardData._star == a._cardData._star).Select(b => new[] { a, b })).FirstOrDefault();
+                return twins != null && !battle._goTouchLock.activeSelf;
+            }, 3000));
+            star = twins[1]._cardData._star + 1;
+            GameBoot.Drag(battle, GameBoot.ScreenPoint(twins[0].transform), GameBoot.ScreenPoint(twins[1].transform));
+            Assert.Equal(star, twins[1]._cardData._star);
+            Assert.DoesNotContain(battle._cardListRT, rt => rt == twins[0]._rectTransform);
 
             CvsBattle.instance._btnClose.onClick.Invoke();
             PopupGameExit popup = (PopupGameExit)GameBoot.OpenCanvas(eCanavs.PopupGameExit);
