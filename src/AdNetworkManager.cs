@@ -239,7 +239,7 @@ public class AdNetworkManager : MonoBehaviour
 
     public bool IsInterstitialAdLoaded()
     {
-        return this.interstitial.IsLoaded();
+        return this.interstitial != null && this.interstitial.IsLoaded();
     }
 
     public void ShowInterstitialAd()
