@@ -127,12 +127,14 @@ public class CellArenaRank : UIBehaviour, IDynamicScrollViewItem
             }
             else
             {
-                // The value is only logged here; the index into _TierProfil still happens below.
+                // An out-of-range value is logged and the default profile sprite is shown instead.
                 if (CvsArena.instance._scArenaScroll.dataList[index].profile_img >= MNRes.instance._TierProfil.Length)
                 {
                     Debug.Log(CvsArena.instance._scArenaScroll.dataList[index].nickname);
                     Debug.Log(CvsArena.instance._scArenaScroll.dataList[index].rank);
                     Debug.Log(CvsArena.instance._scArenaScroll.dataList[index].profile_img);
+                    _imgProfil.sprite = MNRes.instance._TierProfil[0];
+                    return;
                 }
 
                 // In this mode profile_img is read as an index into _TierProfil and not as a card
