@@ -181,7 +181,7 @@ public partial class ChallengeUserDeck : MonoBehaviour {
 	private void DoSwapCard(UIDeckCard oldCard, UIDeckCard newCard) {
 		int siblingIndex = -1;
 		// If the old card is not in the deck, a null entry is added under its key so the
-		// assignment below creates it; the sibling index stays -1.
+		// removal below finds it; the sibling index stays -1.
 		if(!_cardObjects.ContainsKey(oldCard._cardData.card_idx)) {
 			Debug.LogError(string.Format("The card not exist as id = '{0}'", oldCard._cardData.card_idx));
 			_cardObjects.Add(oldCard._cardData.card_idx, null);
@@ -202,9 +202,9 @@ public partial class ChallengeUserDeck : MonoBehaviour {
 		newCard.transform.localScale = new Vector3(0.94f, 0.94f, 0.94f);
 		newCard.SetSelectCallback(() => { OnClickDeckCell(newCard); });
 
-		// The new card is stored under the old card's key, so the deck key and the new card's own
-		// card_idx can differ.
-		_cardObjects[oldCard._cardData.card_idx] = newCard;
+		// The old card's key is dropped and the new card is stored under its own card_idx.
+		_cardObjects.Remove(oldCard._cardData.card_idx);
+		_cardObjects[newCard._cardData.card_idx] = newCard;
 
 		#region Swap Callback
 		// Walks the dictionary in enumeration order to find the new card's key; if no key matches,
