@@ -262,8 +262,7 @@ public class ChallengeUserDeck : MonoBehaviour
     {
         int siblingidx = -1;
 
-        // For an unknown old card, a null entry is added so the assignment below has a key to
-        // replace.
+        // For an unknown old card, a null entry is added so the removal below finds it.
         if (!_cardObjects.ContainsKey(oldCard._cardData.card_idx))
         {
             Debug.LogError(string.Format("The card not exist as id = '{0}'", oldCard._cardData.card_idx));
@@ -290,8 +289,9 @@ public class ChallengeUserDeck : MonoBehaviour
         newCard.transform.SetSiblingIndex(siblingidx);
         newCard.transform.localScale = new Vector3(0.94f, 0.94f, 0.94f);
 
-        // Stored under the old card's card_idx, not the new card's.
-        _cardObjects[oldCard._cardData.card_idx] = newCard;
+        // The old card's entry is removed and the new card is stored under its own card_idx.
+        _cardObjects.Remove(oldCard._cardData.card_idx);
+        _cardObjects[newCard._cardData.card_idx] = newCard;
 
         int newIdx = -1;
 
