@@ -96,6 +96,7 @@ public class CharArcherArrow : CharCharacter
 			_arrow.state.SetAnimation(0, "Damgae", false);
 			var sequence = DOTween.Sequence();
 			TweenSettingsExtensions.InsertCallback(sequence, 0.5f, (TweenCallback) (() => { MNObjectPool.Instance.PushToPool(_name, base.gameObject, null); }));
+			return;
 		}
 
 		// Reaching the end point also counts as arrival even when nothing was hit.
