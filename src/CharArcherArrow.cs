@@ -111,6 +111,7 @@ public class CharArcherArrow : CharCharacter
             {
                 MNObjectPool.Instance.PushToPool(_name, gameObject);
             });
+            return;
         }
         // Also triggers within 0.5 units of the target even if nothing was hit; _endAni stops both
         // paths from running again.
