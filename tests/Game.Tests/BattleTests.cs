@@ -141,8 +141,9 @@ public class BattleTests
     {
         using (GameBoot game = new GameBoot())
         {
-            // Archers and Rogues: from two stars each attacks faster by its card's Mg2AyV.
-            GameServer.Account account = game.BootToLobby(a => a.Decks[0].Slots = new[] { 27, 31, 0, 0, 0 });
+            // Archers and Rogues: from two stars each attacks faster by its card's Mg2AyV. At level
+            // 3 they hold the base while the merges below wait for their cards.
+            GameServer.Account account = game.BootToLobby(a => { a.Decks[0].Slots = new[] { 27, 31, 0, 0, 0 }; a.Cards[27].Level = a.Cards[31].Level = 3; });
 
             StartStage(game, 5);
             CvsBattle battle = CvsBattle.instance;
