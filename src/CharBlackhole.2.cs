@@ -159,16 +159,17 @@ public class CharBlackhole : CharSkill {
 	/// --------------------------------------------------
 	public void PopBlackHole() {
 		for(int i=0; i < _hitList.Count; i++) {
-			// The closure keeps its own copy, idx, because i equals Count by the time the 0.25 s
-			// tween completes.
+			// The closure keeps its own copy, unit, because i equals Count and the list may be
+			// cleared by the time the 0.25 s tween completes.
 			int idx = i;
+			CharCharacter unit = _hitList[i];
 			// Each unit drops back to its starting height before the release CC is sent.
 			_hitList[i]._transform.DOMoveY(_hitList[i]._initPos.y, 0.25f).OnComplete(delegate(){
-				if(_hitList[idx]._ccSkill != null) {
+				if(unit._ccSkill != null) {
 					CCData ccData = new CCData();
 					ccData._type = eCCType.BlackHole;
 					ccData._value = -1;
-					_hitList[idx]._ccSkill.AddCC(ccData);
+					unit._ccSkill.AddCC(ccData);
 				}
 			});
 			
