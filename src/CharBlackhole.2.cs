@@ -23,9 +23,8 @@ public class CharBlackhole : CharSkill {
 		}
 		
 		for(int attack=0; attack < listChar.Count; attack++){		
-			// Uses continue, not break, and a greater-than test, so up to TgtCnt + 1 units are
-			// damaged per pulse.
-			if(attackCnt > _myStats.TgtCnt)continue;
+			// At most TgtCnt units are damaged per pulse.
+			if(attackCnt >= _myStats.TgtCnt)continue;
 			// Only plain units are hit. Magic-typed objects such as the Garon axe are ignored.
 			if(listChar[attack]._myStats.type != eUnitType.Unit)continue;
 			

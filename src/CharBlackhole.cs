@@ -49,7 +49,7 @@ public partial class CharBlackhole : CharSkill
         for (int i = 0; i < list.Count; i++)
         {
             //최대 타격수 만큼만 타격.
-            if (iCount > _myStats.TgtCnt)
+            if (iCount >= _myStats.TgtCnt)
             {
                 //타겟 개체 수 만큼 이라면,
                 return; //그만 감소시킨다.
@@ -367,7 +367,10 @@ public partial class CharBlackhole : CharSkill
         CCData ccData = new CCData();
         ccData._type = eCCType.BlackHole;
         ccData._value = -1;
-        unit._ccSkill.AddCC(ccData);
+        if (unit._ccSkill != null)
+        {
+            unit._ccSkill.AddCC(ccData);
+        }
         unit._stop = false;
     }
 }
