@@ -77,12 +77,10 @@ public class CharBoneDragon : CharCharacter
                                 }
                             }
 
-                            // The Enemy side skips x above this unit's x+3, while Attack uses x-3.
-                            // A target between x-3 and x+3 can pass this check and still find no
-                            // shot in Attack.
+                            // The Enemy side skips x above this unit's x-3, matching Attack.
                             if (_teamType == eTeamType.Enemy)
                             {
-                                if (udiTargetPosX > _transform.position.x + 3)
+                                if (udiTargetPosX > _transform.position.x - 3)
                                 {
                                     continue;
                                 }
