@@ -23,6 +23,7 @@ public class CharBoneDragon : CharCharacter
 
     public GameObject fxFire;
     public Transform _dragonEruptionPos;
+	Coroutine _fireAttackRoutine;
 
 
     public override void Init()
@@ -100,6 +101,8 @@ public class CharBoneDragon : CharCharacter
 	public override void Death()
 	{
         base.Death();
+
+		if ( this._fireAttackRoutine != null ) { base.StopCoroutine( this._fireAttackRoutine ); this._fireAttackRoutine = null; }
 
 		for ( int i = 0; i < this._goBurningObjects.Length; i++ )
 		{
@@ -291,7 +294,7 @@ public class CharBoneDragon : CharCharacter
 		fxFire.transform.localRotation = Quaternion.Euler(0,0,-60);
 		fxFire.transform.DOLocalRotateQuaternion(Quaternion.Euler(0,0,-30),2);
 
-		base.StartCoroutine( this.FireAttack() );
+		this._fireAttackRoutine = base.StartCoroutine( this.FireAttack() );
 		MGSound.instance.playEff("tws_sfx_undead_dragon_attack_01");
 		return 0;
 	}
