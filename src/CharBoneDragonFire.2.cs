@@ -111,8 +111,11 @@ public class CharBoneDragonFire : CharCharacter
 			{
 				i--;
 			}
-			// Only one unit is hit per frame; later frames pick up the rest.
-			break;
+			// In flight only one unit is hit per frame; on arrival every unit in range is hit.
+			if (!_endCheck)
+			{
+				break;
+			}
 		}
 	}
 }

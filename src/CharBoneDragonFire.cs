@@ -95,8 +95,8 @@ public class CharBoneDragonFire : CharCharacter
             
         for (int i = 0; i < charList.Count; ++i)
         {
-            // Each unit is hit at most once per fireball; the loop stops after the first new hit,
-            // whether or not it killed the unit.
+            // Each unit is hit at most once per fireball; in flight the loop stops after the first
+            // new hit, whether or not it killed the unit. On arrival every unit in range is hit.
             if (!_beHitTargetList.Contains(charList[i]))
             {
                 if (true == HitTest(charList[i], 0, false, enemyTeamType))
@@ -106,9 +106,11 @@ public class CharBoneDragonFire : CharCharacter
                         _beHitTargetList.Add(charList[i]);
                         if (true == charList[i].BeHit(this))
                         {
-                            return;
+                            if (!_endCheck)
+                                return;
+                            i--;
                         }
-                        else
+                        else if (!_endCheck)
                         {
                             break;
                         }
