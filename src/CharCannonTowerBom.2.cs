@@ -141,9 +141,9 @@ public class CharCannonTowerBom : global::CharCharacter
 				break;
 			}
 		}
-		// The splash runs only when the first target survived, because the dead one is no longer
-		// kept as the target to skip.
-		if (charCharacter != null)
+		// The splash runs once a first target was hit; a dead one has already left the list, so
+		// only a surviving one is kept as the target to skip.
+		if (num > 0)
 		{
 			for (int j = 0; j < list.Count; j++)
 			{
