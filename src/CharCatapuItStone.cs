@@ -72,7 +72,11 @@ public class CharCatapuItStone : CharCharacter {
         // The landing y is fixed at -2.9, so the stone comes down on the ground line whatever the
         // target's height.
         if (_csCharTarget == null || _csCharTarget._transform == null || _csCharTarget.gameObject.activeSelf == false)
+        {
             MNObjectPool.Instance.PushToPool(_name, gameObject);
+            _fxStoneFire.Stop();
+            return;
+        }
         else
             _targetPos = new Vector2(_csCharTarget._transform.position.x, -2.9f);
 
