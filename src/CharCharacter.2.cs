@@ -803,7 +803,12 @@ public class CharCharacter : CharEntity
                     {
                         if (MNBattle.instance._enemyList[idx]._myStats.type == eUnitType.Object)
                         {
-                            MNBattle.instance._enemyList[idx].Death();
+                            var endObj = MNBattle.instance._enemyList[idx];
+                            endObj.Death();
+                            if (!MNBattle.instance._enemyList.Contains(endObj))
+                            {
+                                ii--;
+                            }
                         }
                         else
                         {
@@ -836,7 +841,12 @@ public class CharCharacter : CharEntity
                     {
                         if (MNBattle.instance._myList[idx]._myStats.type == eUnitType.Object)
                         {
-                            MNBattle.instance._myList[idx].Death();
+                            var endObj = MNBattle.instance._myList[idx];
+                            endObj.Death();
+                            if (!MNBattle.instance._myList.Contains(endObj))
+                            {
+                                ii--;
+                            }
                         }
                         else
                         {
