@@ -759,7 +759,10 @@ public class CharCharacter : CharEntity
                         // Buildings are removed at once instead of being animated.
                         if (MNBattle.instance._enemyList[tmp]._myStats.type == eUnitType.Object)
                         {
+                            int enemyCount = MNBattle.instance._enemyList.Count;
                             MNBattle.instance._enemyList[tmp].Death();
+                            if (MNBattle.instance._enemyList.Count < enemyCount)
+                                i--;
                         }
                         else
                         {
@@ -789,7 +792,10 @@ public class CharCharacter : CharEntity
                     {
                         if (MNBattle.instance._myList[tmp]._myStats.type == eUnitType.Object)
                         {
+                            int myCount = MNBattle.instance._myList.Count;
                             MNBattle.instance._myList[tmp].Death();
+                            if (MNBattle.instance._myList.Count < myCount)
+                                i--;
                         }
                         else
                         {
