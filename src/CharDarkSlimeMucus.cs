@@ -110,6 +110,7 @@ public class CharDarkSlimeMucus: CharCharacter
             {
                 MNObjectPool.Instance.PushToPool(_name, gameObject);
             });
+            return;
         }
 
         //화살 이펙트 원래 위치까지 왔는지 체크
