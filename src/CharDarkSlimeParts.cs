@@ -325,7 +325,7 @@ public class CharDarkSlimeParts : CharCharacter {
 
             if (enemyList[i]._myStats.type == eUnitType.Unit) {
                 if (HitTest(enemyList[i], _myStats.IptZone, true)) {
-                    var die = enemyList[i].BeHit(this);
+                    var die = enemyList[i].BeHit(this, ccData);
                     if (die) {
                         i--;
                     }
