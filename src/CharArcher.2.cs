@@ -78,11 +78,10 @@ public class CharArcher : CharCharacter
                                     }
                                 }
 
-                                // The Enemy check compares against +2, not -2, so its window is
-                                // not the mirror of the User one.
+                                // The Enemy side faces -x, so its window mirrors the User one.
                                 if (_teamType == eTeamType.Enemy)
                                 {
-                                    if (udiTargetPosX > _transform.position.x + 2)
+                                    if (udiTargetPosX > _transform.position.x - 2)
                                     {
                                         continue;
                                     }

@@ -80,7 +80,7 @@ public class CharArcher : CharCharacter
                             // A flying enemy within 2 units of this archer's x, on the near side
                             // for its team, does not count as attackable.
                             if( nmyList[i]._myStats.summonPos == eSummonPos.Flying && (
-                                ( _teamType == eTeamType.My && targetcharpos < this._transform.position.x + 2.0f ) || ( _teamType == eTeamType.Enemy && targetcharpos > this._transform.position.x + 2.0f ) ) )
+                                ( _teamType == eTeamType.My && targetcharpos < this._transform.position.x + 2.0f ) || ( _teamType == eTeamType.Enemy && targetcharpos > this._transform.position.x - 2.0f ) ) )
                             {
                             }
                             else

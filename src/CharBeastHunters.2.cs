@@ -84,11 +84,10 @@ public class CharBeastHunters : CharCharacter
                                     }
                                 }
 
-                                // The Enemy side also tests +2, so its skip window is not the
-                                // mirror of the User one.
+                                // The Enemy side faces -x, so its skip window mirrors the User one.
                                 if (_teamType == eTeamType.Enemy)
                                 {
-                                    if (udiTargetPosX > _transform.position.x + 2)
+                                    if (udiTargetPosX > _transform.position.x - 2)
                                     {
                                         continue;
                                     }

@@ -133,7 +133,7 @@ public class CharBeastHunters : CharCharacter
                             // Flying enemies within 2 units on the near side are ignored for
                             // starting an attack.
                             if( lstEnemy[i]._myStats.summonPos == eSummonPos.Flying && (
-                                ( _teamType == eTeamType.My && targetcharpos < this._transform.position.x + 2.0f ) || ( _teamType == eTeamType.Enemy && targetcharpos > this._transform.position.x + 2.0f ) ) )
+                                ( _teamType == eTeamType.My && targetcharpos < this._transform.position.x + 2.0f ) || ( _teamType == eTeamType.Enemy && targetcharpos > this._transform.position.x - 2.0f ) ) )
                             {
                             }
                             else

@@ -69,8 +69,8 @@ public class CharDeathHunter : CharCharacter
                                 udiTargetPosX = tempList[i]._transform.position.x;
                             }
 
-                            // For flying targets, skip those within 2 units of this unit's x on
-                            // the User side, or beyond x+2 on the Enemy side.
+                            // For flying targets, skip those less than 2 units ahead (or behind):
+                            // below x+2 on the User side, above x-2 on the Enemy side.
                             if (tempList[i]._myStats.summonPos == eSummonPos.Flying)
                             {
                                 if (_teamType == eTeamType.User)
@@ -83,7 +83,7 @@ public class CharDeathHunter : CharCharacter
 
                                 if (_teamType == eTeamType.Enemy)
                                 {
-                                    if (udiTargetPosX > _transform.position.x + 2)
+                                    if (udiTargetPosX > _transform.position.x - 2)
                                     {
                                         continue;
                                     }

@@ -65,7 +65,7 @@ public class CharDeathHunter : CharCharacter {
                             // keeps moving instead of stopping under them.
                             if (enemyList[i]._myStats.summonPos == eSummonPos.Flying &&
                                 ((_teamType == eTeamType.My && enemyX < _transform.position.x + 2) ||
-                                    (_teamType == eTeamType.Enemy && enemyX > _transform.position.x + 2))) {
+                                    (_teamType == eTeamType.Enemy && enemyX > _transform.position.x - 2))) {
                                 continue;
                             }
 
