@@ -535,6 +535,8 @@ public class CharEntity : MonoBehaviour
     public static bool IsActiveDeckSetEffect(eTeamType teamType, CardBasic myStats)
     {
         var setCardData = MNSpecData.instance.GetCardData(myStats.eCard);
+        if (null == setCardData)
+            return false;
 
         var setCardCnt = 0;
         int totalCardCount;
@@ -558,7 +560,7 @@ public class CharEntity : MonoBehaviour
 
                     var cardData = MNSpecData.instance.GetCardData(userDeckData.slotList[i]);
 
-                    // setCardData is dereferenced here before the null check further down.
+                    // setCardData is null-checked before counting starts.
                     if ((myStats.eCard != eCard.Deina && userCardData.race == (int)setCardData.race) 
                         || (myStats.eCard == eCard.Deina && cardData.trait == eUnitTrait.Ranged)
                         )
@@ -595,7 +597,7 @@ public class CharEntity : MonoBehaviour
             }
         }
 
-        // Checked only after counting, so a missing card entry still gives false.
+        // A missing card entry gives false.
         if (null == setCardData)
             return false;
 
