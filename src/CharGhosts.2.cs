@@ -44,7 +44,7 @@ public class CharGhosts : CharCharacter
         if (!this._isRush && this.EnemyRushCheck())
         {
             this._isRush = true;
-            // SkPer3 replaces moveSpeed for the whole rush; OffRush restores the Rogue card speed.
+            // SkPer3 replaces moveSpeed for the whole rush; OffRush restores the ghost's own card speed.
             this._myStats.moveSpeed = this._myStats.SkPer3;
             
             // EnemyRushCheck sets _enemyCheckTarget only when it finds someone, so this may still
@@ -81,8 +81,8 @@ public class CharGhosts : CharCharacter
             return;
 
         this._isRush = false;
-        // Reads the Rogue card's moveSpeed, not this ghost's own card data.
-        this._myStats.moveSpeed = MNSpecData.instance.GetCardData(eCard.Rogue).moveSpeed;
+        // Reads this ghost's own card moveSpeed.
+        this._myStats.moveSpeed = this.GetCardData().moveSpeed;
     }
 
     public override void SetAttack()
