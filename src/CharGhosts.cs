@@ -71,8 +71,8 @@ public class CharGhosts : CharCharacter {
             var rushEnemyCheck = EnemyRushCheck();
             if (rushEnemyCheck) {
                 _isRush = true;
-                // Rush speed replaces moveSpeed outright; OffRush restores it from Rogue card
-                // data, not from this unit's own card.
+                // Rush speed replaces moveSpeed outright; OffRush restores it from this unit's
+                // own card data.
                 _myStats.moveSpeed = _myStats.SkPer3; // SkPer3 : 돌진 이속 배율, 돼지
 
                 if (null != _enemyCheckTarget) {
@@ -106,7 +106,7 @@ public class CharGhosts : CharCharacter {
     private void OffRush() {
         if (_isRush) {
             _isRush = false;
-            _myStats.moveSpeed = MNSpecData.instance.GetCardData(eCard.Rogue).moveSpeed;
+            _myStats.moveSpeed = GetCardData().moveSpeed;
         }
     }
 
