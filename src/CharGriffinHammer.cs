@@ -17,9 +17,9 @@ public class CharGriffinHammer : CharCharacter
     public CardBasic _heroCard;
     public float _baseMoveSpeed;
     /// <summary>
-    /// This is static, so one counter is shared by every hammer, and each Init resets it to 0.
+    /// Each hammer keeps its own counter, and each Init resets it to 0.
     /// </summary>
-    private static int _chainAtkCount;
+    private int _chainAtkCount;
     private int mergeLvLightning = 3;
 
     public List<CharCharacter> _chainTargetList = new List<CharCharacter>();
