@@ -57,8 +57,8 @@ public class CharGriffinRider : CharCharacter
                             }
                             if (this._teamType == eTeamType.Enemy)
                             {
-                                // Enemy side compares with the same + 2 offset, not - 2.
-                                if ((double)num > (double)this._transform.position.x + 2.0)
+                                // Enemy faces -x: a foe at x above own x - 2 is skipped.
+                                if ((double)num > (double)this._transform.position.x - 2.0)
                                     continue;
                             }
                             flag = true;
