@@ -94,7 +94,7 @@ public class CharKnight : CharCharacter
         if ((double) this._moveSpeedValue != 0.0)
         {
             List<CharCharacter> charCharacterList = null;
-            if (this._teamType == eTeamType.Ally)
+            if (this._teamType == eTeamType.My)
                 charCharacterList = MNBattle.instance._enemyList;
             else if (this._teamType == eTeamType.Enemy)
                 charCharacterList = MNBattle.instance._myList;
@@ -151,7 +151,7 @@ public class CharKnight : CharCharacter
             // Provoked hits count toward the TgtCnt limit.
             var num2 = this.ProvokAttack();
             List<CharCharacter> charCharacterList = null;
-            if (this._teamType == eTeamType.Ally)
+            if (this._teamType == eTeamType.My)
                 charCharacterList = MNBattle.instance._enemyList;
             else if (this._teamType == eTeamType.Enemy)
                 charCharacterList = MNBattle.instance._myList;
