@@ -1257,7 +1257,7 @@ public class CharCharacter : CharEntity
             if (_dashEffObj == null)
             {
                 _dashEffObj = MNObjectPool.Instance.PopFromPool("FX_Haste_Loop", null);
-                _dashEffObj.GetComponent<ParticleScaleEdit>().Init(_centerPos.localScale.x);
+                _dashEffObj.GetComponent<ParticleScaleEdit>().Init(_centerPos != null ? _centerPos.localScale.x : 1f);
 
                 // The effect is mirrored for enemies, which face -x.
                 if (_teamType == eTeamType.Enemy)

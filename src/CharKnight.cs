@@ -324,9 +324,8 @@ public class CharKnight : CharCharacter
         if (_fxCsk == null)
         {
             _fxCsk = MNObjectPool.Instance.PopFromPool("FX_Knight_chargestrike");
-            // _centerPos is read here before the null check below, so this line needs a non-null
-            // _centerPos.
-            _fxCsk.GetComponent<ParticleScaleEdit>().Init(_centerPos.localScale.x);
+            // The scale comes from _centerPos, or from the unit transform when it is not assigned.
+            _fxCsk.GetComponent<ParticleScaleEdit>().Init(_centerPos != null ? _centerPos.localScale.x : _transform.localScale.x);
             if (_teamType == eTeamType.Enemy)
             {
                 // Mirrors the effect for enemies, who face the other way.
