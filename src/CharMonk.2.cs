@@ -107,7 +107,7 @@ public class CharMonk : CharCharacter
             {
                 var flag = false;
                 List<CharCharacter> charCharacterList = (List<CharCharacter>) null;
-                if (this._tempTeamTemp == eTeamType.Ally)
+                if (this._tempTeamTemp == eTeamType.My)
                     charCharacterList = MNBattle.instance._enemyList;
                 else if (this._tempTeamTemp == eTeamType.Enemy)
                     charCharacterList = MNBattle.instance._myList;
