@@ -23,18 +23,18 @@ public class CharMusketeer : CharCharacter
         if (this._myStats.targetPos == eSummonPos.Object)
         {
             CharCharacter targetEntity = (CharCharacter) null;
-            if (this._teamType == eTeamType.Ally)
+            if (this._teamType == eTeamType.My)
                 targetEntity = MNBattle.instance._enemyBaseChar;
             else if (this._teamType == eTeamType.Enemy)
                 targetEntity = MNBattle.instance._myBaseChar;
                 
-            // Throws if team is neither Ally nor Enemy, as targetEntity stays null.
+            // Throws if team is neither My nor Enemy, as targetEntity stays null.
             targetEntity.BeHit((CharEntity) this, null, 0, "FX_MusketDamage");
         }
         else
         {
             List<CharCharacter> charCharacterList = null;
-            if (this._teamType == eTeamType.Ally)
+            if (this._teamType == eTeamType.My)
                 charCharacterList = MNBattle.instance._enemyList;
             else if (this._teamType == eTeamType.Enemy)
                 charCharacterList = MNBattle.instance._myList;
