@@ -26,6 +26,7 @@ public class CharNecromancer : CharCharacter
         // Summon fires 1.3s into Attack2; this sequence has no id so it can't be killed by id.
         DOTween.Sequence().InsertCallback(1.3f, (TweenCallback) (() =>
         {
+            if (this._isDeath || !this._gameObject.activeSelf || this._myState == eState.Death) return;
             this.SummonSkeleton();
             MGSound.instance.playEff("tws_sfx_undead_necro_attack_02");
         }));

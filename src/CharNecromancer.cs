@@ -71,6 +71,7 @@ public class CharNecromancer : CharCharacter
         // recall check.
         DOTween.Sequence().InsertCallback(1.3f, () =>
         {
+            if (_isDeath == true || _gameObject.activeSelf == false || _myState == eState.Death) return;
             SummonSkeleton();
             MGSound.instance.playEff("tws_sfx_undead_necro_attack_02");
             _summon = false;
