@@ -104,6 +104,7 @@ public class CharOrcBomber : CharCharacter
         if(_ccPig != null)
         {
             base.Death();
+            return;
         }
 
         if(_ccSkill != null)
