@@ -201,6 +201,7 @@ public class CharOrcChampion : CharCharacter
                             _ccData._value = _myStats.SkPer1;
 
                             targetTeam[i]._ccSkill.AddCC(_ccData);
+                            skillAttackCount++;
                         }
 
                         if (targetTeam[i].BeHit(this, ccData, addDamage, "FX_Blunt_Damage"))
