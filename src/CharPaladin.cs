@@ -248,6 +248,8 @@ public class CharPaladin : CharCharacter
                 MNObjectPool.Instance.PushToPool("FX_Paladin_skill2", _blessCharList[i]._goBless);
 
                 _blessCharList[i]._goBless = null;
+                _blessCharList[i]._myStatsPer._defencePer = 1.0f;
+                _blessCharList[i]._myStatsPer._reflectPer = 0;
                 _blessCharList.RemoveAt(i);
                 i--;
             }
