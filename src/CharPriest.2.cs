@@ -27,7 +27,7 @@ public class CharPriest : CharCharacter
     {
         _healCheck = false;
         List<CharCharacter> list = null;
-        if (_teamType == eTeamType.None)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._myList;
         }
@@ -60,9 +60,8 @@ public class CharPriest : CharCharacter
                 }
             }
         }
-        // _healTarget is not cleared here, so a target left from an earlier check also skips the
-        // fallback.
-        if (_healTarget == null)
+        // Fall back to the base enemy check when no wounded ally was found in this check.
+        if (!_healCheck)
         {
             return base.EnemyCheck();
         }
