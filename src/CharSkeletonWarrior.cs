@@ -143,11 +143,17 @@ public class CharSkeletonWarrior : CharCharacter
                 {
                     _myAnimation.state.TimeScale = 0.5f;
                     _myAnimation.state.SetEmptyAnimation(0, 0);
-                    _myAnimation.state.SetAnimation(0, "Resurrection", false);
                     // With _resurrectionHP at 100, _beforeHp 250 gives hp 250. 40 would give
                     // floor(100) = 100.
                     _myStats.hp = Mathf.FloorToInt(_beforeHp * (_resurrectionHP * 0.01f));
                     SetAnimation(eState.Idle);
+                    // Spine cannot play backwards: the collapse is held (TimeScale 0) and wound back to
+                    // its start by the time the second callback sets Move. Set after Idle, which would
+                    // replace it on track 0.
+                    TrackEntry rise = _myAnimation.state.SetAnimation(0, "Resurrection", false);
+                    rise.TimeScale = 0f;
+                    rise.TrackTime = _resurrectionTime;
+                    DOTween.To(() => rise.TrackTime, x => { if (_myAnimation.state.GetCurrent(0) == rise) rise.TrackTime = x; }, 0f, _resurrectionTime);
 
                     _hpBar.gameObject.SetActive(true);
                     UpdateHp(true);
