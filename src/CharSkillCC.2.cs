@@ -63,11 +63,11 @@ public partial class CharSkillCC : MonoBehaviour
             if (_fxHaste == null)
             {
                 _fxHaste = MNObjectPool.Instance.PopFromPool("FX_Haste");
-                _fxHaste.GetComponent<ParticleScaleEdit>().Init(_charCharacter._centerPos.localScale.x);
-                _fxHaste.transform.localScale = _charCharacter._centerPos.localScale;
 
                 if (_charCharacter._centerPos != null)
                 {
+                    _fxHaste.GetComponent<ParticleScaleEdit>().Init(_charCharacter._centerPos.localScale.x);
+                    _fxHaste.transform.localScale = _charCharacter._centerPos.localScale;
                     _fxHaste.transform.SetParent(_charCharacter._centerPos);
                 }
                 else
@@ -547,6 +547,7 @@ public partial class CharSkillCC : MonoBehaviour
         Timing.KillCoroutines("KnockBack" + _charCharacter._rNo + _charCharacter._teamTypeTemp.ToString());
         Timing.KillCoroutines("Bleeding" + _charCharacter._rNo + _charCharacter._teamTypeTemp.ToString());
         Timing.KillCoroutines("SlowAttack" + _charCharacter._rNo + _charCharacter._teamTypeTemp.ToString());
+        Timing.KillCoroutines("Haste" + _charCharacter._rNo + _charCharacter._teamTypeTemp.ToString());
         _charCharacter._moveLock = 0;
         OffStun();
 
@@ -578,6 +579,16 @@ public partial class CharSkillCC : MonoBehaviour
                 _charCharacter._myStatsPer._attackSpeed += _slowAttackData._value;
             }
         }
+
+        if (_hasteData != null)
+        {
+            if (_hasteData._isPlaying == true)
+            {
+                _charCharacter._myStatsPer._attackSpeed -= _hasteData._value2;
+                _charCharacter._myStatsPer._moveSpeedPer -= _hasteData._value;
+            }
+        }
+        OffHaste();
 
         if (_charCharacter._myAnimation != null)
         {
