@@ -46,6 +46,7 @@ public class CharSkillCC : MonoBehaviour
     private List<eCCType> _immuneType = new List<eCCType>();
 
     private eTeamType _originalTeam;
+    private float _intoxicationDebuff;
 
     private void ResetData()
     {
@@ -83,6 +84,10 @@ public class CharSkillCC : MonoBehaviour
         _ccProtect = false;
 
         _originalTeam = _charCharacter._teamType;
+        // CharEntity.Init has just reset _myStatsPer, so a haste or poison left from before the
+        // unit was pooled has nothing to give back.
+        _hasteData = null;
+        _intoxicationDebuff = 0f;
         ExitCC();
     }
 
@@ -103,6 +108,7 @@ public class CharSkillCC : MonoBehaviour
             // Kill the pending expiry and any queued FX teardown from an earlier shield, so that
             // neither fires on this new shield.
             DOTween.Kill("OneProtectDestroyEff" + GetInstanceID(), false);
+            if (_goFxProtected != null) GameObject.Destroy(_goFxProtected);
 
             _goFxProtected = MNObjectPool.Instance.PopFromPool("FX_" + ccData._effName + "_Shield_Loop");
             _goFxProtected.transform.SetParent(_charCharacter._centerPos);
@@ -189,7 +195,7 @@ public class CharSkillCC : MonoBehaviour
             if (_fxHaste == null)
             {
                 _fxHaste = MNObjectPool.Instance.PopFromPool("FX_Haste_Loop");
-                _fxHaste.GetComponent<ParticleScaleEdit>().Init(_charCharacter._centerPos.localScale.x);
+                _fxHaste.GetComponent<ParticleScaleEdit>().Init(_charCharacter._centerPos != null ? _charCharacter._centerPos.localScale.x : 1f);
                 // Enemies face the other way, so the FX is mirrored on x.
                 if (_charCharacter._teamTypeTemp == eTeamType.Enemy) _fxHaste.transform.localScale = new Vector3(-1.0f, 1.0f, 1.0f);
                 else _fxHaste.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -646,6 +652,7 @@ public class CharSkillCC : MonoBehaviour
                 _charCharacter.SetSpineColor(MNColor.instance.GetColor(ColorType.Intoxication));
                 _charCharacter._myStatsPer._moveSpeedPer -= _intoxicationData._value2;
                 debuffSpeed = _intoxicationData._value2;
+                _intoxicationDebuff = debuffSpeed;
                 upSpeed = true;
             }
 
@@ -667,7 +674,8 @@ public class CharSkillCC : MonoBehaviour
 
             if (_intoxicationData == null)
             {
-                _charCharacter._myStatsPer._moveSpeedPer += debuffSpeed;
+                _charCharacter._myStatsPer._moveSpeedPer += _intoxicationDebuff;
+                _intoxicationDebuff = 0f;
                 // White is restored only if the color is still the poison tint, so another
                 // effect's tint stays.
                 if (_charCharacter.GetSpineColor() == MNColor.instance.GetColor(ColorType.Intoxication))
@@ -683,7 +691,8 @@ public class CharSkillCC : MonoBehaviour
                 if (_intoxicationData != null && null != _intoxicationData._sender)
                     _intoxicationData._sender.ReleasedTargetsCC(_charCharacter, _intoxicationData._type);
 
-                _charCharacter._myStatsPer._moveSpeedPer += debuffSpeed;
+                _charCharacter._myStatsPer._moveSpeedPer += _intoxicationDebuff;
+                _intoxicationDebuff = 0f;
 
                 _intoxicationData = null;
                 if (_charCharacter.GetSpineColor() == MNColor.instance.GetColor(ColorType.Intoxication))
@@ -1011,10 +1020,9 @@ public class CharSkillCC : MonoBehaviour
             }
         }
 
-        // Because && binds tighter than ||, this reads (KnockBack while move-locked) || any
-        // knockback running. So while a knockback plays, every effect that reaches this line is
-        // dropped, not just a second knockback.
-        if (eCCType.KnockBack == ccData._type && _charCharacter._moveLock > 0 || _knockBackData != null)
+        // A new knockback is dropped while the unit is move-locked or a knockback is already
+        // running. Other effects still go through.
+        if (eCCType.KnockBack == ccData._type && (_charCharacter._moveLock > 0 || _knockBackData != null))
         {
             return;
         }
@@ -1043,6 +1051,11 @@ public class CharSkillCC : MonoBehaviour
         Timing.KillCoroutines("DotHeal" + _charCharacter._rNo + _charCharacter._teamTypeTemp.ToString());
 
         _dotHealData = null;
+        if (_hasteData != null)
+        {
+            _charCharacter._myStatsPer._attackSpeed -= _hasteData._value2;
+            _charCharacter._myStatsPer._moveSpeedPer -= _hasteData._value;
+        }
         _hasteData = null;
 
         OffHaste();
@@ -1096,6 +1109,9 @@ public class CharSkillCC : MonoBehaviour
                 if (_slowAttackData._isPlaying)
                     _charCharacter._myStatsPer._attackSpeed += _slowAttackData._value;
             }
+
+            _charCharacter._myStatsPer._moveSpeedPer += _intoxicationDebuff;
+            _intoxicationDebuff = 0f;
 
             if (_charCharacter._myAnimation != null)
             {
