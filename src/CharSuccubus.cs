@@ -176,8 +176,11 @@ public class CharSuccubus : CharCharacter
             _readyToUseSeduction = false;
         }
 
-        // The reservation reference is dropped, but this method never resets the target's
-        // _reservedSeduction flag.
+        // The reservation is released so other casters may target that unit again.
+        if (null != _reservedSeductionTargets)
+        {
+            _reservedSeductionTargets._reservedSeduction = false;
+        }
         _reservedSeductionTargets = null;
     }
 
