@@ -138,7 +138,7 @@ public class CharTaurenSlayer : CharCharacter
 						{
 							list[i]._ccSkill.AddCC(ccskill, false);
 						}
-						if (list[i].BeHit(this, ccData, addDamage, "FX_Take_Damage"))
+						if (list[i].BeHit(this, ccData, addDamage + num, "FX_Take_Damage"))
 						{
 							// Steps back so the next unit is not skipped if the hit unit left the
 							// list.
