@@ -223,7 +223,15 @@ public class CharTornado : CharSkill
 
         // The speed bonus is removed after SkPer3 seconds and the wind returns to _fxRoot 5s
         // later. Only the second sequence carries this id for DOTween.Kill.
-        DOTween.Sequence().InsertCallback(_myStats.SkPer3, () => { PopMoveSpeedTarget(); });
+        List<CharCharacter> speedTargets = _moveSpeedTargetList;
+        float speedBonus = _myStats.Mg2AyV;
+        DOTween.Sequence().InsertCallback(_myStats.SkPer3, () =>
+        {
+            for (int i = 0; i < speedTargets.Count; i++)
+            {
+                speedTargets[i]._myStats.moveSpeed -= speedBonus;
+            }
+        });
         DG.Tweening.DOTween.Sequence().InsertCallback(_myStats.SkPer3 + 5f, () =>
         {
             _fxWind.transform.SetParent(_fxRoot);
@@ -238,7 +246,7 @@ public class CharTornado : CharSkill
         _updateMove = -1;
         _hitCharList.Clear();
         _moveLockTargetList.Clear();
-        _moveSpeedTargetList.Clear();
+        _moveSpeedTargetList = new List<CharCharacter>();
         base.Init();
         StartCharSkill();
         // Cancels any pending wind reparent tagged with this object's id.
