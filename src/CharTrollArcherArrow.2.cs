@@ -97,6 +97,7 @@ public class CharTrollArcherArrow : CharCharacter
 
 			var sequence = DOTween.Sequence();
 			TweenSettingsExtensions.InsertCallback(sequence, 0.5f, (TweenCallback) (() => { MNObjectPool.Instance.PushToPool(_name, base.gameObject, null); }));
+			return;
 		}
 		// Reaching the end point also counts as arrival even when nothing was hit.
 		if (0.5f > Mathf.Abs(Vector2.Distance(_transform.position, _endTarget.position)))
