@@ -202,7 +202,7 @@ public class CharTrollArcherArrow : CharCharacter
                 enemyList[i]._myStats.summonPos == eSummonPos.Ground &&
                 HitTest(enemyList[i], _bombRange, true, enemyTeamType))
             {
-                endPos = enemyList[i]._centerPos.position;
+                endPos = enemyList[i]._centerPos != null ? enemyList[i]._centerPos.position : enemyList[i].transform.position;
                 CCData ccData = new CCData();
                 ccData._type = eCCType.Attack;
                 ccData._value = _bombDamage;
