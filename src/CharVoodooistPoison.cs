@@ -85,8 +85,8 @@ public class CharVoodooistPoison : CharCharacter
 		}
 		if (_voodooistData.star >= _additiveCriticalPercentMergeLevel)
 		{
-			// Below star 3 these fields keep their earlier values. CalculateDamage adds
-			// _additiveCiriticalDamage either way.
+			// Below star 3 the critical percent keeps its earlier value and the critical damage
+			// bonus is zero. CalculateDamage adds _additiveCiriticalDamage either way.
 			_additiveCiriticalDamage = _voodooistData.LvAy2V * (float)_voodooistData.UserAbilLv2;
 			_additiveCriticalPercent = _voodooistData.Mg3AyV;
 			// Per-mille chance. For example, criticalRate 20 plus 50 gives 700, checked against
@@ -95,6 +95,7 @@ public class CharVoodooistPoison : CharCharacter
 		}
 		else
 		{
+			_additiveCiriticalDamage = 0f;
 			_criticalProbability = (int)(_voodooistData.criticalRate * 10f);
 		}
 		// Per-cast state must be reset because the object is reused from the pool.
