@@ -121,7 +121,7 @@ public class CoolTimeBar : MonoBehaviour
 
     public void Show(bool show)
     {
-        if (_owner != null & show && _owner != null && _owner._myStats.type != eUnitType.Strongpoint)
+        if (_owner != null & show && _owner != null && _owner._myStats.type != eUnitType.Strongpoint && _owner._hpBar != null)
             _owner._hpBar.ShowHpBar(show);
 
         if (null == _gaugeBar || null == _gaugeBar.gameObject) return;
