@@ -63,8 +63,7 @@ public class CvsBattleMapTool : MonoBehaviour {
 		for (int i = 0; i < _lvCellDataList.Count; i++)
 		{
 			// Pads the list with empty None entries past the end of the stage's enemy list, so the
-			// count matches _lvCellDataList. A null entry is skipped, and that makes the list
-			// shorter.
+			// count matches _lvCellDataList. A null entry is replaced with an empty None entry.
 			if(MNMapTool.instance._stageData.enemyInfoList.Length - 1 < i) {
 				MapToolCarLvCellData vInfo = new MapToolCarLvCellData();
 				vInfo.abil1 = 0;
@@ -78,8 +77,12 @@ public class CvsBattleMapTool : MonoBehaviour {
 			{
 				MapToolCarLvCellData info = MNMapTool.instance._stageData.enemyInfoList[i];
 				
-				if(info != null)
-					loadList.Add(info);
+				if(info == null) {
+					info = new MapToolCarLvCellData();
+					info.cardType = eCard.None;
+				}
+
+				loadList.Add(info);
 			}
 		}
 
@@ -164,8 +167,6 @@ public class CvsBattleMapTool : MonoBehaviour {
         if(_lvCellDataList.Exists(x => x.cardType == cardData.eCard)){
             SwapCell(cell);
         }
-        
-        SaveData();
     }
 
     void LoadCells(){
@@ -211,6 +212,8 @@ public class CvsBattleMapTool : MonoBehaviour {
             if (cardData.type == eUnitType.General || cardData.type == eUnitType.Unit || cardData.type == eUnitType.Magic || cardData.type == eUnitType.Object)
                 CreateCardCell(cardData);
         }
+
+        SaveData();
     }
 
     public void SwapCell(MapToolCardCell cell) {
