@@ -144,7 +144,11 @@ public partial class CvsChallenge : FullScreen {
 
     public void OnCompleteRcvChallengeInfo() {
 
-        MNUserData.instance._challSelectedMode = (eDifficultyMode) MNUserData.instance._challengeInfo.mode;
+        if (MNUserData.instance._challengeInfo.mode == 0) {
+            MNUserData.instance._challengeInfo.mode = 1;
+        }
+        SetDefaultMode((eDifficultyMode) MNUserData.instance._challengeInfo.mode);
+        MNUserData.instance._challSelectedMode = _currentModeType;
         int roundNumber = MNUserData.instance._challengeInfo.round;        
 
         // Round numbers are 1-based, so valid values run from 1 to the round list count; anything
