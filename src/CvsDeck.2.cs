@@ -426,20 +426,12 @@ public partial class CvsDeck : FullScreen
         {
             _deckCardDic[_intSlotGeneral].gameObject.SetActive(false);
         }
-        else
-        {
-            _deckCardDic[_intSlotGeneral].gameObject.SetActive(true);
-        }
 
         for (int i = 0; i < _intSlotList.Count; i++)
         {
             if (_deckCardDic.ContainsKey(_intSlotList[i]))
             {
                 _deckCardDic[_intSlotList[i]].gameObject.SetActive(false);
-            }
-            else
-            {
-                _deckCardDic[_intSlotList[i]].gameObject.SetActive(true);
             }
         }
     }
@@ -632,7 +624,7 @@ public partial class CvsDeck : FullScreen
             // selected earlier. Leader goes to leader, everything else to a unit slot.
             if (deckCs._cardData.type == 4 && _selectUIDeckCard._cardData.type == 4)
                 CardSwapForGeneral(deckCs, _selectUIDeckCard);
-            else
+            else if (deckCs._cardData.type != 4)
                 CardSwap(deckCs, _selectUIDeckCard);
         }
     }
