@@ -217,11 +217,18 @@ public class CvsShop : FullScreen
     }
 
     /// <summary>
-    /// This rebuilds both dictionaries with one empty list per section. Any cell objects already
-    /// instantiated stay in the hierarchy and are no longer tracked.
+    /// This destroys the cells built so far and rebuilds both dictionaries with one empty list per
+    /// section.
     /// </summary>
     public void ClearCellDics()
     {
+        foreach (var _lstCell in _cellDic.Values)
+            foreach (var _c in _lstCell)
+                if (_c != null) Destroy(_c.gameObject);
+        foreach (var _lstCellEx in _cellDicEx.Values)
+            foreach (var _c in _lstCellEx)
+                if (_c != null) Destroy(_c.gameObject);
+
         _cellDic.Clear();
         for (int i = 0; i < _sectionObj.Length; ++i)
         {

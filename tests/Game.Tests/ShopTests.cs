@@ -241,9 +241,18 @@ public class ShopTests
             game.BootToLobby(a => { a.Gold = 1000; a.ShopBuys[302] = 1; });
             Assert.Equal(0, MNSpecData.instance._shopInfoDic[eShopType.SEC_DAILY].First(i => i.Idx == 302).MaxCnt);
 
+            // The player looks in the shop before the day turns and goes back to the lobby.
+            OpenShop(game);
+            int cells = CvsShop.instance.GetComponentsInChildren<UIShopCell>().Length;
+            Tap(Btn(CvsTopBar.instance, "BtnBack"));
+            Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.CvsShop) == null, 30));
+
             Assert.True(game.RunUntil(() => { Thread.Sleep(10); return MNUserData.instance._expireRefreshTime <= 0; }, 500));
             now = dayEnd + 5;
             OpenShop(game);
+            // The new day's products replace the old cells: each shows once.
+            Assert.Equal(cells, CvsShop.instance.GetComponentsInChildren<UIShopCell>().Length);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UIShopCell>(), c => c.name == "daily_archer");
             Assert.False(Cell("daily_archer")._soldoutObj.activeSelf);
             Assert.True(Cell("daily_archer").GetComponent<Button>().enabled);
         }
