@@ -53,6 +53,12 @@ public partial class CvsTopBar : CanvasR
 
     void OnDisable()
     {
+        badgeNotice.transform.DORewind();
+        badgeNotice.transform.DOKill();
+        badgeMail.transform.DORewind();
+        badgeMail.transform.DOKill();
+        badgeDailyBonus.transform.DORewind();
+        badgeDailyBonus.transform.DOKill();
     }
 
     public void TurnOnTouchBlocker()

@@ -107,6 +107,17 @@ public class CvsTopBar : CanvasR
     CheckDailyBonus();
   }
 
+  void OnDisable()
+  {
+    // Stops the pulses OnEnable starts, so each enable runs one pulse per badge.
+    badgeNotice.transform.DOKill();
+    badgeNotice.transform.localScale = Vector3.one;
+    badgeMail.transform.DOKill();
+    badgeMail.transform.localScale = Vector3.one;
+    badgeDailyBonus.transform.DOKill();
+    badgeDailyBonus.transform.localScale = Vector3.one;
+  }
+
   void OnDestroy()
   {
     SceneManager.sceneLoaded -= OnLevelFinishedLoading;
