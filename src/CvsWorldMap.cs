@@ -86,7 +86,7 @@ public class CvsWorldMap : FullScreen
 			newDiff = true;
 		}
 		// 새로운 에피소드
-		else if( diff != 3 || test == 2 )
+		else if( diff != 3 || MNUserData.instance.last_stage % 80 != 0 || test == 2 )
 		{
 			string strEpi = string.Format("<size=25><color=Orange>{0}. </color></size>{1}", Util.ConvertRomaNumber(epi+1), MNSpecData.instance.GetText("Episode_" + (epi+1)) );
 			_txtUnlock.text = string.Format( MNSpecData.instance.GetText( 1711 ), strEpi );
@@ -122,7 +122,7 @@ public class CvsWorldMap : FullScreen
 					_diffDropDown.RefreshShownValue();
 					_diffDropDown.Hide();
 					_goTouchLock.SetActive(false);
-				});
+				}).SetUpdate(true);
 			}
 			else
 			{
