@@ -135,8 +135,7 @@ public class DeathHunterArrow : CharCharacter
         // 위치 최종 지정
         _transform.SetPositionAndRotation(tempPos, tar);
 
-        // Both this hit and the proximity check below can fire in the same frame, which can queue
-        // two pool pushes.
+        // A hit here sets _endAni, so the proximity check below is skipped in the same frame.
         if (Attack() != 0)
         {
             _endAni = true;
@@ -151,7 +150,7 @@ public class DeathHunterArrow : CharCharacter
         }
 
         // 상대 가까워졌을때 정지
-        if (0.5f > Mathf.Abs(Vector2.Distance(_transform.position, _endTarget.position)))
+        if (!_endAni && 0.5f > Mathf.Abs(Vector2.Distance(_transform.position, _endTarget.position)))
         {
             Attack();
             _endAni = true;
