@@ -127,7 +127,7 @@ public class DialogueManager : FullScreen
     /// </summary>
     IEnumerator call(callback called)
     {
-        yield return new WaitForEndOfFrame();
+        yield return null;
         while (true)
         {
             if (Input.GetMouseButtonDown(0))
