@@ -68,6 +68,8 @@ public partial class HpBar : MonoBehaviour
             _beHit = true;
         }
         _hpBar.localScale = new Vector2(_hpBarScaleX * newHpX, _hpBar.localScale.y);
+        _seq.Kill();
+        _seq = DOTween.Sequence();
         _seq.Append(_hpBarGreen.DOScaleX(_hpBarScaleX * newHpX, 0.45f).SetEase(Ease.Linear));
     }
 }

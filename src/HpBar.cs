@@ -148,9 +148,10 @@ public class HpBar : MonoBehaviour {
 		_hpBar.localScale = new Vector2(_hpBarScaleX * scaleX, _hpBar.localScale.y);
 		if (tween)
 		{
-			// Appended to the same sequence, so hits that come quickly one after another play in
-			// order instead of cutting each other off.
-			_seq.Append(_hpBar2.DOScaleX(_hpBarScaleX * scaleX, 0.45f).SetEase(Ease.Linear));
+			// The sequence made in Init has already run, so it takes no more tweens; each hit
+			// stops the trail still running and starts a new one from where the bar is now.
+			_hpBar2.DOKill();
+			_hpBar2.DOScaleX(_hpBarScaleX * scaleX, 0.45f).SetEase(Ease.Linear);
 		}
 		else
 		{
