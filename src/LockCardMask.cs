@@ -126,9 +126,8 @@ public class LockCardMask : MonoBehaviour
             }
             if (_inactiveSelf)
             {
-                // This passes the flag itself, so a true flag sets the object active and does not
-                // hide it.
-                gameObject.SetActive(_inactiveSelf);
+                // A true flag hides the object once the unlock clip has finished.
+                gameObject.SetActive(false);
             }
             if (null != _btn)
             {
