@@ -151,6 +151,10 @@ public partial class MGSound : MonoBehaviour
 
         if (_effSource[_effIdx].mySource.loop && !loopCheck)
         {
+            if (_effSource.TrueForAll(s => s.mySource.loop))
+            {
+                return null;
+            }
             _effIdx++;
             if (_effIdx >= _effMaxNum)
             {
