@@ -405,8 +405,8 @@ public class MNAppEvent
         paramDic["valueToSum"] = changeAmount;
         paramDic["PLAYER_CLEARED_STAGES"] = userdata.GetClearedStageCount();
         paramDic["COUNT_STARS_EARNED_IN_TOTAL"] = userdata.star;
-        // This is the total stars divided by the cleared stage count.
-        paramDic["AVERAGE_STARS_EARNED"] = (float)userdata.star / (float)userdata.GetClearedStageCount();
+        // This is the total stars divided by the cleared stage count, or 0 when no stage is cleared.
+        paramDic["AVERAGE_STARS_EARNED"] = userdata.GetClearedStageCount() == 0 ? 0f : (float)userdata.star / (float)userdata.GetClearedStageCount();
         paramDic["PLAYER_JEWEL_BALANCE_BEFORE_EVENT"] = prevCcy.jewel;
         paramDic["PLAYER_TOTAL_SPENT_IN_DOLLAR"] = userdata.pay_total / 100f;
         paramDic["PLAYER_TOTAL_PURCHASE_COUNT"] = userdata.pay_cnt;
