@@ -665,6 +665,7 @@ public partial class MNBattle : MonoBehaviour
 
     private IEnumerator<float> UpdateTime()
     {
+        bool pvpTimeOutDone = false;
         while (true)
         {
             // In AITest the player's side is driven by AI 1, so the human cost, skill and draw
@@ -725,11 +726,12 @@ public partial class MNBattle : MonoBehaviour
                         _burningAleart = true;
                     }
 
-                    // The timeout is resolved on every frame in which the truncated remaining time
-                    // is exactly 0, which can be several frames.
-                    if (pvpTime == 0)
+                    // The timeout is resolved once, on the first frame in which the truncated
+                    // remaining time is exactly 0.
+                    if (pvpTime == 0 && !pvpTimeOutDone)
                     {
                         PvpTimeOut();
+                        pvpTimeOutDone = true;
                         pvpTime = -1;
                         MNRes.instance.ShowSimpleAlert(MNSpecData.instance.GetText("arena_066"));
                     }
