@@ -93,6 +93,7 @@ public class MNBattle : MonoBehaviour
     private bool _waving = false;
     private bool _enemySkillOn = false;
     public float _elteTime = -0.1f;
+    private float _elteMoveSpeed = 0f;
     public float _enemySkillTime = 0;
 
 
@@ -213,7 +214,7 @@ public class MNBattle : MonoBehaviour
     {
         // moveSpeed가 없을 경우
         if (_stageData.specStageData.eliteData.moveSpeed == 0)
-            _enemyBaseChar._myStats.moveSpeed *= 0.3f;
+            _enemyBaseChar._myStats.moveSpeed = _elteMoveSpeed * 0.3f;
         else
             this._enemyBaseChar._myStats.moveSpeed = _stageData.specStageData.eliteData.moveSpeed;
 
@@ -1632,6 +1633,7 @@ public class MNBattle : MonoBehaviour
             _charChacarter._hpBar.ShowGrade(false);
             _charChacarter._hpBar.ShowHpBar(false);
 
+            _elteMoveSpeed = (float)_charChacarter._myStats.moveSpeed;
             _charChacarter._myStats.moveSpeed = 0;
             trBase.localScale = new Vector3(1.75f, 1.75f, 1.75f);
             _enemyList.Add(_charChacarter);
