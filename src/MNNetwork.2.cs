@@ -927,7 +927,6 @@ public partial class MNNetwork : MonoBehaviour
     }
     void Protocol_spec_arena_match_Res(string trimmedStr)
     {
-        MNSpecData.instance._stageDataList.Clear();
         PacketDataSpecArenaMatch data = JsonUtility.FromJson<PacketDataSpecArenaMatch>(trimmedStr);
         MNSpecData.instance._specArenaMatchList = data.result;
 
