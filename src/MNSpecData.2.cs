@@ -285,8 +285,8 @@ public partial class MNSpecData : MonoBehaviour
             else
                 sdtList = _challShuffleGroupCardList.FindAll(item => item.ReRIdx == i + 1);
 
-            if (sdtList != null)
-                _challFinalRegroupCardList.Add(_challengeAllCardDataList[GetShuffleCardRandomIdx(sdtList) - 1]);
+            if (sdtList != null && sdtList.Count > 0)
+                _challFinalRegroupCardList.Add(_challengeAllCardDataList[GetShuffleCardRandomIdx(sdtList, sMode) - 1]);
         }
 
         // 카드 정렬 재실행 해줌
@@ -310,6 +310,27 @@ public partial class MNSpecData : MonoBehaviour
         for (int i = 0; i < regroupCardList.Count; i++)
         {
             for (int j = 0; j < regroupCardList[i].Rate; j++)
+            {
+                randomList.Add(regroupCardList[i].mid);
+            }
+        }
+
+        Util.ShuffleList<int>(randomList);
+        Util.ShuffleList<int>(randomList);
+
+        return randomList[UnityEngine.Random.Range(0, randomList.Count)];
+    }
+
+    private int GetShuffleCardRandomIdx(List<SpecChallengeCard> regroupCardList, eChallCardShuffleMode sMode)
+    {
+        if (sMode == eChallCardShuffleMode.Normal)
+            return GetShuffleCardRandomIdx(regroupCardList);
+
+        List<int> randomList = new List<int>();
+
+        for (int i = 0; i < regroupCardList.Count; i++)
+        {
+            for (int j = 0; j < regroupCardList[i].ReRate; j++)
             {
                 randomList.Add(regroupCardList[i].mid);
             }
@@ -375,9 +396,9 @@ public partial class MNSpecData : MonoBehaviour
     /// 999 means the slot is picked by trait, type and rank filters. Any other CIdx is a direct
     /// card index.
     /// </summary>
-    void PickChallengeCardByShuffle(SpecChallengeCard cardData)
+    void PickChallengeCardByShuffle(SpecChallengeCard cardData, bool retried = false)
     {
-        CardBasic selectedCard = new CardBasic();
+        CardBasic selectedCard = null;
         List<CardBasic> cardList = new List<CardBasic>();
 
         if (cardData.CIdx == 999)
@@ -464,7 +485,7 @@ public partial class MNSpecData : MonoBehaviour
                     int randomIdx = UnityEngine.Random.Range(0, cardList.Count);
                     selectedCard = cardList[randomIdx];
                 }
-                else
+                else if (!retried)
                 {
                     // 한계치까지 뽑고도 못찾았을 경우
                     // 카드 정렬 기준으로 카드 다시 찾음
@@ -474,8 +495,8 @@ public partial class MNSpecData : MonoBehaviour
                     sdt = cardData;
 
                     // When nothing is left, the search widens. On round 1 or earlier it swaps
-                    // trait 1↔2 or 5↔6. Later rounds cycle rank 3→2→1→3. Any other trait, or a
-                    // zero rank, retries with the same filters and does not end.
+                    // trait 1↔2 or 5↔6. Later rounds cycle rank 3→2→1→3. The search is widened
+                    // once; if that finds nothing either, the slot is skipped.
                     if (MNUserData.instance._challengeInfo.round_next <= 1)
                     {
                         if (sdt.Trait == 1)
@@ -511,7 +532,7 @@ public partial class MNSpecData : MonoBehaviour
                         }
                     }
 
-                    PickChallengeCardByShuffle(sdt);
+                    PickChallengeCardByShuffle(sdt, true);
                     return;
                 }
             }
@@ -521,18 +542,19 @@ public partial class MNSpecData : MonoBehaviour
             selectedCard = GetCardData(cardData.CIdx);
         }
 
-        // A direct CIdx that is not in the card table gives null. The retry repeats the same
-        // lookup, so it does not end.
+        // A direct CIdx that is not in the card table, or filters that match no card, give null.
+        // The slot is then skipped.
         if (selectedCard == null)
         {
             Debug.LogError("selectedCard is null : " + cardData.mid);
-            PickChallengeCardByShuffle(cardData);
+            return;
         }
 
         // A card the user already holds as a clone triggers a fresh pick. Random picks usually
-        // change, but a fixed CIdx repeats the same card.
+        // change, but a fixed CIdx would repeat the same card, so that slot is skipped.
         if (selectedCard != null && MNUserData.instance.CheckCloneCard(selectedCard))
         {
+            if (cardData.CIdx != 999) return;
             PickChallengeCardByShuffle(cardData);
         }
         else
