@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public partial class MNSpecData : MonoBehaviour
 {
@@ -70,14 +71,14 @@ public partial class MNSpecData : MonoBehaviour
     }
 
     /// <summary>
-    /// These must run after the options are loaded. float.Parse uses the current culture, so a
-    /// comma-decimal locale reads "1.5" in a different way.
+    /// These must run after the options are loaded. Values are parsed with the invariant culture,
+    /// so "1.5" reads the same in every locale.
     /// </summary>
     public void SetArenaSpecOption()
     {
-        _specArenaCostTime = float.Parse(instance.GetOption(eOptionType.ArenaCostTime).option_value);
-        _specArenaCostCnt = float.Parse(instance.GetOption(eOptionType.ArenaCostCnt).option_value);
-        _specArenaCoastStart = float.Parse(instance.GetOption(eOptionType.ArenaCostStart).option_value);
+        _specArenaCostTime = float.Parse(instance.GetOption(eOptionType.ArenaCostTime).option_value, CultureInfo.InvariantCulture);
+        _specArenaCostCnt = float.Parse(instance.GetOption(eOptionType.ArenaCostCnt).option_value, CultureInfo.InvariantCulture);
+        _specArenaCoastStart = float.Parse(instance.GetOption(eOptionType.ArenaCostStart).option_value, CultureInfo.InvariantCulture);
 
     }
 

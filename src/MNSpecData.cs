@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
+using System.Globalization;
 using UnityEngine.UI;
 using System.Xml.Serialization;
 
@@ -193,11 +194,11 @@ public class MNSpecData : MonoBehaviour
     public void SetArenaSpecOption()
     {
         // Every arena option must be loaded first, because a missing option makes GetOption return
-        // null. float.Parse uses the current culture, so a decimal point in option_value depends
-        // on the device locale.
-        _specArenaCostTime = float.Parse(instance.GetOption(eOptionType.ArenaCostTime).option_value);
-        _specArenaCostCnt = float.Parse(instance.GetOption(eOptionType.ArenaCostCnt).option_value);
-        _specArenaCoastStart = float.Parse(instance.GetOption(eOptionType.ArenaCostStart).option_value);
+        // null. Values are parsed with the invariant culture, so "1.5" reads the same in every
+        // locale.
+        _specArenaCostTime = float.Parse(instance.GetOption(eOptionType.ArenaCostTime).option_value, CultureInfo.InvariantCulture);
+        _specArenaCostCnt = float.Parse(instance.GetOption(eOptionType.ArenaCostCnt).option_value, CultureInfo.InvariantCulture);
+        _specArenaCoastStart = float.Parse(instance.GetOption(eOptionType.ArenaCostStart).option_value, CultureInfo.InvariantCulture);
     }
     //아레나
 
