@@ -12,6 +12,7 @@ public class MNSpecData : MonoBehaviour
 
     private const int CHALL_SHUFFLE_CARD_MAX = 5;
     private const int CHALL_BONUS_CARD_MAX = 2;
+    private bool _isShuffleRetry;
     public ShopInfo _stoneDoubler;
 
     //Hero Start
@@ -495,7 +496,7 @@ public class MNSpecData : MonoBehaviour
                     grList = _challShuffleGroupCardList.FindAll(item => item.ReRIdx == i + 1);
                 }
 
-                if (grList == null)
+                if (grList == null || grList.Count == 0)
                 {
                     continue;
                 }
@@ -617,7 +618,7 @@ public class MNSpecData : MonoBehaviour
     /// </summary>
     void PickChallengeCardByShuffle(SpecChallengeCard cardData)
     {
-        CardBasic cardBasic = new CardBasic();
+        CardBasic cardBasic = null;
         List<CardBasic> backupList = new List<CardBasic>();
 
         if (cardData.CIdx == 999)            //지정되지 않은, unitType이 유닛, 종족이 몇번, 등급이 몇번이 아니라 whatever인 경우 이거 랜덤뽑아야함 
@@ -707,6 +708,11 @@ public class MNSpecData : MonoBehaviour
                     int randIdx = UnityEngine.Random.Range(0, backupList.Count);
                     cardBasic = backupList[randIdx];
                 }
+                else if (_isShuffleRetry)
+                {
+                    Debug.LogError("no card left to shuffle : " + cardData.mid);
+                    return;
+                }
                 else              //더이상 뽑을카드 없다면 종족-타입-등급 중 하나를 다른 것으로 바꿔서 다시 시도 
                 {
                     SpecChallengeCard newRndStruct = new SpecChallengeCard();
@@ -734,7 +740,15 @@ public class MNSpecData : MonoBehaviour
                             newRndStruct.Rank = 3;
                     }
 
-                    PickChallengeCardByShuffle(newRndStruct);
+                    _isShuffleRetry = true;
+                    try
+                    {
+                        PickChallengeCardByShuffle(newRndStruct);
+                    }
+                    finally
+                    {
+                        _isShuffleRetry = false;
+                    }
                     return;
                 }
             }
@@ -747,14 +761,15 @@ public class MNSpecData : MonoBehaviour
         if (cardBasic == null)
         {
             Debug.LogError("selectedCard is null : " + cardData.mid);
-            PickChallengeCardByShuffle(cardData);
+            return;
         }
 
         // A card the player already owns is redrawn by calling this method again with the same
-        // row. For a fixed CIdx this only ends once CheckCloneCard stops matching.
+        // row. A fixed CIdx has no other card to draw, so an owned fixed card is left out.
         if (cardBasic != null && MNUserData.instance.CheckCloneCard(cardBasic))    //지정된 카드인 경우 중복되어 있다면 재추출 시도 
         {
-            PickChallengeCardByShuffle(cardData);
+            if (cardData.CIdx == 999)
+                PickChallengeCardByShuffle(cardData);
         }
         else
         {

@@ -161,6 +161,37 @@ public class ChallengeTests
     }
 
     [Fact]
+    public void ADeckCardThatTwoShuffleRowsNameIsOfferedOnlyOnce()
+    {
+        // Round 1 won with the Musketeer (28) in the deck. Round 2's pack always offers it, and a
+        // third of its shuffles name it again in the first drawn group; four runs of a shuffle and
+        // three reshuffles almost surely meet that.
+        for (int run = 0; run < 4; run++)
+        using (GameBoot game = new GameBoot())
+        {
+            GameServer.Account account = game.BootToLobby(a =>
+            {
+                a.Level = 5; a.Jewel = 50;
+                a.Challenge = new GameServer.ChallengeRec { State = 1, Heart = 3, HeartMax = 3, RoundNext = 2, StartTime = game.Server.Game.Clock() };
+                a.Challenge.Rounds.Add(new GameServer.ChallengeRound { Round = 1, RoundIdx = 10101, Clear = 2, GeneralIdx = 21, GeneralLv = 1,
+                    Slots = new[] { 23, 24, 25, 27, 28 }, SlotLv = new[] { 2, 2, 2, 2, 2 } });
+            });
+            CvsChallenge ch = OpenChallengeTab(game, "Stage/DeckSelection");
+
+            // Each offer (as the game saves it) holds four or five cards, the Musketeer once.
+            for (int i = 0; i < 4; i++)
+            {
+                if (i > 0) Find<Button>(ch, "Stage/DeckSelection/_refreshButton").onClick.Invoke();
+                game.RunUntil(() => false, 10);
+                Assert.Equal(i, account.Challenge.CardRefresh);
+                int[] offer = account.Challenge.CacheCard.Cards.Where(c => c != 0).ToArray();
+                Assert.InRange(offer.Length, 4, 5);
+                Assert.Single(offer, 28);
+            }
+        }
+    }
+
+    [Fact]
     public void TooLittleGoldAndALockedModeShowTheGamesMessagesAndChangeNothing()
     {
         using (GameBoot game = new GameBoot())
