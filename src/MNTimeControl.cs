@@ -196,7 +196,7 @@ public class MNTimeControl : MonoBehaviour
         }
         else
         {
-            gapedTime = GetGapTimeSec(TimeType.Common);
+            gapedTime = GetGapTimeSec(TimeType.ShopSpecial);
             MNUserData.instance._expire_time_special = Mathf.Max(0, requiredTimeForSpecialShop - gapedTime);
         }
         #endregion
@@ -208,7 +208,7 @@ public class MNTimeControl : MonoBehaviour
         }
         else
         {
-            gapedTime = GetGapTimeSec(TimeType.Common);
+            gapedTime = GetGapTimeSec(TimeType.ShopHotDeal);
             MNUserData.instance._expire_time_hot = Mathf.Max(0, requiredTimeForOneDay - gapedTime);
         }
         #endregion
@@ -220,7 +220,7 @@ public class MNTimeControl : MonoBehaviour
         }
         else
         {
-            gapedTime = GetGapTimeSec(TimeType.Common);
+            gapedTime = GetGapTimeSec(TimeType.ShopDailyDeal);
             MNUserData.instance._expire_time_daily = Mathf.Max(0, requiredTimeForOneDay - gapedTime);
         }
         #endregion
@@ -250,7 +250,7 @@ public class MNTimeControl : MonoBehaviour
         if (MNUserData.instance._expireRefreshTime <= 0)
         {
             // Play time is reset whenever the daily refresh countdown has run out.
-            accumulateTick = 0;
+            accumulateTick = GameUtils.ConvertToTimestamp(DateTime.UtcNow);
         }
         else
         {
