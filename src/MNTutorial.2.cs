@@ -99,8 +99,11 @@ public partial class MNTutorial : MonoBehaviour {
 
 			tutorialData.targetObj = targetObj;
 			tutorialData.tutorialTargetType = targetType;
+			if (isForceGoNext) {
+				tutorialData.isForceGoNext = isForceGoNext;
+			}
 			// A zero vector means keep the existing mask size, so a mask can never be set to zero
-			// through this call. isForceGoNext is accepted here but not stored.
+			// through this call.
 			if (maskSize != Vector2.zero) {
 				tutorialData.maskSize = maskSize;
 			}

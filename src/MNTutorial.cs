@@ -223,6 +223,12 @@ public class MNTutorial : MonoBehaviour
             tData.targetObj = targetObj;
             tData.tutorialTargetType = targetType;
 
+            // isForceGoNext가 들어오면 setting
+            if (isForceGoNext)
+            {
+                tData.isForceGoNext = isForceGoNext;
+            }
+
             // maskSize가 들어오면 setting
             if (maskSize != Vector2.zero)
             {
