@@ -170,7 +170,7 @@ public partial class MNUI : MonoBehaviour {
         if (!last._bBackKeyClose)
         {
 
-            if (Util.GetMainCanvas(GetLastLayerType()))
+            if (Util.GetMainCanvas(last._eCanvasType))
             {
                 var button = new PopupCommonButtonData(MNSpecData.instance.GetText(537), () =>
                 {
