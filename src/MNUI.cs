@@ -94,7 +94,7 @@ public class MNUI : MonoBehaviour
             commonData.desc = desc;
             commonData.showCloseBtn = showCloseBtn;
             // Without buttons the close button is forced on so the popup can still be dismissed.
-            if (buttonDatas == null)
+            if (buttonDatas == null || buttonDatas.Length == 0)
             {
                 commonData.showCloseBtn = true;
             }
