@@ -211,6 +211,7 @@ public partial class MNUnitBehaviour : MonoBehaviour
 		if (moveAttack && charCharacter.Attack() != 0 && destroyObj)
 		{
 			MNObjectPool.Instance.PushToPool(charCharacter._name, charCharacter.gameObject);
+			return;
 		}
 		// Within 0.5 units of the end target the arrow goes back to the pool whatever Attack
 		// returns, ignoring destroyObj.
@@ -260,6 +261,7 @@ public partial class MNUnitBehaviour : MonoBehaviour
 		if (moveAttack && charCharacter.Attack() != 0 && destroyObj)
 		{
 			MNObjectPool.Instance.PushToPool(charCharacter._name, charCharacter.gameObject);
+			return;
 		}
 		// Near the end target the arrow returns to the pool only when destroyObj is set.
 		if (!(0.5f > Math.Abs(Vector2.Distance(charCharacter._transform.position, charCharacter._endTarget.position))))
