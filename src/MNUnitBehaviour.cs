@@ -347,6 +347,7 @@ public class MNUnitBehaviour : MonoBehaviour
         if (moveAttack && charCharacter.Attack(null, 0, "", null, 0f) != 0 && destroyObj)
         {
             MNObjectPool.Instance.PushToPool(charCharacter._name, charCharacter.gameObject);
+            return;
         }
 
         float magnitude = Math.Abs(Vector2.Distance(charCharacter._transform.position, charCharacter._endTarget.position));
@@ -406,6 +407,7 @@ public class MNUnitBehaviour : MonoBehaviour
         if (moveAttack && charCharacter.Attack(null, 0, "", null, 0f) != 0 && destroyObj)
         {
             MNObjectPool.Instance.PushToPool(charCharacter._name, charCharacter.gameObject);
+            return;
         }
         float magnitude = Math.Abs(Vector2.Distance(charCharacter._transform.position, charCharacter._endTarget.position));
         if (0.5f > magnitude)
