@@ -206,8 +206,8 @@ public partial class MNUserData : MonoBehaviour
 	{
 		bool result = false;
 		// Stage ids are mode * 100000 + episode * 1000 + stage, e.g. mode 1 episode 3 stage 5 is
-		// 103005. Mathf.Min caps the episode term at 1.
-		int stageIdx = 100000 * CvsStage.currentViewMode + 1000 * Mathf.Min(1, CvsStage.currentViewEpisode - 1) + 5;
+		// 103005. The episode term is the previous episode.
+		int stageIdx = 100000 * CvsStage.currentViewMode + 1000 * (CvsStage.currentViewEpisode - 1) + 5;
 		UserStage userStageInfo = GetUserStageInfo(stageIdx);
 		if (userStageInfo.clear == 1)
 		{
