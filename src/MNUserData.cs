@@ -520,9 +520,9 @@ public class MNUserData : MonoBehaviour {
 	{
 		SpecChallengePrice priceDt = null;
 		int dataIdx = (int)priceType;
-		// The bound check uses > rather than >=, so dataIdx equal to Count passes this check and
-		// reaches the indexer.
-		if (dataIdx < 0 || dataIdx > MNSpecData.instance._challengePriceDataList.Count) // len Check
+		// The bound check uses >=, so a dataIdx equal to Count returns null before it reaches
+		// the indexer.
+		if (dataIdx < 0 || dataIdx >= MNSpecData.instance._challengePriceDataList.Count) // len Check
 		{
 			return priceDt;
 		}
