@@ -16,12 +16,15 @@ public partial class NotiIconBase : MonoBehaviour
         if (turnOn) {
             image.gameObject.SetActive(true);
             if (image.gameObject.activeSelf) {
-                // Unlike CheckNotiIcon, the scale is not reset and the tween is not killed, so
-                // each call with true adds another looping tween.
+                // The running tween is killed and the scale reset, so
+                // each call with true keeps a single looping tween.
+                image.transform.DOKill();
+                image.transform.localScale = Vector3.one;
                 image.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.4f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
             }
         }
         else {
+            image.transform.DOKill();
             image.gameObject.SetActive(false);
         }    
     }
