@@ -89,8 +89,9 @@ public partial class PopupBattleContinue : Popup
         // since OnEnable.
         _btnOk.image.material = null;
         
-        // OnContinue sets _bBtnCheck, so after a revive has started further Ok presses do nothing.
-        if (_bBtnCheck)
+        // OnContinue sets _bBtnCheck, so after a revive has started further Ok presses do nothing;
+        // while an accepted Ok's request is in flight they do nothing too.
+        if (_bBtnCheck || (_continue && MNNetwork.instance.IsNetWorking()))
         {
             return;
         }
