@@ -122,8 +122,9 @@ public class PopupBattleContinue : Popup
         }
         _btnOk.image.material = null;
         // Set once the popup has resolved, so a late click after OnContinue or OnClickNo is
-        // ignored.
-        if (_bBtnCheck)
+        // ignored; while an accepted Ok's request is in flight a further click is ignored too,
+        // but after a failed request Ok may be pressed again.
+        if (_bBtnCheck || (_continue && MNNetwork.instance.IsNetWorking()))
         {
             return;
         }

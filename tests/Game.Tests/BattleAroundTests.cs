@@ -88,10 +88,13 @@ public class BattleAroundTests
             Assert.Equal("20", popup._txtGemCnt.text);
             Assert.Equal(0, myBase._myStats.hp);
 
-            // The continue is paid on the server, the base's HP comes back and the battle goes on
-            // with the hand of cards the player had.
+            // The continue is sent and paid on the server once, even for Ok pressed twice before
+            // the reply; the base's HP comes back and the battle goes on with the hand of cards the
+            // player had.
             UICard[] hand = CvsBattle.instance._cardListRT.Select(rt => rt.GetComponent<UICard>()).ToArray();
             Assert.NotEmpty(hand);
+            int sent = game.Server.RequestCount;
+            popup._btnOk.onClick.Invoke();
             popup._btnOk.onClick.Invoke();
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) == null, 300));
             Assert.Equal(0, account.Jewel);
@@ -108,6 +111,8 @@ public class BattleAroundTests
             Assert.True(game.RunUntil(() => GameBoot.OpenCanvas(eCanavs.PopupBattleContinue) != null, 6000));
             Assert.Equal("30", popup._txtGemCnt.text);
             int requests = game.Server.RequestCount;
+            // The two presses at the first continue sent a single request.
+            Assert.Equal(sent + 1, requests);
             popup._btnOk.onClick.Invoke();
             game.RunUntil(() => false, 10);
             Assert.Contains(Manger.instance.cvsGroupTs.GetComponentsInChildren<UISimpleAlert>(), a => a._txtDesc.text == MNSpecData.instance.GetText(112));
