@@ -205,7 +205,10 @@ public partial class PopupBoxRewardCommon : Popup
 		if (MNUserData.instance.add_energy != 0)
         {
 			if (CvsTopBar.instance == null)
+			{
 				MNUserData.instance.energy += MNUserData.instance.add_energy;
+				MNUserData.instance.add_energy = 0;
+			}
 			else
 			{
 				CvsTopBar.instance.CreateEnergyTailEffect(claimButton.transform.position, MNUserData.instance.add_energy);
@@ -217,7 +220,10 @@ public partial class PopupBoxRewardCommon : Popup
 		if (MNUserData.instance.add_jewel != 0)
         {
 			if(CvsTopBar.instance == null)
+			{
 				MNUserData.instance.jewel += MNUserData.instance.add_jewel;
+				MNUserData.instance.add_jewel = 0;
+			}
 			else
             {
 				CvsTopBar.instance.CreateJewelTailEffect(claimButton.transform.position, MNUserData.instance.add_jewel);
@@ -228,7 +234,10 @@ public partial class PopupBoxRewardCommon : Popup
 		if (MNUserData.instance.add_gold != 0)
 		{
 			if (CvsTopBar.instance == null)
+			{
 				MNUserData.instance.gold += MNUserData.instance.add_gold;
+				MNUserData.instance.add_gold = 0;
+			}
 			else
 			{
 				CvsTopBar.instance.CreateCoinTailEffect(claimButton.transform.position, MNUserData.instance.add_gold);
