@@ -241,7 +241,7 @@ public class PopupBoxRewardCommon : Popup
 	/// <summary>
 	/// Pending amounts are either flown in by the top bar, which then clears them, or added
 	/// straight to the totals when there is no top bar. In that second case the pending field is
-	/// left unchanged.
+	/// cleared after it is added.
 	/// </summary>
 	public void GoodsCheck()
 	{
@@ -256,6 +256,7 @@ public class PopupBoxRewardCommon : Popup
 				MNUserData.instance.add_energy = 0;
 			} else {
 				MNUserData.instance.energy += MNUserData.instance.add_energy;
+				MNUserData.instance.add_energy = 0;
 			}
 		}
 		if (MNUserData.instance.add_jewel != 0) {
@@ -265,6 +266,7 @@ public class PopupBoxRewardCommon : Popup
 				MNUserData.instance.add_jewel = 0;
 			} else {
 				MNUserData.instance.jewel += MNUserData.instance.add_jewel;
+				MNUserData.instance.add_jewel = 0;
 			}
 		}
 		if (MNUserData.instance.add_gold != 0) {
@@ -273,6 +275,7 @@ public class PopupBoxRewardCommon : Popup
 				MNUserData.instance.add_gold = 0;
 			} else {
 				MNUserData.instance.gold += MNUserData.instance.add_gold;
+				MNUserData.instance.add_gold = 0;
 			}
 		}
 
