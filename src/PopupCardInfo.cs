@@ -247,7 +247,8 @@ public class PopupCardInfo : Popup
     }
     public void EquipTutorial()
     {
-        Debug.Log(TutorialManager.instance + ":" + TutorialManager.instance._touchPrefab.activeSelf.ToString());
+        if (TutorialManager.instance != null)
+            Debug.Log(TutorialManager.instance + ":" + TutorialManager.instance._touchPrefab.activeSelf.ToString());
         if(TutorialManager.instance != null && TutorialManager.instance._touchPrefab.activeSelf)
             TutorialManager.instance.EndEquipTutorial();
     }
@@ -531,7 +532,6 @@ public class PopupCardInfo : Popup
         this._cardData = cardData;
         _txtCharRace.text = MNSpecData.instance.GetText(_cardData.race.ToString());
         _txtCharName.text = MNSpecData.instance.GetText(_cardData.eCard.ToString());
-        _txtCharDescription.text = Util.GetCardDesc(_curStatInfo);
 
         _txtTopBarTitle.text = string.Format("{0} <color=red>{1}</color>", GetColoredRateString(_cardData.rank), MNSpecData.instance.GetText(1586));
         _txtLevel.text = _userCardData.level.ToString();
@@ -547,6 +547,7 @@ public class PopupCardInfo : Popup
         _curStatInfo.hp = eliteInfo.hp;
         _curStatInfo.attack = eliteInfo.damage;
         _curStatInfo.moveSpeed = eliteInfo.moveSpeed;
+        _txtCharDescription.text = Util.GetCardDesc(_curStatInfo);
 
         bool isGeneral = _cardData.type == eUnitType.General;
         _commonSkillPanel.SetActive(!isGeneral);
