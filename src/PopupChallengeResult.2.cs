@@ -18,6 +18,7 @@ public class PopupChallengeResult : Popup
     [SerializeField] Text _rank;
     [SerializeField] GameObject _noRewardIcon;
     [SerializeField] Image _rewardBoxIcon;
+    [SerializeField] Image _modeIcon;
 
     [SerializeField] Button _btnOk;
     #endregion
@@ -119,8 +120,10 @@ public class PopupChallengeResult : Popup
 
         _level.text = MNSpecData.instance.GetText(specTxtIdx);
 
-        string spriteName = "SpriteName.img_icon_mode_0" + (mode - 1);
+        string spriteName = "img_icon_mode_0" + ((int)mode - 1);
         Sprite spr = ResourceLoader.LoadSprite(spriteName);
+        if (_modeIcon != null)
+            _modeIcon.sprite = spr;
     }
 
     private void SetRoundNumber()
