@@ -115,10 +115,9 @@ public class PopupChallengeResult : Popup
         }
         _level.text = MNSpecData.instance.GetText(textIndex);
 
-        // Mode minus one is cast back to the enum, so the name holds the enum member name, not a
-        // digit.
-        string txt = "SpriteName.img_icon_mode_0" + (eDifficultyMode)(mode - 1);
-        ResourceLoader.LoadSprite(txt);
+        // Mode minus one is appended as a number to form the sprite name.
+        string txt = "img_icon_mode_0" + (int)(mode - 1);
+        _levelIcon.sprite = ResourceLoader.LoadSprite(txt);
     }
 
     void SetRoundNumber()
