@@ -32,12 +32,17 @@ public class PopupCommon : Popup
 
     public void OnDisable()
     {
-        // Throws if the popup is disabled before SetData has ever created the buttons array.
+        // Nothing to destroy if SetData has not created the buttons array since the last disable.
+        if (buttons == null)
+        {
+            return;
+        }
         for (var i = 0; i < buttons.Length; i++)
         {
             Destroy(buttons[i].gameObject);
             buttons[i] = null;
         }
+        buttons = null;
     }
 
     public void SetData(PopupCommonData data)
