@@ -69,7 +69,10 @@ public class PopupCommon : Popup
         // SetData before each showing.
         for (int i = 0; i < buttons.Length; ++i)
         {
-            Destroy(buttons[i].gameObject);
+            if (null != buttons[i])
+            {
+                Destroy(buttons[i].gameObject);
+            }
             buttons[i] = null;
         }
     }
