@@ -17,9 +17,9 @@ public class PopupDispatchComplete : Popup
 
     public void Init(DspchMissionData data, int goodsType, int cnt, System.Action okCallback, string txtStr = "")
     {
-        // cnt is kept as the jewel cost that OnClickOk checks, even though the cost type comes
-        // from goodsType.
-        _needJewel = cnt;
+        // cnt is the jewel cost that OnClickOk checks only when goodsType is jewels; other costs
+        // were checked by the caller.
+        _needJewel = (eGoodsType)goodsType == eGoodsType.Jewel ? cnt : 0;
         _txtCostConfirm.Init((eGoodsType)goodsType, cnt);
         _okCallback = okCallback;
 
@@ -61,9 +61,10 @@ public class PopupDispatchComplete : Popup
     {
         if (MNUserData.instance.jewel < _needJewel)
         {
-            // The charge popup opens when jewels run short, but the callback still runs afterward.
+            // The charge popup opens when jewels run short, and the callback does not run.
             PopupGoldJewelCharge charge = MNUI.instance.OnActiveCanvas(eCanavs.PopupGoldJewelCharge, true) as PopupGoldJewelCharge;
             charge.Init(10501);
+            return;
         }
 
         if (null != _okCallback)
