@@ -17,8 +17,7 @@ public partial class PopupEpisodeRewardBoxInfo : Popup
 	{
 		base.OnEnable();
 
-		// Only the sprite load is null-guarded; the item loop below reads spec.items without a
-		// check.
+		// The sprite load and the item loop below both skip a missing spec.
 		SpecBoxInfo spec = MNSpecData.instance.GetSpecBoxInfo(boxIndex);
 		if (spec != null)
 			_imgChest.sprite = ResourceLoader.LoadBoxSpriteForEffect(spec.BoxImg);
@@ -28,7 +27,7 @@ public partial class PopupEpisodeRewardBoxInfo : Popup
 		List<ModuleItemSetterData> ModuleItemSetterDataList = new List<ModuleItemSetterData>();
 
 		// Builds one display entry per box item; item types outside the four cases get no sprite.
-		for (int idx = 0; idx < spec.items.Count; idx++)
+		for (int idx = 0; spec != null && idx < spec.items.Count; idx++)
 		{
 			var DataModel = new ModuleItemSetterData();
 			DataModel.index = idx;
