@@ -21,7 +21,7 @@ public class PopupEpisodeRewardBoxInfo : Popup {
 
 	/// <summary>
 	/// Lists the possible contents of box boxIndex with quantity ranges. The loop below
-	/// dereferences boxInfo even when it is null.
+	/// is skipped when boxInfo is null.
 	/// </summary>
 	public override void OnEnable()
 	{
@@ -38,7 +38,7 @@ public class PopupEpisodeRewardBoxInfo : Popup {
 
 		List<ModuleItemSetterData> datas = new List<ModuleItemSetterData>();
 
-		for(int i = 0; i < boxInfo.items.Count; i++) {
+		for(int i = 0; boxInfo != null && i < boxInfo.items.Count; i++) {
 			ModuleItemSetterData data = new ModuleItemSetterData();
 
 			data.index = i;
