@@ -51,7 +51,7 @@ public partial class PopupRewardBoxInfo : Popup
         Debug.Log("*** OnClickOpen");
 
         // The shared box index has to be set before the request, since the reward popup reads it.
-        PopupBoxRewardCommon.boxIndex = this.boxIndex;
+        PopupBoxRewardCommon.boxIndex = boxIndex;
 
         // While time remains, the box opens with the jewel request. Once the timer has run out,
         // the plain slot request is used.
@@ -123,10 +123,10 @@ public partial class PopupRewardBoxInfo : Popup
             CvsTutorial.instance.ForceGoNext();
         }
 
-        SpecBoxInfo specBoxInfo = MNSpecData.instance.GetSpecBoxInfo(this.boxIndex);
+        SpecBoxInfo specBoxInfo = MNSpecData.instance.GetSpecBoxInfo(boxIndex);
         _imgChest.sprite = ResourceLoader.LoadBoxSpriteByIndex(specBoxInfo.BoxImg);
 
-        _txtChestName.text = MNSpecData.instance.GetText("box_" + this.boxIndex);
+        _txtChestName.text = MNSpecData.instance.GetText("box_" + boxIndex);
       
         List<ModuleItemSetterData> dataList = new List<ModuleItemSetterData>();
 
