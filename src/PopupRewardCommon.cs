@@ -396,10 +396,10 @@ public class PopupRewardCommon : Popup
 
         if (MNUserData.instance.add_energy != 0)
         {
-            // With no top bar the delta is added straight to the stored total but is not reset, so
-            // a later call adds it again. With a top bar the bar applies it and the delta is
+            // With no top bar the delta is added straight to the stored total. With a top bar the
+            // bar applies it. In both cases the delta is
             // cleared.
-            if (null == CvsTopBar.instance) { MNUserData.instance.energy += MNUserData.instance.add_energy; }
+            if (null == CvsTopBar.instance) { MNUserData.instance.energy += MNUserData.instance.add_energy; MNUserData.instance.add_energy = 0; }
             else
             {
                 CvsTopBar.instance.AddEnergy(MNUserData.instance.add_energy);
@@ -408,7 +408,7 @@ public class PopupRewardCommon : Popup
         }
         if (MNUserData.instance.add_jewel != 0)
         {
-            if (null == CvsTopBar.instance) { MNUserData.instance.jewel += MNUserData.instance.add_jewel; }
+            if (null == CvsTopBar.instance) { MNUserData.instance.jewel += MNUserData.instance.add_jewel; MNUserData.instance.add_jewel = 0; }
             else
             {
                 CvsTopBar.instance.AddJewel(MNUserData.instance.add_jewel);
@@ -417,7 +417,7 @@ public class PopupRewardCommon : Popup
         }
         if (MNUserData.instance.add_gold != 0)
         {
-            if (null == CvsTopBar.instance) { MNUserData.instance.gold += MNUserData.instance.add_gold; }
+            if (null == CvsTopBar.instance) { MNUserData.instance.gold += MNUserData.instance.add_gold; MNUserData.instance.add_gold = 0; }
             else
             {
                 CvsTopBar.instance.AddGold(MNUserData.instance.add_gold);
@@ -427,7 +427,7 @@ public class PopupRewardCommon : Popup
 
         if (MNUserData.instance.add_arena_ticket != 0)
         {
-            if (null == CvsTopBar.instance) { MNUserData.instance.arena_ticket += MNUserData.instance.add_arena_ticket; }
+            if (null == CvsTopBar.instance) { MNUserData.instance.arena_ticket += MNUserData.instance.add_arena_ticket; MNUserData.instance.add_arena_ticket = 0; }
             else
             {
                 CvsTopBar.instance.AddArenaTicket(MNUserData.instance.add_arena_ticket);
