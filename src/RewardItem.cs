@@ -83,7 +83,8 @@ public class RewardItem : MonoBehaviour
                 // jackpot, and the matching bonus is non-zero. It waits 2 s, then counts from the
                 // reward amount to the bonus amount over 1 s with an InExpo ease. It reuses the
                 // same "X" and thousands-comma format as the static text.
-                if (PopupRewardCommon.instance != null && PopupRewardCommon.instance._dispJackpot &&
+                if (_goodsType == eGoodsType.Gold &&
+                    PopupRewardCommon.instance != null && PopupRewardCommon.instance._dispJackpot &&
                     MNUserData.instance.userDispatchData.common_goods.add_gold != 0)
                 {
                     DOTweenEx.DOTextInt(_count, _data.Count, MNUserData.instance.userDispatchData.common_goods.add_gold, 1f,
