@@ -218,6 +218,7 @@ public class SpeechBubbleController : MonoBehaviour, IPointerDownHandler, IPoint
             // Starting a hold cancels a pending hide, so a bubble about to close stays up if
             // pressed again.
             Timing.KillCoroutines(readyHideCoroutineTag);
+            waitingForHide = false;
         }
     }
     public void OnPointerUp(PointerEventData data)
