@@ -115,6 +115,7 @@ public class UIArenaEnter : MonoBehaviour
                 }
                 // Levels come from the player's own card collection.
                 lv = MNUserData.instance.GetUserCardData(cardIdx).level;
+                _myDeckList[i].gameObject.SetActive(true);
                 _myDeckList[i].Init(cardIdx, lv, null, null);
             }
 
@@ -148,6 +149,7 @@ public class UIArenaEnter : MonoBehaviour
                     lv = MNUserData.instance._arenaUserData._userDeckList[i - 1].lv;
                 }
 
+                _enemyDeckList[i].gameObject.SetActive(true);
                 _enemyDeckList[i].Init(cardIdx, lv, null, null);
             }
         }
