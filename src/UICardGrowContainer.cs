@@ -144,6 +144,7 @@ public partial class UICardGrowContainer : MonoBehaviour, ITabChangeObserver
     {
         if(active)
         {
+            DOTween.Kill("POINT_TEXT_SCALE" + GetInstanceID());
             _txtPoint.transform.localScale = new Vector3(1f, 1f, 1f);
             Sequence seq = DOTween.Sequence();
             // Yoyo loop pulses the point text between 1 and 1.2 scale; the same id is used to kill
@@ -167,7 +168,7 @@ public partial class UICardGrowContainer : MonoBehaviour, ITabChangeObserver
 
     public bool OnClickAbil(int idx)
     {
-        // The pulse is restarted on each click without first killing the running one.
+        // The pulse is restarted on each click, replacing the running one.
         PointTxtDoScaleEff(PointLeft > 0);
         if (PointLeft <= 0)
         {
