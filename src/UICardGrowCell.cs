@@ -85,7 +85,7 @@ public class UICardGrowCell : MonoBehaviour
 
     public void SetInfo(SkillInfo skillInfo)
     {
-        // Out-of-range icon indexes are only logged; the clamp below guards only the low side.
+        // Out-of-range icon indexes are only logged; the clamp below keeps the index in the list.
         if (skillInfo.IconIdx < 0 || skillInfo.IconIdx >= _skillIconList.Length)
         {
             MNAppEvent.LogError("LvAy icon index Out of Range");
@@ -94,7 +94,7 @@ public class UICardGrowCell : MonoBehaviour
         // MergeLv is one-based; 0 would index -1 and throw.
         _bubbleCon.SetBubbleContent(skillInfo.Description, skillInfo.Name, _mergeSpriteList[skillInfo.MergeLv-1]);
         _iconMergeLv.sprite = _mergeSpriteList[skillInfo.MergeLv-1];
-        _iconSkillThumb.sprite = _skillIconList[Mathf.Clamp(skillInfo.IconIdx, 0, 1000)];
+        _iconSkillThumb.sprite = _skillIconList[Mathf.Clamp(skillInfo.IconIdx, 0, _skillIconList.Length - 1)];
     }
 
     public void RefreshInfo()

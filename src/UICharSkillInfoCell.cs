@@ -96,7 +96,7 @@ public partial class UICharSkillInfoCell : MonoBehaviour
         {
             // Icon indices start at 1, so 1 maps to slot 0; the clamp keeps 0 or negative values
             // at slot 0, for example 0 - 1 clamps to 0.
-            _imgSkillThumb.sprite = _skillIconList[Mathf.Clamp(_skillInfo.IconIdx - 1, 0, 1000)];  //List에서 Index가 1이 기본이다.
+            _imgSkillThumb.sprite = _skillIconList[Mathf.Clamp(_skillInfo.IconIdx - 1, 0, _skillIconList.Length - 1)];  //List에서 Index가 1이 기본이다.
         }        
         
         if (!skillInfo.IsGeneralInfo)
