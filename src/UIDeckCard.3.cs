@@ -65,7 +65,10 @@ public partial class UIDeckCard : MonoBehaviour
         if (showOpenEffect)
             PlayCardAnimation();
         else
+        {
             _animator.enabled = false;
+            _btn.enabled = true;
+        }
     }
 
     public void Init(UserCardData cardData, bool isPossess = true, bool isGaugeActive = true, bool isDifferentGauge = false, bool isNotiIcon = false, bool showOpenEffect = false)
@@ -83,7 +86,10 @@ public partial class UIDeckCard : MonoBehaviour
         if (showOpenEffect)
             PlayCardAnimation();
         else
+        {
             _animator.enabled = false;
+            _btn.enabled = true;
+        }
     }
 
     /// <summary>
