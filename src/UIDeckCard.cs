@@ -64,6 +64,7 @@ public class UIDeckCard : MonoBehaviour, ICardAnimator
     public GameObject _equipmentEffect;
 
     bool _showUnlockEffect;
+    bool _btnEnabledBeforeAnimation = true;
 
     CardStateParam _cardStateParam;
 
@@ -199,6 +200,7 @@ public class UIDeckCard : MonoBehaviour, ICardAnimator
         if (showlockMask == false)
         {
             _notHaveMask.gameObject.SetActive(false);
+            _btn.enabled = true;
         }
         else
         {
@@ -415,16 +417,17 @@ public class UIDeckCard : MonoBehaviour, ICardAnimator
 
     /// <summary>
     /// The button is off while a clip plays so a tap can't select a card mid-animation; the end
-    /// handler turns it back on.
+    /// handler restores the state it had before.
     /// </summary>
     public void OnBeginAnimation(AnimatorClipInfo willDoAnimationClip)
     {
+        _btnEnabledBeforeAnimation = _btn.enabled;
         _btn.enabled = false;
     }
 
     public void OnEndAnimation(AnimatorClipInfo endAnimationClip)
     {
-        _btn.enabled = true;
+        _btn.enabled = _btnEnabledBeforeAnimation;
     }
 
     public void PlayCardAnimation()
