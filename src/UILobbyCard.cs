@@ -35,7 +35,7 @@ public class UILobbyCard : MonoBehaviour
         if (_graphic == null || _graphic.Length == 0)
         {
             // With nothing assigned in the inspector, every child SkeletonGraphic is wired up;
-            // otherwise only the first assigned one is.
+            // otherwise every assigned one is.
             _graphic = transform.GetComponentsInChildren<SkeletonGraphic>();
 
             if (_graphic.Length > 0)
@@ -57,10 +57,15 @@ public class UILobbyCard : MonoBehaviour
         }
         else
         {
-            _graphic[0].AnimationState.SetAnimation(0, "Idle", true);
-            _endDelegates.Add((TrackEntry trackEntry) => { OnEndAnimation(0, trackEntry); });
-            _graphic[0].AnimationState.Complete += _endDelegates[0];
-            _graphic[0].AnimationState.Event += Event;
+            for (int i = 0; i < _graphic.Length; i++)
+            {
+                int graphicIndex = i;
+
+                _graphic[i].AnimationState.SetAnimation(0, "Idle", true);
+                _endDelegates.Add((TrackEntry trackEntry) => { OnEndAnimation(graphicIndex, trackEntry); });
+                _graphic[i].AnimationState.Complete += _endDelegates[i];
+                _graphic[i].AnimationState.Event += Event;
+            }
         }
 
         _button = GetComponent<Button>();
@@ -73,8 +78,7 @@ public class UILobbyCard : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Bounded by both counts because only the first graphic gets a handler when graphics were
-        // assigned in the inspector.
+        // Bounded by both counts in case fewer handlers than graphics were registered.
         for (int i = 0; i < _graphic.Length && i < _endDelegates.Count; i++)
         {
             _graphic[i].AnimationState.Complete -= _endDelegates[i];
