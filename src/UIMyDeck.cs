@@ -164,7 +164,7 @@ public partial class UIMyDeck : MonoBehaviour, ISlotDeck
       return false;
     }
 
-    List<int> savedSlots = MNUserData.instance.GetUserDeckData().slotList;
+    List<int> savedSlots = MNUserData.instance.GetUserDeckData().slotList.FindAll(x => x != -1);
     if (equippedCards.Count != savedSlots.Count)
     {
       return false;
@@ -258,7 +258,7 @@ public partial class UIMyDeck : MonoBehaviour, ISlotDeck
   {
     // Reads the commander slot's card data directly; this assumes the slot has been set up at
     // least once.
-    return _goSlotGeneral._cardData.card_idx == cardIndex;
+    return _goSlotGeneral._cardData?.card_idx == cardIndex;
   }
   
   /// <summary>
@@ -273,7 +273,7 @@ public partial class UIMyDeck : MonoBehaviour, ISlotDeck
       return true;
     }
 
-    if (_goSlotGeneral._cardData.card_idx == cardIndex)
+    if (_goSlotGeneral._cardData?.card_idx == cardIndex)
     {
       return true;
     }
@@ -363,6 +363,8 @@ public partial class UIMyDeck : MonoBehaviour, ISlotDeck
     }
     else
     {
+      _intSlotGeneral = 0;
+      _goSlotGeneral._cardData = null;
       _goSlotGeneral.gameObject.SetActive(false);
     }
 
@@ -487,8 +489,12 @@ public partial class UIMyDeck : MonoBehaviour, ISlotDeck
 
   public void CardSwap(UserCardData before, UserCardData after)
   {
-    // Requires `before` to be in a slot; IndexOf returns -1 otherwise and the indexing throws.
+    // When `before` is not in a slot, e.g. the commander, IndexOf returns -1 and nothing changes.
     int idx = _intSlotList.IndexOf(before.card_idx);
+    if (idx < 0)
+    {
+      return;
+    }
     _intSlotList[idx] = after.card_idx;
     _goSlotList[idx].Init(after, () => { OnClickSlotCell(after); }, true, true, false);
     _goCardSwapPn.SetActive(false);
