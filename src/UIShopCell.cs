@@ -201,6 +201,7 @@ public class UIShopCell : MonoBehaviour
 
 		// Reset first, because a reused cell may have been shifted by an earlier CASH product.
 		_txtPrice.transform.localPosition = _originalPricePos;
+		_imageCurrencyIcon.gameObject.SetActive(true);
 
 		//재화 아이콘
 		switch(_ePriceType)
@@ -353,6 +354,7 @@ public class UIShopCell : MonoBehaviour
             _deckCard = dCard;
         }
 
+        _playerCardRoot.gameObject.SetActive(true);
         _deckCard.gameObject.SetActive(true);
 
         UserCardData uData = MNUserData.instance.GetUserCardData(itemIdx);
