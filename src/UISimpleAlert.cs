@@ -27,6 +27,7 @@ public class UISimpleAlert : MonoBehaviour
         gameObject.SetActive(true);
 
         CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
+        canvasGroup.alpha = 1f;
         transform.localPosition = new Vector2(0f, 120f);
 
         float moveDuration = 2.85f;
