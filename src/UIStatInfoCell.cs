@@ -360,13 +360,18 @@ public class UIStatInfoCell : MonoBehaviour
             default:
                 {
                     float.TryParse(_txtAddStatNum.text, out float fStartAddStat);
-                    // Percent stats carry a trailing markup suffix, so this parse can yield 0 for
-                    // them.
-                    float.TryParse(_txtStatNum.text, out float fStartStat);
+                    // Percent stats carry a trailing markup suffix, which is cut off before parsing
+                    // and added back while the number runs.
+                    bool bIsPercent = _statType == eStatType.CriticalDamage || _statType == eStatType.CriticalRate;
+                    string statText = _txtStatNum.text;
+                    int markupIdx = statText.IndexOf('<');
+                    if (bIsPercent && markupIdx >= 0)
+                        statText = statText.Substring(0, markupIdx);
+                    float.TryParse(statText, out float fStartStat);
 
                     Sequence seq = DOTween.Sequence().SetDelay(startDelay).SetId(PopupCardInfo.ID_LVUP_SEQ);
                     seq.Append(_txtAddStatNum.DOTextFloat(fStartAddStat, 0f, _tweeningDuration, (it => Util.Round(it, 1).ToString())).SetEase(Ease.Linear));
-                    seq.Join(_txtStatNum.DOTextFloat(fStartStat, fStartStat + fStartAddStat, _tweeningDuration, (it => Util.Round(it, 1).ToString())));
+                    seq.Join(_txtStatNum.DOTextFloat(fStartStat, fStartStat + fStartAddStat, _tweeningDuration, (it => Util.Round(it, 1).ToString() + (bIsPercent ? $"<size=17> {"%"}</size>" : ""))));
                     seq.OnUpdate(() =>
                     {
                         if (coinSoundTimer > 0.035f)
