@@ -94,6 +94,7 @@ public class UIWstoneCell : MonoBehaviour
     }
 
     private int _cnt = 0;
+    private int _pendingCnt = 0;
 
     /// <summary>
     /// Sw스톤, W스톤 새로고침만
@@ -109,13 +110,13 @@ public class UIWstoneCell : MonoBehaviour
 
         int cnt = 0;
 
-        if (_eWstoneType == eWstoneType.StarWstone && MNUserData.instance.sw_stone != _cnt)
+        if (_eWstoneType == eWstoneType.StarWstone && MNUserData.instance.sw_stone != _cnt + _pendingCnt)
         {
-            cnt = MNUserData.instance.sw_stone - _cnt;
+            cnt = MNUserData.instance.sw_stone - _cnt - _pendingCnt;
         }
-        else if (_eWstoneType == eWstoneType.Wstone && MNUserData.instance.w_stone != _cnt)
+        else if (_eWstoneType == eWstoneType.Wstone && MNUserData.instance.w_stone != _cnt + _pendingCnt)
         {
-            cnt = MNUserData.instance.w_stone - _cnt;
+            cnt = MNUserData.instance.w_stone - _cnt - _pendingCnt;
         }
         ShotWStone(cnt,animation);
         
@@ -230,6 +231,9 @@ public class UIWstoneCell : MonoBehaviour
 
         txtgoods.GetComponent<TXTGoods>().Init(cnt, CvsBottomChest.instance.GetStoneWorldStartPos(_eWstoneType), 34, true, _transform, 1f);
         int idx = cnt;
+        Action endCb = _endCallback;
+        _endCallback = null;
+        _pendingCnt += cnt;
 
         // Plain stones fly one token per four gained, star stones one per stone; at least one
         // token always flies. Gaining 10 plain stones flies 2.
@@ -288,10 +292,10 @@ public class UIWstoneCell : MonoBehaviour
                         // outward move. Plain stones wait until the last token lands.
                         if(index == 0 && _eWstoneType == eWstoneType.StarWstone)
                         {
-                            if(_endCallback != null)
+                            if(endCb != null)
                             {
-                                _endCallback();
-                                _endCallback = null;
+                                endCb();
+                                endCb = null;
                             }
                         }
                     });
@@ -308,6 +312,7 @@ public class UIWstoneCell : MonoBehaviour
                                     // the remaining arrivals.
                                     if (index == 0)
                                     {
+                                        _pendingCnt -= cnt;
                                         _cnt += cnt;
                                         RefreshText(cnt, idx * 0.07f); //진행바 갱신
                                     }
@@ -316,10 +321,10 @@ public class UIWstoneCell : MonoBehaviour
                                     {
                                         _tweenIng = false;
 
-                                        if(_endCallback != null &&_eWstoneType == eWstoneType.Wstone)
+                                        if(endCb != null &&_eWstoneType == eWstoneType.Wstone)
                                         {
-                                            _endCallback();
-                                            _endCallback = null;
+                                            endCb();
+                                            endCb = null;
                                         }
                                     }
                                     // Returns the token to the pool under the same key it was
