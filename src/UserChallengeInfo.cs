@@ -95,8 +95,8 @@ public class SpecBoxInfo
         BoxTotal = data.BoxTotal;
         CardTotal = data.CardTotal;
         AddProbLv = data.AddProbLv;
-        GoldMin = data.GoldMax;
-        GoldMax = data.GoldMin;
+        GoldMin = data.GoldMin;
+        GoldMax = data.GoldMax;
         ReCnt = data.ReCnt;
         BoxImg = data.BoxImg;
     }
@@ -225,7 +225,7 @@ public class ShopInfo
         EndDis = item.EndDis;
         ImgIdx = item.ImgIdx;
         Repeat = item.Repeat;
-        StartDate = item.EndDis;
+        StartDate = item.StartDate;
         EndDate = item.EndDate;
     }
 }
