@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -183,7 +184,7 @@ public class BattleAroundTests
             game.Server.Game.Clock = RealNow;
 
             // MNTimeControl's timer gives the energy back on the game's side.
-            Assert.True(game.RunUntil(() => bar._txtEnergyCount.text == "11/30", 100000));
+            Assert.True(game.RunUntil(() => { Thread.Sleep(10); return bar._txtEnergyCount.text == "11/30"; }, 2000));
             Assert.Equal(10, account.Energy);
 
             // A saved talent has the game check its energy with the server in the background.
