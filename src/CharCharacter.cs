@@ -759,7 +759,10 @@ public class CharCharacter : CharEntity
                         // Buildings are removed at once instead of being animated.
                         if (MNBattle.instance._enemyList[tmp]._myStats.type == eUnitType.Object)
                         {
+                            int enemyCount = MNBattle.instance._enemyList.Count;
                             MNBattle.instance._enemyList[tmp].Death();
+                            if (MNBattle.instance._enemyList.Count < enemyCount)
+                                i--;
                         }
                         else
                         {
@@ -789,7 +792,10 @@ public class CharCharacter : CharEntity
                     {
                         if (MNBattle.instance._myList[tmp]._myStats.type == eUnitType.Object)
                         {
+                            int myCount = MNBattle.instance._myList.Count;
                             MNBattle.instance._myList[tmp].Death();
+                            if (MNBattle.instance._myList.Count < myCount)
+                                i--;
                         }
                         else
                         {
@@ -1251,7 +1257,7 @@ public class CharCharacter : CharEntity
             if (_dashEffObj == null)
             {
                 _dashEffObj = MNObjectPool.Instance.PopFromPool("FX_Haste_Loop", null);
-                _dashEffObj.GetComponent<ParticleScaleEdit>().Init(_centerPos.localScale.x);
+                _dashEffObj.GetComponent<ParticleScaleEdit>().Init(_centerPos != null ? _centerPos.localScale.x : 1f);
 
                 // The effect is mirrored for enemies, which face -x.
                 if (_teamType == eTeamType.Enemy)
