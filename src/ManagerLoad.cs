@@ -22,9 +22,9 @@ public class ManagerLoad : MonoBehaviour
 
             for (int i = 0; i < _managerPrefab.Length; i++)
             {
-                GameObject mugohyup = (GameObject)Instantiate(_managerPrefab[i]);
-                mugohyup.transform.SetParent(transform);
-                mugohyup.transform.localPosition = new Vector3(0, 0, 0);
+                GameObject manager = (GameObject)Instantiate(_managerPrefab[i]);
+                manager.transform.SetParent(transform);
+                manager.transform.localPosition = new Vector3(0, 0, 0);
             }
             Debug.LogWarning("Awake ManagerLoad");
         }

@@ -36,9 +36,9 @@ public class Manger : MonoBehaviour
             {
                 Debug.LogWarning("_managerPrefab : " + _managerPrefab[i].name);
 
-                GameObject mugohyup = (GameObject)Instantiate(_managerPrefab[i]);
-                mugohyup.transform.SetParent(transform);
-                mugohyup.transform.localPosition = new Vector3(0, 0, 0);
+                GameObject manager = (GameObject)Instantiate(_managerPrefab[i]);
+                manager.transform.SetParent(transform);
+                manager.transform.localPosition = new Vector3(0, 0, 0);
             }
 
             Util.bHapticOnOff = false;
