@@ -63,31 +63,31 @@ public class TextBgResizer : MonoBehaviour
 		{
 			_text.text = text;
 		}
-		int num = 0;
+		int width = 0;
 		Font font = _text.font;
-		CharacterInfo val = default(CharacterInfo);
-		char[] array = _text.text.ToCharArray();
+		CharacterInfo info = default(CharacterInfo);
+		char[] chars = _text.text.ToCharArray();
 		// Requesting the characters first makes the glyphs available, so GetCharacterInfo can
 		// return their advances.
 		font.RequestCharactersInTexture(_text.text, _text.fontSize, _text.fontStyle);
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < chars.Length; i++)
 		{
-			font.GetCharacterInfo(array[i], out val, _text.fontSize, _text.fontStyle);
-			num += val.advance;
+			font.GetCharacterInfo(chars[i], out info, _text.fontSize, _text.fontStyle);
+			width += info.advance;
 		}
 		Vector2 sizeDelta = _img.rectTransform.sizeDelta;
-		float num2 = (float)num + _padding;
+		float realSize = (float)width + _padding;
 		// With _keepMaxSize set, the background can only grow. It never shrinks for shorter text.
 		if (_keepMaxSize)
 		{
-			if (sizeDelta.x < num2)
+			if (sizeDelta.x < realSize)
 			{
-				sizeDelta.x = num2;
+				sizeDelta.x = realSize;
 			}
 		}
 		else
 		{
-			sizeDelta.x = num2;
+			sizeDelta.x = realSize;
 		}
 		_img.rectTransform.sizeDelta = sizeDelta;
 	}
