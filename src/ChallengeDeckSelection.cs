@@ -102,21 +102,21 @@ public class ChallengeDeckSelection : MonoBehaviour
 	public void SetRefreshCost()
 	{
 		// Throws if the option is missing or not numeric.
-		int num = int.Parse(MNSpecData.instance.GetOption(eOptionType.ChallCardRefreshMaxCnt).option_value);
+		int maxRefreshCount = int.Parse(MNSpecData.instance.GetOption(eOptionType.ChallCardRefreshMaxCnt).option_value);
 		int card_refresh = MNUserData.instance._challengeInfo.card_refresh;
 		int price = MNUserData.instance.GetChallengePriceData(eChallengePrice.RefreshCards, eChallPaymentType.Jewel).Price;
 		// Remaining refreshes, clamped at 0 when the used count exceeds the max; e.g. max 3, used
 		// 1 shows "2/3".
-		int num2 = num - card_refresh;
-		if (num2 < 0)
+		int refreshCount = maxRefreshCount - card_refresh;
+		if (refreshCount < 0)
 		{
-			num2 = 0;
+			refreshCount = 0;
 		}
-		bool flag = num2 > 0;
-		SetEnableRefresh(flag);
-		if (flag)
+		bool canRefresh = refreshCount > 0;
+		SetEnableRefresh(canRefresh);
+		if (canRefresh)
 		{
-			_refreshCount.text = $"{num2}/{num}";
+			_refreshCount.text = $"{refreshCount}/{maxRefreshCount}";
 			_refreshJewelCost.text = price.ToString();
 		}
 	}
@@ -160,13 +160,13 @@ public class ChallengeDeckSelection : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(item.gameObject);
 		}
-		foreach (Transform item2 in _cardRoot.transform)
+		foreach (Transform child in _cardRoot.transform)
 		{
 			// The boost and bonus templates are children of the card root and must survive the
 			// wipe.
-			if (!_boostCard.transform.Equals(item2) && !_bonusCard.transform.Equals(item2))
+			if (!_boostCard.transform.Equals(child) && !_bonusCard.transform.Equals(child))
 			{
-				UnityEngine.Object.Destroy(item2.gameObject);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
 		}
 		_bonusCard.gameObject.SetActive(value: false);
@@ -268,7 +268,7 @@ public class ChallengeDeckSelection : MonoBehaviour
 		}
 		// Any non-General type is shown with the enemy style.
 		bool flag = cardData.type != eUnitType.General;
-		GameObject gameObject = null;
+		GameObject newObj = null;
 		if (eUnitTrait.Booster == cardData.trait)
 		{
 			ChallengeBoostCard challengeBoostCard = UnityEngine.Object.Instantiate(_boostCard);
@@ -279,7 +279,7 @@ public class ChallengeDeckSelection : MonoBehaviour
 			});
 			challengeBoostCard.SetCardImage();
 			challengeBoostCard.PlayCardAnimation();
-			gameObject = challengeBoostCard.gameObject;
+			newObj = challengeBoostCard.gameObject;
 		}
 		else
 		{
@@ -288,9 +288,9 @@ public class ChallengeDeckSelection : MonoBehaviour
 			{
 				OnClickDeckCell(uIDeckCard);
 			});
-			gameObject = uIDeckCard.gameObject;
+			newObj = uIDeckCard.gameObject;
 		}
-		Transform transform = _cardRoot.transform;
+		Transform cardRoot = _cardRoot.transform;
 		int siblingIndex = 0;
 		if (isHiddenCard)
 		{
@@ -303,10 +303,10 @@ public class ChallengeDeckSelection : MonoBehaviour
 			// inserted at index 0 and stay before it.
 			_bonusCard.transform.SetParent(_cardRoot.transform);
 			_bonusCard.transform.SetSiblingIndex(_cardRoot.transform.childCount);
-			transform = _bonusCard.transform;
+			cardRoot = _bonusCard.transform;
 			// Hidden cards stay inactive under the bonus slot until revealed.
-			gameObject.gameObject.SetActive(value: false);
-			_bonusCard._hiddenCard.Enqueue(gameObject);
+			newObj.gameObject.SetActive(value: false);
+			_bonusCard._hiddenCard.Enqueue(newObj);
 		}
 		else
 		{
@@ -314,19 +314,19 @@ public class ChallengeDeckSelection : MonoBehaviour
 			{
 				// Castle cards go to the hero root, everything else is added to the end of the
 				// card row.
-				transform = _heroRoot.transform;
+				cardRoot = _heroRoot.transform;
 			}
 			else
 			{
-				transform = _cardRoot.transform;
+				cardRoot = _cardRoot.transform;
 				siblingIndex = _cardRoot.transform.childCount;
 			}
-			gameObject.gameObject.SetActive(value: true);
+			newObj.gameObject.SetActive(value: true);
 		}
-		gameObject.transform.SetParent(transform);
+		newObj.transform.SetParent(cardRoot);
 		// Hidden and hero cards use index 0, which puts them first under their parent.
-		gameObject.transform.SetSiblingIndex(siblingIndex);
-		gameObject.transform.localScale = Vector3.one;
+		newObj.transform.SetSiblingIndex(siblingIndex);
+		newObj.transform.localScale = Vector3.one;
 	}
 
 	public void OnClickDeckCell(UIDeckCard deckCard)
@@ -373,33 +373,33 @@ public class ChallengeDeckSelection : MonoBehaviour
 	{
 		// Throws if the queue is empty; callers rely on the slot being hidden once its queue runs
 		// out.
-		GameObject gameObject = _bonusCard._hiddenCard.Dequeue();
-		if (null != gameObject)
+		GameObject newObject = _bonusCard._hiddenCard.Dequeue();
+		if (null != newObject)
 		{
 			int cardIndex = 0;
-			UIDeckCard component = gameObject.GetComponent<UIDeckCard>();
-			if (null != component)
+			UIDeckCard tempDeckCard = newObject.GetComponent<UIDeckCard>();
+			if (null != tempDeckCard)
 			{
-				cardIndex = component._cardData.card_idx;
+				cardIndex = tempDeckCard._cardData.card_idx;
 			}
 			else
 			{
-				ChallengeBoostCard component2 = gameObject.GetComponent<ChallengeBoostCard>();
-				if (null != component2)
+				ChallengeBoostCard tempBoostCard = newObject.GetComponent<ChallengeBoostCard>();
+				if (null != tempBoostCard)
 				{
-					cardIndex = component2._cardData.card_idx;
+					cardIndex = tempBoostCard._cardData.card_idx;
 				}
 				else
 				{
 					Debug.LogError("Challenge bonuse card shoud has the card that UIDeckCard or ChallengeBonusCard.");
 				}
 			}
-			gameObject.gameObject.SetActive(value: true);
-			gameObject.transform.SetParent(_cardRoot.transform);
+			newObject.gameObject.SetActive(value: true);
+			newObject.transform.SetParent(_cardRoot.transform);
 			// The revealed card takes the bonus slot's place, pushing the slot one to the right.
-			gameObject.transform.SetSiblingIndex(sender.transform.GetSiblingIndex());
-			ICardAnimator component3 = gameObject.GetComponent<ICardAnimator>();
-			component3?.PlayCardAnimation();
+			newObject.transform.SetSiblingIndex(sender.transform.GetSiblingIndex());
+			ICardAnimator animation = newObject.GetComponent<ICardAnimator>();
+			animation?.PlayCardAnimation();
 			// Throws if no shuffle entry has the card's index, including the 0 used when no card
 			// component was found.
 			MNUserData.instance._challengeShuffleCardList.Find((ChallengeShuffleCard container) => container._data.index == cardIndex)._isHidden = false;
