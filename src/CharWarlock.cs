@@ -67,11 +67,11 @@ public class CharWarlock : CharCharacter
 	{
 		base.SkillEffect(0.25f, null);
 		this._skill = MNObjectPool.Instance.PopFromPool("WarlockPoison", null);
-		Transform transform = this._skill.transform;
-		transform.SetParent(MNObjectPool.Instance.transform);
-		transform.position = this._enemyCheckTarget._transform.position;
+		Transform skillTransform = this._skill.transform;
+		skillTransform.SetParent(MNObjectPool.Instance.transform);
+		skillTransform.position = this._enemyCheckTarget._transform.position;
 		// Only x follows the target. Every pool sits at y = -2.8.
-		transform.position = new Vector2(transform.position.x, -2.8f);
+		skillTransform.position = new Vector2(skillTransform.position.x, -2.8f);
 		CharWarlockPoison component = this._skill.GetComponent<CharWarlockPoison>();
 		// Pool damage is attack times SkPer1, truncated, so 100 and 1.5 give 150.
 		component._myStats.attack = (int)((float)this._myStats.attack * this._myStats.SkPer1);
@@ -91,17 +91,17 @@ public class CharWarlock : CharCharacter
 			list = MNBattle.instance._myList;
 		}
 		// With a starting distance of 1000, enemies that far or farther along x are never picked.
-		float num = 1000f;
+		float dis = 1000f;
 		CharCharacter charCharacter = null;
 		for (int i = 0; i < list.Count; i++)
 		{
-			float num2 = (list[i]._centerPos != null) ? list[i]._centerPos.position.x : list[i]._transform.position.x;
+			float targetPosX = (list[i]._centerPos != null) ? list[i]._centerPos.position.x : list[i]._transform.position.x;
 			// Keeps the closest unit along x that passes HitTest and is not on team None. Fliers
 			// count only if targetPos allows them. The unit must stand ahead: right of the caster
 			// for My, left for Enemy.
-			if (base.HitTest(list[i], 0f, false, eTeamType.None, false, false) && (list[i]._myStats.summonPos == eSummonPos.Ground || (list[i]._myStats.summonPos == eSummonPos.Flying && (this._myStats.targetPos == eSummonPos.All || this._myStats.targetPos == eSummonPos.Flying))) && list[i]._teamType != eTeamType.None && ((this._teamType != eTeamType.My || num2 >= this._transform.position.x) && (this._teamType != eTeamType.Enemy || num2 <= this._transform.position.x)) && num > (float)Math.Abs((double)(this._transform.position.x - num2)))
+			if (base.HitTest(list[i], 0f, false, eTeamType.None, false, false) && (list[i]._myStats.summonPos == eSummonPos.Ground || (list[i]._myStats.summonPos == eSummonPos.Flying && (this._myStats.targetPos == eSummonPos.All || this._myStats.targetPos == eSummonPos.Flying))) && list[i]._teamType != eTeamType.None && ((this._teamType != eTeamType.My || targetPosX >= this._transform.position.x) && (this._teamType != eTeamType.Enemy || targetPosX <= this._transform.position.x)) && dis > (float)Math.Abs((double)(this._transform.position.x - targetPosX)))
 			{
-				num = (float)Math.Abs((double)(this._transform.position.x - num2));
+				dis = (float)Math.Abs((double)(this._transform.position.x - targetPosX));
 				charCharacter = list[i];
 			}
 		}
@@ -114,9 +114,9 @@ public class CharWarlock : CharCharacter
 		{
 			return;
 		}
-		GameObject gameObject = MNObjectPool.Instance.PopFromPool("WarlockFire", null);
-		gameObject.transform.position = this._enemyCheckTarget._transform.position;
-		CharWarlockFire component = gameObject.GetComponent<CharWarlockFire>();
+		GameObject go = MNObjectPool.Instance.PopFromPool("WarlockFire", null);
+		go.transform.position = this._enemyCheckTarget._transform.position;
+		CharWarlockFire component = go.GetComponent<CharWarlockFire>();
 		component._myStats.attack = (int)((float)this._myStats.attack * this._myStats.SkPer1);
 		component.transform.position = this._attackPos.position;
 		component._myStats.attackMaxCount = this._myStats.attackMaxCount;
