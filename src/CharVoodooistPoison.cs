@@ -257,23 +257,23 @@ public class CharVoodooistPoison : CharCharacter
 
 	public override int CalculateDamage(bool bCritical, CharEntity target, int additiveDamage)
 	{
-		int num = additiveDamage;
+		int dam = additiveDamage;
 		if (!bCritical)
 		{
 			return base.CalculateDamage(bCritical, target, additiveDamage);
 		}
-		float num2 = _myStats.criticalDamage + _additiveCiriticalDamage;
+		float criticalPercent = _myStats.criticalDamage + _additiveCiriticalDamage;
 		// Percent plus bonus. For example, attack 100, criticalDamage 150 and bonus 100 give 250,
 		// plus or minus 5.
-		num += (int)((float)_myStats.attack * (num2 * 0.01f) + (float)_myStats.attack * Random.Range(-0.05f, 0.05f));
+		dam += (int)((float)_myStats.attack * (criticalPercent * 0.01f) + (float)_myStats.attack * Random.Range(-0.05f, 0.05f));
 		if (_myStats.type == eUnitType.Magic && (target._myStats.type == eUnitType.Strongpoint || target._myStats.type == eUnitType.General))
 		{
 			// Magic damage against Strongpoint or General is scaled by the CastleDamMagic percent.
 			// float.Parse throws if the option is not numeric.
-			float num3 = float.Parse(MNSpecData.instance.GetOption(eOptionType.CastleDamMagic).option_value) * 0.01f;
-			num = (int)System.Math.Round(num * num3, 2);
+			float magicDeckEffect = float.Parse(MNSpecData.instance.GetOption(eOptionType.CastleDamMagic).option_value) * 0.01f;
+			dam = (int)System.Math.Round(dam * magicDeckEffect, 2);
 		}
-		return (int)((float)num / target._myStatsPer._defencePer);
+		return (int)((float)dam / target._myStatsPer._defencePer);
 	}
 
 	public void SetVoodooistData(CardBasic data)
