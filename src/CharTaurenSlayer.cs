@@ -116,11 +116,11 @@ public class CharTaurenSlayer : CharCharacter
 			// The first valid contact ends the charge. The knockback effect is parented to this
 			// unit and mirrored by _direction.
 			SetAnimation(eState.MoveEnd, false);
-			Transform transform = MNObjectPool.Instance.PopFromPool("FX_TaurenSlayer_KnockBack").transform;
-			transform.SetParent(_transform);
-			transform.localScale = Vector3.one;
-			transform.localScale = new Vector3(transform.localScale.x * (float)_direction, transform.localScale.y, transform.localScale.z);
-			transform.localPosition = Vector3.zero;
+			Transform fxTransform = MNObjectPool.Instance.PopFromPool("FX_TaurenSlayer_KnockBack").transform;
+			fxTransform.SetParent(_transform);
+			fxTransform.localScale = Vector3.one;
+			fxTransform.localScale = new Vector3(fxTransform.localScale.x * (float)_direction, fxTransform.localScale.y, fxTransform.localScale.z);
+			fxTransform.localPosition = Vector3.zero;
 			SetDashEffect(false);
 			break;
 		}
@@ -169,11 +169,11 @@ public class CharTaurenSlayer : CharCharacter
 		}
 		else
 		{
-			Transform transform = MNObjectPool.Instance.PopFromPool("FX_TaurenGround").transform;
-			transform.localScale = new Vector2(base._transform.localScale.x, base._transform.localScale.y);
+			Transform fxTransform = MNObjectPool.Instance.PopFromPool("FX_TaurenGround").transform;
+			fxTransform.localScale = new Vector2(base._transform.localScale.x, base._transform.localScale.y);
 			// The ground effect sits 5.5 units ahead, scaled by localScale.x. For example, scale 1
 			// and direction -1 puts it 5.5 units to the left.
-			transform.position = new Vector2(base._transform.position.x + (float)_direction * 5.5f * base._transform.localScale.x, base._transform.position.y);
+			fxTransform.position = new Vector2(base._transform.position.x + (float)_direction * 5.5f * base._transform.localScale.x, base._transform.position.y);
 			base.Attack(ccData, addDamage, hitEffectName);
 			MGSound.instance.playEff("tws_sfx_orc_tauren_attack_02", 1f);
 		}
@@ -195,19 +195,19 @@ public class CharTaurenSlayer : CharCharacter
 
 	public override int CalculateDamage(bool bCritical, CharEntity target, int additiveDamage)
 	{
-		int num = additiveDamage;
+		int damage = additiveDamage;
 		if (!bCritical)
 		{
-			num += (int)(_myStats.attack + _myStats.attack * Random.Range(-0.05f, 0.05f));
+			damage += (int)(_myStats.attack + _myStats.attack * Random.Range(-0.05f, 0.05f));
 		}
 		else
 		{
 			// criticalDamage is a percent. For example, attack 100, criticalDamage 150 and a ratio
 			// of 0.2 give 100 * 1.7 = 170 before defence.
-			float num2 = _myStats.criticalDamage * 0.01f;
-			num += (int)((float)_myStats.attack * (num2 + _additiveCriticalDamageRatio));
+			float criticalRatio = _myStats.criticalDamage * 0.01f;
+			damage += (int)((float)_myStats.attack * (criticalRatio + _additiveCriticalDamageRatio));
 		}
-		return (int)((float)num / target._myStatsPer._defencePer);
+		return (int)((float)damage / target._myStatsPer._defencePer);
 	}
 
 	private float GetAdditiveCriticalPercent()
