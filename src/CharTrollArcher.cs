@@ -124,9 +124,9 @@ public class CharTrollArcher : CharCharacter
 	{
 		// Cleared first so the next SetAttack rolls again.
 		_bShotBombArrow = false;
-		GameObject gameObject = MNObjectPool.Instance.PopFromPool("TrollArcherArrow");
-		gameObject.transform.position = _attackPos.position;
-		CharTrollArcherArrow component = gameObject.GetComponent<CharTrollArcherArrow>();
+		GameObject arrowObj = MNObjectPool.Instance.PopFromPool("TrollArcherArrow");
+		arrowObj.transform.position = _attackPos.position;
+		CharTrollArcherArrow component = arrowObj.GetComponent<CharTrollArcherArrow>();
 		Util.CharacterDataToProjectileData(this, component);
 		component._csCharTarget = targetTemp;
 		component._bBombArrow = true;

@@ -91,10 +91,10 @@ public class CharVoodooist : CharCharacter
 	public void OnPoisonSkill(Transform targetPos)
 	{
 		_goPoison = MNObjectPool.Instance.PopFromPool("VoodooistPoison");
-		Transform transform = _goPoison.transform;
-		transform.position = _enemyCheckTarget._transform.position;
+		Transform poisonTransform = _goPoison.transform;
+		poisonTransform.position = _enemyCheckTarget._transform.position;
 		// The cloud's height is always fixed at -2.9, whatever the target's height.
-		transform.position = new Vector2(transform.position.x, -2.9f);
+		poisonTransform.position = new Vector2(poisonTransform.position.x, -2.9f);
 		CharVoodooistPoison component = _goPoison.GetComponent<CharVoodooistPoison>();
 		component.SetVoodooistData(_myStats);
 		component._myStats.CopyData(_myStats);
