@@ -22,32 +22,32 @@ public class TrailPathController : MonoBehaviour
 		{
 			return;
 		}
-		float num = 0f;
-		Vector3[] array = new Vector3[_pathes.Length];
+		float totalDistance = 0f;
+		Vector3[] points = new Vector3[_pathes.Length];
 		for (int i = 0; i < _pathes.Length; i++)
 		{
-			array[i] = _pathes[i].transform.position;
+			points[i] = _pathes[i].transform.position;
 			if (i > 0)
 			{
-				num += Vector3.Distance(array[i - 1], array[i]);
+				totalDistance += Vector3.Distance(points[i - 1], points[i]);
 			}
 		}
 		// _duration is split by distance, so the speed is constant. For example, with 0.1 over 10
 		// units, a 4-unit segment takes 0.04. The closing segment back to the start is added on
 		// top of that.
-		float num2 = _duration / num;
+		float secondsPerUnit = _duration / totalDistance;
 		base.transform.position = _pathes[0].transform.position;
-		Sequence val = DOTween.Sequence();
-		TweenSettingsExtensions.SetId<Sequence>(val, GlobalNew.TWEEN_DO_NOT_KILL);
-		float num3 = 0f;
+		Sequence sequence = DOTween.Sequence();
+		TweenSettingsExtensions.SetId<Sequence>(sequence, GlobalNew.TWEEN_DO_NOT_KILL);
+		float segmentDuration = 0f;
 		for (int j = 1; j < _pathes.Length; j++)
 		{
-			num3 = num2 * Vector3.Distance(array[j], array[j - 1]);
-			TweenSettingsExtensions.Append(val, ShortcutExtensions.DOMove(base.transform, array[j], num3, false));
+			segmentDuration = secondsPerUnit * Vector3.Distance(points[j], points[j - 1]);
+			TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOMove(base.transform, points[j], segmentDuration, false));
 		}
-		num3 = num2 * Vector3.Distance(array[0], array[array.Length - 1]);
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOMove(base.transform, array[0], num3, false));
+		segmentDuration = secondsPerUnit * Vector3.Distance(points[0], points[points.Length - 1]);
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOMove(base.transform, points[0], segmentDuration, false));
 		// A value of -1 loops forever. The id keeps global kills from stopping the tween.
-		TweenSettingsExtensions.SetLoops<Sequence>(val, _repeatCount);
+		TweenSettingsExtensions.SetLoops<Sequence>(sequence, _repeatCount);
 	}
 }
