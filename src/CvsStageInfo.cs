@@ -284,15 +284,15 @@ public class CvsStageInfo : FullScreen
 		_tsRewardBubble.gameObject.SetActive(value: false);
 		_tsBlind.gameObject.SetActive(value: false);
 		DOTween.Kill(this, true);
-		Sequence val = DOTween.Sequence();
-		TweenSettingsExtensions.SetId<Sequence>(val, this);
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveStartPos.localPosition.y, 0.15f, false));
+		Sequence sequence = DOTween.Sequence();
+		TweenSettingsExtensions.SetId<Sequence>(sequence, this);
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveStartPos.localPosition.y, 0.15f, false));
 		// The deck panel overshoots 40 units above its rest position and then settles. The bottom
 		// chest canvas moves with it through Join.
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y + 40f, 0.2f, false));
-		TweenSettingsExtensions.Join(val, CvsBottomChest.instance.OnCanvasMoveY(_tsStageMoveEndPos.localPosition.y + 40f, 0.2f));
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y, 0.1f, false));
-		TweenSettingsExtensions.Join(val, CvsBottomChest.instance.OnCanvasMoveY(_tsStageMoveEndPos.localPosition.y, 0.1f));
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y + 40f, 0.2f, false));
+		TweenSettingsExtensions.Join(sequence, CvsBottomChest.instance.OnCanvasMoveY(_tsStageMoveEndPos.localPosition.y + 40f, 0.2f));
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y, 0.1f, false));
+		TweenSettingsExtensions.Join(sequence, CvsBottomChest.instance.OnCanvasMoveY(_tsStageMoveEndPos.localPosition.y, 0.1f));
 	}
 
 	/// <summary>
@@ -309,11 +309,11 @@ public class CvsStageInfo : FullScreen
 		_tsRewardBubble.gameObject.SetActive(value: false);
 		_tsBlind.gameObject.SetActive(value: false);
 		DOTween.Kill(this, true);
-		Sequence val = DOTween.Sequence();
-		TweenSettingsExtensions.SetId<Sequence>(val, this);
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveStartPos.localPosition.y, 0.15f, false));
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y + 40f, 0.2f, false));
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y, 0.1f, false));
+		Sequence sequence = DOTween.Sequence();
+		TweenSettingsExtensions.SetId<Sequence>(sequence, this);
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveStartPos.localPosition.y, 0.15f, false));
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y + 40f, 0.2f, false));
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveEndPos.localPosition.y, 0.1f, false));
 	}
 
 	private void OnClickLevelBall(int idx)
@@ -342,12 +342,12 @@ public class CvsStageInfo : FullScreen
 		MNSpecData.instance.SetStage(_selectStage);
 		DOTween.Kill(this, true);
 		SetRewardBubble(idx);
-		Sequence val = DOTween.Sequence();
-		TweenSettingsExtensions.SetId<Sequence>(val, this);
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveStartPos.localPosition.y, 0.15f, false));
-		TweenSettingsExtensions.Join(val, CvsBottomChest.instance.OnCanvasMoveY(_tsStageMoveStartPos.localPosition.y, 0.15f));
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveEndPos.localPosition.y + 30f, 0.2f, false));
-		TweenSettingsExtensions.Append(val, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveEndPos.localPosition.y, 0.15f, false));
+		Sequence sequence = DOTween.Sequence();
+		TweenSettingsExtensions.SetId<Sequence>(sequence, this);
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goMyDeck.transform, _tsStageMoveStartPos.localPosition.y, 0.15f, false));
+		TweenSettingsExtensions.Join(sequence, CvsBottomChest.instance.OnCanvasMoveY(_tsStageMoveStartPos.localPosition.y, 0.15f));
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveEndPos.localPosition.y + 30f, 0.2f, false));
+		TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOLocalMoveY(_goStageInfo.transform, _tsStageMoveEndPos.localPosition.y, 0.15f, false));
 		_tsBlind.gameObject.SetActive(value: true);
 		// The blind is raised above the other balls, and the chosen ball is then raised above the
 		// blind. The result is that only the chosen ball stays visible above the dimmed map.
@@ -384,10 +384,10 @@ public class CvsStageInfo : FullScreen
 		{
 			_tsRewardBubble.localScale = new Vector3(1f, 0f, 1f);
 			DOTween.Kill(this, true);
-			Sequence val = DOTween.Sequence();
-			TweenSettingsExtensions.SetId<Sequence>(val, this);
-			TweenSettingsExtensions.Append(val, ShortcutExtensions.DOScaleY(_tsRewardBubble, 1.1f, 0.2f));
-			TweenSettingsExtensions.Append(val, ShortcutExtensions.DOScaleY(_tsRewardBubble, 1f, 0.1f));
+			Sequence sequence = DOTween.Sequence();
+			TweenSettingsExtensions.SetId<Sequence>(sequence, this);
+			TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOScaleY(_tsRewardBubble, 1.1f, 0.2f));
+			TweenSettingsExtensions.Append(sequence, ShortcutExtensions.DOScaleY(_tsRewardBubble, 1f, 0.1f));
 		}
 		_tsRewardBubble.gameObject.SetActive(value: true);
 		// Balls 0 to 3 place the bubble 280 units to the right with its background mirrored. Balls
@@ -511,12 +511,12 @@ public class CvsStageInfo : FullScreen
 		}
 		// Converts the global stage index into a position within the episode, counting from 1 to
 		// 8. For example, Idx 16 % 8 = 0 becomes 8, and Idx 17 becomes 1.
-		int num = _selectStage.Idx % 8;
-		if (num == 0)
+		int stageInEpisode = _selectStage.Idx % 8;
+		if (stageInEpisode == 0)
 		{
-			num = 8;
+			stageInEpisode = 8;
 		}
-		_txtStageIdx.text = string.Format(MNSpecData.instance.GetText("StageInfo_4"), _episodeIdx, num);
+		_txtStageIdx.text = string.Format(MNSpecData.instance.GetText("StageInfo_4"), _episodeIdx, stageInEpisode);
 		UserStage userStageInfo = MNUserData.instance.GetUserStageInfo(_selectStage.Idx);
 		_starList[0].SetActive(userStageInfo.star_1 == 1);
 		_starList[1].SetActive(userStageInfo.star_2 == 1);
