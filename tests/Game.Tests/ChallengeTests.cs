@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The challenge mode from its bottom bar tab (job 36): joining a difficulty, picking the deck,
+/// The challenge mode from its bottom bar tab: joining a difficulty, picking the deck,
 /// a round played in the Stage battle and ended or left, the goblin shop, giving up with the
 /// result, its box and the ranking; and the refusals on the way.
 /// </summary>

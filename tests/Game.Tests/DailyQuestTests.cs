@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The daily quests from their bottom bar tab (job 37): the day's quests with their progress,
+/// The daily quests from their bottom bar tab: the day's quests with their progress,
 /// counted as they happen (a stage won, cards summoned), rewards taken, the all-clear box into a
 /// slot (which counts the box quest and sends it), and what can't be taken yet.
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
-/// Jobs 22-24 from the lobby: the deck screen (CvsLobby.OnClickDeck), the card info popup with its
+/// From the lobby: the deck screen (CvsLobby.OnClickDeck), the card info popup with its
 /// level-up, and the card's abilities, on the game server stand-in.
 /// </summary>
 public class DeckTests

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The shop (jobs 28-30) from the lobby of an account past the tutorial, through the game's own
+/// The shop from the lobby of an account past the tutorial, through the game's own
 /// buttons, against the server stand-in: gold and jewel purchases, the shortage refusals, the
 /// in-app purchase through the store stand-in, the rewarded ad watched to its daily limit, and the
 /// spec fetched again after the day turns.
