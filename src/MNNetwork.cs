@@ -302,7 +302,7 @@ public class MNNetwork : MonoBehaviour
         if (_bNetworkIng)
         {
             curTimeoutSecond = curTimeoutSecond + Time.deltaTime;
-            if (curTimeoutSecond >= 15f)    //TIME OUT
+            if (curTimeoutSecond >= NetworkEntityData.NETWORK_TIMEOUT_SECOND)    //TIME OUT
             {
                 curTimeoutSecond = 0f;
                 _bNetworkIng = false;
