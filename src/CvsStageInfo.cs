@@ -511,10 +511,10 @@ public class CvsStageInfo : FullScreen
 		}
 		// Converts the global stage index into a position within the episode, counting from 1 to
 		// 8. For example, Idx 16 % 8 = 0 becomes 8, and Idx 17 becomes 1.
-		int stageInEpisode = _selectStage.Idx % 8;
+		int stageInEpisode = _selectStage.Idx % GameUtils.LEVELBALL_CNT;
 		if (stageInEpisode == 0)
 		{
-			stageInEpisode = 8;
+			stageInEpisode = GameUtils.LEVELBALL_CNT;
 		}
 		_txtStageIdx.text = string.Format(MNSpecData.instance.GetText("StageInfo_4"), _episodeIdx, stageInEpisode);
 		UserStage userStageInfo = MNUserData.instance.GetUserStageInfo(_selectStage.Idx);

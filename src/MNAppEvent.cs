@@ -491,7 +491,7 @@ public class MNAppEvent
 
         // This uses 8 stages per chapter. For example, index 1 gives "01-1", index 8 gives "01-8",
         // and index 10 gives "02-2". An index of 0 or below is shown as "N/A".
-        string stageName = string.Format("{0:00}-{1}", (stageInfo.Index - 1) / 8 + 1, ((stageInfo.Index - 1) % 8) + 1);
+        string stageName = string.Format("{0:00}-{1}", (stageInfo.Index - 1) / GameUtils.LEVELBALL_CNT + 1, ((stageInfo.Index - 1) % GameUtils.LEVELBALL_CNT) + 1);
         if (stageInfo.Index <= 0)
             stageName = "N/A";
 
@@ -561,7 +561,7 @@ public class MNAppEvent
 
         UserStage userStage = MNUserData.instance.GetUserStageInfo(stageInfo.Index);
 
-        string stageName = string.Format("{0:00}-{1}", (stageInfo.Index - 1) / 8 + 1, ((stageInfo.Index - 1) % 8) + 1);
+        string stageName = string.Format("{0:00}-{1}", (stageInfo.Index - 1) / GameUtils.LEVELBALL_CNT + 1, ((stageInfo.Index - 1) % GameUtils.LEVELBALL_CNT) + 1);
         if (stageInfo.Index <= 0)
             stageName = "N/A";
 

@@ -1536,7 +1536,7 @@ public class MNNetwork : MonoBehaviour
         if (stage.clear == 0 && _packetDataGameStageEnd.result.clear == 1 && CvsStageInfo.instance != null)
         {
             CvsStageInfo.instance._isNewClear = true;
-            if (MNBattle.instance._stageData.Idx % 8 == 0) CvsStageInfo.instance._isNextEpisode = true;
+            if (MNBattle.instance._stageData.Idx % GameUtils.LEVELBALL_CNT == 0) CvsStageInfo.instance._isNextEpisode = true;
         }
 
         stage.clear = _packetDataGameStageEnd.result.clear;
