@@ -171,7 +171,7 @@ public partial class UIEpisodeRewardBox : MonoBehaviour
         UserEpisode ue = MNUserData.instance.GetCurrentUserEpisode();
 
         // All Clear
-        if ((int)_rewardType >= 5 && (int)_rewardType <= 8)
+        if (_rewardType >= EpisodeRewardType.AllClear1 && _rewardType <= EpisodeRewardType.AllClear4)
         {
             if (ue != null)
             {
@@ -192,7 +192,7 @@ public partial class UIEpisodeRewardBox : MonoBehaviour
                 _rewardState = RewardState.Enable;
 
             // A claimed all-clear overrides Enable, so a finished episode never offers it again.
-            if (ue != null && ue.allclear == 1 && (int)_rewardType >= 5 && (int)_rewardType <= 8)
+            if (ue != null && ue.allclear == 1 && _rewardType >= EpisodeRewardType.AllClear1 && _rewardType <= EpisodeRewardType.AllClear4)
             {
                 _rewardState = RewardState.Rewarded;
             }
@@ -307,7 +307,7 @@ public partial class UIEpisodeRewardBox : MonoBehaviour
             Debug.Log("disable");
             // A disabled all-clear box still opens the info popup so its contents can be
             // previewed; disabled star boxes do nothing.
-            if ((int)_rewardType >= 5 && (int)_rewardType <= 8)
+            if (_rewardType >= EpisodeRewardType.AllClear1 && _rewardType <= EpisodeRewardType.AllClear4)
             {
                 DoAfterProtocol();
             }
@@ -318,7 +318,7 @@ public partial class UIEpisodeRewardBox : MonoBehaviour
             // 모험의 강화상자 레벨보상(슬롯풀)이 슬롯의 ALLCLEAR보상만 받을 수 있음.
             int index = MNUserData.instance.GetBlankSlotIdx();
 
-            if ((int)_rewardType >= 5 && (int)_rewardType <= 8
+            if (_rewardType >= EpisodeRewardType.AllClear1 && _rewardType <= EpisodeRewardType.AllClear4
                 && index == -1)
             {
                 MNRes.instance.ShowSimpleAlert(MNSpecData.instance.GetText(518));
@@ -348,7 +348,7 @@ public partial class UIEpisodeRewardBox : MonoBehaviour
         CvsStage.newClearedLevel = 0;
 
         // 모험의 강화상자 레벨보상(슬롯풀)
-        if ((int)_rewardType >= 5 && (int)_rewardType <= 8)
+        if (_rewardType >= EpisodeRewardType.AllClear1 && _rewardType <= EpisodeRewardType.AllClear4)
         {
             PopupEpisodeReward.boxIndex = boxIndex;
             PopupEpisodeReward.episodeRewardType = _rewardType;
