@@ -72,7 +72,7 @@ public class CharOrcDefender : CharCharacter
 
     public override void EndSpine(TrackEntry trackEntry)
     {
-		if (_myState != eState.Death && trackEntry.Animation.Name.Equals("Attack_start"))
+		if (_myState != eState.Death && trackEntry.Animation.Name.Equals(AnimationName.Attack_start))
         {
             SetAnimation(eState.Attack_loop);
         }
