@@ -615,7 +615,7 @@ public class CardBasic
                     // This picks the spec card one below ElvenBallistar in the eCard enum, so it
                     // depends on enum order. With attack 200 and that card's Mg3AyV 10,
                     // reinforceStat is 20.
-                    var nextElvenBallistarData = MNSpecData.instance.GetCardData((eCard)(eCard - 1));
+                    var nextElvenBallistarData = MNSpecData.instance.GetCardData(eCard - 1);
                     reinforceStat = Util.RoundToInt(attack * nextElvenBallistarData.Mg3AyV * 0.01f);
                 }
 
@@ -1143,7 +1143,7 @@ public class CardBasic
     { 
         // The parameter hides the card's index field. Any value below 0 acts as 0 and any value
         // above 1 acts as 1.
-        index = Mathf.Clamp(index, (int)0, (int)1);
+        index = Mathf.Clamp(index, 0, 1);
 
         switch (eCard)
         {
