@@ -61,7 +61,7 @@ public class DispatchCondition : MonoBehaviour
             case 1:
                 _cardRankBg.gameObject.SetActive(true);
                 // conditionValue is a 1-based rank: 1 maps to Normal and text id 209.
-                _cardRankBg.color = MNColor.instance.GetColor((ColorType)(ColorType.Normal + (conditionValue - 1)));
+                _cardRankBg.color = MNColor.instance.GetColor(ColorType.Normal + (conditionValue - 1));
                 _cardRank.text = MNSpecData.instance.GetText(209 + conditionValue - 1);
                 break;
             case 2:
