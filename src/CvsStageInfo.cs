@@ -228,7 +228,7 @@ public class CvsStageInfo : FullScreen
 	/// </summary>
 	public void TutorialLevelBallTouchCheck()
 	{
-		if ((Object)TutorialManager.instance != (Object)null)
+		if (TutorialManager.instance != null)
 		{
 			if (MNUserData.instance.tutorial_step == 2)
 			{
@@ -361,7 +361,7 @@ public class CvsStageInfo : FullScreen
 
 	public void LevelBallTutorialCheck(int idx)
 	{
-		if ((Object)TutorialManager.instance != (Object)null)
+		if (TutorialManager.instance != null)
 		{
 			if (idx == 1)
 			{
@@ -631,7 +631,7 @@ public class CvsStageInfo : FullScreen
 					{
 						instance._isNextEpisode = false;
 						MNUI.instance.PopFullScreen();
-						if ((Object)CvsWorldMap.instance != (Object)null)
+						if (CvsWorldMap.instance != null)
 						{
 							CvsWorldMap.instance.ShowUnlockFx(-1);
 						}
@@ -690,7 +690,7 @@ public class CvsStageInfo : FullScreen
 			MNNetwork.instance.MoveToStageScene();
 		});
 		MNNetwork.instance.SendFirstPacketInProtocolQueue();
-		if ((Object)TutorialManager.instance != (Object)null)
+		if (TutorialManager.instance != null)
 		{
 			TutorialManager.instance.Tuto.ArrowOverlay.SetActive(value: false);
 		}

@@ -58,7 +58,7 @@ public class ToolTipManager : MonoSingleton<ToolTipManager>
 			MNScene.instance._goTooltip[i].SetActive(false);
 		}
 		// PvP always shows the arena tip and no tooltip image.
-		if ((Object)MNUserData.instance != (Object)null && MNUserData.instance.InGameType == eInGameType.PvP)
+		if (MNUserData.instance != null && MNUserData.instance.InGameType == eInGameType.PvP)
 		{
 			return MNSpecData.instance.GetText("ArenaToolTip");
 		}

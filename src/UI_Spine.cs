@@ -12,7 +12,7 @@ public class UI_Spine : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		if ((Object)_spine == (Object)null)
+		if (_spine == null)
 		{
 			_spine = transform.GetChild(0).GetComponent<SkeletonGraphic>();
 		}
