@@ -266,7 +266,7 @@ public class CvsStageInfo : FullScreen
 		RefreshRewardList();
 		RefreshLevelBall();
 		RefreshBg();
-		Debug.Log((object)("_episodeIdx : " + _episodeIdx));
+		Debug.Log("_episodeIdx : " + _episodeIdx);
 	}
 
 	public void OnClickWorld()
