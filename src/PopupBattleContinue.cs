@@ -179,7 +179,7 @@ public class PopupBattleContinue : Popup
         if (MNSpecData.instance._stageData.specStageData.modeIdx == 4)
         {
             MNBattle.instance._enemyBaseChar.SetAnimation(eState.Idle);
-            MNBattle.instance._enemyBaseChar._transform.position = (Vector2)new Vector2(MNBattle.instance._enemySpawnPos.position.x, MNBattle.instance._enemyBaseChar._transform.position.y);
+            MNBattle.instance._enemyBaseChar._transform.position = new Vector2(MNBattle.instance._enemySpawnPos.position.x, MNBattle.instance._enemyBaseChar._transform.position.y);
             MNBattle.instance._enemyBaseChar._stop = false;
 
             MNBattle.instance._enemyBaseChar._myStats.moveSpeed = 0;
