@@ -2195,7 +2195,7 @@ public class MNNetwork : MonoBehaviour
     {
         JSONObject param = new JSONObject();
         param.AddField("ca_uid", MNUserData.instance.cauid);
-        param.AddField("PdtType", (int)pdtType);
+        param.AddField("PdtType", pdtType);
         param.AddField("Idx", itemIdx);
         param.AddField("device_os", NetworkEntityData.UserDeviceOS);
         param.AddField("signature", signature);
@@ -2240,7 +2240,7 @@ public class MNNetwork : MonoBehaviour
         JSONObject param = new JSONObject();
         param.AddField("ca_uid", MNUserData.instance.cauid);
         param.AddField("Idx", idx);
-        param.AddField("PdtType", (int)pdtType);
+        param.AddField("PdtType", pdtType);
         param.AddField("ItemType", itemType);
 
         // ItemType 4 also sends ItemIdx. ItemType 5 shows the box wait effect and sets
