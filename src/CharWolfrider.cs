@@ -12,7 +12,7 @@ public class CharWolfrider : CharCharacter
 	{
 		base.Init();
 		this._stunEnemyList.Clear();
-		this._attackPer = (float)this.GetCardData().SkPer1;
+		this._attackPer = this.GetCardData().SkPer1;
 		this._stunCnt = this.GetCardData().TgtCnt;
 		this.StatAtMergeLv(this._myStats.star);
 		this.SetDashEffect(false);

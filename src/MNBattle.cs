@@ -1633,7 +1633,7 @@ public class MNBattle : MonoBehaviour
             _charChacarter._hpBar.ShowGrade(false);
             _charChacarter._hpBar.ShowHpBar(false);
 
-            _elteMoveSpeed = (float)_charChacarter._myStats.moveSpeed;
+            _elteMoveSpeed = _charChacarter._myStats.moveSpeed;
             _charChacarter._myStats.moveSpeed = 0;
             trBase.localScale = new Vector3(1.75f, 1.75f, 1.75f);
             _enemyList.Add(_charChacarter);
