@@ -190,7 +190,7 @@ public class CvsTopBar : CanvasR
   {
     MGSound.instance.playEff("tws_sfx_lobby_get_jewel_gold");
 
-    GameObject obj = (GameObject)Instantiate(coinGoalEffectPrefab);
+    GameObject obj = Instantiate(coinGoalEffectPrefab);
     obj.transform.SetParent(effectRoot);
     obj.transform.localScale = new Vector3(30.0f, 30.0f, 30.0f);
     obj.transform.position = _tsGoldIcon.transform.position;
@@ -206,7 +206,7 @@ public class CvsTopBar : CanvasR
   public void CreateCoinTailEffect(Vector3 pos, int addGold = 0)
   {
     ++getGoldCnt;
-    GameObject obj = (GameObject)Instantiate(coinTailEffectPrefab);
+    GameObject obj = Instantiate(coinTailEffectPrefab);
     obj.transform.SetParent(effectRoot);
     obj.transform.localScale = new Vector3(30.0f, 30.0f, 30.0f);
     obj.transform.position = pos;
@@ -240,7 +240,7 @@ public class CvsTopBar : CanvasR
   {
     MGSound.instance.playEff("tws_sfx_lobby_get_jewel_gold");
 
-    GameObject obj = (GameObject)Instantiate(jewelGoalEffectPrefab);
+    GameObject obj = Instantiate(jewelGoalEffectPrefab);
     obj.transform.SetParent(effectRoot);
     obj.transform.localScale = new Vector3(30.0f, 30.0f, 30.0f);
     obj.transform.position = _tsJewelIcon.transform.position;
@@ -253,7 +253,7 @@ public class CvsTopBar : CanvasR
   public void CreateJewelTailEffect(Vector3 pos, int addJewel = 0)
   {
     ++getJewelCnt;
-    GameObject obj = (GameObject)Instantiate(jewelTailEffectPrefab);
+    GameObject obj = Instantiate(jewelTailEffectPrefab);
     obj.transform.SetParent(effectRoot);
     obj.transform.localScale = new Vector3(30.0f, 30.0f, 30.0f);
     obj.transform.position = pos;
@@ -282,7 +282,7 @@ public class CvsTopBar : CanvasR
   {
     MGSound.instance.playEff("tws_sfx_lobby_get_jewel_gold");
 
-    GameObject obj = (GameObject)Instantiate(energyGoalEffectPrefab);
+    GameObject obj = Instantiate(energyGoalEffectPrefab);
     obj.transform.SetParent(effectRoot);
     obj.transform.localScale = new Vector3(30.0f, 30.0f, 30.0f);
     obj.transform.position = _tsEnergy.position;
@@ -296,7 +296,7 @@ public class CvsTopBar : CanvasR
   public void CreateEnergyTailEffect(Vector3 startPosition, int addEnergy = 0)
   {
     ++getEnergyCnt;
-    GameObject obj = (GameObject)Instantiate(energyTailEffectPrefab);
+    GameObject obj = Instantiate(energyTailEffectPrefab);
     obj.transform.SetParent(effectRoot);
     obj.transform.localScale = new Vector3(30.0f, 30.0f, 30.0f);
     obj.transform.position = startPosition;

@@ -22,7 +22,7 @@ public class ManagerLoad : MonoBehaviour
 
             for (int i = 0; i < _managerPrefab.Length; i++)
             {
-                GameObject manager = (GameObject)Instantiate(_managerPrefab[i]);
+                GameObject manager = Instantiate(_managerPrefab[i]);
                 manager.transform.SetParent(transform);
                 manager.transform.localPosition = new Vector3(0, 0, 0);
             }

@@ -36,7 +36,7 @@ public class Manger : MonoBehaviour
             {
                 Debug.LogWarning("_managerPrefab : " + _managerPrefab[i].name);
 
-                GameObject manager = (GameObject)Instantiate(_managerPrefab[i]);
+                GameObject manager = Instantiate(_managerPrefab[i]);
                 manager.transform.SetParent(transform);
                 manager.transform.localPosition = new Vector3(0, 0, 0);
             }
