@@ -267,7 +267,7 @@ public class ChallengeUserDeck : MonoBehaviour
         {
             Debug.LogError(string.Format("The card not exist as id = '{0}'", oldCard._cardData.card_idx));
 
-            _cardObjects.Add(oldCard._cardData.card_idx, null as UIDeckCard);
+            _cardObjects.Add(oldCard._cardData.card_idx, null);
         }
         else if (null != _cardObjects[oldCard._cardData.card_idx])
         {
