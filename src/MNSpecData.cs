@@ -249,11 +249,7 @@ public class MNSpecData : MonoBehaviour
 
     public SpecEpisode GetCurrentSpecEpisode()
     {
-        SpecEpisode sdt = null;
-
-        sdt = _specEpisodeList.Find(item => item.Episode == CvsStage.currentViewEpisode && item.Mode == CvsStage.currentViewMode);
-
-        return sdt;
+        return _specEpisodeList.Find(item => item.Episode == CvsStage.currentViewEpisode && item.Mode == CvsStage.currentViewMode);
     }
 
     public SpecCardLevel GetSpecCardLevel(int level)
