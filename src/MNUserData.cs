@@ -710,9 +710,7 @@ public class MNUserData : MonoBehaviour {
 
 	public UserEpisode GetCurrentUserEpisode()
 	{
-		UserEpisode result = null;
-		result = _userEpisodeList.Find((UserEpisode item) => item.episode == CvsStage.currentViewEpisode && item.mode == CvsStage.currentViewMode);
-		return result;
+		return _userEpisodeList.Find((UserEpisode item) => item.episode == CvsStage.currentViewEpisode && item.mode == CvsStage.currentViewMode);
 	}
 
 	public int GetLastEpisodeIndexSimple()
