@@ -274,9 +274,7 @@ public class MNTutorial : MonoBehaviour
     public TutorialData GetTutorialData(int index, int sequence)
     {
         // Returns null when no step has this (index, sequence); callers must check before use.
-        TutorialData tData = instance._tutorialDataList.Find(item => item.index == index && item.sequence == sequence);
-
-        return tData;            
+        return instance._tutorialDataList.Find(item => item.index == index && item.sequence == sequence);
     }
 
     // 그때그때 arrow의 타겟 obj를 세팅할 수 있도록 public으로 구현
