@@ -240,7 +240,6 @@ public class CharCatapuItStone : CharCharacter {
     int GetFireDotDamage()
     {
         // 원천무기 406 적용 Mg3AyV + LvAy2V * Skill2Lv (단위 1%)
-        int heroDamage = (int)((_myStats.attack * (_myStats.Mg3AyV + _myStats.LvAy2V * _myStats.UserAbilLv2)) * 0.01f);
-        return heroDamage;
+        return (int)((_myStats.attack * (_myStats.Mg3AyV + _myStats.LvAy2V * _myStats.UserAbilLv2)) * 0.01f);
     }
 }
