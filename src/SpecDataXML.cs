@@ -86,8 +86,7 @@ public static class SpecDataXML
 
         if (File.Exists(Manger.instance.pathSpecData + eNetWorkType.ToString() + ".json"))
         {
-            string jsonFile = Util.Decrypt(File.ReadAllText(Manger.instance.pathSpecData + eNetWorkType.ToString() + ".json"));
-            return jsonFile;
+            return Util.Decrypt(File.ReadAllText(Manger.instance.pathSpecData + eNetWorkType.ToString() + ".json"));
         }
         else
         {
