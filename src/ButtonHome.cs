@@ -31,9 +31,7 @@ public class ButtonHome : ButtonBase
         {
             _pastTime = 0f;
 
-            bool isActive = false;
-
-            isActive = RefreshRewardCount();
+            bool isActive = RefreshRewardCount();
 
             if (isActive == false)
             {

@@ -452,8 +452,7 @@ public class CvsShop : FullScreen
 
                             for (int j = 0; j < _lst.Count; ++j)
                             {
-                                UIShopCellEx _cell = null;
-                                _cell = Instantiate(_shopCellEx);
+                                UIShopCellEx _cell = Instantiate(_shopCellEx);
                                 Transform _trCell = _cell.transform;
                                 _trCell.SetParent(_cellParentObj[0].transform);
                                 _trCell.localScale = Vector3.one;

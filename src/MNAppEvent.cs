@@ -921,9 +921,7 @@ public class MNAppEvent
                 temp_userCardData = MNUserData.instance.GetUserCardData(MNUserData.instance.GetUserDeckData().slotList[i]);
             }
 
-            PacketDataSpecPveCardApResult tableSpec = null;
-
-            tableSpec = MNUserData.instance._spec_card_ap.result.Find(x => x.Level == temp_userCardData.level);
+            PacketDataSpecPveCardApResult tableSpec = MNUserData.instance._spec_card_ap.result.Find(x => x.Level == temp_userCardData.level);
 
             switch (temp_userCardData.rank)
             {
