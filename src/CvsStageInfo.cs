@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Campaign stage-selection screen for one episode. Only one instance is expected, since Awake
