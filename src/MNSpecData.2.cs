@@ -555,7 +555,7 @@ public partial class MNSpecData : MonoBehaviour
         if (selectedCard != null && MNUserData.instance.CheckCloneCard(selectedCard))
         {
             if (cardData.CIdx != 999) return;
-            PickChallengeCardByShuffle(cardData);
+            PickChallengeCardByShuffle(cardData, retried);
         }
         else
         {
