@@ -12,7 +12,6 @@ public class MNSpecData : MonoBehaviour
 
     private const int CHALL_SHUFFLE_CARD_MAX = 5;
     private const int CHALL_BONUS_CARD_MAX = 2;
-    private bool _isShuffleRetry;
     public ShopInfo _stoneDoubler;
 
     //Hero Start
@@ -612,7 +611,7 @@ public class MNSpecData : MonoBehaviour
     /// row whose CIdx is 999 is a wildcard filtered by Trait, Type and Rank, where 0 means "any".
     /// Any other CIdx names a card directly.
     /// </summary>
-    void PickChallengeCardByShuffle(SpecChallengeCard cardData)
+    void PickChallengeCardByShuffle(SpecChallengeCard cardData, bool retried = false)
     {
         CardBasic cardBasic = null;
         List<CardBasic> backupList = new List<CardBasic>();
@@ -704,7 +703,7 @@ public class MNSpecData : MonoBehaviour
                     int randIdx = UnityEngine.Random.Range(0, backupList.Count);
                     cardBasic = backupList[randIdx];
                 }
-                else if (_isShuffleRetry)
+                else if (retried)
                 {
                     Debug.LogError("no card left to shuffle : " + cardData.mid);
                     return;
@@ -736,15 +735,7 @@ public class MNSpecData : MonoBehaviour
                             newRndStruct.Rank = 3;
                     }
 
-                    _isShuffleRetry = true;
-                    try
-                    {
-                        PickChallengeCardByShuffle(newRndStruct);
-                    }
-                    finally
-                    {
-                        _isShuffleRetry = false;
-                    }
+                    PickChallengeCardByShuffle(newRndStruct, true);
                     return;
                 }
             }
@@ -765,7 +756,7 @@ public class MNSpecData : MonoBehaviour
         if (cardBasic != null && MNUserData.instance.CheckCloneCard(cardBasic))    //지정된 카드인 경우 중복되어 있다면 재추출 시도 
         {
             if (cardData.CIdx == 999)
-                PickChallengeCardByShuffle(cardData);
+                PickChallengeCardByShuffle(cardData, retried);
         }
         else
         {
