@@ -262,10 +262,6 @@ public partial class ChallengeRoundSetting : MonoBehaviour
         _roundInfoView.gameObject.SetActive(true);
         _roundInfoView.RefreshRoundInfo();
         _deckSelectionView.gameObject.SetActive(false);
-        // These lines set the interactable flags again with the same condition as above, and leave
-        // the sprites and BtnScale as they were.
-        _giveupButton.interactable = curStage != MAX_ROUND || MNUserData.instance._challengeRoundList[9].clear != 2;
-        _enterBattleButton.interactable = curStage != MAX_ROUND || MNUserData.instance._challengeRoundList[9].clear != 2;
 
 
         // Slot 0 of the deck is taken as the general, so the list must not be empty here; the

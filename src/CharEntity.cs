@@ -597,10 +597,6 @@ public class CharEntity : MonoBehaviour
             }
         }
 
-        // A missing card entry gives false.
-        if (null == setCardData)
-            return false;
-
         return setCardCnt >= setCardData.synergy;
     }
 }

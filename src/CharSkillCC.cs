@@ -639,11 +639,10 @@ public class CharSkillCC : MonoBehaviour
 
     IEnumerator<float> Intoxicate()
     {
-        // The slow is applied once, on the first pass, and the amount is kept in debuffSpeed. A
-        // later AddCC that swaps in new data with a different _value2 still restores the amount
-        // first taken.
+        // The slow is applied once, on the first pass, and the amount is kept in
+        // _intoxicationDebuff. A later AddCC that swaps in new data with a different _value2 still
+        // restores the amount first taken.
         bool upSpeed = false;
-        float debuffSpeed = 0f;
 
         while (_intoxicationData != null)
         {
@@ -651,8 +650,7 @@ public class CharSkillCC : MonoBehaviour
             {
                 _charCharacter.SetSpineColor(MNColor.instance.GetColor(ColorType.Intoxication));
                 _charCharacter._myStatsPer._moveSpeedPer -= _intoxicationData._value2;
-                debuffSpeed = _intoxicationData._value2;
-                _intoxicationDebuff = debuffSpeed;
+                _intoxicationDebuff = _intoxicationData._value2;
                 upSpeed = true;
             }
 

@@ -27,11 +27,11 @@ public class CharTornado : CharSkill
     /// <summary>
     /// Removes the Mg2AyV bonus from every unit that received it during this cast.
     /// </summary>
-    public void PopMoveSpeedTarget()
+    public void PopMoveSpeedTarget(List<CharCharacter> targets, float bonus)
     {
-        for(int i = 0; i < _moveSpeedTargetList.Count; i ++)
+        for(int i = 0; i < targets.Count; i ++)
         {
-            _moveSpeedTargetList[i]._myStats.moveSpeed -= _myStats.Mg2AyV;
+            targets[i]._myStats.moveSpeed -= bonus;
         }
     }
     public void UpdateMoveSpeedTargetCheck()
@@ -225,13 +225,7 @@ public class CharTornado : CharSkill
         // later. Only the second sequence carries this id for DOTween.Kill.
         List<CharCharacter> speedTargets = _moveSpeedTargetList;
         float speedBonus = _myStats.Mg2AyV;
-        DOTween.Sequence().InsertCallback(_myStats.SkPer3, () =>
-        {
-            for (int i = 0; i < speedTargets.Count; i++)
-            {
-                speedTargets[i]._myStats.moveSpeed -= speedBonus;
-            }
-        });
+        DOTween.Sequence().InsertCallback(_myStats.SkPer3, () => { PopMoveSpeedTarget(speedTargets, speedBonus); });
         DG.Tweening.DOTween.Sequence().InsertCallback(_myStats.SkPer3 + 5f, () =>
         {
             _fxWind.transform.SetParent(_fxRoot);

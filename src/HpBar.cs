@@ -27,7 +27,6 @@ public class HpBar : MonoBehaviour {
 	[HideInInspector]
 	public float _hpBarScaleX;
 	private CharEntity _charEntity;
-	private Sequence _seq;
 	private Vector3 _beforeGradePos;
 	private bool _beHit;
 	private float _centerPosx;
@@ -58,7 +57,6 @@ public class HpBar : MonoBehaviour {
 			_cvsText.gameObject.SetActive(false);
 		}
 		_beHit = false;
-		_seq = DOTween.Sequence();
 		_charEntity = charChar;
 		// A scale of zero would give a bar with no width, so 1.5 is used in its place.
 		if (hpBarScaleX == 0f)

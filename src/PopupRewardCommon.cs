@@ -397,8 +397,7 @@ public class PopupRewardCommon : Popup
         if (MNUserData.instance.add_energy != 0)
         {
             // With no top bar the delta is added straight to the stored total. With a top bar the
-            // bar applies it. In both cases the delta is
-            // cleared.
+            // bar applies it. In both cases the delta is cleared.
             if (null == CvsTopBar.instance) { MNUserData.instance.energy += MNUserData.instance.add_energy; MNUserData.instance.add_energy = 0; }
             else
             {

@@ -37,35 +37,20 @@ public class UILobbyCard : MonoBehaviour
             // With nothing assigned in the inspector, every child SkeletonGraphic is wired up;
             // otherwise every assigned one is.
             _graphic = transform.GetComponentsInChildren<SkeletonGraphic>();
-
-            if (_graphic.Length > 0)
-            {
-                for (int i = 0; i < _graphic.Length; i++)
-                {
-                    // Copied per iteration so each completion handler reports its own graphic
-                    // index rather than the final loop value.
-                    int graphicIndex = i;
-                    
-                    _graphic[i].AnimationState.SetAnimation(0, "Idle", true);
-                    // Handlers are stored so OnDestroy can unsubscribe the exact same delegate
-                    // instances.
-                    _endDelegates.Add((TrackEntry trackEntry) => { OnEndAnimation(graphicIndex, trackEntry); });
-                    _graphic[i].AnimationState.Complete += _endDelegates[i];
-                    _graphic[i].AnimationState.Event += Event;
-                }
-            }
         }
-        else
-        {
-            for (int i = 0; i < _graphic.Length; i++)
-            {
-                int graphicIndex = i;
 
-                _graphic[i].AnimationState.SetAnimation(0, "Idle", true);
-                _endDelegates.Add((TrackEntry trackEntry) => { OnEndAnimation(graphicIndex, trackEntry); });
-                _graphic[i].AnimationState.Complete += _endDelegates[i];
-                _graphic[i].AnimationState.Event += Event;
-            }
+        for (int i = 0; i < _graphic.Length; i++)
+        {
+            // Copied per iteration so each completion handler reports its own graphic
+            // index rather than the final loop value.
+            int graphicIndex = i;
+            
+            _graphic[i].AnimationState.SetAnimation(0, "Idle", true);
+            // Handlers are stored so OnDestroy can unsubscribe the exact same delegate
+            // instances.
+            _endDelegates.Add((TrackEntry trackEntry) => { OnEndAnimation(graphicIndex, trackEntry); });
+            _graphic[i].AnimationState.Complete += _endDelegates[i];
+            _graphic[i].AnimationState.Event += Event;
         }
 
         _button = GetComponent<Button>();
