@@ -18,7 +18,9 @@ public class DailyQuestTests
     // at level 8, so stage 1 is won on auto.
     static void QuestsStarted(GameServer.Account a)
     {
-        a.QuestCnt[1] = 1; a.QuestCnt[16] = 1; a.QuestCnt[17] = 10;
+        // Two 1-star summons are already counted, so the three left are reached even when stage 1
+        // on auto is won after only four summons.
+        a.QuestCnt[1] = 1; a.QuestCnt[6] = 2; a.QuestCnt[16] = 1; a.QuestCnt[17] = 10;
         foreach (GameServer.CardRec c in a.Cards.Values) c.Level = 8;
     }
 
