@@ -18,8 +18,7 @@ public class CCData
     public CharCharacter _sender;
 
     /// <summary>
-    /// _time2, _value2, _effectType and _sender are not copied, and _curTime takes the source
-    /// _value, not its _curTime.
+    /// _time2, _value2, _effectType and _sender are not copied.
     /// </summary>
     public void CopyData(CCData data)
     {
@@ -27,7 +26,7 @@ public class CCData
         _time = data._time;
         _type = data._type;
         _value = data._value;
-        _curTime = data._value;
+        _curTime = data._curTime;
         _isPlaying = data._isPlaying ;
         _stunType  = data._stunType;         
         _effName = data._effName;
