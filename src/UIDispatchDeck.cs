@@ -50,8 +50,8 @@ public partial class UIDispatchDeck : MonoBehaviour, ISlotDeck
 
     private void Update()
     {
-        // _missionData stays null until RefreSlotList succeeds, and this line throws until then.
-        if (_missionData.State == (int)eDspchMissionType.Ing)
+        // _missionData stays null until RefreSlotList succeeds, and there is no countdown until then.
+        if (_missionData != null && _missionData.State == (int)eDspchMissionType.Ing)
         {
             // Remaining seconds equal the total duration minus the time already elapsed since
             // start. For a start of 1000, an end of 4600 and a current time of 2000, the result is
