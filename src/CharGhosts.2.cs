@@ -106,12 +106,12 @@ public class CharGhosts : CharCharacter
     {
         var flag = false;
         List<CharCharacter> charCharacterList = (List<CharCharacter>) null;
-        if (this._teamType == eTeamType.Ally)
+        if (this._teamType == eTeamType.My)
             charCharacterList = MNBattle.instance._enemyList;
         else if (this._teamType == eTeamType.Enemy)
             charCharacterList = MNBattle.instance._myList;
             
-        // Throws if _teamType is neither Ally nor Enemy, since the list stays null.
+        // Throws if _teamType is neither My nor Enemy, since the list stays null.
         for (var i = 0; i < charCharacterList.Count; ++i)
         {
             if (this.HitTest((CharEntity) charCharacterList[i], this._myStats.SkPer2, false, eTeamType.None, false) && (charCharacterList[i]._myStats.summonPos == eSummonPos.Ground || charCharacterList[i]._myStats.summonPos == eSummonPos.Flying && (this._myStats.targetPos == eSummonPos.All || this._myStats.targetPos == eSummonPos.Flying)) && charCharacterList[i]._teamType != eTeamType.None)

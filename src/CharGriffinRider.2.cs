@@ -32,12 +32,12 @@ public class CharGriffinRider : CharCharacter
             var flag = false;
             List<CharCharacter> charCharacterList = (List<CharCharacter>) null;
 
-            if (this._teamType == eTeamType.Ally)
+            if (this._teamType == eTeamType.My)
                 charCharacterList = MNBattle.instance._enemyList;
             else if (this._teamType == eTeamType.Enemy)
                 charCharacterList = MNBattle.instance._myList;
                 
-            // Null list (team not Ally or Enemy) throws here.
+            // Null list (team not My or Enemy) throws here.
             for (var i = 0; i < charCharacterList.Count; ++i)
             {
                 if (HitTest((CharEntity)charCharacterList[i], 0.0f, false, eTeamType.None, false))
@@ -48,10 +48,10 @@ public class CharGriffinRider : CharCharacter
                         {
                             // Falls back to the root transform when a unit has no centre point.
                             var num = (Object)charCharacterList[i]._centerPos != (Object)null ? charCharacterList[i]._centerPos.position.x : charCharacterList[i]._transform.position.x;
-                            if (this._teamType == eTeamType.Ally)
+                            if (this._teamType == eTeamType.My)
                             {
-                                // Ally faces +x: a foe at x below own x + 2 is skipped; e.g. self
-                                // at 10 ignores a foe at 11.5.
+                                // A My-side unit faces +x: a foe at x below own x + 2 is skipped;
+                                // e.g. self at 10 ignores a foe at 11.5.
                                 if ((double)num < (double)this._transform.position.x + 2.0)
                                     continue;
                             }

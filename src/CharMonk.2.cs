@@ -34,7 +34,7 @@ public class CharMonk : CharCharacter
         this._hpBar.gameObject.SetActive(false);
         this._teamType = eTeamType.None;
         // Own-side monks show at half alpha; enemy ones are fully invisible.
-        if (this._tempTeamTemp == eTeamType.Ally)
+        if (this._tempTeamTemp == eTeamType.My)
             this.SetSpineColor(new Color(1f, 1f, 1f, 0.5f));
         else
             this.SetSpineColor(new Color(1f, 1f, 1f, 0.0f));
@@ -88,7 +88,7 @@ public class CharMonk : CharCharacter
         {
             CharCharacter targetEntity = (CharCharacter) null;
             // _tempTeamTemp is used because _teamType is None while hidden.
-            if (this._tempTeamTemp == eTeamType.Ally)
+            if (this._tempTeamTemp == eTeamType.My)
                 targetEntity = MNBattle.instance._enemyBaseChar;
             else if (this._tempTeamTemp == eTeamType.Enemy)
                 targetEntity = MNBattle.instance._myBaseChar;

@@ -20,7 +20,7 @@ public class CharNecromancer : CharCharacter
             // Mirrors the summon points so the enemy side spawns skeletons on its facing side.
             this._tsSummonPosRoot.localScale = new Vector3(-1f, 1f, 1f);
         }
-        else if (this._teamType == eTeamType.Ally)
+        else if (this._teamType == eTeamType.My)
             this._tsSummonPosRoot.localScale = new Vector3(1f, 1f, 1f);
         this.SetAnimation(eState.Attack2, true);
         // Summon fires 1.3s into Attack2; this sequence has no id so it can't be killed by id.
@@ -68,7 +68,7 @@ public class CharNecromancer : CharCharacter
     {
         List<CharCharacter> charCharacterList = (List<CharCharacter>) null;
 
-        if (this._teamType == eTeamType.Ally)
+        if (this._teamType == eTeamType.My)
             charCharacterList = MNBattle.instance._enemyList;
         else if (this._teamType == eTeamType.Enemy)
             charCharacterList = MNBattle.instance._myList;
@@ -82,7 +82,7 @@ public class CharNecromancer : CharCharacter
             if (this.HitTest((CharEntity) charCharacterList[i], 0.0f, false, eTeamType.None, false) && (charCharacterList[i]._myStats.summonPos == eSummonPos.Ground || charCharacterList[i]._myStats.summonPos == eSummonPos.Flying && (this._myStats.targetPos == eSummonPos.All || this._myStats.targetPos == eSummonPos.Flying)) && charCharacterList[i]._teamType != eTeamType.None)
             {
                 // Only foes ahead of the necromancer count; nearest by x wins.
-                if (this._teamType == eTeamType.Ally && (double) x < (double) this._transform.position.x)
+                if (this._teamType == eTeamType.My && (double) x < (double) this._transform.position.x)
                     continue;
                 if (this._teamType == eTeamType.Enemy && (double) x > (double) this._transform.position.x)
                     continue;

@@ -26,7 +26,7 @@ public class CharOrcChampion : CharCharacter
 
         int hitCount = ProvokAttack();
         List<CharCharacter> list = null;
-        if (_teamType == eTeamType.None)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }

@@ -40,7 +40,7 @@ public class CharRangeDot : CharCharacter {
     {
         int hitCnt = 0;
         List<CharCharacter> enemyList = null;
-        if(_teamType == eTeamType.Ally)
+        if(_teamType == eTeamType.My)
             enemyList = MNBattle.instance._enemyList;
         else if(_teamType == eTeamType.Enemy)
             enemyList = MNBattle.instance._myList;
