@@ -141,8 +141,7 @@ public class CharKnight : CharCharacter
                 ccData1._type = eCCType.KnockBack;
                 ccData1._time = 2f;
                 ccData1._value = this.GetCardData().SkPer3;
-                // Extra damage is attack x (SkPer2 - 1); e.g. 200 with 1.5 gives 100. It is
-                // computed but not passed to BeHit.
+                // Extra damage is attack x (SkPer2 - 1); e.g. 200 with 1.5 gives 100.
                 num1 = (int) ((double) this._myStats.attack * ((double) this._firstDamagePer - 1.0));
             }
             // Cleared before hitting so the charge bonus applies once only.
@@ -171,7 +170,7 @@ public class CharKnight : CharCharacter
                                 charCharacterList[i]._ccSkill.AddCC(ccData1, false);
                             // True from BeHit is taken to mean the unit left the list, so the
                             // index steps back to avoid skipping the next one.
-                            if (charCharacterList[i].BeHit((CharEntity) this, ccData, addDamage, "FX_Take_Damage"))
+                            if (charCharacterList[i].BeHit((CharEntity) this, ccData, addDamage + num1, "FX_Take_Damage"))
                                 --i;
                             ++num2;
                         }
