@@ -277,17 +277,17 @@ public partial class LevelBall : MonoBehaviour
 
 	void RefreshStars()
 	{
+		// All stars and effects are hidden first, because a reused button may have shown more
+		// stars for an earlier stage, and a stage with no record shows none.
+		for( int i=0; i < _starObjs.Length; i++ )
+		{
+			_starObjs[i].SetActive( false );
+			_starEffObjs[i].SetActive(false);
+		}
+
 		UserStage userStage = MNUserData.instance.GetUserStageInfo( _stage );
 		if( userStage != null )
 		{
-			// All stars and effects are hidden first, because a reused button may have shown more
-			// stars for an earlier stage.
-			for( int i=0; i < _starObjs.Length; i++ )
-			{
-				_starObjs[i].SetActive( false );
-				_starEffObjs[i].SetActive(false);
-			}
-
 			// The star sum must not exceed the length of _starObjs or _starEffObjs, or indexing
 			// will throw.
 			int starSum = userStage.star_1 + userStage.star_2 + userStage.star_3;

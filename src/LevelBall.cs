@@ -357,17 +357,17 @@ public class LevelBall : MonoBehaviour
 
     void RefreshStars()
     {
-        // With no stage record, stars are left as they were.
+        int i = 0;
+        for (i = 0; i < _starObjs.Length; i++)
+        {
+            _starObjs[i].SetActive(false);
+            _starEffObjs[i].SetActive(false);
+        }
+
+        // With no stage record, no star shows.
         UserStage userStage = MNUserData.instance.GetUserStageInfo(_stage);
         if (userStage != null)
         {
-            int i = 0;
-            for (i = 0; i < _starObjs.Length; i++)
-            {
-                _starObjs[i].SetActive(false);
-                _starEffObjs[i].SetActive(false);
-            }
-
             // The star sum indexes _starObjs, so it must not exceed the number of star objects.
             int starSum = userStage.star_1 + userStage.star_2 + userStage.star_3;
 
