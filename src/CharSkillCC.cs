@@ -47,6 +47,8 @@ public class CharSkillCC : MonoBehaviour
 
     private eTeamType _originalTeam;
     private float _intoxicationDebuff;
+    private int _seductionBuffAttack;
+    private int _seductionBuffHp;
 
     private void ResetData()
     {
@@ -753,22 +755,22 @@ public class CharSkillCC : MonoBehaviour
         _fxSeduction.transform.localPosition = new Vector3(0, _charCharacter._hpBarPosY + 0.8f, 0);
         _fxSeduction.transform.localScale = Vector3.one;
 
-        int buffAttack = 0;
-        int buffHp = 0;
+        _seductionBuffAttack = 0;
+        _seductionBuffHp = 0;
 
         if (_seductionData._value > 0)
         {
-            buffAttack = (int)(_charCharacter._myStats.attack * _seductionData._value);
-            _charCharacter._myStats.attack += buffAttack;
+            _seductionBuffAttack = (int)(_charCharacter._myStats.attack * _seductionData._value);
+            _charCharacter._myStats.attack += _seductionBuffAttack;
         }
 
         if (_seductionData._value2 > 0)
         {
             // The HP buff is a fraction of _beforeHp, and it is added to both max HP and current
             // HP.
-            buffHp = (int)(_charCharacter._beforeHp * _seductionData._value2);
-            _charCharacter._myStats.hp += buffHp;
-            _charCharacter._beforeHp += buffHp;
+            _seductionBuffHp = (int)(_charCharacter._beforeHp * _seductionData._value2);
+            _charCharacter._myStats.hp += _seductionBuffHp;
+            _charCharacter._beforeHp += _seductionBuffHp;
             _charCharacter.UpdateHp();
         }
 
@@ -789,13 +791,13 @@ public class CharSkillCC : MonoBehaviour
 
         if (_seductionData._value > 0)
         {
-            _charCharacter._myStats.attack -= buffAttack;
+            _charCharacter._myStats.attack -= _seductionBuffAttack;
         }
 
         if (_seductionData._value2 > 0)
         {
-            _charCharacter._myStats.hp -= buffHp;
-            _charCharacter._beforeHp -= buffHp;
+            _charCharacter._myStats.hp -= _seductionBuffHp;
+            _charCharacter._beforeHp -= _seductionBuffHp;
             // Taking back the HP buff can leave the unit at zero, so death is checked here.
             _charCharacter.DeathCheck();
         }
@@ -1166,6 +1168,15 @@ public class CharSkillCC : MonoBehaviour
         {
             if (null != _seductionData._sender)
                 _seductionData._sender.ReleasedTargetsCC(_charCharacter, _seductionData._type);
+            // A seduction cut short gives back its buffs and its unit, as its own end does. Units
+            // stopped at the battle's end are pooled from the team lists, which stay as they are.
+            if (_charCharacter._teamType != _originalTeam && !_charCharacter._stop)
+            {
+                _charCharacter._myStats.attack -= _seductionBuffAttack;
+                _charCharacter._myStats.hp -= _seductionBuffHp;
+                _charCharacter._beforeHp -= _seductionBuffHp;
+                ChangeTeam(_originalTeam);
+            }
         }
 
         OffStun();
