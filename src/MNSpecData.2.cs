@@ -489,10 +489,9 @@ public partial class MNSpecData : MonoBehaviour
                 {
                     // 한계치까지 뽑고도 못찾았을 경우
                     // 카드 정렬 기준으로 카드 다시 찾음
-                    SpecChallengeCard sdt = new SpecChallengeCard();
-                    // This is the same object as cardData, so the Trait or Rank change below also
-                    // changes the shared spec entry for later shuffles.
-                    sdt = cardData;
+                    // A copy, so the Trait or Rank change below stays out of the shared spec
+                    // entry that later shuffles read.
+                    SpecChallengeCard sdt = JsonUtility.FromJson<SpecChallengeCard>(JsonUtility.ToJson(cardData, false));
 
                     // When nothing is left, the search widens. On round 1 or earlier it swaps
                     // trait 1↔2 or 5↔6. Later rounds cycle rank 3→2→1→3. The search is widened

@@ -498,7 +498,7 @@ public class MNSpecData : MonoBehaviour
                 // GetShuffleCardRandomIdx returns a mid, and here it is used as a 1-based position
                 // in _challengeAllCardDataList. Every mid must therefore equal its row's position
                 // plus one, so mid 1 is element 0.
-                _challFinalRegroupCardList.Add(_challengeAllCardDataList[GetShuffleCardRandomIdx(grList) - 1]);
+                _challFinalRegroupCardList.Add(_challengeAllCardDataList[GetShuffleCardRandomIdx(grList, sMode) - 1]);
             }
             else
                 break;
@@ -519,18 +519,19 @@ public class MNSpecData : MonoBehaviour
     }
 
     /// <summary>
-    /// Weighted pick. Each card's mid is added once per point of Rate. With rates 300 and 700 the
-    /// pool holds 1000 entries, so the second card comes out 70% of the time. At least one card
-    /// needs a Rate above zero; an empty pool has no entry at index 0 to read.
+    /// Weighted pick. Each card's mid is added once per point of Rate (ReRate outside Normal mode).
+    /// With rates 300 and 700 the pool holds 1000 entries, so the second card comes out 70% of
+    /// the time. At least one card needs a rate above zero; an empty pool has no entry at index 0
+    /// to read.
     /// </summary>
-    public int GetShuffleCardRandomIdx(List<SpecChallengeCard> regroupCardList)
+    public int GetShuffleCardRandomIdx(List<SpecChallengeCard> regroupCardList, eChallCardShuffleMode sMode = eChallCardShuffleMode.Normal)
     {
         List<int> mtList = new List<int>();
         int i = 0;
         int j = 0;
         for (i = 0; i < regroupCardList.Count; i++)
         {
-            for (j = 0; j < regroupCardList[i].Rate; j++)
+            for (j = 0; j < (sMode == eChallCardShuffleMode.Normal ? regroupCardList[i].Rate : regroupCardList[i].ReRate); j++)
             {
                 mtList.Add(regroupCardList[i].mid);
             }
@@ -710,8 +711,9 @@ public class MNSpecData : MonoBehaviour
                 }
                 else              //더이상 뽑을카드 없다면 종족-타입-등급 중 하나를 다른 것으로 바꿔서 다시 시도 
                 {
-                    SpecChallengeCard newRndStruct = new SpecChallengeCard();
-                    newRndStruct = cardData;
+                    // A copy, so the widened trait or rank stays out of the spec row that later
+                    // shuffles draw from.
+                    SpecChallengeCard newRndStruct = JsonUtility.FromJson<SpecChallengeCard>(JsonUtility.ToJson(cardData, false));
                     //종족 바꾸기(1회차는 한칸옆으로 2회차는 한칸반대로)
                     if (MNUserData.instance._challengeInfo.round_next <= 1)
                     {
