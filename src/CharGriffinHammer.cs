@@ -53,7 +53,7 @@ public class CharGriffinHammer : CharCharacter
     }
     public override void MoveProjectile()
     {
-        MNUnitBehaviour.instance.MoveProjectileStraight(this, _rotateValue);
+        MNUnitBehaviour.instance.MoveProjectileStraight(this, _rotateValue, false, false);
     }
     public override int Attack(CCData ccData = null, int addDamage = 0, string hitEffectName = "", CCData[] ccDataList = null, float addAttackRange = 0.0f)
     {

@@ -181,8 +181,8 @@ public class CharOrcChampion : CharCharacter
         int skillAttackCount = 0;
         for (int i = 0; i < targetTeam.Count; ++i)
         {
-            // Uses a strict compare, so one hit more than attackMaxCount can land.
-            if (attackCount > _myStats.attackMaxCount)
+            // Stops once attackMaxCount targets, including a provoke hit, have been struck.
+            if (attackCount >= _myStats.attackMaxCount)
             {
                 break;
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -43,6 +44,26 @@ public class BattleTests
         GameBoot.Press(result, "BtnContinue");
         Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.NewLobby && GameBoot.OpenCanvas(eCanavs.CvsStageInfo) != null, 600));
         Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
+    }
+
+    // A unit of the card summoned as the battle summons it, then held still (_stop) at x, so that
+    // only the calls of the test make it fight.
+    static CharCharacter Summon(GameBoot game, eTeamType team, eCard card, float x)
+    {
+        List<CharCharacter> list = team == eTeamType.My ? MNBattle.instance._myList : MNBattle.instance._enemyList;
+        CharCharacter[] before = list.ToArray();
+        if (team == eTeamType.My) MNBattle.instance.CreateCharMy(team, MNBattle.instance.CreateCardData(1, 1, 0, 0, card));
+        else MNBattle.instance.CreateStageEnemy(1, 8, 0, 0, card);
+        CharCharacter unit = null;
+        Assert.True(game.RunUntil(() => (unit = list.FirstOrDefault(u => !before.Contains(u) && u._eCard == card)) != null, 5));
+        unit._stop = true;
+        unit._transform.position = new Vector3(x, unit._transform.position.y, unit._transform.position.z);
+        return unit;
+    }
+
+    static int[] Hp(CharCharacter[] units)
+    {
+        return units.Select(u => u._myStats.hp).ToArray();
     }
 
     [Fact]
@@ -209,6 +230,40 @@ public class BattleTests
             Assert.Null(GameBoot.OpenCanvas(eCanavs.CvsBattle));
             Assert.Null(GameBoot.OpenCanvas(eCanavs.PopupGameExit));
             Assert.Equal(0, account.Stages[5].Clear);
+        }
+    }
+
+    [Fact]
+    public void TheChampionsSlamHitsNoMoreThanItsTargetsAndTheGriffinsHammerBounces()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            game.BootToLobby(a => { foreach (int card in new[] { 15, 30 }) a.Cards[card] = new GameServer.CardRec { Idx = card, Level = 8 }; });
+            game.StartStage(1);
+            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 8 && !CvsBattle.instance._goTouchLock.activeSelf, 1200));
+            // The stage's own enemies are held at the far end of the field.
+            foreach (CharCharacter e in MNBattle.instance._enemyList.Where(e => e != MNBattle.instance._enemyBaseChar))
+            {
+                e._stop = true;
+                e._transform.position = new Vector3(18f, e._transform.position.y, e._transform.position.z);
+            }
+
+            // An Orc Champion's slam strikes attackMaxCount (1) of the three Orc Warriors in its reach.
+            CharCharacter champion = Summon(game, eTeamType.My, eCard.OrcChampion, 0f);
+            CharCharacter[] near = { Summon(game, eTeamType.Enemy, eCard.OrcWarrior, 0.6f), Summon(game, eTeamType.Enemy, eCard.OrcWarrior, 0.7f), Summon(game, eTeamType.Enemy, eCard.OrcWarrior, 0.8f) };
+            int[] hp = Hp(near);
+            Assert.Equal(1, champion._myStats.attackMaxCount);
+            Assert.Equal(1, champion.Attack());
+            Assert.Equal(new[] { true, false, false }, Hp(near).Select((h, i) => h < hp[i]));
+
+            // A Griffin Rider's hammer, thrown at the nearer of two warriors side by side, bounces
+            // on to the other.
+            CharCharacter rider = Summon(game, eTeamType.My, eCard.GriffinRider, -3f);
+            CharCharacter[] pair = { Summon(game, eTeamType.Enemy, eCard.OrcWarrior, -1.5f), Summon(game, eTeamType.Enemy, eCard.OrcWarrior, -1.2f) };
+            hp = Hp(pair);
+            rider.SetAttack();
+            rider.Attack();
+            Assert.True(game.RunUntil(() => Hp(pair)[0] < hp[0] && Hp(pair)[1] < hp[1], 300));
         }
     }
 }
