@@ -24,6 +24,8 @@ public class CharOrcWarrior : CharCharacter
     public override void Init()
     {
         base.Init();
+        // A reused warrior holds no targets from an earlier life.
+        _provTargetList.Clear();
         // Merge-level stats are applied after base initialization because they read and change
         // _myStats.
         StatAtMergeLv(_myStats.star);
