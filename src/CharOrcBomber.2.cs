@@ -30,7 +30,7 @@ public class CharOrcBomber : CharCharacter
         // per death.
         if (_myState == eState.Death_02_Boom)
         {
-            if (_teamType == eTeamType.None)
+            if (_teamType == eTeamType.My)
             {
                 _myAnimation.transform.localPosition = new Vector2(2, _myAnimation.transform.localPosition.y);
             }
@@ -53,7 +53,7 @@ public class CharOrcBomber : CharCharacter
 
         int hitCount = ProvokAttack();
         List<CharCharacter> list = null;
-        if (_teamType == eTeamType.None)
+        if (_teamType == eTeamType.My)
         {
             list = MNBattle.instance._enemyList;
         }
@@ -92,6 +92,7 @@ public class CharOrcBomber : CharCharacter
         if (_ccPig != null)
         {
             base.Death();
+            return;
         }
 
         // Clears crowd control before the guard, so it runs on every Death call.
@@ -111,7 +112,7 @@ public class CharOrcBomber : CharCharacter
         {
             MNBattle.instance._enemyList.Remove(this);
         }
-        else if (_teamType == eTeamType.None)
+        else if (_teamType == eTeamType.My)
         {
             MNBattle.instance._myList.Remove(this);
         }

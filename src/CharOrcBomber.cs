@@ -170,7 +170,7 @@ public class CharOrcBomber : CharCharacter
             {
                 DOTween.Sequence().InsertCallback(1.5f, ()=> 
                 {
-                    GameEnd(false);
+                    GameEnd(false, false, true);
                 });
             }
         }
