@@ -108,9 +108,8 @@ public class CharWolfrider : CharCharacter
 	{
 		this._myStats.moveSpeed = this._myStats.SkPer2;
 		this.SetDashEffect(true);
-		// Distance grows by speed times direction times frame time, so speed 5, direction 1 and
-		// 0.02 s add 0.1.
-		this._dashedDistance += this.GetMoveSpeed() * (float)this._direction * Time.deltaTime;
+		// Distance grows by speed times frame time on either side, so speed 5 and 0.02 s add 0.1.
+		this._dashedDistance += this.GetMoveSpeed() * Time.deltaTime;
 		if (this._dashedDistance >= this._dashableDistance)
 		{
 			this.OffDash();
