@@ -70,12 +70,9 @@ public class CharTrollArcherArrow : CharCharacter
         if (_bBombArrow)
         {
             damage += BombAttack();
-            // A bomb that hits nothing returns 0 and leaves _bBombArrow set, so a later Attack
-            // call on this arrow still explodes.
-            if(damage != 0)
-            {
-                _bBombArrow = false;
-            }
+            // Cleared even when the bomb hits nothing, so the pooled arrow's next shot is a
+            // normal one.
+            _bBombArrow = false;
         }
         else
         {
