@@ -142,6 +142,11 @@ public class MNScene : MonoBehaviour
                         MGSound.instance.playBgm("tws_bgm_challenge", true);
                         break;
                     }
+                case eInGameType.PvP:
+                    {
+                        MGSound.instance.playBgm("tws_bgm_arena", true);
+                        break;
+                    }
             }
         }
     }

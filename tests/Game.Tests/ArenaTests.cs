@@ -205,6 +205,8 @@ public class ArenaTests
             Assert.True(game.RunUntil(() => GameBoot.ActiveScene == GameScenes.Stage && MNBattle.instance != null, 600));
             Assert.Equal(eInGameType.PvP, MNUserData.instance.InGameType);
             Assert.Equal(4, account.ArenaTicket);
+            // The arena battle has its own music.
+            Assert.Contains("tws_bgm_arena", MGSound.instance._bgmObj.Select(b => b.GetComponent<AudioSource>().clip?.name));
             // The opponent is a made-up Bronze III player with an AI deck; the battle's arena panel shows both sides.
             ArenaUserData opponent = MNUserData.instance._arenaUserData;
             Assert.Equal(0, account.ArenaTargetCaUid);
