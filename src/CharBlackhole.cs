@@ -107,7 +107,7 @@ public partial class CharBlackhole : CharSkill
                                             {
                                                 tempTarget.ResetObj();
                                                 MNObjectPool.Instance.PushToPool(tempTarget._name,
-                                                    tempTarget._gameObject);
+                                                    tempTarget._gameObject, MNObjectPool.Instance.transform);
                                             }
                                             
                                         });

@@ -170,9 +170,9 @@ public class CharPaladin : CharCharacter
     /*버프*/
     public void OnSkillBless()
     {
-        // Itself, non-units and any unit already showing a bless effect are skipped. This keeps
-        // each ally in _blessCharList once and stops two paladins stacking. Values are set, not
-        // multiplied.
+        // Itself, non-units, any unit already showing a bless effect and other paladins (which
+        // keep their own bless) are skipped. This keeps each ally in _blessCharList once and stops
+        // two paladins stacking. Values are set, not multiplied.
         List<CharCharacter> targets = null;
 
         if (_teamType == eTeamType.My) targets = MNBattle.instance._myList;
@@ -183,6 +183,7 @@ public class CharPaladin : CharCharacter
             if (targets[i] == this) continue;
             if (targets[i]._myStats.type != eUnitType.Unit) continue;
             if (targets[i]._goBless != null && targets[i]._goBless.activeSelf) continue;
+            if (targets[i] is CharPaladin) continue;
 
             if (!HitTest(targets[i], _myStats.IptZone, true)) continue;
 

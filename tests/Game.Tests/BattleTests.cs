@@ -48,11 +48,11 @@ public class BattleTests
 
     // A unit of the card summoned as the battle summons it, then held still (_stop) at x, so that
     // only the calls of the test make it fight.
-    static CharCharacter Summon(GameBoot game, eTeamType team, eCard card, float x)
+    static CharCharacter Summon(GameBoot game, eTeamType team, eCard card, float x, int star = 1)
     {
         List<CharCharacter> list = team == eTeamType.My ? MNBattle.instance._myList : MNBattle.instance._enemyList;
         CharCharacter[] before = list.ToArray();
-        if (team == eTeamType.My) MNBattle.instance.CreateCharMy(team, MNBattle.instance.CreateCardData(1, 1, 0, 0, card));
+        if (team == eTeamType.My) MNBattle.instance.CreateCharMy(team, MNBattle.instance.CreateCardData(star, 1, 0, 0, card));
         else MNBattle.instance.CreateStageEnemy(1, 8, 0, 0, card);
         CharCharacter unit = null;
         Assert.True(game.RunUntil(() => (unit = list.FirstOrDefault(u => !before.Contains(u) && u._eCard == card)) != null, 5));
@@ -264,6 +264,46 @@ public class BattleTests
             rider.SetAttack();
             rider.Attack();
             Assert.True(game.RunUntil(() => Hp(pair)[0] < hp[0] && Hp(pair)[1] < hp[1], 300));
+        }
+    }
+
+    [Fact]
+    public void TwoPaladinsKeepTheirOwnBlessAndABlackholeGivesBackTheUnitsItSwallows()
+    {
+        using (GameBoot game = new GameBoot())
+        {
+            game.BootToLobby(a =>
+            {
+                a.Cards[26] = new GameServer.CardRec { Idx = 26, Level = 8 };
+                // Ability 2 at 30 makes the 3-star Blackhole's swallow chance 10 + 3 * 30 = 100%.
+                a.Cards[39] = new GameServer.CardRec { Idx = 39, Level = 8, Ability2 = 30 };
+            });
+            game.StartStage(1);
+            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 8 && !CvsBattle.instance._goTouchLock.activeSelf, 1200));
+            foreach (CharCharacter e in MNBattle.instance._enemyList.Where(e => e != MNBattle.instance._enemyBaseChar))
+            {
+                e._stop = true;
+                e._transform.position = new Vector3(18f, e._transform.position.y, e._transform.position.z);
+            }
+
+            // Two 2-star paladins side by side; when one walks off, the other keeps its own reflect.
+            CharCharacter first = Summon(game, eTeamType.My, eCard.Paladin, 0f, 2), second = Summon(game, eTeamType.My, eCard.Paladin, 0.5f, 2);
+            float reflect = second._myStatsPer._reflectPer;
+            Assert.True(reflect > 0f);
+            game.RunUntil(() => false, 10);
+            second._transform.position = new Vector3(10f, second._transform.position.y, second._transform.position.z);
+            game.RunUntil(() => false, 10);
+            Assert.Equal(new[] { reflect, reflect }, new[] { first._myStatsPer._reflectPer, second._myStatsPer._reflectPer });
+
+            // A 3-star Blackhole swallows the warriors in its zone; once it has closed, a warrior
+            // summoned again from the pool stands on the field.
+            CharCharacter[] warriors = { Summon(game, eTeamType.Enemy, eCard.OrcWarrior, -4f), Summon(game, eTeamType.Enemy, eCard.OrcWarrior, -3.8f) };
+            MNBattle.instance.CreateCharMy(eTeamType.My, MNBattle.instance.CreateCardData(3, 1, 0, 0, eCard.Blackhole), new Vector3(-4f, -1f, 0f));
+            CharBlackhole hole = null;
+            Assert.True(game.RunUntil(() => (hole = Object.FindObjectsOfType<CharBlackhole>().SingleOrDefault()) != null, 60));
+            Assert.True(game.RunUntil(() => !hole.gameObject.activeSelf, 600));
+            Assert.DoesNotContain(MNBattle.instance._enemyList, warriors.Contains);
+            Assert.True(Summon(game, eTeamType.Enemy, eCard.OrcWarrior, -4f)._gameObject.activeInHierarchy);
         }
     }
 }
