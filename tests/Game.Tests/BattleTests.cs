@@ -61,6 +61,20 @@ public class BattleTests
         return unit;
     }
 
+    // Stage 1 with the given account, its hand dealt and its own enemies held at the far end of
+    // the field, so that only the units the test summons fight.
+    static void StartWithEnemiesHeld(GameBoot game, System.Action<GameServer.Account> setup)
+    {
+        game.BootToLobby(setup);
+        game.StartStage(1);
+        Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 8 && !CvsBattle.instance._goTouchLock.activeSelf, 1200));
+        foreach (CharCharacter e in MNBattle.instance._enemyList.Where(e => e != MNBattle.instance._enemyBaseChar))
+        {
+            e._stop = true;
+            e._transform.position = new Vector3(18f, e._transform.position.y, e._transform.position.z);
+        }
+    }
+
     static int[] Hp(CharCharacter[] units)
     {
         return units.Select(u => u._myStats.hp).ToArray();
@@ -238,15 +252,7 @@ public class BattleTests
     {
         using (GameBoot game = new GameBoot())
         {
-            game.BootToLobby(a => { foreach (int card in new[] { 15, 30 }) a.Cards[card] = new GameServer.CardRec { Idx = card, Level = 8 }; });
-            game.StartStage(1);
-            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 8 && !CvsBattle.instance._goTouchLock.activeSelf, 1200));
-            // The stage's own enemies are held at the far end of the field.
-            foreach (CharCharacter e in MNBattle.instance._enemyList.Where(e => e != MNBattle.instance._enemyBaseChar))
-            {
-                e._stop = true;
-                e._transform.position = new Vector3(18f, e._transform.position.y, e._transform.position.z);
-            }
+            StartWithEnemiesHeld(game, a => { foreach (int card in new[] { 15, 30 }) a.Cards[card] = new GameServer.CardRec { Idx = card, Level = 8 }; });
 
             // An Orc Champion's slam strikes attackMaxCount (1) of the three Orc Warriors in its reach.
             CharCharacter champion = Summon(game, eTeamType.My, eCard.OrcChampion, 0f);
@@ -272,19 +278,12 @@ public class BattleTests
     {
         using (GameBoot game = new GameBoot())
         {
-            game.BootToLobby(a =>
+            StartWithEnemiesHeld(game, a =>
             {
                 a.Cards[26] = new GameServer.CardRec { Idx = 26, Level = 8 };
                 // Ability 2 at 30 makes the 3-star Blackhole's swallow chance 10 + 3 * 30 = 100%.
                 a.Cards[39] = new GameServer.CardRec { Idx = 39, Level = 8, Ability2 = 30 };
             });
-            game.StartStage(1);
-            Assert.True(game.RunUntil(() => CvsBattle.instance._cardListRT.Count == 8 && !CvsBattle.instance._goTouchLock.activeSelf, 1200));
-            foreach (CharCharacter e in MNBattle.instance._enemyList.Where(e => e != MNBattle.instance._enemyBaseChar))
-            {
-                e._stop = true;
-                e._transform.position = new Vector3(18f, e._transform.position.y, e._transform.position.z);
-            }
 
             // Two 2-star paladins side by side; when one walks off, the other keeps its own reflect.
             CharCharacter first = Summon(game, eTeamType.My, eCard.Paladin, 0f, 2), second = Summon(game, eTeamType.My, eCard.Paladin, 0.5f, 2);
